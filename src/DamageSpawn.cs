@@ -1,0 +1,56 @@
+using UnityEngine;
+using RPGBox.Beings;
+using RPGBox.Items;
+using RPGBox.Magic;
+using RPGBox.Effects;
+
+
+/// <summary>
+/// Fading damage number; the two holder meshes mirror this object's text and fade out before the
+/// object is removed.
+/// </summary>
+public class DamageSpawn : Photon.MonoBehaviour
+{
+    public long timeOfDeath;
+    public GameObject holder;
+    public GameObject holder2;
+    public float DestroyAt = 3f;
+
+
+    // Use this for initialization
+    void Awake()
+    {
+        // Truncated to whole seconds, so removal can come up to a second earlier than DestroyAt
+        // after spawn.
+        timeOfDeath = (long)Time.time;
+    }
+
+	
+    // Update is called once per frame
+    void Update()
+    {
+        Color mHolderAlpha = holder.GetComponent<Renderer>().material.color;
+        Color mHolderAlpha2 = holder2.GetComponent<Renderer>().material.color;
+        // Alpha drops 0.7 per second, so it reaches zero after about 1.4 seconds from full
+        // opacity.
+        mHolderAlpha.a = mHolderAlpha.a - 0.7f * Time.smoothDeltaTime;
+        mHolderAlpha2.a = mHolderAlpha2.a - 0.7f * Time.smoothDeltaTime;
+        holder.GetComponent<Renderer>().material.color = mHolderAlpha;
+        holder2.GetComponent<Renderer>().material.color = mHolderAlpha2;
+        holder.GetComponent<TextMesh>().text = GetComponent<TextMesh>().text;
+        holder2.GetComponent<TextMesh>().text = GetComponent<TextMesh>().text;
+
+        if (Time.time >= timeOfDeath + DestroyAt)
+        {
+            // Only the owner may network-destroy; other clients just hide their copy.
+            if (photonView.isMine)
+            {
+                PhotonNetwork.Destroy(gameObject);
+            }
+            else
+            {
+                gameObject.SetActive(false);
+            }
+        }	
+    }
+}

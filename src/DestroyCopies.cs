@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class DestroyCopies : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+	
+        // The result includes this object, so more than one means another object already has the
+        // tag.
+        GameObject[] fux = GameObject.FindGameObjectsWithTag(gameObject.tag);
+
+        if (fux.Length > 1 )
+        {
+            Destroy(gameObject);
+        }
+	}
+	
+}

@@ -1,0 +1,7 @@
+public enum KGFAlignmentHorizontal
+{
+	/// <summary>
+	/// Left is 0 and the default for unset fields.
+	/// </summary>
+	Left,Middle,Right
+}

@@ -1,0 +1,7 @@
+public enum KGFOrientation
+{
+    /// <summary>
+    /// Horizontal is 0, the default when unset.
+    /// </summary>
+    Horizontal, Vertical
+}

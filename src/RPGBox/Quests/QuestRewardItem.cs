@@ -1,0 +1,23 @@
+using RPGBox;
+using RPGBox.Storage;
+using RPGBox.Beings;
+
+namespace RPGBox.Quests
+{
+	public class QuestRewardItem : QuestReward
+	{	public string item;
+		public RPGBox.Quests.REWARD_TYPE rewardType = RPGBox.Quests.REWARD_TYPE.ITEM;
+		
+		public QuestRewardItem()
+		{
+		}
+		
+		/// <summary>
+		/// The argument is used as an amount, and the item always goes to the main player, not to a
+		/// being index.
+		/// </summary>
+		public override void give(int amount)
+		{	GOD.mainPlayer.GetComponent<Player>().MyInventory.Add( item, amount);
+		}
+	}
+}

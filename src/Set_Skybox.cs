@@ -1,0 +1,24 @@
+using UnityEngine;
+
+
+public class Set_Skybox : MonoBehaviour {
+	
+	public Material newSkybox;
+	private bool _change;
+	
+	[SerializeField]
+	
+	public bool change{
+		get{return _change;}
+		set{_change=value;}
+	}
+	
+	void LateUpdate () {
+		
+		// The material is assigned only when it differs from newSkybox, so it is not reassigned
+		// every frame.
+		if(change && GetComponent<Skybox>().material != newSkybox)
+			{GetComponent<Skybox>().material=newSkybox;}
+		
+	}
+}

@@ -1,0 +1,100 @@
+using System.Collections.Generic;
+using UnityEngine;
+using AdvancedInspector;
+
+[AdvancedInspector(InspectDefaultItems = true)]
+public class friendslist : MonoBehaviour {
+	
+	
+	bool on = false;
+	/// <summary>
+	/// Turning the list on refreshes every friend's online state; turning it off does nothing else.
+	/// </summary>
+	bool On{
+		get{
+			return on;
+		}
+		set{
+			on = value;
+			if (on){
+				CheckOnline();
+			}
+		}
+	}
+
+	[System.Serializable]
+	public class Friend{
+		public string Name = null;
+		public bool Online = false;
+		public Friend(string name, bool online){
+			Name = name;
+			Online = online;
+		}
+	}
+
+	public List<Friend> Friends;
+
+	void Awake(){
+		Friends = new List<Friend>();
+	}
+
+	void Start(){
+		GOD.InputHolder.Add("FriendsList", new System.Action(Toggle), KeyState.Click);
+	}
+
+	public void AddFriend(string _name){
+		// Returns early for a name already on the list; otherwise nothing is added.
+		foreach (Friend friend in Friends){
+			if (friend.Name == _name){
+				return;
+			}
+		}
+	}
+
+    public void AddFriendToList(string friendName)
+    {
+        // No duplicate check is made, and a newly added friend starts as online.
+        Friends.Add(new Friend(friendName, true));
+    }
+	
+	/// <summary>
+	/// A friend counts as online only when a "People"-tagged object whose Player has that name is
+	/// in the scene.
+	/// </summary>
+	public void CheckOnline (){
+		List<string> Names = new List<string>();
+        GameObject[] players;
+		if (GameObject.FindGameObjectsWithTag("People") != null)
+		{
+			players = GameObject.FindGameObjectsWithTag("People");
+		}
+		else
+		{
+			return;
+		}
+		
+		foreach (GameObject player in players){
+			Names.Add(player.GetComponent<RPGBox.Beings.Player>().Name);
+		}
+		
+		for (int i = 0; i < Friends.Count; i++){
+			// Each friend is reset first so that anyone who has left shows as offline.
+			Friends[i].Online = false;
+			if (Names.Contains(Friends[i].Name)){
+				Friends[i].Online = true;
+			}
+		}
+	}
+	
+	public void TurnOn (){
+		On = true;
+	}
+	
+	public void TurnOff (){
+		On = false;
+	}
+	
+	public void Toggle (){
+		On = !On;
+	}
+}
