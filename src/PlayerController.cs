@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-public class PlayerController : Photon.MonoBehaviour
+public partial class PlayerController : Photon.MonoBehaviour
 {
     #region Variable Declarations
     // Private declarations

@@ -282,7 +282,7 @@ namespace RPGBox.Storage
 		/// <summary>
 		/// Like Add, but returns the slot used, or -1.
 		/// </summary>
-		public int AddPos(string itemName, int addAmount)
+		public int AddPos(string itemName, int addAmount = 1)
 		{
 			for(int i = 0; i < Items.Count; i++)
 			{	if(Items[i].name == itemName && Items[i].stacks == true)

@@ -1,0 +1,9 @@
+/// <summary>
+/// Which of the three warp keyword columns (warpingGod.x/y/zKeywords) a keyword belongs to.
+/// </summary>
+public enum wKeyword
+{
+    x,
+    y,
+    z
+}

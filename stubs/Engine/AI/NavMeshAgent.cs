@@ -1,0 +1,69 @@
+// Stand-in for UnityEngine.NavMeshAgent: the stand-in world is one open plane, so an
+// agent with a destination walks straight toward it at its speed each frame, turning to face where
+// it goes, and stops at its stopping distance.
+namespace UnityEngine
+{
+    public class NavMeshAgent : Behaviour
+    {
+        static NavMeshAgent() { EngineLoop.FrameHook += StepAll; }
+
+        Vector3 dest, vel;
+        bool path, stopped;
+
+        public float speed { get; set; } = 3.5f;
+        public float angularSpeed { get; set; } = 120f;
+        public float stoppingDistance { get; set; }
+        public bool updatePosition { get; set; } = true;
+        public bool updateRotation { get; set; } = true;
+        public Vector3 nextPosition { get; set; }
+        public bool isOnNavMesh => enabled && gameObject != null && gameObject.activeInHierarchy;
+        public bool hasPath => path;
+        public bool pathPending => false;
+        public bool isStopped { get => stopped; set => stopped = value; }
+        public Vector3 velocity { get => vel; set => vel = value; }
+        public Vector3 destination { get => path ? dest : transform.position; set => SetDestination(value); }
+        public float remainingDistance => path ? Vector3.Distance(Flat(Pos), Flat(dest)) : 0f;
+
+        Vector3 Pos => updatePosition ? transform.position : nextPosition;
+        static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0f, v.z);
+
+        public bool SetDestination(Vector3 target)
+        {
+            if (!isOnNavMesh) return false;
+            if (!updatePosition && !path) nextPosition = transform.position;
+            dest = target; path = true;
+            return true;
+        }
+        public void ResetPath() { path = false; vel = Vector3.zero; }
+        public void Stop() => stopped = true;
+        public void Resume() => stopped = false;
+        public bool Warp(Vector3 newPosition) { transform.position = newPosition; nextPosition = newPosition; return true; }
+        public void Move(Vector3 offset) { if (updatePosition) transform.position += offset; else nextPosition += offset; }
+
+        static void StepAll()
+        {
+            float dt = Time.deltaTime;
+            foreach (var a in Object.FindObjectsOfType<NavMeshAgent>()) if (a.enabled) a.Step(dt);
+        }
+
+        void Step(float dt)
+        {
+            vel = Vector3.zero;
+            if (!path || stopped || dt <= 0f) return;
+            Vector3 p = Pos, to = dest - p;
+            to.y = 0f;
+            float dist = to.magnitude;
+            if (dist <= Mathf.Max(stoppingDistance, 0.01f))
+            {
+                if (dist <= 0.01f) path = false;
+                return;
+            }
+            float step = Mathf.Min(speed * dt, dist - stoppingDistance);
+            Vector3 dir = to / dist;
+            Vector3 np = p + dir * step;
+            vel = dir * (step / dt);
+            if (updatePosition) transform.position = np; else nextPosition = np;
+            if (updateRotation) transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(dir), angularSpeed * dt);
+        }
+    }
+}

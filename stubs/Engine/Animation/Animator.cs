@@ -1,0 +1,245 @@
+// Stand-in for UnityEngine.Animator, AnimatorStateInfo, AnimatorControllerParameter(Type),
+// RuntimeAnimatorController and Avatar: the animator keeps the parameters its prefab declared
+// (AddParameter) and a current state per layer ("Base Layer" first; AddLayer adds more). Once a
+// frame it consumes the triggers set: each trigger enters the state of that name on the base layer,
+// which plays for its length (AddState, 1 s by default) and then returns to the layer's default
+// state ("Idle"). Play/CrossFade set the state. No poses are computed: deltaPosition is zero.
+// IsName and IsTag compare ignoring case, since trigger and state names differ only in case.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
+
+    public class AnimatorControllerParameter
+    {
+        public string name = "";
+        public AnimatorControllerParameterType type;
+        public float defaultFloat;
+        public int defaultInt;
+        public bool defaultBool;
+        public int nameHash => Animator.StringToHash(name);
+    }
+
+    public class RuntimeAnimatorController : Object { }
+    public class Avatar : Object { }
+
+    public struct AnimatorStateInfo
+    {
+        internal string shortName, fullName, tag;
+        internal float normalized, len, spd;
+        internal bool looping;
+
+        public int fullPathHash => Animator.StringToHash(fullName ?? "");
+        public int nameHash => fullPathHash;
+        public int shortNameHash => Animator.StringToHash(shortName ?? "");
+        public int tagHash => Animator.StringToHash(tag ?? "");
+        public float normalizedTime => normalized;
+        public float length => len;
+        public float speed => spd;
+        public float speedMultiplier => 1f;
+        public bool loop => looping;
+        public bool IsName(string name) => name != null && (string.Equals(name, shortName, StringComparison.OrdinalIgnoreCase) || string.Equals(name, fullName, StringComparison.OrdinalIgnoreCase));
+        public bool IsTag(string tag) => tag != null && string.Equals(tag, this.tag, StringComparison.OrdinalIgnoreCase);
+    }
+
+    public class Animator : Behaviour
+    {
+        static Animator() { EngineLoop.FrameHook += StepAll; }
+
+        sealed class Param { public AnimatorControllerParameterType type; public float f; public int i; public bool b; }
+        sealed class StateDef { public string name, tag; public float length; public bool loop; }
+        sealed class Layer
+        {
+            public string name; public float weight;
+            public readonly Dictionary<string, StateDef> states = new Dictionary<string, StateDef>(StringComparer.OrdinalIgnoreCase);
+            public string defaultState = "Idle";
+            public StateDef current; public float enteredAt;
+        }
+        /// <summary>All mutable animator data in one object, copied on first use by a clone (Instantiate copies fields).</summary>
+        sealed class Store
+        {
+            public Animator owner;
+            public readonly List<string> order = new List<string>();
+            public readonly Dictionary<string, Param> parameters = new Dictionary<string, Param>();
+            public readonly List<Layer> layers = new List<Layer> { new Layer { name = "Base Layer", weight = 1f } };
+            public readonly List<string> firedTriggers = new List<string>();
+            public Store Copy(Animator newOwner)
+            {
+                var s = new Store { owner = newOwner };
+                s.order.AddRange(order);
+                foreach (var kv in parameters) s.parameters[kv.Key] = new Param { type = kv.Value.type, f = kv.Value.f, i = kv.Value.i, b = kv.Value.b };
+                s.layers.Clear();
+                foreach (var l in layers)
+                {
+                    var c = new Layer { name = l.name, weight = l.weight, defaultState = l.defaultState, current = l.current, enteredAt = l.enteredAt };
+                    foreach (var kv in l.states) c.states[kv.Key] = kv.Value;
+                    s.layers.Add(c);
+                }
+                return s;
+            }
+        }
+
+        Store store;
+        Store S
+        {
+            get
+            {
+                if (store == null) store = new Store { owner = this };
+                else if (!ReferenceEquals(store.owner, this)) store = store.Copy(this);
+                return store;
+            }
+        }
+        static readonly HashSet<string> warned = new HashSet<string>();
+        static readonly Dictionary<int, string> names = new Dictionary<int, string>();
+
+        public float speed { get; set; } = 1f;
+        public bool applyRootMotion { get; set; }
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public Avatar avatar { get; set; }
+        public Vector3 deltaPosition => Vector3.zero;
+        public Quaternion deltaRotation => Quaternion.identity;
+        public Vector3 lookAtPosition { get; private set; }
+        public float lookAtWeight { get; private set; }
+
+        // ---- host: what the prefab's controller declares ----
+        /// <summary>Declares a parameter, as the prefab's animator controller would.</summary>
+        public void AddParameter(string name, AnimatorControllerParameterType type)
+        {
+            var s = S;
+            if (!s.parameters.ContainsKey(name)) s.order.Add(name);
+            s.parameters[name] = new Param { type = type };
+            StringToHash(name);
+        }
+        /// <summary>Adds a layer after the existing ones (the first is "Base Layer").</summary>
+        public int AddLayer(string name) { S.layers.Add(new Layer { name = name, weight = 0f }); return S.layers.Count - 1; }
+        /// <summary>Declares a state of a layer: its length in seconds, whether it loops, its tag.</summary>
+        public void AddState(int layer, string name, float length, bool loop = false, string tag = "") =>
+            S.layers[layer].states[name] = new StateDef { name = name, length = length, loop = loop, tag = tag ?? "" };
+
+        // ---- parameters ----
+        public static int StringToHash(string name)
+        {
+            uint crc = 0xFFFFFFFFu;
+            foreach (byte b in System.Text.Encoding.UTF8.GetBytes(name ?? ""))
+            {
+                crc ^= b;
+                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320u : crc >> 1;
+            }
+            int h = (int)~crc;
+            lock (names) names[h] = name ?? "";
+            return h;
+        }
+        static string NameOf(int id) { lock (names) return names.TryGetValue(id, out var n) ? n : "#" + id; }
+
+        public AnimatorControllerParameter[] parameters =>
+            S.order.Select(n => { var p = S.parameters[n]; return new AnimatorControllerParameter { name = n, type = p.type, defaultFloat = 0f, defaultInt = 0, defaultBool = false }; }).ToArray();
+        public int parameterCount => S.order.Count;
+
+        Param Find(string name, bool warn = true)
+        {
+            if (name != null && S.parameters.TryGetValue(name, out var p)) return p;
+            if (warn) lock (warned) if (warned.Add(name ?? "")) Debug.LogWarning("Parameter '" + name + "' does not exist.");
+            return null;
+        }
+
+        public bool GetBool(string name) { var p = Find(name); return p != null && p.b; }
+        public bool GetBool(int id) => GetBool(NameOf(id));
+        public void SetBool(string name, bool value) { var p = Find(name); if (p != null) p.b = value; }
+        public void SetBool(int id, bool value) => SetBool(NameOf(id), value);
+        public float GetFloat(string name) { var p = Find(name); return p == null ? 0f : p.type == AnimatorControllerParameterType.Int ? p.i : p.f; }
+        public float GetFloat(int id) => GetFloat(NameOf(id));
+        public void SetFloat(string name, float value) { var p = Find(name); if (p != null) p.f = value; }
+        public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
+        public void SetFloat(int id, float value) => SetFloat(NameOf(id), value);
+        public int GetInteger(string name) { var p = Find(name); return p == null ? 0 : p.type == AnimatorControllerParameterType.Float ? (int)p.f : p.i; }
+        public int GetInteger(int id) => GetInteger(NameOf(id));
+        public void SetInteger(string name, int value) { var p = Find(name); if (p != null) p.i = value; }
+        public void SetInteger(int id, int value) => SetInteger(NameOf(id), value);
+        public void SetTrigger(string name) { var p = Find(name); if (p != null) p.b = true; }
+        public void SetTrigger(int id) => SetTrigger(NameOf(id));
+        public void ResetTrigger(string name) { var p = Find(name); if (p != null) p.b = false; }
+        public void ResetTrigger(int id) => ResetTrigger(NameOf(id));
+
+        // ---- layers and states ----
+        public int layerCount => S.layers.Count;
+        public void SetLayerWeight(int layerIndex, float weight) { if (layerIndex > 0 && layerIndex < S.layers.Count) S.layers[layerIndex].weight = weight; }
+
+        StateDef DefOf(Layer l, string name)
+        {
+            if (l.states.TryGetValue(name, out var d)) return d;
+            bool isDefault = string.Equals(name, l.defaultState, StringComparison.OrdinalIgnoreCase);
+            return new StateDef { name = name, length = 1f, loop = isDefault, tag = "" };
+        }
+        StateDef Current(Layer l) => l.current ??= DefOf(l, l.defaultState);
+        void Enter(Layer l, string stateName, float normalizedTime)
+        {
+            string shortName = stateName;
+            int dot = stateName.LastIndexOf('.');
+            if (dot >= 0 && stateName.Substring(0, dot) == l.name) shortName = stateName.Substring(dot + 1);
+            l.current = DefOf(l, shortName);
+            l.enteredAt = Time.time - Math.Max(0f, normalizedTime) * l.current.length / Math.Max(0.0001f, Math.Abs(speed));
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            if (layerIndex < 0 || layerIndex >= S.layers.Count) { Debug.LogWarning("Invalid Layer Index '" + layerIndex + "'"); return default; }
+            var l = S.layers[layerIndex];
+            var d = Current(l);
+            float t = (Time.time - l.enteredAt) * speed;
+            return new AnimatorStateInfo
+            {
+                shortName = d.name, fullName = l.name + "." + d.name, tag = d.tag, len = d.length, spd = 1f, looping = d.loop,
+                normalized = d.length > 0f ? t / d.length : 0f
+            };
+        }
+        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => default;
+        public bool IsInTransition(int layerIndex) => false;
+
+        public void Play(string stateName) => Play(stateName, -1, 0f);
+        public void Play(string stateName, int layer) => Play(stateName, layer, 0f);
+        public void Play(string stateName, int layer, float normalizedTime) => Enter(S.layers[layer < 0 ? 0 : layer], stateName, float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime);
+        public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f) => Play(NameOf(stateNameHash), layer, normalizedTime);
+        public void CrossFade(string stateName, float transitionDuration) => Play(stateName, -1, 0f);
+        public void CrossFade(string stateName, float transitionDuration, int layer) => Play(stateName, layer, 0f);
+        public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) => Play(stateName, layer, normalizedTime);
+
+        // ---- IK and bones: kept, no pose ----
+        public void SetLookAtPosition(Vector3 lookAtPosition) => this.lookAtPosition = lookAtPosition;
+        public void SetLookAtWeight(float weight) => lookAtWeight = weight;
+        public void SetLookAtWeight(float weight, float bodyWeight) => lookAtWeight = weight;
+        public void SetLookAtWeight(float weight, float bodyWeight, float headWeight) => lookAtWeight = weight;
+        public void SetLookAtWeight(float weight, float bodyWeight, float headWeight, float eyesWeight) => lookAtWeight = weight;
+        public void SetLookAtWeight(float weight, float bodyWeight, float headWeight, float eyesWeight, float clampWeight) => lookAtWeight = weight;
+
+        // ---- once a frame ----
+        static void StepAll()
+        {
+            foreach (var a in Object.FindObjectsOfType<Animator>())
+                if (a.enabled && a.speed != 0f) a.Step();
+        }
+
+        void Step()
+        {
+            var s = S;
+            var fired = s.firedTriggers;
+            fired.Clear();
+            foreach (var n in s.order) { var p = s.parameters[n]; if (p.type == AnimatorControllerParameterType.Trigger && p.b) { p.b = false; fired.Add(n); } }
+            var baseLayer = s.layers[0];
+            foreach (var n in fired) Enter(baseLayer, n, 0f);
+            foreach (var l in s.layers)
+            {
+                var d = Current(l);
+                if (!d.loop && d.length > 0f && (Time.time - l.enteredAt) * speed >= d.length) Enter(l, l.defaultState, 0f);
+            }
+            foreach (var mb in GetComponents<MonoBehaviour>())
+            {
+                if (mb == null || !mb.enabled) continue;
+                if (Messages.Has(mb.GetType(), "OnAnimatorMove")) Messages.Send(mb, "OnAnimatorMove", null, false);
+                if (Messages.Has(mb.GetType(), "OnAnimatorIK")) Messages.Send(mb, "OnAnimatorIK", 0, true);
+            }
+        }
+    }
+}
