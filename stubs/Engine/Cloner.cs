@@ -33,7 +33,9 @@ namespace UnityEngine
             GameObject srcRoot = original as GameObject ?? (original as Component)?.gameObject;
             if (srcRoot == null)
             {
-                var copy = (Object)Activator.CreateInstance(original.GetType(), true);
+                // all fields are copied below, so an uninitialized instance will do (Material has no parameterless constructor)
+                var copy = (Object)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(original.GetType());
+                copy.NewId();
                 var map0 = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
                 CopyFields(original, copy, map0);
                 copy.name = original.name + "(Clone)";
@@ -45,7 +47,7 @@ namespace UnityEngine
             GameObject Build(GameObject src, Transform newParent)
             {
                 var g = new GameObject(src.name, false);
-                g.tag = src.tag; g.layer = src.layer; g.isStatic = src.isStatic; g.activeSelfFlag = src.activeSelfFlag;
+                g.tag = src.tag; g.layer = src.layer; g.activeSelfFlag = src.activeSelfFlag;
                 map[src] = g; map[src.transform] = g.transform;
                 var st = src.transform; var dt = g.transform;
                 if (newParent != null) { dt.parentT = newParent; newParent.children.Add(dt); }
@@ -104,6 +106,13 @@ namespace UnityEngine
                 map[v] = list;
                 foreach (var e in (IList)v) list.Add(depth < 8 ? Remap(e, map, depth + 1) : e);
                 return list;
+            }
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Dictionary<,>))
+            {
+                var dict = (IDictionary)Activator.CreateInstance(t);
+                map[v] = dict;
+                foreach (DictionaryEntry e in (IDictionary)v) dict[e.Key] = depth < 8 ? Remap(e.Value, map, depth + 1) : e.Value;
+                return dict;
             }
             // [Serializable] plain classes and structs holding references are copied as Unity's serializer would.
             if (depth < 8 && !t.IsValueType && t.IsDefined(typeof(SerializableAttribute), false) && !(t.Namespace ?? "").StartsWith("System"))

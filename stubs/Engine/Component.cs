@@ -69,12 +69,10 @@ namespace UnityEngine
                 EngineLoop.EnabledChanged(this);
             }
         }
-        public bool isActiveAndEnabled => enabledFlag && go != null && go.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
         public static void print(object message) => Debug.Log(message);
 
         // ---- Invoke ----
@@ -94,7 +92,6 @@ namespace UnityEngine
             if (r == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
             return Coroutines.Start(this, r, methodName);
         }
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
         public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, routine, null, null);
         public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, null, routine, null);
         public void StopCoroutine(string methodName) => Coroutines.Stop(this, null, null, methodName);

@@ -8,16 +8,12 @@ namespace UnityEngine
         static readonly object gate = new object();
         static void Write(string s) { lock (gate) Console.Out.WriteLine(s); }
         static string Text(object m) => m == null ? "Null" : m.ToString();
-        public static bool isDebugBuild => true;
         public static void Log(object message) => Write(Text(message));
         public static void Log(object message, Object context) => Write(Text(message));
-        public static void LogFormat(string format, params object[] args) => Write(string.Format(format, args));
         public static void LogWarning(object message) => Write("Warning: " + Text(message));
         public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
         public static void LogError(object message) => Write("Error: " + Text(message));
         public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception exception) => Write("Exception: " + exception);
         public static void LogException(Exception exception, Object context) => LogException(exception);
         public static void DrawLine(Vector3 start, Vector3 end) { }

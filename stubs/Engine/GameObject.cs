@@ -38,7 +38,6 @@ namespace UnityEngine
             set => tagValue = string.IsNullOrEmpty(value) ? "Untagged" : value;
         }
         public int layer { get; set; }
-        public bool isStatic { get; set; }
         public bool activeSelf => activeSelfFlag;
         public bool activeInHierarchy => activeSelfFlag && (tr.parent == null || tr.parent.gameObject.activeInHierarchy);
         public bool active { get => activeInHierarchy; set => SetActive(value); }
@@ -51,11 +50,6 @@ namespace UnityEngine
             activeSelfFlag = value;
             bool after = activeInHierarchy;
             if (before != after) EngineLoop.HierarchyActiveChanged(this, after);
-        }
-        public void SetActiveRecursively(bool state)
-        {
-            foreach (Transform c in tr.children.ToArray()) c.gameObject.SetActiveRecursively(state);
-            SetActive(state);
         }
 
         // ---- components ----

@@ -12,7 +12,8 @@ namespace UnityEngine
         static int nextId = 1;
         internal bool destroyed;
         internal bool destroyQueued;
-        readonly int instanceId = nextId++;
+        int instanceId = nextId++;
+        internal void NewId() => instanceId = nextId++;
         string objName = "";
 
         public virtual string name { get => objName; set => objName = value; }
@@ -48,8 +49,6 @@ namespace UnityEngine
         }
         public static void DestroyImmediate(Object obj) => EngineLoop.DestroyNow(obj);
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => EngineLoop.DestroyNow(obj);
-        public static void DestroyObject(Object obj) => Destroy(obj, 0f);
-        public static void DestroyObject(Object obj, float t) => Destroy(obj, t);
 
         public static void DontDestroyOnLoad(Object target)
         {

@@ -44,16 +44,28 @@ namespace UnityEngine
                 var g = EngineLoop.NewPrefab(name);
                 return type.IsAbstract ? g.transform : g.AddComponent(type);
             }
+            if (type.IsAbstract)   // e.g. Texture: a blank instance of a concrete kind of it
+                type = type.Assembly.GetTypes().FirstOrDefault(t => type.IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null) ?? type;
             try
             {
                 var o = (Object)Activator.CreateInstance(type, true);
                 o.name = name;
                 return o;
             }
-            catch (Exception) { return null; }
+            catch (Exception) { }
+            // no parameterless constructor (e.g. Material(Shader)): the shortest one, with blank arguments
+            foreach (var ctor in type.GetConstructors().OrderBy(c => c.GetParameters().Length))
+            {
+                try
+                {
+                    var args = ctor.GetParameters().Select(p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray();
+                    var o = (Object)ctor.Invoke(args);
+                    o.name = name;
+                    return o;
+                }
+                catch (Exception) { }
+            }
+            return null;
         }
-
-        public static void UnloadUnusedAssets() { }
-        public static void UnloadAsset(Object assetToUnload) { }
     }
 }

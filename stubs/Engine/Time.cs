@@ -11,11 +11,8 @@ namespace UnityEngine
         public static float time => inFixed ? fixedNow : now;
         public static float deltaTime => inFixed ? fixedDeltaTime : frameDelta;
         public static float unscaledDeltaTime => unscaledDelta;
-        public static float unscaledTime => unscaledNow;
         public static float smoothDeltaTime => smoothDelta;
-        public static float fixedTime => fixedNow;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
         public static float realtimeSinceStartup => (float)real.Elapsed.TotalSeconds;

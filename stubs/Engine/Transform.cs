@@ -16,10 +16,9 @@ namespace UnityEngine
 
         internal Transform() { }
 
-        public Vector3 localPosition { get => lp; set { lp = value; hasChanged = true; } }
-        public Quaternion localRotation { get => lr; set { lr = Quaternion.Normalize(value); hasChanged = true; } }
-        public Vector3 localScale { get => ls; set { ls = value; hasChanged = true; } }
-        public bool hasChanged { get; set; }
+        public Vector3 localPosition { get => lp; set => lp = value; }
+        public Quaternion localRotation { get => lr; set => lr = Quaternion.Normalize(value); }
+        public Vector3 localScale { get => ls; set => ls = value; }
 
         public Vector3 position
         {
@@ -66,16 +65,7 @@ namespace UnityEngine
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
         public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null, true); }
-        public int GetSiblingIndex() => parentT == null ? 0 : parentT.children.IndexOf(this);
-        public void SetSiblingIndex(int index)
-        {
-            if (parentT == null) return;
-            var l = parentT.children; l.Remove(this); l.Insert(Math.Max(0, Math.Min(index, l.Count)), this);
-        }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
         public Transform Find(string path)
         {
             Transform cur = this;
@@ -89,7 +79,6 @@ namespace UnityEngine
             }
             return cur;
         }
-        public Transform FindChild(string path) => Find(path);
 
         // ---- space conversions ----
         public Vector3 TransformPoint(Vector3 p)
@@ -109,17 +98,6 @@ namespace UnityEngine
         public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
         public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
         public Vector3 InverseTransformDirection(float x, float y, float z) => InverseTransformDirection(new Vector3(x, y, z));
-        public Vector3 TransformVector(Vector3 v)
-        {
-            var q = lr * Vector3.Scale(ls, v);
-            return parentT == null ? q : parentT.TransformVector(q);
-        }
-        public Vector3 InverseTransformVector(Vector3 v)
-        {
-            if (parentT != null) v = parentT.InverseTransformVector(v);
-            var r = Quaternion.Inverse(lr) * v;
-            return new Vector3(ls.x != 0 ? r.x / ls.x : r.x, ls.y != 0 ? r.y / ls.y : r.y, ls.z != 0 ? r.z / ls.z : r.z);
-        }
 
         // ---- movement ----
         public void Translate(Vector3 translation) => Translate(translation, Space.Self);
