@@ -675,7 +675,7 @@ public class netGod : MonoBehaviour {
 		System.Collections.ArrayList myVector = new System.Collections.ArrayList();
 		for(int iii = 0 ; iii < tempInventory.Count; iii += 7)
 		{
-			myVector.Add(new Vector6((int)tempInventory[iii], (int)tempInventory[iii+1], (int)tempInventory[iii+2], (int)tempInventory[iii+3], (int)tempInventory[iii+5], (int)tempInventory[iii+6]));
+			myVector.Add(new Vector6((int)tempInventory[iii], (int)tempInventory[iii+1], (int)tempInventory[iii+2], (int)tempInventory[iii+4], (int)tempInventory[iii+5], (int)tempInventory[iii+6]));
 		}
 		finishAction((Vector6[])myVector.ToArray(typeof(Vector6)));
 	}

@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace GameServer
+namespace StandInServer
 {
     public sealed class Account
     {

@@ -12,7 +12,7 @@ using System.Text;
 using System.Threading;
 using System.Web;
 
-namespace GameServer
+namespace StandInServer
 {
     public sealed class WebServer
     {

@@ -168,7 +168,7 @@ namespace Sfs2X
             foreach (var action in batch)
             {
                 try { action(); }
-                catch (Exception e) { Console.WriteLine("[Sfs2X] error handling a server message: " + e); }
+                catch (Exception e) { Console.WriteLine("[Sfs2X] error handling a server message: " + Describe(e)); }
             }
         }
 
@@ -445,8 +445,15 @@ namespace Sfs2X
             foreach (var listener in targets)
             {
                 try { listener(evt); }
-                catch (Exception e) { Console.WriteLine("[Sfs2X] exception in a " + type + " listener: " + e); }
+                catch (Exception e) { Console.WriteLine("[Sfs2X] exception in a " + type + " listener: " + Describe(e)); }
             }
+        }
+
+        private static string Describe(Exception e)
+        {
+            string trace = e.StackTrace ?? string.Empty;
+            int nl = trace.IndexOf('\n');
+            return e.GetType().Name + ": " + e.Message + " " + (nl < 0 ? trace : trace.Substring(0, nl)).Trim();
         }
 
         private void Log(LogLevel level, string message)
