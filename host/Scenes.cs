@@ -397,10 +397,8 @@ namespace GameHost
                 { "CustomizationButtons", 11 }, { "CustomizationNextButtons", 11 }, { "CustomizationPreviousButtons", 11 },
                 { "CustomizationColorNextButtons", 11 }, { "CustomizationColorPreviousButtons", 11 },
             };
-            // mCamera and custCamera are found by tag at run time; showTradeWindow is off until a trade.
+            // mCamera and custCamera are found by tag at run time.
             Inspector.Fill(cg, widgets.transform, lengths, "mCamera", "custCamera");
-            typeof(centralGUI).GetField("showTradeWindow", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                ?.SetValue(cg, false);
         }
     }
 }

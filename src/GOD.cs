@@ -250,7 +250,7 @@ public class GOD : Photon.MonoBehaviour
 					attached = (int)allInventoryItems[i].w;
 					if( attached == 0 ){
 						tempItem = new RPGBox.Items.Item();
-						tempItem = RPGBox.Items.ITEMLIST.AllItems[ itemIndex ];
+						tempItem = new RPGBox.Items.Item(RPGBox.Items.ITEMLIST.AllItems[ itemIndex ]);
 						tempItem.blessing = blessing;
 						tempItem.rarity = (RPGBox.Items.RARITY)blessed;
 						if( tempItem.type == RPGBox.Items.ITEMTYPE.CONSUMABLE ){
@@ -261,7 +261,7 @@ public class GOD : Photon.MonoBehaviour
 						player.MyInventory.Add( tempItem );
 					}else{
 						tempItem = new RPGBox.Items.Item();
-						tempItem = RPGBox.Items.ITEMLIST.AllItems[ itemIndex ];
+						tempItem = new RPGBox.Items.Item(RPGBox.Items.ITEMLIST.AllItems[ itemIndex ]);
 						tempItem.blessing = blessing;
 						tempItem.rarity = (RPGBox.Items.RARITY)blessed;
 						if( tempItem.type == RPGBox.Items.ITEMTYPE.WEAPON ){

@@ -37,7 +37,7 @@ public class guildGod : MonoBehaviour
     public GuildReward[] GuildReward;
     public RankDictionary RankInformation;
 
-    MemberInformation[] guildMemberList = new MemberInformation[3];
+    MemberInformation[] guildMemberList = { new MemberInformation(), new MemberInformation(), new MemberInformation() };
 
     /// <summary>
     /// Setting points, rank or the member list reruns ProgressionCheck.

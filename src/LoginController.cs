@@ -56,15 +56,16 @@ public class LoginController : Photon.MonoBehaviour
         PlayerPrefs.SetString("Username", GOD.username);
         // While a key is pending, Register validates and stores the key rather than registering.
         if (SettingAlphaKey) {
-            SettingAlphaKey = false;
             GOD.guiHolder.ActivateConnectingWindow();
             if (netGod.isKeyValid(AlphaKey)) {
+                SettingAlphaKey = false;
                 netGod.updateKey(GOD.username, GOD.password, AlphaKey);  
                 GOD.guiHolder.DeactivateConnectingWindow();
                 GOD.guiHolder.EnableLoginLabels();
                 GOD.guiHolder.DeactivateAlphaWindow();
             }
             else {
+                GOD.guiHolder.DeactivateConnectingWindow();
                 GOD.guiHolder.ActivateNotificationWindow("Key INVALID!");
             }
         }
@@ -83,10 +84,9 @@ public class LoginController : Photon.MonoBehaviour
         netGod.login(GOD.username, GOD.password, (s) => {
             if (s == 0) {
                 // The login callback may not run on Unity's main thread, so engine and network
-                // work is posted to the dispatcher. Posts run in order: create first, then a login
+                // work is posted to the dispatcher. Create first, then, once it has answered, a login
                 // with the same credentials.
-                MainThreadDispatcher.Post(() => netGod.create(GOD.username, GOD.password));
-                MainThreadDispatcher.Post(() => netGod.login(GOD.username, GOD.password, (result) => {
+                MainThreadDispatcher.Post(() => netGod.create(GOD.username, GOD.password, () => MainThreadDispatcher.Post(() => netGod.login(GOD.username, GOD.password, (result) => {
                     // Results 1 and -1 both count as success here; -1 means the account exists but
                     // still needs a key.
                     if (result == -1 |
@@ -98,7 +98,10 @@ public class LoginController : Photon.MonoBehaviour
                     }
 
                     MainThreadDispatcher.Post(() => GOD.guiHolder.DeactivateConnectingWindow());
-                }));
+                }))));
+            }
+            else {
+                MainThreadDispatcher.Post(() => GOD.guiHolder.DeactivateConnectingWindow());
             }
         });
     }

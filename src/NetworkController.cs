@@ -1106,9 +1106,9 @@ public class NetworkController : MonoBehaviour
             }
         }
 
-        stat.PutBool("G", GOD.player.IsDead);
-        stat.PutInt("R", GOD.player.WeakStaminaCost);
-        stat.PutInt("J", GOD.player.StrongStaminaCost);
+        stat.PutBool("G", GOD.player.Gender == GENDER.FEMALE);
+        stat.PutInt("R", (int)GOD.player.Race);
+        stat.PutInt("J", (int)GOD.player.Job);
         
         svvList.Add(new SFSUserVariable("SPlayer", stat));
         smartFox.Send(new SetUserVariablesRequest(svvList));
@@ -1295,6 +1295,10 @@ public class NetworkController : MonoBehaviour
         {
             enabled = false;
             GOD.guiHolder.DisconnectWindow.SetActive(true);
+        }
+        else
+        {
+            GOD.guiHolder.DeactivateConnectingWindow();
         }
 
         Debug.Log("OnConnectionLost");
@@ -1829,9 +1833,9 @@ public class NetworkController : MonoBehaviour
                 remotePlayers[user].GetComponent<Player>().MyStats.statList[((STATS)i)] = data.GetInt(((STATS)i).ToString());
             }
 
-            remotePlayers[user].GetComponent<Player>().IsDead = data.GetBool("G");
-            remotePlayers[user].GetComponent<Player>().WeakStaminaCost = data.GetInt("R");
-            remotePlayers[user].GetComponent<Player>().StrongStaminaCost = data.GetInt ("J");
+            remotePlayers[user].GetComponent<Player>().Gender = data.GetBool("G") ? GENDER.FEMALE : GENDER.MALE;
+            remotePlayers[user].GetComponent<Player>().Race = (RACE)data.GetInt("R");
+            remotePlayers[user].GetComponent<Player>().Job = (JOB)data.GetInt ("J");
         }
 
         if(changedVars.Contains("name"))

@@ -75,7 +75,8 @@ public partial class PlayerController : Photon.MonoBehaviour
         if (tag == "Player")
         {
             // First, setup Unity and player properties.
-            StartApplyingPlayerNotification += GOD.guiHolder.SetupDelegates;
+            // ApplyPlayer fired StartApplyingPlayerNotification before Start, so set up here.
+            GOD.guiHolder.SetupDelegates();
             playerData.Name = GOD.username;
             if (!string.IsNullOrEmpty(GOD.guildHolder.Name))
             {

@@ -274,7 +274,7 @@ public class centralGUI : VRGUI
 
 				//temp
 				[SerializeField]
-				private bool showTradeWindow = true;
+				private bool showTradeWindow = false;
 
 				//tradeing
 				public UIButton[] TradeInventoryButtons = new UIButton[30];
@@ -2038,11 +2038,13 @@ public class centralGUI : VRGUI
 				public void ActivateConnectingWindow()
 				{
 								LoginConnectingWindow.SetActive(true);
+								primaryLogin.Connecting = true;
 				}
 
 				public void DeactivateConnectingWindow()
 				{
 								LoginConnectingWindow.SetActive(false);
+								primaryLogin.Connecting = false;
 				}
 
 				public void ActivateNotificationWindow(string notificationText)
@@ -2588,11 +2590,11 @@ public class centralGUI : VRGUI
 																Item tempWeapon = GOD.mainPlayer.GetComponent<Player>().MyInventory.GetEquippedWeapon();
 																// Hotkey slot i shows spell i of the equipped
 																// weapon. The tooltip x position moves 70 units left
-																// for each slot. Without a weapon the slots are
+																// for each slot. Slots without a spell are
 																// blanked and lose their colliders.
 																for (int i = 0; i < hotkeySlots.Length; i++)
 																{
-																				if (tempWeapon != null)
+																				if (tempWeapon != null && i < tempWeapon.spells.Count)
 																				{
 																								if (i < tempWeapon.spells.Count)
 																								{
@@ -2637,7 +2639,7 @@ public class centralGUI : VRGUI
 																								health1.width = (int)(healthStartingWidth * ((float)thisParty.Members[1].Stats.statList[STATS.HP] / (float)thisParty.Members[1].Stats.statList[STATS.MAX_HP]));
 																								sp1.width = (int)(healthStartingWidth * ((float)thisParty.Members[1].Stats.statList[STATS.SP] / (float)thisParty.Members[1].Stats.statList[STATS.MAX_SP]));
 																				}
-																				else if (thisParty.GetCount() > 1)
+																				if (thisParty.GetCount() > 2)
 																				{
 																								health2NumValue.text = thisParty.Members[2].Stats.statList[STATS.HP].ToString() + "/" + thisParty.Members[2].Stats.statList[STATS.MAX_HP].ToString();
 																								sp2NumValue.text = thisParty.Members[2].Stats.statList[STATS.SP].ToString() + "/" + thisParty.Members[2].Stats.statList[STATS.MAX_SP].ToString();

@@ -56,7 +56,7 @@ public class netGod : MonoBehaviour {
 		return loginSuccess;
 	}
 
-	public static void create (string uName, string pWord)
+	public static void create (string uName, string pWord, System.Action finishAction = null)
 	{
 		string serverURL = "https://www.game-server.example/[TheWorld]/create_account.php";
 		WWWForm queryString = new WWWForm ();
@@ -67,6 +67,7 @@ public class netGod : MonoBehaviour {
 			.Subscribe(x => 
 		           {
 			Debug.Log(x.text);
+			if (finishAction != null) finishAction();
 		}, ex => Debug.LogError(ex));
 	}
 

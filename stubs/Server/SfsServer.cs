@@ -1,7 +1,7 @@
 // Stand-in for the game's SmartFoxServer 2X (zone, MMO room "UnityMMODemo" and the room
 // extension): JSON lines over TCP as the Sfs2X client stand-in speaks them. Zone login (a guest
-// name when none is given), logout, the room list with user counts, joining the MMO room (everyone
-// in the room is in everyone's proximity list), user variables, and the extension commands of
+// name when none is given), logout, the room list with its user count (every connected program),
+// joining the MMO room (everyone in the room is in everyone's proximity list), user variables, and the extension commands of
 // NetworkController, each answered or relayed as the client's handlers expect (sender "id" added).
 // Monsters and props are MMO items that every user in the room sees.
 using System;
@@ -68,7 +68,7 @@ namespace StandInServer
                 try { c = listener.AcceptTcpClient(); }
                 catch (Exception) { break; }
                 var s = new Session(c);
-                lock (gate) sessions.Add(s);
+                lock (gate) { sessions.Add(s); BroadcastUserCount(rooms[0]); }
                 new Thread(() => ReadLoop(s)) { IsBackground = true, Name = "sfs session" }.Start();
             }
         }
@@ -100,6 +100,7 @@ namespace StandInServer
                 LeaveRoom(s);
                 s.LoggedIn = false;
                 sessions.Remove(s);
+                BroadcastUserCount(rooms[0]);
             }
             s.Close();
         }
@@ -201,7 +202,6 @@ namespace StandInServer
                 s.Send(new JsonObject { ["ev"] = "userVars", ["user"] = UserJson(o), ["changed"] = new JsonArray(o.Vars.Keys.Select(k => (JsonNode)k).ToArray()) });
             foreach (var o in others)
                 o.Send(Proximity(room, new[] { UserJson(s) }, new int[0], new JsonObject[0], new int[0]));
-            BroadcastUserCount(room);
             UpdateMonsterOwner(room);
         }
 
@@ -214,7 +214,6 @@ namespace StandInServer
             foreach (var o in room.Users)
                 o.Send(Proximity(room, new JsonObject[0], new[] { s.Id }, new JsonObject[0], new int[0]));
             LeaveParty(s, "removePartyMember");
-            BroadcastUserCount(room);
             UpdateMonsterOwner(room);
             if (room.Users.Count == 0)
                 foreach (var id in room.Items.Values.Where(i => i.IsMonster).Select(i => i.Id).ToList()) room.Items.Remove(id);
@@ -510,9 +509,11 @@ namespace StandInServer
             foreach (var o in audience) o.Send(msg);
         }
 
+        /// <summary>The MMO room's user count is every connected program, in the room or not: the
+        /// client reads it only for its "N Online" label on the login screen, where it is in no room.</summary>
         private void BroadcastUserCount(ServerRoom room)
         {
-            var msg = new JsonObject { ["ev"] = "userCount", ["room"] = room.Id, ["count"] = room.Users.Count };
+            var msg = new JsonObject { ["ev"] = "userCount", ["room"] = room.Id, ["count"] = sessions.Count };
             foreach (var o in sessions.Where(o => o.LoggedIn)) o.Send(msg);
         }
 
@@ -578,12 +579,12 @@ namespace StandInServer
             };
         }
 
-        private static JsonObject RoomJson(ServerRoom r)
+        private JsonObject RoomJson(ServerRoom r)
         {
             return new JsonObject
             {
                 ["id"] = r.Id, ["name"] = r.Name, ["group"] = "default", ["mmo"] = true, ["game"] = false, ["max"] = 1000,
-                ["count"] = r.Users.Count, ["vars"] = new JsonArray(r.Vars.Values.Select(v => v.DeepClone()).ToArray()),
+                ["count"] = sessions.Count, ["vars"] = new JsonArray(r.Vars.Values.Select(v => v.DeepClone()).ToArray()),
             };
         }
 

@@ -59,7 +59,7 @@ namespace RPGBox.Beings{
 			get{return exp;}
 			set
 			{
-				if(exp+value >= ReqExp){// LEVEL UP HERE 
+				if(value >= ReqExp){// LEVEL UP HERE 
 					LevelUp();
 				}else{
 					exp = value;

@@ -110,11 +110,11 @@ namespace RPGBox.Items
             durability = copy.durability;
 
             // The copied delegates stay bound to the source item, so using the copy toggles and
-            // reads the source's isAttached and WeaponStats.
+            // reads the source's isAttached and WeaponStats; the copy itself starts unattached.
             use = copy.use;
 
             stacks = copy.stacks;
-            isAttached = copy.isAttached;
+            isAttached = false;
 
             isUnknown = copy.isUnknown;
 

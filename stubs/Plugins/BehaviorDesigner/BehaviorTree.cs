@@ -10,9 +10,6 @@ namespace BehaviorDesigner.Runtime
 
         private bool running = true;
 
-        /// <summary>True while the tree runs: enabled and not disabled by DisableBehavior.</summary>
-        public bool IsRunning => running && enabled;
-
         public void EnableBehavior() { running = true; }
 
         public void DisableBehavior() { running = false; }

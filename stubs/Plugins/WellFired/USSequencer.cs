@@ -1,23 +1,14 @@
-// Stand-in for WellFired uSequencer's USSequencer: a timeline that runs from 0 to Duration while playing; Stop rewinds it.
+// Stand-in for WellFired uSequencer's USSequencer: a timeline component started and stopped by the scripts (nothing is animated).
 using UnityEngine;
 
 namespace WellFired
 {
     public class USSequencer : MonoBehaviour
     {
-        public float Duration = 10f;
-        public bool IsPlaying { get; private set; }
-        public float RunningTime { get; private set; }
+        bool playing;
 
-        public void Play() { IsPlaying = true; }
+        public void Play() { playing = true; }
 
-        public void Stop() { IsPlaying = false; RunningTime = 0f; }
-
-        void Update()
-        {
-            if (!IsPlaying) return;
-            RunningTime += Time.deltaTime;
-            if (RunningTime >= Duration) { RunningTime = Duration; IsPlaying = false; }
-        }
+        public void Stop() { playing = false; }
     }
 }
