@@ -16,7 +16,7 @@ namespace GameHost
         /// <summary>The login screen over the root town; systemGod.ReloadLevel loads it by this number.</summary>
         public const int TownLevel = 2;
         /// <summary>Seconds the intro's blank movie plays.</summary>
-        public static float IntroSeconds = 1f;
+        public static float IntroSeconds = 2f;
 
         /// <summary>Registers the levels, prefabs and Resources, then loads <paramref name="level"/>
         /// (the intro by default, which goes on to the town).</summary>
