@@ -1,5 +1,5 @@
-// The prefabs the scenes and the code instantiate (male and female player, spirit camera, weapons,
-// spell effects, chest, damage number) and the inspector data of systemGod (item catalogue, spells,
+// The prefabs the scenes and the code instantiate (male and female player, spirit camera, weapons)
+// and the inspector data of systemGod (item catalogue, spells,
 // class weapons, icons), built in code.
 using System.Collections.Generic;
 using System.Reflection;
@@ -14,10 +14,7 @@ namespace GameHost
 {
     public static class Prefabs
     {
-        public static GameObject MalePlayer, FemalePlayer, SpiritCamera, Sword, Shield, Chest, DamageNumber;
-
-        /// <summary>Spell effects systemGod loads by name (each flies, so each has a Rigidbody).</summary>
-        public static readonly string[] SpellEffects = { "Fire Blast", "Light Blast 1", "Fire Rain AOE", "Health Aura", "Light Blast", "Dark Vortex", "Fire Blast 1" };
+        public static GameObject MalePlayer, FemalePlayer, SpiritCamera, Sword, Shield;
 
         /// <summary>The customization categories of the player models, in CustomizationController order.</summary>
         public static readonly string[] CustomizationNames = { "Hair", "Face", "Eyes", "Head", "Torso", "Arms", "Hands", "Legs", "Feet", "Back", "Accessory" };
@@ -47,25 +44,6 @@ namespace GameHost
 
             Sword = Weapon("Sword");
             Shield = Weapon("Shield");
-
-            Chest = EngineLoop.NewPrefab("Chest Template");
-            Chest.tag = "treasure";
-            Chest.AddComponent<BoxCollider>().isTrigger = true;
-            Chest.AddComponent<treasure>();
-            Chest.AddComponent<PhotonView>();
-
-            DamageNumber = EngineLoop.NewPrefab("Damage Number");
-            DamageNumber.AddComponent<TextMesh>();
-            DamageNumber.AddComponent<MeshRenderer>();
-
-            foreach (var name in SpellEffects)
-            {
-                var fx = EngineLoop.NewPrefab(name);
-                fx.AddComponent<SphereCollider>().isTrigger = true;
-                fx.AddComponent<Rigidbody>().useGravity = false;
-                Resources.Register(name, fx);
-            }
-
             MalePlayer = Player("MalePlayer");
             FemalePlayer = Player("FemalePlayer");
         }
@@ -89,11 +67,7 @@ namespace GameHost
             return g;
         }
 
-        static GameObject Part(string name, Transform parent, string tag = null)
-        {
-            var g = Scenes.Child(name, parent, tag);
-            return g;
-        }
+        static GameObject Part(string name, Transform parent, string tag = null) => Scenes.Child(name, parent, tag);
 
         /// <summary>A player model: tagged "People" (ApplyPlayer retags the local one "Player"), with the
         /// components Spawner, PlayerController, LocomotionController, CombatController and
@@ -207,10 +181,8 @@ namespace GameHost
 
             // 100 bag slots and 12 equipment slots of empty Items.
             for (int i = 0; i < 100; i++) player.MyInventory.Items.Add(new Item());
-            var equipped = typeof(Inventory).GetField("Equipped", BindingFlags.Instance | BindingFlags.NonPublic);
-            var eq = new Item[Inventory.DefaultEquipmentSlots];
-            for (int i = 0; i < eq.Length; i++) eq[i] = new Item();
-            equipped?.SetValue(player.MyInventory, eq);
+            var equipped = (Item[])typeof(Inventory).GetField("Equipped", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(player.MyInventory);
+            for (int i = 0; i < equipped.Length; i++) equipped[i] = new Item();
             Inspector.Fill(player, null);
             return root;
         }

@@ -48,23 +48,18 @@ namespace GameHost
     public static class Commands
     {
         public const float FrameTime = 1f / 30f;
-        /// <summary>Frames keep to the clock (about 30 a second); off, they run as fast as they can.</summary>
-        public static bool RealTime = true;
         /// <summary>Where `screen` and the command messages go.</summary>
         public static TextWriter Output = Console.Out;
 
         static readonly Stopwatch clock = Stopwatch.StartNew();
         static double nextFrameAt;
 
-        /// <summary>Runs one frame (1/30 s), waiting for its time when RealTime is on.</summary>
+        /// <summary>Runs one frame (1/30 s), waiting for its time.</summary>
         public static void Frame()
         {
-            if (RealTime)
-            {
-                double now = clock.Elapsed.TotalSeconds;
-                if (nextFrameAt > now) Thread.Sleep(TimeSpan.FromSeconds(nextFrameAt - now));
-                nextFrameAt = Math.Max(nextFrameAt, now) + FrameTime;
-            }
+            double now = clock.Elapsed.TotalSeconds;
+            if (nextFrameAt > now) Thread.Sleep(TimeSpan.FromSeconds(nextFrameAt - now));
+            nextFrameAt = Math.Max(nextFrameAt, now) + FrameTime;
             EngineLoop.Step(FrameTime);
         }
 
@@ -91,17 +86,9 @@ namespace GameHost
                 if (!Execute(line) || EngineLoop.QuitRequested) return;
         }
 
-        public static void Run(TextReader reader)
-        {
-            string line;
-            while ((line = reader.ReadLine()) != null)
-                if (!Execute(line) || EngineLoop.QuitRequested) return;
-        }
-
         /// <summary>Carries out one command line; false once the player quits.</summary>
         public static bool Execute(string line)
         {
-            if (line == null) return true;
             int hash = line.IndexOf('#');
             if (hash >= 0) line = line.Substring(0, hash);
             line = line.Trim();
@@ -146,7 +133,6 @@ namespace GameHost
                     Output.Flush();
                     return true;
                 case "quit":
-                case "exit":
                     Application.Quit();
                     return false;
                 default:
@@ -169,7 +155,6 @@ namespace GameHost
         static bool Key(string name, out KeyCode key)
         {
             name = name.Trim();
-            if (name.Length == 1 && char.IsDigit(name[0])) name = "Alpha" + name;
             if (Enum.TryParse(name, true, out key)) return true;
             Say("unknown key: " + name);
             return false;

@@ -119,7 +119,6 @@ namespace GameHost
         {
             var cam = Root("IntroCamera", "MainCamera");
             AddCamera(cam, true);
-            Add<AudioListener>(cam);
             Add<AudioSource>(cam);
             var intro = Add<introScreen>(cam);
             intro.mTexture = new MovieTexture(IntroSeconds) { name = "Intro", audioClip = new AudioClip { name = "IntroSound" } };
@@ -134,7 +133,7 @@ namespace GameHost
 
         static void BuildTown()
         {
-            // World: ground, spawn and respawn points, a warp gate away from the spawn.
+            // World: the root town's ground, its "Respawn" point and the spawner there.
             var world = Root("World");
             var ground = Child("Ground", world.transform);
             ground.transform.localScale = new Vector3(200f, 1f, 200f);
@@ -142,13 +141,9 @@ namespace GameHost
             Add<BoxCollider>(ground);
             Add<MeshRenderer>(ground);
             Child("Respawn", world.transform, "Respawn").transform.position = SpawnPoint;
-            var gate = Child("ChaosGate", world.transform, "chaos");
-            gate.transform.position = new Vector3(0f, 0f, 15f);
-            Add<BoxCollider>(gate).isTrigger = true;
-            var spawnerGo = Child("Spawner", world.transform, "spawner");
-            spawnerGo.transform.position = SpawnPoint;
-            var spawner = Add<Spawner>(spawnerGo);
-            spawner.GenderModels = new[] { Prefabs.MalePlayer, Prefabs.FemalePlayer };
+            var spawner = Child("Spawner", world.transform, "spawner");
+            spawner.transform.position = SpawnPoint;
+            Add<Spawner>(spawner).GenderModels = new[] { Prefabs.MalePlayer, Prefabs.FemalePlayer };
 
             var playerCamera = BuildPlayerCamera();
             var guiRoot = Root("GuiGod", "GuiGod");
@@ -171,10 +166,7 @@ namespace GameHost
             var rig = Root("PlayerCamera", null, new Vector3(0f, 2f, -5f));
             var main = Child("MainCamera", rig.transform, "MainCamera");
             AddCamera(main, false);
-            Add<AudioListener>(main);
-            Add<GUILayer>(main);
             AddImageEffects(main);
-            Add<AdminCamera>(main).enabled = false;
             // HeadLook looks at this point in front of the view.
             Child("LookAt", main.transform, "lookAt").transform.localPosition = new Vector3(0f, 0f, 10f);
             foreach (var side in new[] { "OculusCameraLeft", "OculusCameraRight" })
@@ -194,7 +186,6 @@ namespace GameHost
             var sys = Root("GOD", "systemGod");
             Add<Setup>(sys);
             Add<InputManager>(sys);
-            Add<AudioSource>(sys);
             var shop = Add<shopData>(sys);
             var warp = Add<warpingGod>(sys);
             Add<questMonitor>(sys);
@@ -207,17 +198,12 @@ namespace GameHost
             sg.SpellList = Prefabs.Spells();
             sg.ClassWeapons = Prefabs.ClassWeapons();
             sg.IconList = Prefabs.Icons();
-            sg.ChestPrefab = Prefabs.Chest;
-            sg.MonsterDamagePrefab = Prefabs.DamageNumber;
             Inspector.Fill(sg, null);
 
-            // Warp data: the root towns are this level; the keywords name them.
+            // The warp keywords the saved ones replace (GOD.GetKeywords keeps these over a one-word list).
             warp.xKeywords = new[] { "Aqua" };
             warp.yKeywords = new[] { "Polis" };
             warp.zKeywords = new[] { "Root" };
-            warp.warpIn = new AudioClip { name = "warpIn" };
-            warp.warpOut = new AudioClip { name = "warpOut" };
-            warp.duringWarp = new AudioClip { name = "duringWarp" };
             Inspector.Fill(warp, null);
             foreach (var town in warp.RootTowns)
             {
@@ -227,8 +213,7 @@ namespace GameHost
                 town.IsRootTown = true;
                 town.KeyCombination = new[] { "Aqua", "Polis", "Root" };
             }
-            Inspector.Fill(shop, null);
-            foreach (var c in new MonoBehaviour[] { sys.GetComponent<questMonitor>(), sys.GetComponent<flashMail>(), sys.GetComponent<guildGod>(), sys.GetComponent<friendslist>() })
+            foreach (var c in new MonoBehaviour[] { shop, sys.GetComponent<questMonitor>(), sys.GetComponent<flashMail>(), sys.GetComponent<guildGod>(), sys.GetComponent<friendslist>() })
                 Inspector.Fill(c, null);
             return sys;
         }
@@ -269,7 +254,6 @@ namespace GameHost
             Add<UICamera>(uiCam);
 
             cg.primaryLogin = lc;
-            if (cg.FlashMailData == null) cg.FlashMailData = new FlashMailUI();
             cg.PrimaryWarp = sys.GetComponent<warpingGod>();
 
             // Login screen.
@@ -313,33 +297,17 @@ namespace GameHost
             Button(disconnect.transform, "ReloadLevelButton", sg, "ReloadLevel");
             cg.DisconnectWindow = disconnect;
 
-            // Options menu (Esc).
+            // Options menu (Esc) with its exit button; the options code switches the Oculus cameras' effects.
             var options = Window("OptionSelectionWindow", t, false);
             cg.optionSelectionWindow = options;
-            Button(options.transform, "ResumeGameButton", cg, "resumeGame");
-            Button(options.transform, "ToggleOptionsButton", cg, "ToggleOptions");
-            Button(options.transform, "ToggleEditKeysButton", cg, "ToggleEditKeys");
             Button(options.transform, "ExitGameButton", cg, "ExitGame");
-            cg.primaryOption.OptionsHolder = Window("OptionsHolder", t, false);
             cg.primaryOption.oCamera = playerCamera.transform.Find("OculusCameraLeft").gameObject;
             cg.primaryOption.oCameraR = playerCamera.transform.Find("OculusCameraRight").gameObject;
 
-            // Chat: the input submits through sendChat(its value).
+            // Chat: the window the game view and the HUD toggle show and hide.
             var chat = Window("Chat", t, true);
             cg.chatGameObject = chat;
             cg.chatLabel = Label(chat.transform, "ChatLabel");
-            var chatInput = Input(chat.transform, "ChatInput", true);
-            chatInput.onSubmit.Add(new EventDelegate(cg, "sendChat") { parameters = new[] { new EventDelegate.Parameter(chatInput, "value") } });
-            cg.chatInput = chatInput;
-            var scroll = Child("ChatScrollView", chat.transform);
-            cg.sPanel = Add<UIScrollView>(scroll);
-            for (int i = 0; i < 4; i++)
-            {
-                var tab = Child("ChatTab" + i, chat.transform);
-                cg.chatTabs[i] = Add<UISprite>(tab);
-                Add<BoxCollider>(tab);
-                Add<UIButton>(tab).onClick.Add(new EventDelegate(cg, "switchTab") { parameters = new[] { new EventDelegate.Parameter(new[] { 1, 3, 2, 0 }[i]) } });
-            }
 
             // HUD: bars, texts, experience, eight spell hotkeys, the action bar.
             var hud = Window("HUD", t, false);
@@ -382,10 +350,6 @@ namespace GameHost
             var list = Add<UIPopupList>(popup);
             list.items.AddRange(new[] { "Party Invite", "Trade Invite", "Friend Invite" });
             cg.RightClickChild = popup;
-
-            var custBackground = Child("CustomizationBackground", t);
-            Add<UIPanel>(custBackground).enabled = false;
-            cg.primaryCustomization = new customizationGUI { customizationBackground = custBackground };
 
             // Everything else the inspector would have set: blank widgets of their own.
             // (kept under an inactive holder: nothing shows them until a job wires them for real).

@@ -28,24 +28,12 @@ public partial class CombatController
         DeathNotification += anim.SetDead;
         DeathNotification += sound.PlayDeathSound;
 
-        // Raised while Exp has reached ReqExp: level up, then the sound.
-        LevelUpNotification = LevelUpReached;
+        // Raised while Exp has reached ReqExp: level up (Exp back to 0), then the sound.
+        LevelUpNotification = GetComponent<Player>().LevelUp;
         LevelUpNotification += sound.PlayLevelUpSound;
 
         // The idle stance follows the target's distance; the idleSpeed it sets stops the repeat.
         EnterAttackRangeNotification = anim.SwitchToBattleIdle;
         LeaveAttackRangeNotification = anim.SwitchToStandardIdle;
-    }
-
-    /// <summary>
-    /// Exp has reached ReqExp (as when ReqExp is recalculated below a loaded Exp). The field is
-    /// zeroed first: LevelUp sets Exp = 0 through the setter, which would level up again for as
-    /// long as the old Exp still reaches ReqExp. The rest of Exp is dropped, as the setter does.
-    /// </summary>
-    void LevelUpReached()
-    {
-        Player player = GetComponent<Player>();
-        player.exp = 0;
-        player.LevelUp();
     }
 }

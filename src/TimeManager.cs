@@ -27,14 +27,12 @@ public class TimeManager : MonoBehaviour
     double averagePing;
 
     /// <summary>
-    /// The scene's TimeManager, or a new one on its own object.
+    /// The TimeManager, made on its own object at first use.
     /// </summary>
     public static TimeManager Instance
     {
         get
         {
-            if (instance == null)
-                instance = FindObjectOfType<TimeManager>();
             if (instance == null)
             {
                 GameObject holder = new GameObject("TimeManager");

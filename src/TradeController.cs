@@ -37,10 +37,6 @@ public class TradeController : MonoBehaviour
     /// Gold added or taken by one press of the GP buttons.
     /// </summary>
     const int GpStep = 100;
-    /// <summary>
-    /// Seconds before the same request may be sent again.
-    /// </summary>
-    const float RequestRepeatDelay = 10f;
 
     public bool Accept;
     public TradeInfo[] tradeItems = NewSlots();
@@ -49,7 +45,6 @@ public class TradeController : MonoBehaviour
     bool on;
     int gpSending;
     GameObject requestedTarget;
-    float requestTime;
 
     /// <summary>
     /// The other player of the trade or of the request. The local player keeps its partner while
@@ -105,7 +100,7 @@ public class TradeController : MonoBehaviour
         }
     }
 
-    bool IsLocal { get { return GOD.mainPlayer != null && GOD.mainPlayer == gameObject; } }
+    bool IsLocal { get { return GOD.mainPlayer == gameObject; } }
 
     TradeController Partner { get { return TradeTarget.GetComponent<TradeController>(); } }
 
@@ -144,10 +139,7 @@ public class TradeController : MonoBehaviour
     {
         if (on || TradeTarget == null || TradeTarget == gameObject)
             return;
-        if (TradeTarget == requestedTarget && Time.time - requestTime < RequestRepeatDelay)
-            return;
         requestedTarget = TradeTarget;
-        requestTime = Time.time;
         GOD.netController.SendTradeRequestNotification(PartnerName);
         GOD.SendSystemMessage("Trade request sent to " + PartnerName + ".");
     }
@@ -282,28 +274,23 @@ public class TradeController : MonoBehaviour
         bool changed = gp != gpSending;
         for (int i = 0; i < tradeItems.Length; i++)
         {
-            string name = i < names.Length && names[i] != null ? names[i] : string.Empty;
-            int amount = i < amounts.Length ? amounts[i] : 0;
-            int blessing = i < blessings.Length ? blessings[i] : 0;
-            RARITY rarity = i < rarities.Length ? (RARITY)rarities[i] : RARITY.COMMON;
-
             TradeInfo slot = tradeItems[i];
-            if (slot.Name == name && slot.Amount == amount && slot.Blessing == blessing && slot.Rarity == rarity)
+            if (slot.Name == names[i] && slot.Amount == amounts[i] && slot.Blessing == blessings[i] && slot.Rarity == (RARITY)rarities[i])
                 continue;
             changed = true;
-            slot.Name = name;
-            slot.Amount = amount;
-            slot.Blessing = blessing;
-            slot.Rarity = rarity;
-            slot.ItemIcon = name == string.Empty ? null : GOD.systemHolder.GetIcon(ITEMLIST.GetItem(name));
+            slot.Name = names[i];
+            slot.Amount = amounts[i];
+            slot.Blessing = blessings[i];
+            slot.Rarity = (RARITY)rarities[i];
+            slot.ItemIcon = names[i] == string.Empty ? null : GOD.systemHolder.GetIcon(ITEMLIST.GetItem(names[i]));
         }
         Accept = accept;
         gpSending = gp;
 
-        if (!changed || GOD.mainPlayer == null)
+        if (!changed)
             return;
         TradeController local = GOD.mainPlayer.GetComponent<TradeController>();
-        if (local.on && local.TradeTarget != null && local.TradeTarget == trader)
+        if (local.on && local.TradeTarget == trader)
         {
             local.Accept = false;
             GOD.guiHolder.RefreshIcons();

@@ -98,12 +98,6 @@ namespace UnityEngine
 
         static void Finish(Coroutine co) { co.done = true; running.Remove(co); }
 
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine, Coroutine handle, string methodName)
-        {
-            foreach (var co in running.ToArray())
-                if (co.owner == (object)owner && (co == handle || (routine != null && co.routine == routine) || (methodName != null && co.methodName == methodName)))
-                    Finish(co);
-        }
         internal static void StopAll(MonoBehaviour owner)
         {
             foreach (var co in running.ToArray()) if (co.owner == (object)owner) Finish(co);

@@ -30,7 +30,6 @@ namespace UnityEngine
         internal static event Action ResetHook;
 
         public static void RegisterLevel(int index, string name, Action build) => levels[index] = (name, build);
-        internal static int LevelIndex(string name) { foreach (var kv in levels) if (kv.Value.name == name) return kv.Key; return -1; }
         internal static string LevelName(int index) => levels.TryGetValue(index, out var l) ? l.name : "";
 
         public static void Post(Action action) { if (action != null) posted.Enqueue(action); }
@@ -85,23 +84,6 @@ namespace UnityEngine
                 sceneObjects.RemoveAll(g => g.destroyed);
             }
             finally { inStep = false; }
-        }
-
-        public static void Run(float seconds, bool realTime)
-        {
-            const float dt = 1f / 30f;
-            var sw = Stopwatch.StartNew();
-            int frames = Math.Max(1, (int)Math.Round(seconds / dt));
-            for (int i = 0; i < frames && !QuitRequested; i++)
-            {
-                Step(dt);
-                if (realTime)
-                {
-                    double due = (i + 1) * (double)dt;
-                    double wait = due - sw.Elapsed.TotalSeconds;
-                    if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait));
-                }
-            }
         }
 
         static void RunStarts()
@@ -300,8 +282,6 @@ namespace UnityEngine
             foreach (var e in invokes) if (e.mb == (object)mb && (name == null || e.name == name)) e.dead = true;
             invokes.RemoveAll(e => e.dead);
         }
-        internal static bool IsInvoking(MonoBehaviour mb, string name) =>
-            invokes.Any(e => !e.dead && e.mb == (object)mb && (name == null || e.name == name));
 
         static void RunInvokes()
         {
@@ -365,16 +345,6 @@ namespace UnityEngine
         }
 
         // ---- types by name ----
-        internal static Type FindType(string name)
-        {
-            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type[] ts;
-                try { ts = asm.GetTypes(); } catch { continue; }
-                foreach (var t in ts) if (typeof(Component).IsAssignableFrom(t) && (t.Name == name || t.FullName == name)) return t;
-            }
-            return null;
-        }
         internal static bool TypeNameMatches(Type t, string name) => t.Name == name || t.FullName == name;
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Input and KeyCode: key/mouse state set by the host (Press/Hold/Release/SetMouseButton/SetMousePosition), read by the scripts.
+// Stand-in for UnityEngine.Input and KeyCode: key and mouse-button state set by the host (Press/Hold/Release), read by the scripts;
+// the host has no pointer, so the mouse stays at (0, 0).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,19 +34,12 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> releaseNext = new HashSet<KeyCode>();
         static readonly HashSet<string> warned = new HashSet<string>();
         static string typed = "";
-        static Vector3 mouse;
 
         // ---- host control ----
         /// <summary>Key goes down on the next frame and up on the one after.</summary>
         public static void Press(KeyCode key) { Down(key); releaseNext.Add(key); }
         public static void Hold(KeyCode key) { releaseNext.Remove(key); Down(key); }
         public static void Release(KeyCode key) { releaseNext.Remove(key); if (held.Remove(key)) ups.Add(key); }
-        public static void SetMouseButton(int button, bool pressed)
-        {
-            var k = KeyCode.Mouse0 + button;
-            if (pressed) Hold(k); else Release(k);
-        }
-        public static void SetMousePosition(Vector3 position) => mouse = position;
 
         static void Down(KeyCode key)
         {
@@ -76,22 +70,18 @@ namespace UnityEngine
         }
         internal static void Reset()
         {
-            held.Clear(); downs.Clear(); ups.Clear(); releaseNext.Clear(); typed = ""; mouse = Vector3.zero;
+            held.Clear(); downs.Clear(); ups.Clear(); releaseNext.Clear(); typed = "";
         }
 
         // ---- script side ----
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => downs.Contains(key);
         public static bool GetKeyUp(KeyCode key) => ups.Contains(key);
-        public static bool GetKey(string name) => Named(name, out var k) && GetKey(k);
         public static bool GetKeyDown(string name) => Named(name, out var k) && GetKeyDown(k);
         public static bool GetKeyUp(string name) => Named(name, out var k) && GetKeyUp(k);
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-        public static Vector3 mousePosition => mouse;
-        public static bool anyKey => held.Count > 0;
-        public static bool anyKeyDown => downs.Count > 0;
+        public static Vector3 mousePosition => Vector3.zero;
         public static string inputString => typed;
 
         static readonly Dictionary<string, KeyCode> names = BuildNames();
@@ -128,7 +118,6 @@ namespace UnityEngine
         // ---- axes and buttons (the default input manager's) ----
         static float Pair(KeyCode pos1, KeyCode pos2, KeyCode neg1, KeyCode neg2) =>
             ((GetKey(pos1) || GetKey(pos2)) ? 1f : 0f) - ((GetKey(neg1) || GetKey(neg2)) ? 1f : 0f);
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
         public static float GetAxis(string axisName)
         {
             switch (axisName)
@@ -159,7 +148,6 @@ namespace UnityEngine
             return null;
         }
         public static bool GetButton(string buttonName) => ButtonKeys(buttonName)?.Any(GetKey) == true;
-        public static bool GetButtonDown(string buttonName) => ButtonKeys(buttonName)?.Any(GetKeyDown) == true;
         public static bool GetButtonUp(string buttonName) => ButtonKeys(buttonName)?.Any(GetKeyUp) == true;
     }
 }

@@ -9,12 +9,10 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Object> registered = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 
-        public static void Register(string path, Object obj) => registered[Norm(path)] = obj;
         internal static void Clear() => registered.Clear();
         static string Norm(string p) => (p ?? "").Replace('\\', '/').Trim('/');
 
         public static Object Load(string path) => Load(path, typeof(Object));
-        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
         public static Object Load(string path, Type systemTypeInstance)
         {
             path = Norm(path);
@@ -24,7 +22,6 @@ namespace UnityEngine
             return blank;
         }
 
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
         public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {

@@ -10,13 +10,11 @@ namespace UnityEngine
         internal static bool inFixed;
         public static float time => inFixed ? fixedNow : now;
         public static float deltaTime => inFixed ? fixedDeltaTime : frameDelta;
-        public static float unscaledDeltaTime => unscaledDelta;
         public static float smoothDeltaTime => smoothDelta;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
         public static float realtimeSinceStartup => (float)real.Elapsed.TotalSeconds;
-        public static float timeSinceLevelLoad => now - levelLoadTime;
 
         internal static void Advance(float dt)
         {

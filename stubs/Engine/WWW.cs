@@ -9,15 +9,13 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+    public enum ThreadPriority { Normal = 2, High = 4 }
 
     public sealed class WWWForm
     {
         readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
         public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture));
-        internal IList<KeyValuePair<string, string>> Fields => fields;
-        public Dictionary<string, string> headers => new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } };
         public byte[] data
         {
             get
@@ -42,7 +40,6 @@ namespace UnityEngine
         string err;
         readonly CancellationTokenSource cts = new CancellationTokenSource();
 
-        public WWW(string url) : this(url, (WWWForm)null) { }
         public WWW(string url, WWWForm form)
         {
             this.url = url;
@@ -82,9 +79,7 @@ namespace UnityEngine
 
         public string url { get; }
         public bool isDone => done;
-        public float progress => done ? 1f : 0f;
         public string error => done ? err : null;
-        public byte[] bytes => done ? body : new byte[0];
         public string text => done ? Encoding.UTF8.GetString(body) : "";
         public ThreadPriority threadPriority { get; set; } = ThreadPriority.Normal;
         public void Dispose() { if (!done) cts.Cancel(); }

@@ -2,7 +2,6 @@
 // and the SmartFox protocol (SfsServer) on 127.0.0.1, sharing one in-memory account store.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using StandInServer;
@@ -10,21 +9,21 @@ using StandInServer;
 /// <summary>The stand-in server: start it with <see cref="Start"/>, stop it with <see cref="Stop"/>.</summary>
 public sealed class GameServer
 {
+    private readonly WebServer web;
+
     private GameServer(WebServer web, SfsServer sfs, AccountStore store)
     {
-        Web = web;
+        this.web = web;
         Sfs = sfs;
         Store = store;
     }
 
-    public WebServer Web { get; }
     public SfsServer Sfs { get; }
     public AccountStore Store { get; }
-    public int HttpPort { get { return Web.Port; } }
     public int SfsPort { get { return Sfs.Port; } }
 
     /// <summary>The base address the WWW stand-in should send to (the GAME_WEB setting).</summary>
-    public string WebUrl { get { return "http://127.0.0.1:" + HttpPort + "/"; } }
+    public string WebUrl { get { return "http://127.0.0.1:" + web.Port + "/"; } }
 
     /// <summary>
     /// Starts both servers. A port of 0 picks a free one. Moderators (is_mod.php) are the names
@@ -42,7 +41,7 @@ public sealed class GameServer
 
     public void Stop()
     {
-        Web.Stop();
+        web.Stop();
         Sfs.Stop();
     }
 

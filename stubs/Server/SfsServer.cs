@@ -25,7 +25,7 @@ namespace StandInServer
         private readonly object gate = new object();
         private readonly TcpListener listener;
         private readonly List<Session> sessions = new List<Session>();
-        private readonly List<ServerRoom> rooms = new List<ServerRoom>();
+        private readonly ServerRoom room = new ServerRoom(1, MmoRoomName);
         private readonly List<Party> parties = new List<Party>();
         private readonly Stopwatch clock = Stopwatch.StartNew();
         private int nextUserId = 1, nextGuest = 1, nextItemId = 1;
@@ -33,7 +33,6 @@ namespace StandInServer
 
         public SfsServer(int port)
         {
-            rooms.Add(new ServerRoom(1, MmoRoomName));
             listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             Port = ((IPEndPoint)listener.LocalEndpoint).Port;
@@ -49,7 +48,7 @@ namespace StandInServer
         public List<string> Users { get { lock (gate) return sessions.Where(s => s.LoggedIn).Select(s => s.Name).ToList(); } }
 
         /// <summary>Names of the users in the MMO room.</summary>
-        public List<string> RoomUsers { get { lock (gate) return rooms[0].Users.Select(s => s.Name).ToList(); } }
+        public List<string> RoomUsers { get { lock (gate) return room.Users.Select(s => s.Name).ToList(); } }
 
         public void Stop()
         {
@@ -68,7 +67,7 @@ namespace StandInServer
                 try { c = listener.AcceptTcpClient(); }
                 catch (Exception) { break; }
                 var s = new Session(c);
-                lock (gate) { sessions.Add(s); BroadcastUserCount(rooms[0]); }
+                lock (gate) { sessions.Add(s); BroadcastUserCount(); }
                 new Thread(() => ReadLoop(s)) { IsBackground = true, Name = "sfs session" }.Start();
             }
         }
@@ -81,14 +80,9 @@ namespace StandInServer
                 string line;
                 while ((line = reader.ReadLine()) != null)
                 {
-                    if (line.Length == 0) continue;
-                    JsonObject msg;
-                    try { msg = JsonNode.Parse(line) as JsonObject; }
-                    catch (Exception e) { Console.WriteLine("[sfs] bad message: " + e.Message); continue; }
-                    if (msg == null) continue;
                     lock (gate)
                     {
-                        try { Handle(s, msg); }
+                        try { Handle(s, (JsonObject)JsonNode.Parse(line)); }
                         catch (Exception e) { Console.WriteLine("[sfs] error handling " + line + ": " + e); }
                     }
                 }
@@ -100,7 +94,7 @@ namespace StandInServer
                 LeaveRoom(s);
                 s.LoggedIn = false;
                 sessions.Remove(s);
-                BroadcastUserCount(rooms[0]);
+                BroadcastUserCount();
             }
             s.Close();
         }
@@ -118,23 +112,19 @@ namespace StandInServer
                     s.LoggedIn = false;
                     s.Vars.Clear();
                     Console.WriteLine("[sfs] " + s.Name + " logged out");
-                    s.Send(new JsonObject { ["ev"] = "logout", ["zone"] = s.Zone });
+                    s.Send(new JsonObject { ["ev"] = "logout" });
                     break;
-                case "join": Join(s, msg); break;
+                case "join": Join(s, (string)msg["room"]); break;
                 case "setUserVars":
                 {
                     if (!s.LoggedIn) return;
-                    var changed = new JsonArray();
-                    var vars = new JsonArray();
-                    foreach (JsonObject v in (JsonArray)msg["vars"])
+                    var vars = ((JsonArray)msg["vars"]).Cast<JsonObject>().ToList();
+                    foreach (var v in vars)
                     {
-                        string name = (string)v["n"];
-                        if ((string)v["t"] == "null") s.Vars.Remove(name);
-                        else s.Vars[name] = (JsonObject)v.DeepClone();
-                        changed.Add(name);
-                        vars.Add(v.DeepClone());
+                        if ((string)v["t"] == "null") s.Vars.Remove((string)v["n"]);
+                        else s.Vars[(string)v["n"]] = v;
                     }
-                    SendUserVars(s, vars, changed, true);
+                    SendUserVars(s, vars);
                     break;
                 }
                 case "ext":
@@ -149,12 +139,10 @@ namespace StandInServer
 
         private void Login(Session s, string name, string zone)
         {
-            if (name.Trim().Length == 0) name = string.Empty;
+            name = name.Trim();
             string error = null;
             if (s.LoggedIn) error = "You are already logged in as " + s.Name;
-            else if (string.IsNullOrEmpty(zone)) error = "No zone given";
-            else if (name.Length > 0 && sessions.Any(o => o.LoggedIn && string.Equals(o.Name, name, StringComparison.OrdinalIgnoreCase)))
-                error = "The user name " + name + " is already logged in";
+            else if (name.Length > 0 && UserByName(s, name) != null) error = "The user name " + name + " is already logged in";
             if (error != null)
             {
                 s.Send(new JsonObject { ["ev"] = "loginError", ["error"] = error, ["code"] = 6 });
@@ -163,58 +151,49 @@ namespace StandInServer
             if (name.Length == 0) name = "Guest#" + nextGuest++;
             s.Id = nextUserId++;
             s.Name = name;
-            s.Zone = zone;
             s.LoggedIn = true;
             s.Vars.Clear();
             Console.WriteLine("[sfs] " + name + " logged in (id " + s.Id + ")");
-            var roomList = new JsonArray();
-            foreach (var r in rooms) roomList.Add(RoomJson(r));
-            s.Send(new JsonObject { ["ev"] = "login", ["user"] = UserJson(s), ["zone"] = zone, ["rooms"] = roomList });
+            s.Send(new JsonObject { ["ev"] = "login", ["user"] = UserJson(s), ["zone"] = zone, ["rooms"] = new JsonArray(RoomJson()) });
         }
 
-        private void Join(Session s, JsonObject msg)
+        private void Join(Session s, string name)
         {
             string error = null;
-            ServerRoom room = msg["roomId"] != null
-                ? rooms.FirstOrDefault(r => r.Id == (int)msg["roomId"])
-                : rooms.FirstOrDefault(r => r.Name == (string)msg["room"]);
             if (!s.LoggedIn) error = "You are not logged in";
-            else if (room == null) error = "The room " + ((string)msg["room"] ?? msg["roomId"]?.ToJsonString()) + " does not exist";
+            else if (name != room.Name) error = "The room " + name + " does not exist";
             else if (s.Room == room) error = "You are already in the room " + room.Name;
             if (error != null)
             {
                 s.Send(new JsonObject { ["ev"] = "roomJoinError", ["error"] = error, ["code"] = 19 });
                 return;
             }
-            LeaveRoom(s);
-
             var others = room.Users.ToList();
             room.Users.Add(s);
             s.Room = room;
             Console.WriteLine("[sfs] " + s.Name + " joined " + room.Name);
 
-            var roomJson = RoomJson(room);
+            var roomJson = RoomJson();
             roomJson["users"] = new JsonArray(UserJson(s));
             s.Send(new JsonObject { ["ev"] = "roomJoin", ["room"] = roomJson });
-            s.Send(Proximity(room, others.Select(UserJson), new int[0], room.Items.Values.Select(ItemJson), new int[0]));
+            s.Send(Proximity(addedUsers: others.Select(UserJson), addedItems: room.Items.Values.Select(ItemJson)));
             // The newcomer learns the others' variables as updates, so its copies of them fill in.
             foreach (var o in others.Where(o => o.Vars.Count > 0))
                 s.Send(new JsonObject { ["ev"] = "userVars", ["user"] = UserJson(o), ["changed"] = new JsonArray(o.Vars.Keys.Select(k => (JsonNode)k).ToArray()) });
             foreach (var o in others)
-                o.Send(Proximity(room, new[] { UserJson(s) }, new int[0], new JsonObject[0], new int[0]));
-            UpdateMonsterOwner(room);
+                o.Send(Proximity(addedUsers: new[] { UserJson(s) }));
+            UpdateMonsterOwner();
         }
 
         private void LeaveRoom(Session s)
         {
-            var room = s.Room;
-            if (room == null) return;
+            if (s.Room == null) return;
             room.Users.Remove(s);
             s.Room = null;
             foreach (var o in room.Users)
-                o.Send(Proximity(room, new JsonObject[0], new[] { s.Id }, new JsonObject[0], new int[0]));
+                o.Send(Proximity(removedUsers: new[] { s.Id }));
             LeaveParty(s, "removePartyMember");
-            UpdateMonsterOwner(room);
+            UpdateMonsterOwner();
             if (room.Users.Count == 0)
                 foreach (var id in room.Items.Values.Where(i => i.IsMonster).Select(i => i.Id).ToList()) room.Items.Remove(id);
         }
@@ -223,41 +202,20 @@ namespace StandInServer
 
         private void Extension(Session s, string cmd, SFSObject p)
         {
-            var room = s.Room;
             switch (cmd)
             {
                 case "sendTransform":
-                    if (p.ContainsKey("x")) { s.X = p.GetFloat("x"); s.Y = p.GetFloat("y"); s.Z = p.GetFloat("z"); }
+                    s.X = p.GetFloat("x"); s.Y = p.GetFloat("y"); s.Z = p.GetFloat("z");
                     // HP and SP travel with the transform; the server keeps them as user variables "HP"/"SP".
-                    if (p.ContainsKey("HP") && p.ContainsKey("SP"))
-                    {
-                        var changed = new List<JsonObject>();
-                        foreach (var key in new[] { "HP", "SP" })
-                        {
-                            var v = Var(key, SFSDataType.INT, p.GetInt(key));
-                            if (!s.Vars.TryGetValue(key, out var old) || old.ToJsonString() != v.ToJsonString()) { s.Vars[key] = v; changed.Add(v); }
-                        }
-                        if (changed.Count > 0)
-                            SendUserVars(s, new JsonArray(changed.Select(v => (JsonNode)v.DeepClone()).ToArray()), new JsonArray("HP", "SP"), true);
-                    }
+                    KeepVars(s, Var("HP", SFSDataType.INT, p.GetInt("HP")), Var("SP", SFSDataType.INT, p.GetInt("SP")));
                     RelayOthers(s, "transform", p);
                     break;
                 case "sendAnimation": RelayOthers(s, "animation", p); break;
                 case "sendCustomization":
-                {
                     // The gender flag travels with the customization; the server keeps it as user variable "g".
-                    if (p.ContainsKey("g"))
-                    {
-                        var v = Var("g", SFSDataType.BOOL, p.GetBool("g"));
-                        if (!s.Vars.TryGetValue("g", out var old) || old.ToJsonString() != v.ToJsonString())
-                        {
-                            s.Vars["g"] = v;
-                            SendUserVars(s, new JsonArray(v.DeepClone()), new JsonArray("g"), true);
-                        }
-                    }
+                    KeepVars(s, Var("g", SFSDataType.BOOL, p.GetBool("g")));
                     RelayOthers(s, "customization", p);
                     break;
-                }
                 case "getTime":
                 {
                     var answer = new SFSObject();
@@ -269,12 +227,8 @@ namespace StandInServer
                 case "sendMessage": RelayOthers(s, "message", p); break;
                 case "sendItemSpawn": RelayOthers(s, "spawn", p); break;
                 case "sendItemDespawn": RelayOthers(s, "despawn", p); break;
-                case "sendMail":
-                    foreach (var o in sessions.Where(o => o != s && o.LoggedIn && NameIs(o, p.GetUtfString("r")))) Relay(s, o, "mail", p);
-                    break;
-                case "sendPlayerDamage":
-                    if (p.ContainsKey("targetId")) RelayTo(s, UserById(p.GetInt("targetId")), "playerTakeDamage", p);
-                    break;
+                case "sendMail": RelayTo(s, UserByName(s, p.GetUtfString("r")), "mail", p); break;
+                case "sendPlayerDamage": RelayTo(s, UserById(p.GetInt("targetId")), "playerTakeDamage", p); break;
                 case "sendTeleport":
                     // "id" names the player to move; the command goes to that player only.
                     RelayTo(s, UserById(p.GetInt("id")), "teleportPlayer", p);
@@ -286,44 +240,31 @@ namespace StandInServer
                 // ---- props ----
                 case "sendPropSpawn":
                 {
-                    if (room == null) return;
-                    var pos = p.GetSFSArray("SpawnPos");
-                    var item = new ServerItem(nextItemId++, false) { X = pos?.GetFloat(0) ?? 0, Y = pos?.GetFloat(1) ?? 0, Z = pos?.GetFloat(2) ?? 0 };
+                    if (s.Room == null) return;
+                    var item = new ServerItem(nextItemId++, false);
                     item.Vars["PropNum"] = Var("PropNum", SFSDataType.INT, p.GetInt("PropNum"));
-                    foreach (var key in new[] { "SpawnPos", "SpawnRotation", "SpawnScale" })
-                        if (p.GetSFSArray(key) != null) item.Vars[key] = Var(key, SFSDataType.SFS_ARRAY, p.GetSFSArray(key));
+                    PlaceProp(item, p);
                     room.Items[item.Id] = item;
                     Console.WriteLine("[sfs] " + s.Name + " placed prop " + p.GetInt("PropNum") + " as item " + item.Id);
-                    AddItems(room, item);
+                    AddItem(item);
                     break;
                 }
                 case "sendPropTransform":
                 {
-                    if (room == null || !room.Items.TryGetValue(p.GetInt("pId"), out var item) || item.IsMonster) return;
-                    var pos = p.GetSFSArray("SpawnPos");
-                    if (pos != null) { item.X = pos.GetFloat(0); item.Y = pos.GetFloat(1); item.Z = pos.GetFloat(2); }
-                    var changed = new JsonArray();
-                    var vars = new JsonArray();
-                    foreach (var key in new[] { "SpawnPos", "SpawnRotation", "SpawnScale" })
-                    {
-                        if (p.GetSFSArray(key) == null) continue;
-                        item.Vars[key] = Var(key, SFSDataType.SFS_ARRAY, p.GetSFSArray(key));
-                        changed.Add(key);
-                        vars.Add(item.Vars[key].DeepClone());
-                    }
-                    foreach (var o in room.Users.Where(o => o != s))
-                        o.Send(new JsonObject { ["ev"] = "itemVars", ["room"] = room.Id, ["item"] = new JsonObject { ["id"] = item.Id, ["aoi"] = Aoi(item.X, item.Y, item.Z), ["vars"] = vars.DeepClone() }, ["changed"] = changed.DeepClone() });
+                    // The others move their copies on "updatePropTransform"; newcomers get the item as it now stands.
+                    if (s.Room == null || !room.Items.TryGetValue(p.GetInt("pId"), out var item) || item.IsMonster) return;
+                    PlaceProp(item, p);
                     RelayOthers(s, "updatePropTransform", p);
                     break;
                 }
                 case "sendPropDestruction":
-                    if (room != null && room.Items.TryGetValue(p.GetInt("pId"), out var prop) && !prop.IsMonster) RemoveItem(room, prop);
+                    if (s.Room != null && room.Items.TryGetValue(p.GetInt("pId"), out var prop) && !prop.IsMonster) RemoveItem(prop);
                     break;
 
                 // ---- monsters ----
                 case "sendMonsterSpawn":
                 {
-                    if (room == null) return;
+                    if (s.Room == null) return;
                     int portal = p.GetInt("portal");
                     // One monster a gate: a gate whose monster still lives spawns no second one.
                     if (portal >= 0 && room.Items.Values.Any(i => i.IsMonster && i.Portal == portal)) return;
@@ -333,16 +274,15 @@ namespace StandInServer
                     item.MaxHp = item.Hp = MonsterMaxHp(level, rank);
                     item.Vars["name"] = Var("name", SFSDataType.UTF_STRING, p.GetUtfString("name") ?? string.Empty);
                     item.Vars["level"] = Var("level", SFSDataType.INT, level);
-                    item.Vars["rank"] = Var("rank", SFSDataType.UTF_STRING, rank);
                     item.Vars["portal"] = Var("portal", SFSDataType.INT, portal);
                     room.Items[item.Id] = item;
                     Console.WriteLine("[sfs] monster " + p.GetUtfString("name") + " (level " + level + ", " + rank + ", " + item.MaxHp + " HP) at gate " + portal + " as item " + item.Id);
-                    AddItems(room, item);
+                    AddItem(item);
                     break;
                 }
                 case "retrieveMonsterStats":
                 {
-                    if (room == null || !room.Items.TryGetValue(p.GetInt("id"), out var m) || !m.IsMonster) return;
+                    if (s.Room == null || !room.Items.TryGetValue(p.GetInt("id"), out var m) || !m.IsMonster) return;
                     var answer = new SFSObject();
                     answer.PutInt("id", m.Id);
                     answer.PutInt("hp", m.Hp);
@@ -352,7 +292,7 @@ namespace StandInServer
                 }
                 case "sendMonsterDamage":
                 {
-                    if (room == null || !room.Items.TryGetValue(p.GetInt("id"), out var m) || !m.IsMonster) return;
+                    if (s.Room == null || !room.Items.TryGetValue(p.GetInt("id"), out var m) || !m.IsMonster) return;
                     m.Hp = Math.Max(0, m.Hp - Math.Max(0, p.GetInt("damage")));
                     var answer = new SFSObject();
                     answer.PutInt("id", m.Id);
@@ -372,11 +312,11 @@ namespace StandInServer
                 }
                 case "sendMonsterTransform":
                     // No client receives monster transforms; the server keeps the position for newcomers.
-                    if (room != null && room.Items.TryGetValue(p.GetInt("id"), out var moved) && moved.IsMonster)
+                    if (s.Room != null && room.Items.TryGetValue(p.GetInt("id"), out var moved) && moved.IsMonster)
                     { moved.X = p.GetFloat("x"); moved.Y = p.GetFloat("y"); moved.Z = p.GetFloat("z"); }
                     break;
                 case "destroyMonster":
-                    if (room != null && room.Items.TryGetValue(p.GetInt("id"), out var dead) && dead.IsMonster) RemoveItem(room, dead);
+                    if (s.Room != null && room.Items.TryGetValue(p.GetInt("id"), out var dead) && dead.IsMonster) RemoveItem(dead);
                     break;
 
                 // ---- trade: sent to the player named; "PlayerName" becomes the sender's name ----
@@ -412,7 +352,8 @@ namespace StandInServer
                 }
                 case "sendJoinParty":
                 {
-                    var party = s.InvitedBy != null ? PartyOf(s.InvitedBy) : PartyOf(UserById(p.GetInt("pId")));
+                    // The client's "pId" is always -1 here: the party is the inviter's.
+                    var party = PartyOf(s.InvitedBy);
                     if (party == null || party.Members.Contains(s)) return;
                     LeaveParty(s, "removePartyMember");
                     foreach (var o in party.Members) Relay(s, o, "addPartyMember", p);
@@ -449,9 +390,17 @@ namespace StandInServer
             return 100 * Math.Max(1, level) * factor;
         }
 
+        private void PlaceProp(ServerItem item, SFSObject p)
+        {
+            var pos = p.GetSFSArray("SpawnPos");
+            item.X = pos.GetFloat(0); item.Y = pos.GetFloat(1); item.Z = pos.GetFloat(2);
+            foreach (var key in new[] { "SpawnPos", "SpawnRotation", "SpawnScale" })
+                item.Vars[key] = Var(key, SFSDataType.SFS_ARRAY, p.GetSFSArray(key));
+        }
+
         private void Trade(Session s, SFSObject p, string targetKey, string cmd)
         {
-            var target = sessions.FirstOrDefault(o => o != s && o.LoggedIn && NameIs(o, p.GetUtfString(targetKey)));
+            var target = UserByName(s, p.GetUtfString(targetKey));
             if (target == null) return;
             p.PutUtfString(targetKey, s.Name);
             RelayTo(s, target, cmd, p);
@@ -464,16 +413,18 @@ namespace StandInServer
         {
             var party = PartyOf(s);
             if (party == null) return;
-            var note = new SFSObject();
-            note.PutInt("pId", party.Id);
-            foreach (var o in party.Members.Where(o => o != s)) Relay(s, o, cmd, note);
+            foreach (var o in party.Members.Where(o => o != s)) Relay(s, o, cmd, new SFSObject());
             party.Members.Remove(s);
             if (disband || party.Members.Count < 2) parties.Remove(party);
         }
 
         // ---- sending ----
 
-        private static bool NameIs(Session s, string name) { return string.Equals(s.Name, name, StringComparison.OrdinalIgnoreCase); }
+        /// <summary>The logged-in user of that name other than <paramref name="from"/>.</summary>
+        private Session UserByName(Session from, string name)
+        {
+            return sessions.FirstOrDefault(o => o != from && o.LoggedIn && string.Equals(o.Name, name, StringComparison.OrdinalIgnoreCase));
+        }
 
         private Session UserById(int id) { return sessions.FirstOrDefault(o => o.LoggedIn && o.Id == id); }
 
@@ -500,24 +451,31 @@ namespace StandInServer
             foreach (var o in from.Room.Users.Where(o => o != from)) Relay(from, o, cmd, p);
         }
 
-        /// <summary>USER_VARIABLES_UPDATE about s to everyone in its room (or s alone outside a room).</summary>
-        private void SendUserVars(Session s, JsonArray vars, JsonArray changed, bool includeSelf)
+        /// <summary>Keeps the variables as s's and, if any differs from what s had, sends them all.</summary>
+        private void KeepVars(Session s, params JsonObject[] vars)
         {
-            var user = new JsonObject { ["id"] = s.Id, ["name"] = s.Name, ["vars"] = vars };
-            var msg = new JsonObject { ["ev"] = "userVars", ["user"] = user, ["changed"] = changed };
-            var audience = s.Room != null ? s.Room.Users.Where(o => includeSelf || o != s).ToList() : new List<Session> { s };
-            foreach (var o in audience) o.Send(msg);
+            if (vars.All(v => s.Vars.TryGetValue((string)v["n"], out var old) && old.ToJsonString() == v.ToJsonString())) return;
+            foreach (var v in vars) s.Vars[(string)v["n"]] = v;
+            SendUserVars(s, vars);
+        }
+
+        /// <summary>USER_VARIABLES_UPDATE of these variables about s to everyone in its room (or s alone outside a room).</summary>
+        private void SendUserVars(Session s, IReadOnlyCollection<JsonObject> vars)
+        {
+            var user = new JsonObject { ["id"] = s.Id, ["name"] = s.Name, ["vars"] = new JsonArray(vars.Select(v => v.DeepClone()).ToArray()) };
+            var msg = new JsonObject { ["ev"] = "userVars", ["user"] = user, ["changed"] = new JsonArray(vars.Select(v => (JsonNode)(string)v["n"]).ToArray()) };
+            foreach (var o in s.Room != null ? s.Room.Users : new List<Session> { s }) o.Send(msg);
         }
 
         /// <summary>The MMO room's user count is every connected program, in the room or not: the
         /// client reads it only for its "N Online" label on the login screen, where it is in no room.</summary>
-        private void BroadcastUserCount(ServerRoom room)
+        private void BroadcastUserCount()
         {
             var msg = new JsonObject { ["ev"] = "userCount", ["room"] = room.Id, ["count"] = sessions.Count };
             foreach (var o in sessions.Where(o => o.LoggedIn)) o.Send(msg);
         }
 
-        private void UpdateMonsterOwner(ServerRoom room)
+        private void UpdateMonsterOwner()
         {
             int owner = room.Users.Count > 0 ? room.Users[0].Id : -1;
             if (room.MonsterOwner == owner) return;
@@ -528,29 +486,28 @@ namespace StandInServer
             foreach (var o in room.Users) o.Send(msg);
         }
 
-        private void AddItems(ServerRoom room, ServerItem item)
+        private void AddItem(ServerItem item)
         {
-            var msg = Proximity(room, new JsonObject[0], new int[0], new[] { ItemJson(item) }, new int[0]);
+            var msg = Proximity(addedItems: new[] { ItemJson(item) });
             foreach (var o in room.Users) o.Send(msg);
         }
 
-        private void RemoveItem(ServerRoom room, ServerItem item)
+        private void RemoveItem(ServerItem item)
         {
             room.Items.Remove(item.Id);
-            var msg = Proximity(room, new JsonObject[0], new int[0], new JsonObject[0], new[] { item.Id });
+            var msg = Proximity(removedItems: new[] { item.Id });
             foreach (var o in room.Users) o.Send(msg);
         }
 
-        private static JsonObject Proximity(ServerRoom room, IEnumerable<JsonObject> addedUsers, IEnumerable<int> removedUsers, IEnumerable<JsonObject> addedItems, IEnumerable<int> removedItems)
+        private JsonObject Proximity(IEnumerable<JsonObject> addedUsers = null, IEnumerable<int> removedUsers = null, IEnumerable<JsonObject> addedItems = null, IEnumerable<int> removedItems = null)
         {
+            JsonArray Objects(IEnumerable<JsonObject> list) => new JsonArray((list ?? new JsonObject[0]).Cast<JsonNode>().ToArray());
+            JsonArray Ids(IEnumerable<int> list) => new JsonArray((list ?? new int[0]).Select(i => (JsonNode)i).ToArray());
             return new JsonObject
             {
-                ["ev"] = "proximity",
-                ["room"] = room.Id,
-                ["addedUsers"] = new JsonArray(addedUsers.Cast<JsonNode>().ToArray()),
-                ["removedUsers"] = new JsonArray(removedUsers.Select(i => (JsonNode)i).ToArray()),
-                ["addedItems"] = new JsonArray(addedItems.Cast<JsonNode>().ToArray()),
-                ["removedItems"] = new JsonArray(removedItems.Select(i => (JsonNode)i).ToArray()),
+                ["ev"] = "proximity", ["room"] = room.Id,
+                ["addedUsers"] = Objects(addedUsers), ["removedUsers"] = Ids(removedUsers),
+                ["addedItems"] = Objects(addedItems), ["removedItems"] = Ids(removedItems),
             };
         }
 
@@ -579,12 +536,12 @@ namespace StandInServer
             };
         }
 
-        private JsonObject RoomJson(ServerRoom r)
+        private JsonObject RoomJson()
         {
             return new JsonObject
             {
-                ["id"] = r.Id, ["name"] = r.Name, ["group"] = "default", ["mmo"] = true, ["game"] = false, ["max"] = 1000,
-                ["count"] = sessions.Count, ["vars"] = new JsonArray(r.Vars.Values.Select(v => v.DeepClone()).ToArray()),
+                ["id"] = room.Id, ["name"] = room.Name, ["group"] = "default", ["mmo"] = true, ["game"] = false, ["max"] = 1000,
+                ["count"] = sessions.Count, ["vars"] = new JsonArray(room.Vars.Values.Select(v => v.DeepClone()).ToArray()),
             };
         }
 
@@ -603,7 +560,6 @@ namespace StandInServer
             public TcpClient Client { get; }
             public int Id;
             public string Name = string.Empty;
-            public string Zone;
             public bool LoggedIn;
             public ServerRoom Room;
             public float X, Y, Z;
@@ -647,8 +603,6 @@ namespace StandInServer
 
         private sealed class Party
         {
-            private static int nextId = 1;
-            public readonly int Id = nextId++;
             public readonly List<Session> Members = new List<Session>();
         }
     }

@@ -28,12 +28,12 @@ namespace StandInServer
         }
 
         public string Name { get; }
-        public string Password { get; set; }
+        public string Password { get; }
         public Dictionary<int, int> Stats { get; } = new Dictionary<int, int>();
 
         /// <summary>Inventory rows by slot (bag slots 0.., equipment slots -2..-13), each as update_item.php sends it:
         /// item number, quantity, equipped, slot, is weapon/armour, blessing, rarity.</summary>
-        public SortedDictionary<int, int[]> Inventory { get; } = new SortedDictionary<int, int[]>();
+        public Dictionary<int, int[]> Inventory { get; } = new Dictionary<int, int[]>();
         public List<string> Friends { get; } = new List<string>();
         public string[] Keywords { get; } = { string.Empty, string.Empty, string.Empty };
         public Dictionary<int, Quest> Quests { get; } = new Dictionary<int, Quest>();

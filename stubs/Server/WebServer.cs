@@ -3,7 +3,6 @@
 // form fields the client sends and answering in the exact text netGod parses (no trailing newline).
 // The closed-alpha key gate stays: a right login answers -1 (key needed), every key is refused.
 using System;
-using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
@@ -50,7 +49,7 @@ namespace StandInServer
         {
             try
             {
-                string path = Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath);
+                string path = ctx.Request.Url.AbsolutePath;
                 string endpoint = path.Substring(path.LastIndexOf('/') + 1);
                 var form = ReadForm(ctx.Request);
                 string answer = Answer(endpoint, form);
@@ -78,37 +77,11 @@ namespace StandInServer
                 .Select(k => k.Replace("myform_", "") + "=" + form[k]));
         }
 
-        /// <summary>The form fields of a request: the query string, then a urlencoded or multipart body.</summary>
+        /// <summary>The form fields of a request: the urlencoded body the WWW stand-in posts.</summary>
         private static NameValueCollection ReadForm(HttpListenerRequest request)
         {
-            var form = HttpUtility.ParseQueryString(request.Url.Query);
-            if (!request.HasEntityBody) return form;
-            string body;
-            using (var reader = new StreamReader(request.InputStream, request.ContentEncoding ?? Encoding.UTF8))
-                body = reader.ReadToEnd();
-            string type = request.ContentType ?? string.Empty;
-            if (type.StartsWith("multipart/form-data", StringComparison.OrdinalIgnoreCase))
-            {
-                int b = type.IndexOf("boundary=", StringComparison.OrdinalIgnoreCase);
-                string boundary = "--" + type.Substring(b + 9).Trim('"', ' ');
-                foreach (string part in body.Split(boundary))
-                {
-                    int headerEnd = part.IndexOf("\r\n\r\n", StringComparison.Ordinal);
-                    if (headerEnd < 0) continue;
-                    string headers = part.Substring(0, headerEnd);
-                    int n = headers.IndexOf("name=\"", StringComparison.OrdinalIgnoreCase);
-                    if (n < 0) continue;
-                    string name = headers.Substring(n + 6, headers.IndexOf('"', n + 6) - n - 6);
-                    string value = part.Substring(headerEnd + 4);
-                    if (value.EndsWith("\r\n", StringComparison.Ordinal)) value = value.Substring(0, value.Length - 2);
-                    form[name] = value;
-                }
-            }
-            else
-            {
-                form.Add(HttpUtility.ParseQueryString(body));
-            }
-            return form;
+            using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
+                return HttpUtility.ParseQueryString(reader.ReadToEnd());
         }
 
         private static int Int(NameValueCollection f, string field)
@@ -118,8 +91,7 @@ namespace StandInServer
 
         private static bool Bool(NameValueCollection f, string field)
         {
-            string s = f[field]?.Trim() ?? string.Empty;
-            return bool.TryParse(s, out bool b) ? b : s == "1";
+            return bool.TryParse(f[field], out bool b) && b;
         }
 
         /// <summary>The text an endpoint answers; null for an unknown endpoint.</summary>

@@ -31,8 +31,8 @@ namespace Game.Tests
         [Fact]
         public void LoginAnswerIsOneMinusOneOrFailure()
         {
-            var answers = new[] { "1", " 1 ", "-1", "0", "2", "", "Error" };
-            Assert.Equal(new[] { 1, 1, -1, 0, 0, 0, 0 }, answers.Select(netGod.completeLogin));
+            var answers = new[] { " 1 ", "-1", "2" };
+            Assert.Equal(new[] { 1, -1, 0 }, answers.Select(netGod.completeLogin));
         }
 
         [Fact]

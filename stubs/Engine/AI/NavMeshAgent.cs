@@ -18,14 +18,8 @@ namespace UnityEngine
         public Vector3 nextPosition { get; set; }
         public bool isOnNavMesh => enabled && gameObject != null && gameObject.activeInHierarchy;
         public bool hasPath => path;
-        public bool pathPending => false;
-        public bool isStopped { get => stopped; set => stopped = value; }
-        public Vector3 velocity { get => vel; set => vel = value; }
-        public Vector3 destination { get => path ? dest : transform.position; set => SetDestination(value); }
-        public float remainingDistance => path ? Vector3.Distance(Flat(Pos), Flat(dest)) : 0f;
 
         Vector3 Pos => updatePosition ? transform.position : nextPosition;
-        static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0f, v.z);
 
         public bool SetDestination(Vector3 target)
         {
@@ -34,10 +28,6 @@ namespace UnityEngine
             dest = target; path = true;
             return true;
         }
-        public void ResetPath() { path = false; vel = Vector3.zero; }
-        public void Stop() => stopped = true;
-        public void Resume() => stopped = false;
-        public bool Warp(Vector3 newPosition) { transform.position = newPosition; nextPosition = newPosition; return true; }
         public void Move(Vector3 offset) { if (updatePosition) transform.position += offset; else nextPosition += offset; }
 
         static void StepAll()

@@ -5,17 +5,15 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+    public enum WrapMode { Default = 0, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum PlayMode { StopSameLayer = 0 }
     public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 
     public class AnimationClip : Object
     {
         /// <summary>Seconds; settable in the stand-in so a prefab can give its clips their lengths.</summary>
         public float length { get; set; } = 1f;
-        public float frameRate { get; set; } = 30f;
         public WrapMode wrapMode { get; set; }
-        public bool legacy { get; set; } = true;
     }
 
     public class AnimationState
@@ -27,9 +25,7 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
         public float weight { get; set; } = 1f;
         public WrapMode wrapMode { get; set; }
-        public bool enabled { get => startedAt >= 0f; set { if (value && startedAt < 0f) startedAt = Time.time; else if (!value) startedAt = -1f; } }
         public float time { get => startedAt < 0f ? 0f : (Time.time - startedAt) * speed; set => startedAt = Time.time - value / (speed == 0f ? 1f : speed); }
-        public float normalizedTime { get => length > 0f ? time / length : 0f; set => time = value * length; }
         internal bool Running(WrapMode fallback)
         {
             if (startedAt < 0f) return false;
@@ -84,7 +80,6 @@ namespace UnityEngine
                 return false;
             }
         }
-        public bool IsPlaying(string name) { Advance(); var s = this[name]; return s != null && s.Running(wrapMode); }
 
         AnimationState StateFor(string name)
         {
@@ -96,7 +91,6 @@ namespace UnityEngine
 
         public bool Play() => Play(null, PlayMode.StopSameLayer);
         public bool Play(string animation) => Play(animation, PlayMode.StopSameLayer);
-        public bool Play(PlayMode mode) => Play(null, mode);
         public bool Play(string animation, PlayMode mode)
         {
             var st = StateFor(animation);
@@ -106,9 +100,6 @@ namespace UnityEngine
             st.startedAt = Time.time;
             return true;
         }
-        public void CrossFade(string animation) => Play(animation);
-        public void CrossFade(string animation, float fadeLength) => Play(animation);
-        public void CrossFade(string animation, float fadeLength, PlayMode mode) => Play(animation, mode);
 
         public AnimationState PlayQueued(string animation) => PlayQueued(animation, QueueMode.CompleteOthers);
         public AnimationState PlayQueued(string animation, QueueMode queue)
@@ -131,9 +122,6 @@ namespace UnityEngine
                 if (next != null) next.startedAt = Time.time;
             }
         }
-
-        public void Stop() { foreach (var s in S.states) s.startedAt = -1f; S.queued.Clear(); }
-        public void Stop(string name) { var s = this[name]; if (s != null) s.startedAt = -1f; }
 
         internal override void EngineAwake() { if (playAutomatically && clip != null && enabled) Play(); }
     }

@@ -2,9 +2,9 @@
 // RuntimeAnimatorController and Avatar: the animator keeps the parameters its prefab declared
 // (AddParameter) and a current state per layer ("Base Layer" first; AddLayer adds more). Once a
 // frame it consumes the triggers set: each trigger enters the state of that name on the base layer,
-// which plays for its length (AddState, 1 s by default) and then returns to the layer's default
-// state ("Idle"). Play/CrossFade set the state. No poses are computed: deltaPosition is zero.
-// IsName and IsTag compare ignoring case, since trigger and state names differ only in case.
+// which plays for 1 s and then returns to the layer's default state ("Idle"). No poses are
+// computed: deltaPosition is zero. IsName compares ignoring case, since trigger and state names
+// differ only in case.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,32 +17,15 @@ namespace UnityEngine
     {
         public string name = "";
         public AnimatorControllerParameterType type;
-        public float defaultFloat;
-        public int defaultInt;
-        public bool defaultBool;
-        public int nameHash => Animator.StringToHash(name);
     }
-
-    public class RuntimeAnimatorController : Object { }
-    public class Avatar : Object { }
 
     public struct AnimatorStateInfo
     {
-        internal string shortName, fullName, tag;
-        internal float normalized, len, spd;
-        internal bool looping;
+        internal string shortName, fullName;
+        internal float len;
 
-        public int fullPathHash => Animator.StringToHash(fullName ?? "");
-        public int nameHash => fullPathHash;
-        public int shortNameHash => Animator.StringToHash(shortName ?? "");
-        public int tagHash => Animator.StringToHash(tag ?? "");
-        public float normalizedTime => normalized;
         public float length => len;
-        public float speed => spd;
-        public float speedMultiplier => 1f;
-        public bool loop => looping;
         public bool IsName(string name) => name != null && (string.Equals(name, shortName, StringComparison.OrdinalIgnoreCase) || string.Equals(name, fullName, StringComparison.OrdinalIgnoreCase));
-        public bool IsTag(string tag) => tag != null && string.Equals(tag, this.tag, StringComparison.OrdinalIgnoreCase);
     }
 
     public class Animator : Behaviour
@@ -50,11 +33,10 @@ namespace UnityEngine
         static Animator() { EngineLoop.FrameHook += StepAll; }
 
         sealed class Param { public AnimatorControllerParameterType type; public float f; public int i; public bool b; }
-        sealed class StateDef { public string name, tag; public float length; public bool loop; }
+        sealed class StateDef { public string name; public float length; public bool loop; }
         sealed class Layer
         {
             public string name; public float weight;
-            public readonly Dictionary<string, StateDef> states = new Dictionary<string, StateDef>(StringComparer.OrdinalIgnoreCase);
             public string defaultState = "Idle";
             public StateDef current; public float enteredAt;
         }
@@ -74,9 +56,7 @@ namespace UnityEngine
                 s.layers.Clear();
                 foreach (var l in layers)
                 {
-                    var c = new Layer { name = l.name, weight = l.weight, defaultState = l.defaultState, current = l.current, enteredAt = l.enteredAt };
-                    foreach (var kv in l.states) c.states[kv.Key] = kv.Value;
-                    s.layers.Add(c);
+                    s.layers.Add(new Layer { name = l.name, weight = l.weight, defaultState = l.defaultState, current = l.current, enteredAt = l.enteredAt });
                 }
                 return s;
             }
@@ -93,12 +73,8 @@ namespace UnityEngine
             }
         }
         static readonly HashSet<string> warned = new HashSet<string>();
-        static readonly Dictionary<int, string> names = new Dictionary<int, string>();
 
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public Avatar avatar { get; set; }
         public Vector3 deltaPosition => Vector3.zero;
         public Quaternion deltaRotation => Quaternion.identity;
         public Vector3 lookAtPosition { get; private set; }
@@ -111,32 +87,13 @@ namespace UnityEngine
             var s = S;
             if (!s.parameters.ContainsKey(name)) s.order.Add(name);
             s.parameters[name] = new Param { type = type };
-            StringToHash(name);
         }
         /// <summary>Adds a layer after the existing ones (the first is "Base Layer").</summary>
         public int AddLayer(string name) { S.layers.Add(new Layer { name = name, weight = 0f }); return S.layers.Count - 1; }
-        /// <summary>Declares a state of a layer: its length in seconds, whether it loops, its tag.</summary>
-        public void AddState(int layer, string name, float length, bool loop = false, string tag = "") =>
-            S.layers[layer].states[name] = new StateDef { name = name, length = length, loop = loop, tag = tag ?? "" };
 
         // ---- parameters ----
-        public static int StringToHash(string name)
-        {
-            uint crc = 0xFFFFFFFFu;
-            foreach (byte b in System.Text.Encoding.UTF8.GetBytes(name ?? ""))
-            {
-                crc ^= b;
-                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320u : crc >> 1;
-            }
-            int h = (int)~crc;
-            lock (names) names[h] = name ?? "";
-            return h;
-        }
-        static string NameOf(int id) { lock (names) return names.TryGetValue(id, out var n) ? n : "#" + id; }
-
         public AnimatorControllerParameter[] parameters =>
-            S.order.Select(n => { var p = S.parameters[n]; return new AnimatorControllerParameter { name = n, type = p.type, defaultFloat = 0f, defaultInt = 0, defaultBool = false }; }).ToArray();
-        public int parameterCount => S.order.Count;
+            S.order.Select(n => { var p = S.parameters[n]; return new AnimatorControllerParameter { name = n, type = p.type }; }).ToArray();
 
         Param Find(string name, bool warn = true)
         {
@@ -146,32 +103,20 @@ namespace UnityEngine
         }
 
         public bool GetBool(string name) { var p = Find(name); return p != null && p.b; }
-        public bool GetBool(int id) => GetBool(NameOf(id));
         public void SetBool(string name, bool value) { var p = Find(name); if (p != null) p.b = value; }
-        public void SetBool(int id, bool value) => SetBool(NameOf(id), value);
         public float GetFloat(string name) { var p = Find(name); return p == null ? 0f : p.type == AnimatorControllerParameterType.Int ? p.i : p.f; }
-        public float GetFloat(int id) => GetFloat(NameOf(id));
         public void SetFloat(string name, float value) { var p = Find(name); if (p != null) p.f = value; }
-        public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
-        public void SetFloat(int id, float value) => SetFloat(NameOf(id), value);
         public int GetInteger(string name) { var p = Find(name); return p == null ? 0 : p.type == AnimatorControllerParameterType.Float ? (int)p.f : p.i; }
-        public int GetInteger(int id) => GetInteger(NameOf(id));
         public void SetInteger(string name, int value) { var p = Find(name); if (p != null) p.i = value; }
-        public void SetInteger(int id, int value) => SetInteger(NameOf(id), value);
         public void SetTrigger(string name) { var p = Find(name); if (p != null) p.b = true; }
-        public void SetTrigger(int id) => SetTrigger(NameOf(id));
-        public void ResetTrigger(string name) { var p = Find(name); if (p != null) p.b = false; }
-        public void ResetTrigger(int id) => ResetTrigger(NameOf(id));
 
         // ---- layers and states ----
-        public int layerCount => S.layers.Count;
         public void SetLayerWeight(int layerIndex, float weight) { if (layerIndex > 0 && layerIndex < S.layers.Count) S.layers[layerIndex].weight = weight; }
 
         StateDef DefOf(Layer l, string name)
         {
-            if (l.states.TryGetValue(name, out var d)) return d;
             bool isDefault = string.Equals(name, l.defaultState, StringComparison.OrdinalIgnoreCase);
-            return new StateDef { name = name, length = 1f, loop = isDefault, tag = "" };
+            return new StateDef { name = name, length = 1f, loop = isDefault };
         }
         StateDef Current(Layer l) => l.current ??= DefOf(l, l.defaultState);
         void Enter(Layer l, string stateName, float normalizedTime)
@@ -188,31 +133,13 @@ namespace UnityEngine
             if (layerIndex < 0 || layerIndex >= S.layers.Count) { Debug.LogWarning("Invalid Layer Index '" + layerIndex + "'"); return default; }
             var l = S.layers[layerIndex];
             var d = Current(l);
-            float t = (Time.time - l.enteredAt) * speed;
-            return new AnimatorStateInfo
-            {
-                shortName = d.name, fullName = l.name + "." + d.name, tag = d.tag, len = d.length, spd = 1f, looping = d.loop,
-                normalized = d.length > 0f ? t / d.length : 0f
-            };
+            return new AnimatorStateInfo { shortName = d.name, fullName = l.name + "." + d.name, len = d.length };
         }
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => default;
-        public bool IsInTransition(int layerIndex) => false;
-
-        public void Play(string stateName) => Play(stateName, -1, 0f);
-        public void Play(string stateName, int layer) => Play(stateName, layer, 0f);
-        public void Play(string stateName, int layer, float normalizedTime) => Enter(S.layers[layer < 0 ? 0 : layer], stateName, float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime);
-        public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f) => Play(NameOf(stateNameHash), layer, normalizedTime);
-        public void CrossFade(string stateName, float transitionDuration) => Play(stateName, -1, 0f);
-        public void CrossFade(string stateName, float transitionDuration, int layer) => Play(stateName, layer, 0f);
-        public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) => Play(stateName, layer, normalizedTime);
 
         // ---- IK and bones: kept, no pose ----
         public void SetLookAtPosition(Vector3 lookAtPosition) => this.lookAtPosition = lookAtPosition;
         public void SetLookAtWeight(float weight) => lookAtWeight = weight;
-        public void SetLookAtWeight(float weight, float bodyWeight) => lookAtWeight = weight;
-        public void SetLookAtWeight(float weight, float bodyWeight, float headWeight) => lookAtWeight = weight;
-        public void SetLookAtWeight(float weight, float bodyWeight, float headWeight, float eyesWeight) => lookAtWeight = weight;
-        public void SetLookAtWeight(float weight, float bodyWeight, float headWeight, float eyesWeight, float clampWeight) => lookAtWeight = weight;
 
         // ---- once a frame ----
         static void StepAll()

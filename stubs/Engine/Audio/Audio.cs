@@ -8,13 +8,9 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public int samples { get; private set; }
-        public int channels { get; private set; } = 1;
         public int frequency { get; private set; } = 44100;
         /// <summary>Seconds (0 for a blank clip, which then plays until stopped).</summary>
         public float length => frequency > 0 ? (float)samples / frequency : 0f;
-
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, samples = Math.Max(0, lengthSamples), channels = channels, frequency = frequency };
     }
 
     public class AudioSource : Behaviour
@@ -26,11 +22,8 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public bool bypassEffects { get; set; }
-        public float minDistance { get; set; } = 1f;
-        public float maxDistance { get; set; } = 500f;
 
         public bool isPlaying
         {
@@ -43,13 +36,9 @@ namespace UnityEngine
                 return false;
             }
         }
-        public float time { get => playing ? Time.time - startedAt : 0f; set => startedAt = Time.time - value; }
 
         public void Play() { playing = true; startedAt = Time.time; }
-        public void Play(ulong delay) => Play();
         public void Stop() => playing = false;
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
 
         internal override void EngineAwake() { if (playOnAwake && clip != null && enabled) Play(); }
     }
@@ -57,7 +46,6 @@ namespace UnityEngine
     public class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 }
 
@@ -77,11 +65,5 @@ namespace UnityEngine.Audio
         AudioMixer mixer;
         public AudioMixer audioMixer { get => mixer ?? AudioMixer.Default; set => mixer = value; }
         public void TransitionTo(float timeToReach) => audioMixer.activeSnapshot = this;
-    }
-
-    public class AudioMixerGroup : Object
-    {
-        AudioMixer mixer;
-        public AudioMixer audioMixer { get => mixer ?? AudioMixer.Default; set => mixer = value; }
     }
 }

@@ -5,12 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum EventType
-    {
-        MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6,
-        Repaint = 7, Layout = 8, DragUpdated = 9, DragPerform = 10, Ignore = 11, Used = 12,
-        ValidateCommand = 13, ExecuteCommand = 14, DragExited = 15, ContextClick = 16
-    }
+    public enum EventType { KeyDown = 4, Repaint = 7 }
 
     public class Event
     {
@@ -25,8 +20,6 @@ namespace UnityEngine
 
         /// <summary>In GUI coordinates: the screen position mapped through the inverse of GUI.matrix, as Unity does.</summary>
         public Vector2 mousePosition { get => GUI.matrix.isIdentity ? mouse : (Vector2)GUI.matrix.inverse.MultiplyPoint3x4(mouse); set => mouse = value; }
-        public bool isKey => type == EventType.KeyDown || type == EventType.KeyUp;
-        public void Use() => type = EventType.Used;
 
         internal static void BeginFrame()
         {

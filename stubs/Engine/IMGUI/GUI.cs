@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ScaleMode { StretchToFill = 0, ScaleAndCrop = 1, ScaleToFit = 2 }
+    public enum ScaleMode { StretchToFill = 0 }
 
     public static class GUI
     {
@@ -85,9 +85,7 @@ namespace UnityEngine
         public static string tooltip = "";
         public static Matrix4x4 matrix = Matrix4x4.identity;
 
-        public static void SetNextControlName(string name) => nextControlName = name;
         public static void FocusControl(string name) => focusedControl = name ?? "";
-        public static string GetNameOfFocusedControl() => focusedControl;
 
         // ---- recording and host actions ----
         internal static void Record(string kind, string text, Rect rect)
@@ -136,43 +134,26 @@ namespace UnityEngine
         public static void Label(Rect position, string text, GUIStyle style) => Record("Label", text, position);
         public static void Label(Rect position, Texture image) => Record("Label", TextOf(image), position);
         public static void Label(Rect position, Texture image, GUIStyle style) => Record("Label", TextOf(image), position);
-        public static void Label(Rect position, GUIContent content) => Record("Label", content?.text, position);
-        public static void Label(Rect position, GUIContent content, GUIStyle style) => Record("Label", content?.text, position);
 
         public static void Box(Rect position, string text) => Record("Box", text, position);
         public static void Box(Rect position, string text, GUIStyle style) => Record("Box", text, position);
-        public static void Box(Rect position, Texture image) => Record("Box", TextOf(image), position);
-        public static void Box(Rect position, GUIContent content) => Record("Box", content?.text, position);
 
         public static void DrawTexture(Rect position, Texture image) => Record("Texture", TextOf(image), position);
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) => Record("Texture", TextOf(image), position);
-        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) => Record("Texture", TextOf(image), position);
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend, float imageAspect) => Record("Texture", TextOf(image), position);
 
         public static bool Button(Rect position, string text) => Clicked("Button", text, position);
         public static bool Button(Rect position, string text, GUIStyle style) => Clicked("Button", text, position);
         public static bool Button(Rect position, Texture image) => Clicked("Button", TextOf(image), position);
-        public static bool Button(Rect position, Texture image, GUIStyle style) => Clicked("Button", TextOf(image), position);
-        public static bool Button(Rect position, GUIContent content) => Clicked("Button", content?.text, position);
-        public static bool Button(Rect position, GUIContent content, GUIStyle style) => Clicked("Button", content?.text, position);
 
-        public static bool RepeatButton(Rect position, string text) => Clicked("RepeatButton", text, position);
         public static bool RepeatButton(Rect position, string text, GUIStyle style) => Clicked("RepeatButton", text, position);
-        public static bool RepeatButton(Rect position, Texture image, GUIStyle style) => Clicked("RepeatButton", TextOf(image), position);
 
         public static bool Toggle(Rect position, bool value, string text) => Clicked("Toggle", text, position) ? !value : value;
-        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) => Clicked("Toggle", text, position) ? !value : value;
-        public static bool Toggle(Rect position, bool value, GUIContent content) => Clicked("Toggle", content?.text, position) ? !value : value;
 
         public static string TextField(Rect position, string text) => Typed("TextField", text, position);
-        public static string TextField(Rect position, string text, int maxLength) => Clip(Typed("TextField", text, position), maxLength);
         public static string TextField(Rect position, string text, GUIStyle style) => Typed("TextField", text, position);
-        public static string TextField(Rect position, string text, int maxLength, GUIStyle style) => Clip(Typed("TextField", text, position), maxLength);
         public static string TextArea(Rect position, string text) => Typed("TextArea", text, position);
-        public static string TextArea(Rect position, string text, GUIStyle style) => Typed("TextArea", text, position);
-        public static string PasswordField(Rect position, string password, char maskChar) => Password(position, password, maskChar, 0);
         public static string PasswordField(Rect position, string password, char maskChar, int maxLength) => Password(position, password, maskChar, maxLength);
-        public static string PasswordField(Rect position, string password, char maskChar, GUIStyle style) => Password(position, password, maskChar, 0);
         public static string PasswordField(Rect position, string password, char maskChar, int maxLength, GUIStyle style) => Password(position, password, maskChar, maxLength);
 
         static string Clip(string s, int maxLength) => s != null && maxLength > 0 && s.Length > maxLength ? s.Substring(0, maxLength) : s;
@@ -186,8 +167,6 @@ namespace UnityEngine
         // ---- containers ----
         public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) => DoWindow(id, clientRect, func, text);
         public static Rect Window(int id, Rect clientRect, WindowFunction func, string text, GUIStyle style) => DoWindow(id, clientRect, func, text);
-        public static Rect Window(int id, Rect clientRect, WindowFunction func, GUIContent content) => DoWindow(id, clientRect, func, content?.text);
-        public static Rect Window(int id, Rect clientRect, WindowFunction func, Texture image) => DoWindow(id, clientRect, func, TextOf(image));
         internal static Rect DoWindow(int id, Rect clientRect, WindowFunction func, string text)
         {
             Record("Window", text, clientRect);
@@ -200,11 +179,6 @@ namespace UnityEngine
 
         public static void BeginGroup(Rect position) => GUILayout.PushArea(position);
         public static void BeginGroup(Rect position, GUIStyle style) => GUILayout.PushArea(position);
-        public static void BeginGroup(Rect position, string text) { Record("Box", text, position); GUILayout.PushArea(position); }
-        public static void BeginGroup(Rect position, string text, GUIStyle style) { Record("Box", text, position); GUILayout.PushArea(position); }
         public static void EndGroup() => GUILayout.PopArea();
-
-        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { GUILayout.PushArea(position); return scrollPosition; }
-        public static void EndScrollView() => GUILayout.PopArea();
     }
 }

@@ -72,14 +72,9 @@ namespace UnityEngine
         public static GUILayoutOption Height(float height) => new GUILayoutOption(false, height);
 
         public static void Space(float pixels) { var t = Top; if (t.horizontal) t.x += pixels; else t.y += pixels; }
-        public static void FlexibleSpace() { }
 
         public static void BeginHorizontal(params GUILayoutOption[] options) => BeginLine(true);
-        public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) => BeginLine(true);
         public static void EndHorizontal() => EndLine();
-        public static void BeginVertical(params GUILayoutOption[] options) => BeginLine(false);
-        public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) => BeginLine(false);
-        public static void EndVertical() => EndLine();
         static void BeginLine(bool horizontal)
         {
             var t = Top;
@@ -94,34 +89,15 @@ namespace UnityEngine
         }
 
         public static void BeginArea(Rect screenRect) => GUI.BeginGroup(screenRect);
-        public static void BeginArea(Rect screenRect, GUIStyle style) => GUI.BeginGroup(screenRect);
-        public static void BeginArea(Rect screenRect, string text) => GUI.BeginGroup(screenRect, text);
         public static void EndArea() => GUI.EndGroup();
 
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { BeginLine(false); return scrollPosition; }
-        public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style, params GUILayoutOption[] options) { BeginLine(false); return scrollPosition; }
         public static void EndScrollView() => EndLine();
 
         public static void Label(string text, params GUILayoutOption[] options) => GUI.Label(Next(options), text);
-        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Label(Next(options), text);
-
 
         public static bool Button(string text, params GUILayoutOption[] options) => GUI.Button(Next(options), text);
         public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Button(Next(options), text);
-        public static bool Button(Texture image, params GUILayoutOption[] options) => GUI.Button(Next(options), image);
         public static bool Button(Texture image, GUIStyle style, params GUILayoutOption[] options) => GUI.Button(Next(options), image);
-        public static bool Button(GUIContent content, params GUILayoutOption[] options) => GUI.Button(Next(options), content);
-        public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options) => GUI.Button(Next(options), content);
-
-        public static bool RepeatButton(string text, params GUILayoutOption[] options) => GUI.RepeatButton(Next(options), text);
-
-        public static bool Toggle(bool value, string text, params GUILayoutOption[] options) => GUI.Toggle(Next(options), value, text);
-        public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Toggle(Next(options), value, text);
-
-        public static string TextField(string text, params GUILayoutOption[] options) => GUI.TextField(Next(options), text);
-        public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) => GUI.TextField(Next(options), text);
-
-        public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options) => GUI.DoWindow(id, screenRect, func, text);
-        public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, GUIStyle style, params GUILayoutOption[] options) => GUI.DoWindow(id, screenRect, func, text);
     }
 }

@@ -7,26 +7,16 @@ namespace UnityEngine
     {
         float mx, my, mw, mh;
         public Rect(float x, float y, float width, float height) { mx = x; my = y; mw = width; mh = height; }
-        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
-        public Rect(Rect source) : this(source.mx, source.my, source.mw, source.mh) { }
-        public static Rect zero => new Rect(0, 0, 0, 0);
         public float x { get => mx; set => mx = value; }
         public float y { get => my; set => my = value; }
         public float width { get => mw; set => mw = value; }
         public float height { get => mh; set => mh = value; }
-        public Vector2 position { get => new Vector2(mx, my); set { mx = value.x; my = value.y; } }
-        public Vector2 size { get => new Vector2(mw, mh); set { mw = value.x; mh = value.y; } }
         public Vector2 center { get => new Vector2(mx + mw / 2f, my + mh / 2f); set { mx = value.x - mw / 2f; my = value.y - mh / 2f; } }
-        public Vector2 min { get => new Vector2(xMin, yMin); set { xMin = value.x; yMin = value.y; } }
-        public Vector2 max { get => new Vector2(xMax, yMax); set { xMax = value.x; yMax = value.y; } }
         public float xMin { get => Math.Min(mx, mx + mw); set { float old = xMax; mx = value; mw = old - mx; } }
         public float yMin { get => Math.Min(my, my + mh); set { float old = yMax; my = value; mh = old - my; } }
         public float xMax { get => Math.Max(mx, mx + mw); set => mw = value - mx; }
         public float yMax { get => Math.Max(my, my + mh); set => mh = value - my; }
-        public void Set(float x, float y, float width, float height) { mx = x; my = y; mw = width; mh = height; }
         public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
-        public bool Contains(Vector3 p) => Contains(new Vector2(p.x, p.y));
-        public bool Contains(Vector3 p, bool allowInverse) => Contains(p);
         public static bool operator ==(Rect a, Rect b) => a.mx == b.mx && a.my == b.my && a.mw == b.mw && a.mh == b.mh;
         public static bool operator !=(Rect a, Rect b) => !(a == b);
         public bool Equals(Rect o) => this == o;

@@ -15,8 +15,6 @@ namespace UnityEngine
 
     public sealed class Security
     {
-        /// <summary>Only the web player fetches a socket policy; elsewhere this succeeds at once.</summary>
-        public static bool PrefetchSocketPolicy(string ip, int atPort) => true;
         public static bool PrefetchSocketPolicy(string ip, int atPort, int timeout) => true;
     }
 }

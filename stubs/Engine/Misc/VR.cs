@@ -2,8 +2,5 @@
 // names the namespace (an alias in OVREye.cs).
 namespace UnityEngine.VR
 {
-    public static class VRSettings
-    {
-        public static bool enabled { get; set; }
-    }
+    public static class VRSettings { }
 }

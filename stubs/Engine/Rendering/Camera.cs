@@ -9,7 +9,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-
     public class Camera : Behaviour
     {
         /// <summary>Size of the frame image effects work on (the stand-in keeps it small).</summary>
@@ -19,7 +18,6 @@ namespace UnityEngine
 
         float? aspectSet;
         public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public float depth { get; set; }
@@ -66,14 +64,6 @@ namespace UnityEngine
         public Vector3 ViewportToScreenPoint(Vector3 p) { Rect r = pixelRect; return new Vector3(r.x + p.x * r.width, r.y + p.y * r.height, p.z); }
         public Vector3 ScreenToWorldPoint(Vector3 p) => ViewportToWorldPoint(ScreenToViewportPoint(p));
         public Vector3 WorldToScreenPoint(Vector3 p) => ViewportToScreenPoint(WorldToViewportPoint(p));
-
-        public Ray ViewportPointToRay(Vector3 p)
-        {
-            Vector3 near = ViewportToWorldPoint(new Vector3(p.x, p.y, nearClipPlane));
-            Vector3 dir = orthographic ? Rot * Vector3.forward : (near - Pos).normalized;
-            return new Ray(near, dir);
-        }
-        public Ray ScreenPointToRay(Vector3 p) => ViewportPointToRay(ScreenToViewportPoint(p));
 
         // ---- rendering: image effects only ----
         static readonly Dictionary<Type, MethodInfo> renderImage = new Dictionary<Type, MethodInfo>();

@@ -48,12 +48,9 @@ namespace UnityEngine
 
         public void SetFloat(string propertyName, float value) => props[propertyName] = value;
         public float GetFloat(string propertyName) => props.TryGetValue(propertyName, out var v) ? (v is int i ? i : v is float f ? f : 0f) : 0f;
-        public void SetInt(string propertyName, int value) => props[propertyName] = (float)value;
-        public int GetInt(string propertyName) => (int)GetFloat(propertyName);
         public void SetColor(string propertyName, Color color) => props[propertyName] = color;
         public Color GetColor(string propertyName) => props.TryGetValue(propertyName, out var v) ? (v is Color c ? c : v is Vector4 q ? (Color)q : Color.clear) : (propertyName == "_Color" ? Color.white : Color.clear);
         public void SetVector(string propertyName, Vector4 vector) => props[propertyName] = vector;
-        public Vector4 GetVector(string propertyName) => props.TryGetValue(propertyName, out var v) ? (v is Vector4 q ? q : v is Color c ? (Vector4)c : Vector4.zero) : Vector4.zero;
         public void SetTexture(string propertyName, Texture texture) => props[propertyName] = new TexSlot(texture, GetTextureOffset(propertyName), GetTextureScale(propertyName));
         public Texture GetTexture(string propertyName) => Get<TexSlot>(propertyName, null)?.tex;
         public void SetTextureOffset(string propertyName, Vector2 offset) { var s = Slot(propertyName); props[propertyName] = new TexSlot(s.tex, offset, s.scale); }
@@ -63,7 +60,6 @@ namespace UnityEngine
 
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-
 
         TexSlot Slot(string key) => Get<TexSlot>(key, null) ?? new TexSlot(null, Vector2.zero, Vector2.one);
         sealed class TexSlot

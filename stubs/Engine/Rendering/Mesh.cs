@@ -7,7 +7,6 @@ namespace UnityEngine
     public struct BoneWeight
     {
         public int boneIndex0, boneIndex1, boneIndex2, boneIndex3;
-        public float weight0, weight1, weight2, weight3;
     }
 
     public struct CombineInstance
@@ -24,13 +23,11 @@ namespace UnityEngine
         /// <summary>The filter whose own instance this is (MeshFilter.mesh hands out one per filter).</summary>
         internal Component owner;
 
-        public Vector3[] vertices { get => (Vector3[])verts.Clone(); set => verts = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
         public Vector3[] normals { get; set; } = new Vector3[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
         public Color[] colors { get; set; } = new Color[0];
         public BoneWeight[] boneWeights { get; set; } = new BoneWeight[0];
         public Matrix4x4[] bindposes { get; set; } = new Matrix4x4[0];
-        public Bounds bounds { get; set; }
         public int vertexCount => verts.Length;
 
         public int subMeshCount
@@ -38,31 +35,12 @@ namespace UnityEngine
             get => subMeshes.Count;
             set { while (subMeshes.Count < value) subMeshes.Add(new int[0]); if (value >= 0 && subMeshes.Count > value) subMeshes.RemoveRange(value, subMeshes.Count - value); }
         }
-        public int[] triangles
-        {
-            get { var all = new List<int>(); foreach (var s in subMeshes) all.AddRange(s); return all.ToArray(); }
-            set { subMeshes = new List<int[]> { value == null ? new int[0] : (int[])value.Clone() }; }
-        }
         internal int[] GetTriangles(int submesh) => (int[])subMeshes[submesh].Clone();
         public void SetTriangles(int[] triangles, int submesh) { subMeshCount = System.Math.Max(subMeshCount, submesh + 1); subMeshes[submesh] = (int[])triangles.Clone(); }
 
-        public void Clear() => Clear(true);
-        public void Clear(bool keepVertexLayout)
-        {
-            verts = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0];
-            colors = new Color[0]; boneWeights = new BoneWeight[0]; subMeshes = new List<int[]> { new int[0] };
-        }
+        /// <summary>Nothing reads a mesh's bounds, so there is nothing to recalculate.</summary>
+        public void RecalculateBounds() { }
 
-        public void RecalculateBounds()
-        {
-            if (verts.Length == 0) { bounds = new Bounds(Vector3.zero, Vector3.zero); return; }
-            Vector3 min = verts[0], max = verts[0];
-            foreach (var v in verts) { min = Vector3.Min(min, v); max = Vector3.Max(max, v); }
-            bounds = new Bounds((min + max) * 0.5f, max - min);
-        }
-
-        public void CombineMeshes(CombineInstance[] combine) => CombineMeshes(combine, true, true);
-        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) => CombineMeshes(combine, mergeSubMeshes, true);
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
         {
             var v = new List<Vector3>(); var nrm = new List<Vector3>(); var uvs = new List<Vector2>();
@@ -88,14 +66,12 @@ namespace UnityEngine
             }
             verts = v.ToArray(); normals = nrm.ToArray(); uv = uvs.ToArray(); colors = col.ToArray(); boneWeights = bw.ToArray();
             subMeshes = mergeSubMeshes ? new List<int[]> { merged.ToArray() } : (subs.Count > 0 ? subs : new List<int[]> { new int[0] });
-            RecalculateBounds();
         }
     }
 
     public class MeshFilter : Component
     {
         Mesh shared;
-        public Mesh sharedMesh { get => shared; set => shared = value; }
         /// <summary>Like Unity: the first read gives this filter its own copy of the shared mesh.</summary>
         public Mesh mesh
         {

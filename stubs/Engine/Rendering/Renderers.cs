@@ -52,30 +52,16 @@ namespace UnityEngine
         public Transform[] bones { get; set; } = new Transform[0];
     }
 
-
     public class TextMesh : Component
     {
         public string text { get; set; } = "";
-        public Color color { get; set; } = Color.white;
-        public int fontSize { get; set; }
     }
 
     public class ParticleSystem : Component
     {
-        bool playing = true;
         public float duration { get; set; } = 5f;
         public float playbackSpeed { get; set; } = 1f;
-        public bool loop { get; set; } = true;
-        public bool playOnAwake { get; set; } = true;
-        public bool isPlaying => playing;
-        public void Play() => playing = true;
-        public void Play(bool withChildren) => playing = true;
-        public void Stop() => playing = false;
-        public void Stop(bool withChildren) => playing = false;
-        public void Emit(int count) { }
-        public void Clear() { }
     }
-
 
     public class Light : Behaviour
     {

@@ -2,14 +2,13 @@
 // FogMode and CursorLockMode: a 1280x720 screen and settings that keep what is set.
 namespace UnityEngine
 {
-    public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
+    public enum CursorLockMode { None = 0, Locked = 1 }
     public enum AnisotropicFiltering { Disable = 0, Enable = 1, ForceEnable = 2 }
 
     public static class Screen
     {
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
-        public static bool showCursor { get => Cursor.visible; set => Cursor.visible = value; }
         public static bool lockCursor
         {
             get => Cursor.lockState == CursorLockMode.Locked;
@@ -35,6 +34,5 @@ namespace UnityEngine
         public static Color fogColor { get; set; } = new Color(0.5f, 0.5f, 0.5f, 1f);
         public static float fogDensity { get; set; } = 0.01f;
         public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f, 1f);
-        public static Material skybox { get; set; }
     }
 }

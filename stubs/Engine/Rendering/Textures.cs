@@ -7,10 +7,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, BGRA32 = 14 }
+    public enum TextureFormat { RGBA32 = 4, ARGB32 = 5 }
     public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, RGB565 = 4, ARGB4444 = 5, ARGB1555 = 6, Default = 7, ARGBFloat = 11, RGFloat = 12, RFloat = 14 }
+    public enum RenderTextureFormat { ARGB32 = 0, Default = 7, ARGBFloat = 11 }
 
     public class Texture : Object
     {
@@ -19,8 +18,6 @@ namespace UnityEngine
         public virtual int width { get => w; set => Resize(value, h); }
         public virtual int height { get => h; set => Resize(w, value); }
         public TextureWrapMode wrapMode { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public int anisoLevel { get; set; } = 1;
 
         internal void Resize(int width, int height)
         {
@@ -61,29 +58,9 @@ namespace UnityEngine
             Resize(width, height);
         }
 
-        public Color GetPixel(int x, int y) => Sample(x, y);
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = color; }
-        public Color[] GetPixels() => (Color[])pixels.Clone();
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-        {
-            var r = new Color[blockWidth * blockHeight];
-            for (int j = 0; j < blockHeight; j++)
-                for (int i = 0; i < blockWidth; i++) r[j * blockWidth + i] = Sample(x + i, y + j);
-            return r;
-        }
-        public void SetPixels(Color[] colors) => SetPixels(0, 0, w, h, colors);
-        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-        {
-            if (colors == null || colors.Length < blockWidth * blockHeight) throw new ArgumentException("Array size must be at least width*height");
-            for (int j = 0; j < blockHeight; j++)
-                for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
-        }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
-        /// <summary>Reads the given rect of RenderTexture.active into this texture at (destX, destY).</summary>
-        public void ReadPixels(Rect source, int destX, int destY) => ReadPixels(source, destX, destY, true);
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
         {
             Texture src = RenderTexture.active;
@@ -142,19 +119,12 @@ namespace UnityEngine
         public RenderTextureFormat format { get; set; }
         public int depth { get; set; }
 
-        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
             this.depth = depth; this.format = format;
             Resize(width, height);
         }
 
-        public bool Create() => true;
-        public void Release() { }
-        public bool IsCreated() => true;
-        public void DiscardContents() { }
-
-        public static RenderTexture GetTemporary(int width, int height) => GetTemporary(width, height, 0, RenderTextureFormat.Default);
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer) => GetTemporary(width, height, depthBuffer, RenderTextureFormat.Default);
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format)
         {
@@ -176,19 +146,14 @@ namespace UnityEngine
     {
         float length, started = -1f;
 
-        /// <summary>A blank movie that plays for <paramref name="duration"/> seconds of game time.</summary>
-        public MovieTexture() : this(1f) { }
         public MovieTexture(float duration) { length = duration; Resize(16, 9); }
 
         public AudioClip audioClip { get; set; }
-        public bool loop { get; set; }
-        public float duration => length;
         public bool isPlaying
         {
             get
             {
                 if (started < 0f) return false;
-                if (loop) return true;
                 if (Time.time - started < length) return true;
                 started = -1f;
                 return false;
@@ -203,8 +168,6 @@ namespace UnityEngine
         public static void Blit(Texture source, RenderTexture dest) => Copy(source, dest);
         public static void Blit(Texture source, RenderTexture dest, Material mat) => Copy(source, dest);
         public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) => Copy(source, dest);
-        public static void Blit(Texture source, Material mat) => Copy(source, null);
-        public static void Blit(Texture source, Material mat, int pass) => Copy(source, null);
 
         /// <summary>dest null is the screen: nothing to keep.</summary>
         static void Copy(Texture source, RenderTexture dest)

@@ -21,6 +21,5 @@ namespace AdvancedInspector
     [Serializable]
     public class UDictionary<TKey, TValue> : Dictionary<TKey, TValue>
     {
-        public UDictionary() { }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for Behavior Designer's BehaviorTree: a tree that starts running when enabled and is switched by EnableBehavior/DisableBehavior (its tasks are not part of src).
+// Stand-in for Behavior Designer's BehaviorTree: the component src switches with EnableBehavior/DisableBehavior
+// (its tasks are not part of src, so there is nothing to run).
 using UnityEngine;
 
 namespace BehaviorDesigner.Runtime
@@ -8,10 +9,8 @@ namespace BehaviorDesigner.Runtime
         /// <summary>Start the tree again once it completes.</summary>
         public bool RestartWhenComplete;
 
-        private bool running = true;
+        public void EnableBehavior() { }
 
-        public void EnableBehavior() { running = true; }
-
-        public void DisableBehavior() { running = false; }
+        public void DisableBehavior() { }
     }
 }

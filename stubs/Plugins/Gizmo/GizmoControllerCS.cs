@@ -1,19 +1,18 @@
 // Stand-in for the runtime transform gizmo asset's GizmoControllerCS: shows/hides a gizmo on a selected transform,
-// hit-tests its three axis handles against the mouse on screen, and in TRANSLATE mode drags the object along the grabbed axis.
+// hit-tests its three axis handles against the mouse on screen, and drags the object along the grabbed axis (TRANSLATE, the only mode src uses).
 using UnityEngine;
 
 public class GizmoControllerCS : MonoBehaviour
 {
-    public enum GIZMO_MODE { TRANSLATE, ROTATE, SCALE }
+    public enum GIZMO_MODE { TRANSLATE }
 
     /// <summary>Handle length as a fraction of the camera distance, so handles keep their size on screen.</summary>
-    public float HandleScale = 0.15f;
+    const float HandleScale = 0.15f;
     /// <summary>How near (pixels) the mouse must be to a handle to be over it.</summary>
-    public float PickPixels = 10f;
-    public float MoveSnapIncrement = 1f;
+    const float PickPixels = 10f;
+    const float MoveSnapIncrement = 1f;
 
     private bool hidden = true;
-    private GIZMO_MODE mode = GIZMO_MODE.TRANSLATE;
     private bool snapping;
     private Transform selected;
     private int dragAxis = -1;
@@ -23,9 +22,7 @@ public class GizmoControllerCS : MonoBehaviour
 
     private static readonly Vector3[] Axes = { Vector3.right, Vector3.up, Vector3.forward };
 
-    public GIZMO_MODE Mode => mode;
-
-    public void Show(GIZMO_MODE newMode) { mode = newMode; hidden = false; }
+    public void Show(GIZMO_MODE newMode) { hidden = false; }
 
     public void Hide() { hidden = true; dragAxis = -1; }
 
@@ -56,7 +53,6 @@ public class GizmoControllerCS : MonoBehaviour
             return;
         }
         if (!Input.GetMouseButton(0)) { dragAxis = -1; return; }
-        if (mode != GIZMO_MODE.TRANSLATE) { lastMouse = mouse; return; }
 
         // Mouse movement along the axis' on-screen direction, converted to world units.
         Camera cam = Camera.main;
@@ -70,7 +66,7 @@ public class GizmoControllerCS : MonoBehaviour
         Vector2 delta = new Vector2(mouse.x - lastMouse.x, mouse.y - lastMouse.y);
         lastMouse = mouse;
         dragDistance += Vector2.Dot(delta, screenAxis / pixels) * handle / pixels;
-        float moved = snapping && MoveSnapIncrement > 0f ? Mathf.Round(dragDistance / MoveSnapIncrement) * MoveSnapIncrement : dragDistance;
+        float moved = snapping ? Mathf.Round(dragDistance / MoveSnapIncrement) * MoveSnapIncrement : dragDistance;
         selected.position = dragStart + axis * moved;
     }
 

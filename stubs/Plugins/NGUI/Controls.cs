@@ -8,8 +8,6 @@ public class UIButtonColor : MonoBehaviour
 {
     public enum State { Normal, Hover, Pressed, Disabled }
 
-    public GameObject tweenTarget;
-
     State mState = State.Normal;
     int mStateFrame;
     Color mDefaultColor = Color.white;
@@ -19,8 +17,7 @@ public class UIButtonColor : MonoBehaviour
     {
         if (mInitDone) return;
         mInitDone = true;
-        if (tweenTarget == null) tweenTarget = gameObject;
-        var w = tweenTarget.GetComponent<UIWidget>();
+        var w = GetComponent<UIWidget>();
         if (w != null) mDefaultColor = w.color;
     }
 
@@ -34,7 +31,7 @@ public class UIButtonColor : MonoBehaviour
             mDefaultColor = value;
             if (mState == State.Normal)
             {
-                var w = tweenTarget != null ? tweenTarget.GetComponent<UIWidget>() : null;
+                var w = GetComponent<UIWidget>();
                 if (w != null) w.color = value;
             }
         }
@@ -62,25 +59,16 @@ public class UIButtonColor : MonoBehaviour
 
 public class UIButton : UIButtonColor
 {
-    public static UIButton current;
-
     public List<EventDelegate> onClick = new List<EventDelegate>();
-
-    /// <summary>Clicks the button as the player would (left button): see UICamera.Click.</summary>
-    public void Click() => UICamera.Click(gameObject);
 
     void OnClick()
     {
-        if (current != null || !enabled) return;
-        current = this;
-        try { EventDelegate.Execute(onClick); }
-        finally { current = null; }
+        if (enabled) EventDelegate.Execute(onClick);
     }
 }
 
 public class UIInput : MonoBehaviour
 {
-    public static UIInput current;
     public static UIInput selection;
 
     public UILabel label;
@@ -100,13 +88,7 @@ public class UIInput : MonoBehaviour
             mValue = value;
             if (label == null) label = GetComponentInChildren<UILabel>();
             if (label != null) label.text = mValue;
-            if (changed)
-            {
-                var prev = current;
-                current = this;
-                try { EventDelegate.Execute(onChange); }
-                finally { current = prev; }
-            }
+            if (changed) EventDelegate.Execute(onChange);
         }
     }
 
@@ -123,14 +105,6 @@ public class UIInput : MonoBehaviour
     }
 
     public void RemoveFocus() => isSelected = false;
-
-    public void Submit()
-    {
-        if (current != null) return;
-        current = this;
-        try { EventDelegate.Execute(onSubmit); }
-        finally { current = null; }
-    }
 
     void OnSelect(bool selected)
     {
@@ -156,7 +130,7 @@ public class UIInput : MonoBehaviour
             value = v;
         }
         if (!submitted && (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter))) submitted = true;
-        if (submitted && selection == this) Submit();
+        if (submitted && selection == this) EventDelegate.Execute(onSubmit);
     }
 
     void OnDisable()
@@ -167,8 +141,6 @@ public class UIInput : MonoBehaviour
 
 public class UIPopupList : MonoBehaviour
 {
-    public static UIPopupList current;
-
     public List<string> items = new List<string>();
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
@@ -185,11 +157,7 @@ public class UIPopupList : MonoBehaviour
         {
             mSelectedItem = value;
             if (mChild != null) Close();
-            if (value == null) return;
-            var prev = current;
-            current = this;
-            try { EventDelegate.Execute(onChange); }
-            finally { current = prev; }
+            if (value != null) EventDelegate.Execute(onChange);
         }
     }
 
@@ -202,7 +170,7 @@ public class UIPopupList : MonoBehaviour
     }
 
     /// <summary>Opens the list: a child "Drop-down List" with one clickable label per item, named as the item.</summary>
-    public void Show()
+    void Show()
     {
         if (mChild != null || items.Count == 0) return;
         mChild = new GameObject("Drop-down List");
@@ -220,7 +188,7 @@ public class UIPopupList : MonoBehaviour
         }
     }
 
-    public void Close()
+    void Close()
     {
         if (mChild == null) return;
         Destroy(mChild);

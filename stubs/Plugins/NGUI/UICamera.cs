@@ -1,6 +1,6 @@
 // Stand-in for NGUI's UICamera (the event system): selection, hovered object, current touch id, and
 // Click, which delivers a click to a UI object the way NGUI does (OnPress, OnSelect, OnClick messages).
-// Also NGUITools.SetActive, UIScrollView, UIFollowTarget and TweenAlpha.
+// Also NGUITools.SetActive, UIScrollView, UIFollowTarget and TweenAlpha (both only hold their fields).
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -80,42 +80,13 @@ public class UIScrollView : MonoBehaviour
     }
 }
 
-/// <summary>Keeps a UI element over a world object: its position follows the target's screen spot.</summary>
+/// <summary>Keeps a UI element over a world object as seen by the UI camera; with no UI camera here it only holds the target.</summary>
 public class UIFollowTarget : MonoBehaviour
 {
     public Transform target;
-    public Camera gameCamera;
-    public Camera uiCamera;
-
-    void LateUpdate()
-    {
-        if (target == null) return;
-        if (gameCamera == null) gameCamera = Camera.main;
-        if (gameCamera == null || uiCamera == null) return;
-        Vector3 pos = gameCamera.WorldToViewportPoint(target.position);
-        pos = uiCamera.ViewportToWorldPoint(pos);
-        pos.z = transform.position.z;
-        transform.position = pos;
-    }
 }
 
-/// <summary>Fades the widget on the same object from `from` to `to` over `duration` seconds once enabled.</summary>
+/// <summary>NGUI's alpha tween; src only declares an array of them for the hotkey highlights.</summary>
 public class TweenAlpha : MonoBehaviour
 {
-    public float from = 1f;
-    public float to = 1f;
-    public float duration = 1f;
-
-    float mStart;
-
-    void OnEnable() => mStart = Time.time;
-
-    void Update()
-    {
-        var w = GetComponent<UIWidget>();
-        if (w == null) return;
-        float t = duration > 0f ? Mathf.Clamp01((Time.time - mStart) / duration) : 1f;
-        w.alpha = Mathf.Lerp(from, to, t);
-        if (t >= 1f) enabled = false;
-    }
 }

@@ -6,17 +6,14 @@ using UnityEngine;
 
 public class UIRect : MonoBehaviour
 {
+    /// <summary>An anchor: the pixel offset from its target's side.</summary>
     [Serializable]
     public class AnchorPoint
     {
-        public Transform target;
-        public float relative;
         public int absolute;
-        public AnchorPoint() { }
-        public AnchorPoint(float relative) { this.relative = relative; }
     }
 
-    public AnchorPoint rightAnchor = new AnchorPoint(1f);
+    public AnchorPoint rightAnchor = new AnchorPoint();
 }
 
 public class UIWidget : UIRect

@@ -11,8 +11,6 @@ namespace Poly2Tri
         public double Y;
 
         public TriangulationPoint(double x, double y) { X = x; Y = y; }
-
-        public override string ToString() => "[" + X + "," + Y + "]";
     }
 
     public class PolygonPoint : TriangulationPoint
@@ -35,29 +33,22 @@ namespace Poly2Tri
     {
         private readonly List<PolygonPoint> points;
         private readonly List<Polygon> holes = new List<Polygon>();
-        private readonly List<DelaunayTriangle> triangles = new List<DelaunayTriangle>();
 
         public Polygon(IList<PolygonPoint> points) { this.points = new List<PolygonPoint>(points); }
 
         public IList<PolygonPoint> Points => points;
         public IList<Polygon> Holes => holes;
         /// <summary>The result of P2T.Triangulate (a List&lt;DelaunayTriangle&gt;).</summary>
-        public IList<DelaunayTriangle> Triangles => triangles;
+        public IList<DelaunayTriangle> Triangles { get; internal set; } = new List<DelaunayTriangle>();
 
         public void AddHole(Polygon hole) { holes.Add(hole); }
-
-        internal void SetTriangles(List<DelaunayTriangle> result)
-        {
-            triangles.Clear();
-            triangles.AddRange(result);
-        }
     }
 
     public static class P2T
     {
         public static void Triangulate(Polygon polygon)
         {
-            polygon.SetTriangles(EarClipper.Triangulate(polygon));
+            polygon.Triangles = EarClipper.Triangulate(polygon);
         }
     }
 

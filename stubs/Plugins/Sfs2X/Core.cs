@@ -29,14 +29,11 @@ namespace Sfs2X.Core
         public const string LOGOUT = "logout";
         public const string ROOM_JOIN = "roomJoin";
         public const string ROOM_JOIN_ERROR = "roomJoinError";
-        public const string USER_COUNT_CHANGE = "userCountChange";
         public const string USER_VARIABLES_UPDATE = "userVariablesUpdate";
         public const string ROOM_VARIABLES_UPDATE = "roomVariablesUpdate";
         public const string PROXIMITY_LIST_UPDATE = "proximityListUpdate";
-        public const string MMOITEM_VARIABLES_UPDATE = "mmoItemVariablesUpdate";
         public const string EXTENSION_RESPONSE = "extensionResponse";
         public const string SOCKET_ERROR = "socketError";
-        public const string UDP_INIT = "udpInit";
 
         public SFSEvent(string type, Hashtable args = null) : base(type, args) { }
     }

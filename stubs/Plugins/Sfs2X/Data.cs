@@ -25,27 +25,18 @@ namespace Sfs2X.Entities.Data
     public interface ISFSObject
     {
         bool ContainsKey(string key);
-        bool IsNull(string key);
         string[] GetKeys();
         int Size();
-        void RemoveElement(string key);
         SFSDataWrapper GetData(string key);
         void Put(string key, SFSDataWrapper value);
 
-        void PutNull(string key);
         void PutBool(string key, bool val);
         void PutInt(string key, int val);
         void PutLong(string key, long val);
         void PutFloat(string key, float val);
         void PutDouble(string key, double val);
         void PutUtfString(string key, string val);
-        void PutBoolArray(string key, bool[] val);
-        void PutIntArray(string key, int[] val);
-        void PutFloatArray(string key, float[] val);
-        void PutDoubleArray(string key, double[] val);
-        void PutUtfStringArray(string key, string[] val);
         void PutSFSArray(string key, ISFSArray val);
-        void PutSFSObject(string key, ISFSObject val);
 
         bool GetBool(string key);
         int GetInt(string key);
@@ -53,33 +44,20 @@ namespace Sfs2X.Entities.Data
         float GetFloat(string key);
         double GetDouble(string key);
         string GetUtfString(string key);
-        bool[] GetBoolArray(string key);
-        int[] GetIntArray(string key);
-        float[] GetFloatArray(string key);
-        double[] GetDoubleArray(string key);
-        string[] GetUtfStringArray(string key);
         ISFSArray GetSFSArray(string key);
-        ISFSObject GetSFSObject(string key);
 
-        string ToJson();
     }
 
     public interface ISFSArray
     {
         int Size();
-        bool IsNull(int index);
         SFSDataWrapper GetWrappedElementAt(int index);
         void Add(SFSDataWrapper value);
 
-        void AddNull();
         void AddBool(bool val);
         void AddInt(int val);
-        void AddLong(long val);
         void AddFloat(float val);
-        void AddDouble(double val);
         void AddUtfString(string val);
-        void AddSFSArray(ISFSArray val);
-        void AddSFSObject(ISFSObject val);
 
         bool GetBool(int index);
         int GetInt(int index);
@@ -88,7 +66,6 @@ namespace Sfs2X.Entities.Data
         double GetDouble(int index);
         string GetUtfString(int index);
         ISFSArray GetSFSArray(int index);
-        ISFSObject GetSFSObject(int index);
     }
 
     public class SFSObject : ISFSObject
@@ -96,22 +73,9 @@ namespace Sfs2X.Entities.Data
         private readonly Dictionary<string, SFSDataWrapper> data = new Dictionary<string, SFSDataWrapper>();
         private readonly List<string> order = new List<string>();
 
-        public static SFSObject NewInstance() { return new SFSObject(); }
-
-        public static SFSObject NewFromJsonData(string json)
-        {
-            return SFSCodec.ObjectFromJson(JsonNode.Parse(json) as JsonObject);
-        }
-
         public bool ContainsKey(string key) { lock (data) return data.ContainsKey(key); }
-        public bool IsNull(string key) { var w = GetData(key); return w == null || w.Type == SFSDataType.NULL; }
         public string[] GetKeys() { lock (data) return order.ToArray(); }
         public int Size() { lock (data) return data.Count; }
-
-        public void RemoveElement(string key)
-        {
-            lock (data) { if (data.Remove(key)) order.Remove(key); }
-        }
 
         public SFSDataWrapper GetData(string key)
         {
@@ -128,20 +92,13 @@ namespace Sfs2X.Entities.Data
             }
         }
 
-        public void PutNull(string key) { Put(key, new SFSDataWrapper(SFSDataType.NULL, null)); }
         public void PutBool(string key, bool val) { Put(key, new SFSDataWrapper(SFSDataType.BOOL, val)); }
         public void PutInt(string key, int val) { Put(key, new SFSDataWrapper(SFSDataType.INT, val)); }
         public void PutLong(string key, long val) { Put(key, new SFSDataWrapper(SFSDataType.LONG, val)); }
         public void PutFloat(string key, float val) { Put(key, new SFSDataWrapper(SFSDataType.FLOAT, val)); }
         public void PutDouble(string key, double val) { Put(key, new SFSDataWrapper(SFSDataType.DOUBLE, val)); }
         public void PutUtfString(string key, string val) { Put(key, new SFSDataWrapper(val == null ? SFSDataType.NULL : SFSDataType.UTF_STRING, val)); }
-        public void PutBoolArray(string key, bool[] val) { Put(key, new SFSDataWrapper(SFSDataType.BOOL_ARRAY, val)); }
-        public void PutIntArray(string key, int[] val) { Put(key, new SFSDataWrapper(SFSDataType.INT_ARRAY, val)); }
-        public void PutFloatArray(string key, float[] val) { Put(key, new SFSDataWrapper(SFSDataType.FLOAT_ARRAY, val)); }
-        public void PutDoubleArray(string key, double[] val) { Put(key, new SFSDataWrapper(SFSDataType.DOUBLE_ARRAY, val)); }
-        public void PutUtfStringArray(string key, string[] val) { Put(key, new SFSDataWrapper(SFSDataType.UTF_STRING_ARRAY, val)); }
         public void PutSFSArray(string key, ISFSArray val) { Put(key, new SFSDataWrapper(val == null ? SFSDataType.NULL : SFSDataType.SFS_ARRAY, val)); }
-        public void PutSFSObject(string key, ISFSObject val) { Put(key, new SFSDataWrapper(val == null ? SFSDataType.NULL : SFSDataType.SFS_OBJECT, val)); }
 
         private object Value(string key) { return GetData(key)?.Data; }
 
@@ -151,38 +108,22 @@ namespace Sfs2X.Entities.Data
         public float GetFloat(string key) { return (float)SFSCodec.ToDouble(Value(key)); }
         public double GetDouble(string key) { return SFSCodec.ToDouble(Value(key)); }
         public string GetUtfString(string key) { return Value(key) as string; }
-        public bool[] GetBoolArray(string key) { return Value(key) as bool[]; }
-        public int[] GetIntArray(string key) { return Value(key) as int[]; }
-        public float[] GetFloatArray(string key) { return Value(key) as float[]; }
-        public double[] GetDoubleArray(string key) { return Value(key) as double[]; }
-        public string[] GetUtfStringArray(string key) { return Value(key) as string[]; }
         public ISFSArray GetSFSArray(string key) { return Value(key) as ISFSArray; }
-        public ISFSObject GetSFSObject(string key) { return Value(key) as ISFSObject; }
 
-        public string ToJson() { return SFSCodec.ObjectToJson(this).ToJsonString(); }
-        public override string ToString() { return ToJson(); }
     }
 
     public class SFSArray : ISFSArray
     {
         private readonly List<SFSDataWrapper> data = new List<SFSDataWrapper>();
 
-        public static SFSArray NewInstance() { return new SFSArray(); }
-
         public int Size() { lock (data) return data.Count; }
-        public bool IsNull(int index) { var w = GetWrappedElementAt(index); return w.Type == SFSDataType.NULL; }
         public SFSDataWrapper GetWrappedElementAt(int index) { lock (data) return data[index]; }
         public void Add(SFSDataWrapper value) { lock (data) data.Add(value ?? new SFSDataWrapper(SFSDataType.NULL, null)); }
 
-        public void AddNull() { Add(new SFSDataWrapper(SFSDataType.NULL, null)); }
         public void AddBool(bool val) { Add(new SFSDataWrapper(SFSDataType.BOOL, val)); }
         public void AddInt(int val) { Add(new SFSDataWrapper(SFSDataType.INT, val)); }
-        public void AddLong(long val) { Add(new SFSDataWrapper(SFSDataType.LONG, val)); }
         public void AddFloat(float val) { Add(new SFSDataWrapper(SFSDataType.FLOAT, val)); }
-        public void AddDouble(double val) { Add(new SFSDataWrapper(SFSDataType.DOUBLE, val)); }
         public void AddUtfString(string val) { Add(new SFSDataWrapper(val == null ? SFSDataType.NULL : SFSDataType.UTF_STRING, val)); }
-        public void AddSFSArray(ISFSArray val) { Add(new SFSDataWrapper(val == null ? SFSDataType.NULL : SFSDataType.SFS_ARRAY, val)); }
-        public void AddSFSObject(ISFSObject val) { Add(new SFSDataWrapper(val == null ? SFSDataType.NULL : SFSDataType.SFS_OBJECT, val)); }
 
         private object Value(int index) { return GetWrappedElementAt(index).Data; }
 
@@ -193,10 +134,7 @@ namespace Sfs2X.Entities.Data
         public double GetDouble(int index) { return SFSCodec.ToDouble(Value(index)); }
         public string GetUtfString(int index) { return Value(index) as string; }
         public ISFSArray GetSFSArray(int index) { return Value(index) as ISFSArray; }
-        public ISFSObject GetSFSObject(int index) { return Value(index) as ISFSObject; }
 
-        public string ToJson() { return SFSCodec.ArrayToJson(this).ToJsonString(); }
-        public override string ToString() { return ToJson(); }
     }
 
     /// <summary>
@@ -391,6 +329,5 @@ namespace Sfs2X.Entities.Data
         public float FloatX { get; }
         public float FloatY { get; }
         public float FloatZ { get; }
-        public override string ToString() { return "(" + FloatX + ", " + FloatY + ", " + FloatZ + ")"; }
     }
 }

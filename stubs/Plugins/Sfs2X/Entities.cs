@@ -14,13 +14,9 @@ namespace Sfs2X.Entities
         int Id { get; }
         string Name { get; }
         int PlayerId { get; }
-        bool IsPlayer { get; }
-        bool IsItMe { get; }
-        int PrivilegeId { get; }
         Vec3D AOIEntryPoint { get; }
         UserVariable GetVariable(string name);
         bool ContainsVariable(string name);
-        List<UserVariable> GetVariables();
     }
 
     public class SFSUser : User
@@ -32,9 +28,6 @@ namespace Sfs2X.Entities
         public int Id { get; }
         public string Name { get; internal set; }
         public int PlayerId { get; internal set; }
-        public bool IsPlayer { get { return PlayerId > 0; } }
-        public bool IsItMe { get; internal set; }
-        public int PrivilegeId { get; internal set; }
         public Vec3D AOIEntryPoint { get; internal set; } = new Vec3D(0, 0, 0);
 
         public UserVariable GetVariable(string name)
@@ -43,7 +36,6 @@ namespace Sfs2X.Entities
         }
 
         public bool ContainsVariable(string name) { lock (variables) return variables.ContainsKey(name); }
-        public List<UserVariable> GetVariables() { lock (variables) return variables.Values.ToList(); }
 
         internal void SetVariable(UserVariable v)
         {
@@ -56,69 +48,44 @@ namespace Sfs2X.Entities
 
         internal void ClearVariables() { lock (variables) variables.Clear(); }
 
-        public override string ToString() { return "[User: " + Name + ", Id: " + Id + ", isMe: " + IsItMe + "]"; }
+        public override string ToString() { return "[User: " + Name + ", Id: " + Id + "]"; }
     }
 
     public interface Room
     {
         int Id { get; }
         string Name { get; }
-        string GroupId { get; }
-        bool IsJoined { get; }
-        bool IsGame { get; }
         int UserCount { get; }
-        int MaxUsers { get; }
-        List<User> UserList { get; }
         User GetUserById(int id);
         User GetUserByName(string name);
-        bool ContainsUser(User user);
-        void AddUser(User user);
         void RemoveUser(User user);
         RoomVariable GetVariable(string name);
-        bool ContainsVariable(string name);
-        List<RoomVariable> GetVariables();
     }
 
     public class SFSRoom : Room
     {
         private readonly List<User> users = new List<User>();
         private readonly Dictionary<string, RoomVariable> variables = new Dictionary<string, RoomVariable>();
-        private int userCount;
 
-        public SFSRoom(int id, string name, string groupId = "default") { Id = id; Name = name; GroupId = groupId; }
+        public SFSRoom(int id, string name) { Id = id; Name = name; }
 
         public int Id { get; }
         public string Name { get; }
-        public string GroupId { get; }
-        public bool IsJoined { get; internal set; }
-        public bool IsGame { get; internal set; }
-        public int MaxUsers { get; internal set; }
 
         /// <summary>The server's count of users in the room (kept up to date for every room in the list).</summary>
-        public int UserCount
-        {
-            get { return userCount; }
-            internal set { userCount = value; }
-        }
-
-        public List<User> UserList { get { lock (users) return new List<User>(users); } }
+        public int UserCount { get; internal set; }
 
         public User GetUserById(int id) { lock (users) return users.FirstOrDefault(u => u.Id == id); }
         public User GetUserByName(string name) { lock (users) return users.FirstOrDefault(u => u.Name == name); }
-        public bool ContainsUser(User user) { lock (users) return users.Contains(user); }
 
-        public void AddUser(User user)
+        internal void AddUser(User user)
         {
             lock (users) { if (!users.Contains(user)) users.Add(user); }
         }
 
         public void RemoveUser(User user) { lock (users) users.Remove(user); }
 
-        internal void ClearUsers() { lock (users) users.Clear(); }
-
         public RoomVariable GetVariable(string name) { lock (variables) return variables.TryGetValue(name, out var v) ? v : null; }
-        public bool ContainsVariable(string name) { lock (variables) return variables.ContainsKey(name); }
-        public List<RoomVariable> GetVariables() { lock (variables) return variables.Values.ToList(); }
 
         internal void SetVariable(RoomVariable v)
         {
@@ -129,21 +96,19 @@ namespace Sfs2X.Entities
             }
         }
 
-        public override string ToString() { return "[Room: " + Name + ", Id: " + Id + ", GroupId: " + GroupId + "]"; }
+        public override string ToString() { return "[Room: " + Name + ", Id: " + Id + "]"; }
     }
 
     public class MMORoom : SFSRoom
     {
         private readonly Dictionary<int, IMMOItem> items = new Dictionary<int, IMMOItem>();
 
-        public MMORoom(int id, string name, string groupId = "default") : base(id, name, groupId) { }
+        public MMORoom(int id, string name) : base(id, name) { }
 
         public IMMOItem GetMMOItem(int id) { lock (items) return items.TryGetValue(id, out var it) ? it : null; }
-        public List<IMMOItem> GetMMOItems() { lock (items) return items.Values.ToList(); }
 
         internal void AddMMOItem(IMMOItem item) { lock (items) items[item.Id] = item; }
         internal void RemoveMMOItem(int id) { lock (items) items.Remove(id); }
-        internal void ClearMMOItems() { lock (items) items.Clear(); }
     }
 
     public interface IMMOItem
@@ -152,7 +117,6 @@ namespace Sfs2X.Entities
         Vec3D AOIEntryPoint { get; }
         IMMOItemVariable GetVariable(string name);
         bool ContainsVariable(string name);
-        List<IMMOItemVariable> GetVariables();
     }
 
     public class MMOItem : IMMOItem
@@ -166,7 +130,6 @@ namespace Sfs2X.Entities
 
         public IMMOItemVariable GetVariable(string name) { lock (variables) return variables.TryGetValue(name, out var v) ? v : null; }
         public bool ContainsVariable(string name) { lock (variables) return variables.ContainsKey(name); }
-        public List<IMMOItemVariable> GetVariables() { lock (variables) return variables.Values.ToList(); }
 
         internal void SetVariable(IMMOItemVariable v)
         {
@@ -184,15 +147,11 @@ namespace Sfs2X.Entities
 namespace Sfs2X.Entities.Managers
 {
     /// <summary>The users this client knows of (itself and the users of its rooms), one object per id.</summary>
-    public class SFSUserManager
+    internal class SFSUserManager
     {
         private readonly Dictionary<int, SFSUser> users = new Dictionary<int, SFSUser>();
 
-        public int UserCount { get { lock (users) return users.Count; } }
         public User GetUserById(int id) { lock (users) return users.TryGetValue(id, out var u) ? u : null; }
-        public User GetUserByName(string name) { lock (users) return users.Values.FirstOrDefault(u => u.Name == name); }
-        public bool ContainsUserId(int id) { lock (users) return users.ContainsKey(id); }
-        public List<User> GetUserList() { lock (users) return users.Values.Cast<User>().ToList(); }
 
         internal SFSUser GetOrCreate(int id, string name)
         {

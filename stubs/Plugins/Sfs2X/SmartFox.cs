@@ -45,21 +45,9 @@ namespace Sfs2X
         public bool Debug { get; set; }
         public string Version { get { return "1.7 (stand-in)"; } }
         public bool IsConnected { get { return connected; } }
-        public bool IsConnecting { get { return connecting; } }
-        public string CurrentIp { get; private set; }
-        public int CurrentPort { get; private set; }
-        public string CurrentZone { get; private set; }
-        public bool UdpInited { get; private set; }
+        private string CurrentZone { get; set; }
         public User MySelf { get { return mySelf; } }
         public Room LastJoinedRoom { get { return lastJoinedRoom; } }
-        public SFSUserManager UserManager { get { return userManager; } }
-
-        public List<Room> RoomList { get { lock (rooms) return new List<Room>(rooms.Values); } }
-
-        public List<Room> JoinedRooms
-        {
-            get { lock (rooms) return new List<Room>(System.Linq.Enumerable.Where(rooms.Values, r => r.IsJoined)); }
-        }
 
         public Room GetRoomByName(string name)
         {
@@ -69,7 +57,7 @@ namespace Sfs2X
             return null;
         }
 
-        public Room GetRoomById(int id) { lock (rooms) return rooms.TryGetValue(id, out var r) ? r : null; }
+        private Room GetRoomById(int id) { lock (rooms) return rooms.TryGetValue(id, out var r) ? r : null; }
 
         // ---- listeners ----
 
@@ -82,25 +70,9 @@ namespace Sfs2X
             }
         }
 
-        public void RemoveEventListener(string eventType, EventListenerDelegate listener)
-        {
-            lock (listeners) { if (listeners.TryGetValue(eventType, out var list)) list.Remove(listener); }
-        }
-
-        public void RemoveAllEventListeners()
-        {
-            lock (listeners) listeners.Clear();
-            lock (logListeners) logListeners.Clear();
-        }
-
         public void AddLogListener(LogLevel logLevel, EventListenerDelegate listener)
         {
             lock (logListeners) logListeners.Add(new KeyValuePair<LogLevel, EventListenerDelegate>(logLevel, listener));
-        }
-
-        public void RemoveLogListener(LogLevel logLevel, EventListenerDelegate listener)
-        {
-            lock (logListeners) logListeners.Remove(new KeyValuePair<LogLevel, EventListenerDelegate>(logLevel, listener));
         }
 
         // ---- connection ----
@@ -114,8 +86,6 @@ namespace Sfs2X
             }
             connecting = true;
             manualDisconnect = false;
-            CurrentIp = host;
-            CurrentPort = port;
             Log(LogLevel.INFO, "Connecting to " + host + ":" + port);
             var thread = new Thread(() => Run(host, port)) { IsBackground = true, Name = "Sfs2X reader" };
             thread.Start();
@@ -132,10 +102,8 @@ namespace Sfs2X
 
         public void InitUDP(string udpHost = null, int udpPort = 0)
         {
-            // The stand-in carries "UDP" requests over the TCP connection.
-            if (!connected) { Log(LogLevel.WARN, "InitUDP ignored: not connected"); return; }
-            UdpInited = true;
-            Enqueue(() => Dispatch(SFSEvent.UDP_INIT, new Hashtable { { "success", true } }));
+            // The stand-in carries "UDP" requests over the TCP connection, so there is nothing to set up.
+            if (!connected) Log(LogLevel.WARN, "InitUDP ignored: not connected");
         }
 
         public void Send(IRequest request)
@@ -223,7 +191,6 @@ namespace Sfs2X
                 writer = null;
             }
             connected = false;
-            UdpInited = false;
             string reason = manualDisconnect ? "manual" : "unknown";
             Log(LogLevel.WARN, "Connection lost, reason: " + reason);
             Enqueue(() =>
@@ -243,7 +210,6 @@ namespace Sfs2X
                 {
                     ResetSession();
                     mySelf = ApplyUser((JsonObject)msg["user"], true);
-                    mySelf.IsItMe = true;
                     CurrentZone = (string)msg["zone"];
                     foreach (var r in (JsonArray)msg["rooms"]) ApplyRoom((JsonObject)r);
                     Log(LogLevel.INFO, "Logged in as " + mySelf.Name + " in zone " + CurrentZone);
@@ -265,7 +231,6 @@ namespace Sfs2X
                 case "roomJoin":
                 {
                     var room = (SFSRoom)ApplyRoom((JsonObject)msg["room"]);
-                    room.IsJoined = true;
                     foreach (var u in (JsonArray)msg["room"]["users"] ?? new JsonArray()) room.AddUser(ApplyUser((JsonObject)u, true));
                     lastJoinedRoom = room;
                     Log(LogLevel.INFO, "Joined room " + room.Name);
@@ -281,7 +246,6 @@ namespace Sfs2X
                     var room = GetRoomById((int)msg["room"]) as SFSRoom;
                     if (room == null) break;
                     room.UserCount = (int)msg["count"];
-                    Dispatch(SFSEvent.USER_COUNT_CHANGE, new Hashtable { { "room", room }, { "uCount", room.UserCount }, { "sCount", 0 } });
                     break;
                 }
                 case "userVars":
@@ -304,10 +268,7 @@ namespace Sfs2X
                 case "itemVars":
                 {
                     var room = GetRoomById((int)msg["room"]) as MMORoom;
-                    var item = room?.GetMMOItem((int)msg["item"]["id"]) as MMOItem;
-                    if (item == null) break;
-                    ApplyItem(item, (JsonObject)msg["item"]);
-                    Dispatch(SFSEvent.MMOITEM_VARIABLES_UPDATE, new Hashtable { { "room", room }, { "mmoItem", item }, { "changedVars", Names(msg["changed"]) } });
+                    if (room?.GetMMOItem((int)msg["item"]["id"]) is MMOItem item) ApplyItem(item, (JsonObject)msg["item"]);
                     break;
                 }
                 case "ext":
@@ -375,9 +336,7 @@ namespace Sfs2X
         private SFSUser ApplyUser(JsonObject json, bool replaceVariables)
         {
             var user = userManager.GetOrCreate((int)json["id"], (string)json["name"]);
-            user.IsItMe = mySelf == null ? false : user.Id == mySelf.Id;
             if (json["pid"] != null) user.PlayerId = (int)json["pid"];
-            if (json["priv"] != null) user.PrivilegeId = (int)json["priv"];
             if (json["aoi"] is JsonArray aoi) user.AOIEntryPoint = Vec(aoi);
             if (replaceVariables) user.ClearVariables();
             if (json["vars"] is JsonArray vars)
@@ -393,14 +352,12 @@ namespace Sfs2X
             {
                 if (!rooms.TryGetValue(id, out room))
                 {
-                    string name = (string)json["name"], group = (string)json["group"] ?? "default";
-                    room = (bool?)json["mmo"] == true ? new MMORoom(id, name, group) : new SFSRoom(id, name, group);
+                    string name = (string)json["name"];
+                    room = (bool?)json["mmo"] == true ? new MMORoom(id, name) : new SFSRoom(id, name);
                     rooms[id] = room;
                 }
             }
             var r = (SFSRoom)room;
-            r.IsGame = (bool?)json["game"] ?? false;
-            r.MaxUsers = (int?)json["max"] ?? 0;
             r.UserCount = (int?)json["count"] ?? 0;
             if (json["vars"] is JsonArray vars)
                 foreach (var v in vars) r.SetVariable(SFSRoomVariable.FromJson((JsonObject)v));
@@ -425,7 +382,6 @@ namespace Sfs2X
 
         private void ResetSession()
         {
-            if (mySelf != null) mySelf.IsItMe = false;
             mySelf = null;
             lastJoinedRoom = null;
             CurrentZone = null;

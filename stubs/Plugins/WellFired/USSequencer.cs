@@ -1,14 +1,12 @@
-// Stand-in for WellFired uSequencer's USSequencer: a timeline component started and stopped by the scripts (nothing is animated).
+// Stand-in for WellFired uSequencer's USSequencer: a timeline component the scripts start and stop (it has nothing to animate here).
 using UnityEngine;
 
 namespace WellFired
 {
     public class USSequencer : MonoBehaviour
     {
-        bool playing;
+        public void Play() { }
 
-        public void Play() { playing = true; }
-
-        public void Stop() { playing = false; }
+        public void Stop() { }
     }
 }

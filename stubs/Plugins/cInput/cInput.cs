@@ -48,8 +48,6 @@ public static class cInput
     public static bool GetKey(string action) => Check(action, KeyValue) > 0f;
     public static bool GetKeyDown(string action) => Check(action, k => KeyEdge(k, true)) > 0f;
     public static bool GetKeyUp(string action) => Check(action, k => KeyEdge(k, false)) > 0f;
-    public static bool GetButton(string action) => GetKey(action);
-    public static bool GetButtonDown(string action) => GetKeyDown(action);
     public static bool GetButtonUp(string action) => GetKeyUp(action);
 
     /// <summary>Positive action's value minus the negative one's: -1..1 for keys, the mouse movement for mouse names.</summary>
