@@ -42,21 +42,16 @@ namespace Sfs2X.Requests
 
     public class JoinRoomRequest : BaseRequest
     {
-        private readonly object id;
+        private readonly string name;
 
-        /// <summary>id is the room's name (string) or its id (int).</summary>
-        public JoinRoomRequest(object id, string pass = null, int? roomIdToLeave = null, bool asSpect = false)
+        public JoinRoomRequest(string name)
         {
-            this.id = id;
+            this.name = name;
         }
 
         internal override JsonObject ToMessage()
         {
-            var msg = new JsonObject { ["op"] = "join" };
-            if (id is int i) msg["roomId"] = i;
-            else if (id is Room r) msg["roomId"] = r.Id;
-            else msg["room"] = id?.ToString();
-            return msg;
+            return new JsonObject { ["op"] = "join", ["room"] = name };
         }
     }
 

@@ -265,12 +265,6 @@ namespace Sfs2X
                 case "proximity":
                     HandleProximity(msg);
                     break;
-                case "itemVars":
-                {
-                    var room = GetRoomById((int)msg["room"]) as MMORoom;
-                    if (room?.GetMMOItem((int)msg["item"]["id"]) is MMOItem item) ApplyItem(item, (JsonObject)msg["item"]);
-                    break;
-                }
                 case "ext":
                     Dispatch(SFSEvent.EXTENSION_RESPONSE, new Hashtable
                     {
