@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 
 namespace GameHost
 {
-    public static class Prefabs
+    public static partial class Prefabs
     {
         public static GameObject MalePlayer, FemalePlayer, SpiritCamera, Sword, Shield;
 

@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 
 namespace GameHost
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         public const int IntroLevel = 0;
         /// <summary>The login screen over the root town; systemGod.ReloadLevel loads it by this number.</summary>

@@ -18,7 +18,7 @@ using Sfs2X.Entities.Data;
 
 namespace StandInServer
 {
-    public sealed class SfsServer
+    public sealed partial class SfsServer
     {
         public const string MmoRoomName = "UnityMMODemo";
 

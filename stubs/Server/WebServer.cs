@@ -13,7 +13,7 @@ using System.Web;
 
 namespace StandInServer
 {
-    public sealed class WebServer
+    public sealed partial class WebServer
     {
         private readonly HttpListener listener = new HttpListener();
         private readonly AccountStore store;
