@@ -31,6 +31,7 @@ namespace GameHost
         {
             EngineLoop.RegisterLevel(IntroLevel, "Intro", BuildIntro);
             EngineLoop.RegisterLevel(TownLevel, "Town", BuildTown);
+            EngineLoop.RegisterLevel(GraphicsLevel, "Graphics", BuildGraphics);
             Prefabs.Build();
         }
 
@@ -146,6 +147,7 @@ namespace GameHost
             Add<Spawner>(spawner).GenderModels = new[] { Prefabs.MalePlayer, Prefabs.FemalePlayer };
 
             var playerCamera = BuildPlayerCamera();
+            AddGraphics(world, playerCamera);
             var guiRoot = Root("GuiGod", "GuiGod");
             var cg = Add<centralGUI>(guiRoot);
             var sys = BuildSystem();

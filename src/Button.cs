@@ -21,7 +21,7 @@ public class Button : MonoBehaviour {
         // The effect appears 0.4 s into the attack.
         yield return new WaitForSeconds(0.4f);
         float distance = -10;
-        Vector3 effectPos = objectToAnimate.transform.TransformPoint(objectToAnimate.transform.forward * distance);
+        Vector3 effectPos = objectToAnimate.transform.position + objectToAnimate.transform.forward * distance;
         effectPos.y += 1.2f;
         effectPos.x += -1.5f;
         Transform effect = Instantiate(effectToPlay, effectPos, Quaternion.identity) as Transform;

@@ -162,7 +162,7 @@ public class Clip2Tri {
         
         //set up the solution as a path
         if(polyTree.Total == 0) {
-            lastNode = null;
+            lastNode = polyTree;
         } else {
             // The first node's parent is the tree root. Its contour is replaced by the outline, so
             // the walk starts with the outline, and the top-level merged shapes become its holes.

@@ -76,11 +76,10 @@ public class DemoGUI : MonoBehaviour
 
             try
             {
-                // The parsed value must match the field's type, since SetValue with a mismatched
-                // boxed type throws an ArgumentException that is not caught here.
+                // Only int and float fields are set; others are shown but not edited.
                 if (_motorInputs[i].GetValue(_rpgMotor) is int)
                     _motorInputs[i].SetValue(_rpgMotor, int.Parse(input));
-                else
+                else if (_motorInputs[i].GetValue(_rpgMotor) is float)
                     _motorInputs[i].SetValue(_rpgMotor, float.Parse(input));
             }
             catch (System.FormatException) { }

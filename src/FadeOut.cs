@@ -28,7 +28,7 @@ public class FadeOut : MonoBehaviour {
         for (int i=0 ; i < skinnedMaterialHolder.Length;i++)
         {   
             Color color = skinnedMaterialHolder[i].materials[0].color;
-            if(color.a != 255)
+            if(color.a < 1)
             {
                 matHolder = skinnedMaterialHolder[i].materials[0];
                 // Alpha rises by 0.3 per second, so a fade from 0 to 1 takes about 3.3 seconds.
@@ -46,7 +46,7 @@ public class FadeOut : MonoBehaviour {
         {
             Color color = GetComponent<MeshRenderer>().materials[0].color;
 
-            if(color.a != 255)
+            if(color.a < 1)
             {
                 matHolder = GetComponent<MeshRenderer>().materials[0];
                 GetComponent<MeshRenderer>().materials[0].SetColor("_Color", new Color(matHolder.color.r, matHolder.color.g,

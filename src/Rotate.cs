@@ -5,6 +5,6 @@ public class Rotate : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
         // Scaled by deltaTime so the turn rate does not depend on frame rate.
-        transform.Rotate(Vector3.up, 2 * Mathf.PI / (duration) * Time.deltaTime);
+        transform.Rotate(Vector3.up, 2 * Mathf.PI / (duration) * Time.deltaTime * Mathf.Rad2Deg);
 	}
 }

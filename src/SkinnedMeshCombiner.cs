@@ -48,12 +48,8 @@ public class SkinnedMeshCombiner : MonoBehaviour {
 				bones.Add(bone);
 			}
 			// Collect textures (no submesh support, sorry!)
-			if(smr.material.mainTexture != null)
-			{
-				// A renderer with no main texture adds no rect, so later atlas rects shift against
-				// the mesh order.
-				oldTextures.Add(smr.GetComponent<Renderer>().material.mainTexture as Texture2D);
-			}
+			// A renderer with no main texture gets a blank white one, so the atlas rects stay in mesh order.
+			oldTextures.Add(smr.GetComponent<Renderer>().material.mainTexture as Texture2D ?? Texture2D.whiteTexture);
 			// Collect mesh instances while tracking vertex instance offsets.
 			CombineInstance ci = new CombineInstance();
 			ci.mesh = smr.sharedMesh;
@@ -98,8 +94,8 @@ public class SkinnedMeshCombiner : MonoBehaviour {
 			atlasUVs[i].x = Mathf.Lerp(rects[atlasIndex].xMin, rects[atlasIndex].xMax, uvs[i].x);
 			atlasUVs[i].y = Mathf.Lerp(rects[atlasIndex].yMin, rects[atlasIndex].yMax, uvs[i].y);
 			// After a mesh's last vertex the next rect is used; for example, with counts 100 and
-			// 50, vertices 0 to 100 map to rect 0.
-			if(i >= vertexOffsets[atlasIndex]+offsetChange)
+			// 50, vertices 0 to 99 map to rect 0.
+			if(i + 1 >= vertexOffsets[atlasIndex]+offsetChange)
 			{
 				offsetChange += vertexOffsets[atlasIndex];
 				atlasIndex++;

@@ -1,4 +1,6 @@
-// Stand-in for UnityEngine physics: Physics.Raycast finds nothing (no job needs a hit); Rigidbody
+// Stand-in for UnityEngine physics: Physics.Raycast(origin, direction, out hit, distance) hits the nearest
+// enabled BoxCollider (the unit cube of its transform) that the ray enters from outside; the other
+// overloads find nothing (no job needs their hit); Rigidbody
 // moves its transform by its velocity each fixed step (no gravity: there is no floor);
 // CharacterController.Move moves its transform, stopping at the height it last rested on.
 using System;
@@ -17,7 +19,35 @@ namespace UnityEngine
     public static class Physics
     {
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) => false;
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { hitInfo = default; return false; }
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = default;
+            Vector3 d = direction.normalized;
+            float best = maxDistance;
+            bool found = false;
+            foreach (var box in Object.FindObjectsOfType<BoxCollider>())
+            {
+                if (!box.enabled) continue;
+                Matrix4x4 m = box.transform.worldToLocalMatrix;
+                Vector3 lo = m.MultiplyPoint3x4(origin), lv = m.MultiplyVector(d);
+                float[] o = { lo.x, lo.y, lo.z }, v = { lv.x, lv.y, lv.z };
+                float near = float.NegativeInfinity, far = float.PositiveInfinity;
+                bool miss = false;
+                for (int a = 0; a < 3 && !miss; a++)
+                {
+                    if (Mathf.Abs(v[a]) < 1e-9f) { miss = o[a] < -0.5f || o[a] > 0.5f; continue; }
+                    float t1 = (-0.5f - o[a]) / v[a], t2 = (0.5f - o[a]) / v[a];
+                    near = Mathf.Max(near, Mathf.Min(t1, t2));
+                    far = Mathf.Min(far, Mathf.Max(t1, t2));
+                    miss = near > far;
+                }
+                if (miss || near <= 0f || near > best) continue;
+                best = near;
+                found = true;
+                hitInfo = new RaycastHit { point = origin + d * near, collider = box };
+            }
+            return found;
+        }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
     }
 

@@ -51,6 +51,7 @@ namespace UnityEngine
         public void SetColor(string propertyName, Color color) => props[propertyName] = color;
         public Color GetColor(string propertyName) => props.TryGetValue(propertyName, out var v) ? (v is Color c ? c : v is Vector4 q ? (Color)q : Color.clear) : (propertyName == "_Color" ? Color.white : Color.clear);
         public void SetVector(string propertyName, Vector4 vector) => props[propertyName] = vector;
+        public Vector4 GetVector(string propertyName) => props.TryGetValue(propertyName, out var v) ? (v is Vector4 q ? q : v is Color c ? new Vector4(c.r, c.g, c.b, c.a) : default(Vector4)) : default(Vector4);
         public void SetTexture(string propertyName, Texture texture) => props[propertyName] = new TexSlot(texture, GetTextureOffset(propertyName), GetTextureScale(propertyName));
         public Texture GetTexture(string propertyName) => Get<TexSlot>(propertyName, null)?.tex;
         public void SetTextureOffset(string propertyName, Vector2 offset) { var s = Slot(propertyName); props[propertyName] = new TexSlot(s.tex, offset, s.scale); }

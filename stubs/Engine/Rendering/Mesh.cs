@@ -23,6 +23,7 @@ namespace UnityEngine
         /// <summary>The filter whose own instance this is (MeshFilter.mesh hands out one per filter).</summary>
         internal Component owner;
 
+        public Vector3[] vertices { get => (Vector3[])verts.Clone(); set => verts = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
         public Vector3[] normals { get; set; } = new Vector3[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
         public Color[] colors { get; set; } = new Color[0];

@@ -58,6 +58,11 @@ namespace UnityEngine
             Resize(width, height);
         }
 
+        /// <summary>A 4x4 white texture, as Unity's built-in one.</summary>
+        public static Texture2D whiteTexture { get; } = White();
+        static Texture2D White() { var t = new Texture2D(4, 4) { name = "UnityWhite" }; for (int i = 0; i < t.pixels.Length; i++) t.pixels[i] = Color.white; return t; }
+
+        public Color GetPixel(int x, int y) => Sample(x, y);
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = color; }
         public void Apply() { }
 

@@ -1,6 +1,7 @@
 // Stand-in for the RPG camera asset: RPGCamera orbits the camera around the character it sits on
 // (pivot above the character, right mouse button pans while CanPanCamera), plus its Oculus switch and
-// option flags; RPGController and RPGMotor are the asset's other components, which src only enables.
+// option flags; RPGController and RPGMotor are the asset's other components, which src only enables (RPGMotor
+// keeps its inspector settings, which DemoGUI edits).
 using UnityEngine;
 
 public class RPGCamera : MonoBehaviour
@@ -58,4 +59,9 @@ public class RPGController : MonoBehaviour
 
 public class RPGMotor : MonoBehaviour
 {
+    // Inspector settings of the motor (src reads them only through DemoGUI's reflection).
+    public float WalkSpeed = 2f;
+    public float RunSpeed = 6f;
+    public int MaxJumps = 1;
+    public bool CanSprint = true;
 }
