@@ -482,6 +482,29 @@ namespace Game.Tests
             Assert.Contains("Bear revenge!!", Commands.Screen());
         }
 
+        /// <summary>What an OnGUI that shows a GUIPiece does (GUIPiece has no caller in src).</summary>
+        class PieceHost : MonoBehaviour
+        {
+            public GUIPiece piece;
+            void OnGUI() { piece.makeElement(); }
+        }
+
+        [Fact]
+        public void G16_AGuiPieceButtonRunsItsDelegateWhenClicked()
+        {
+            Demo();
+            int clicks = 0;
+            var piece = new GUIPiece();
+            piece.setGUIPiece(guiType.isButton, new EventDelegate(() => clicks++), 1, true, 4);
+            piece.text = "Buy";
+            new GameObject("Shop").AddComponent<PieceHost>().piece = piece;
+
+            World.Run("gui Buy");
+
+            Assert.Equal(1, clicks);
+            Assert.Equal(4, GUIPiece.activeButton);
+        }
+
         // ---- G17 clean-up helpers ----
 
         [Fact]
