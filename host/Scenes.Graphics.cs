@@ -68,11 +68,12 @@ namespace GameHost
                 return g.AddComponent<T>();
             }
 
-            var cam = Put<Camera>("DemoCamera", new Vector3(0f, 2f, -10f), "MainCamera");
+            Put<Camera>("DemoCamera", new Vector3(0f, 2f, -10f), "MainCamera");
 
             // G2 blur plane, G13 expression picker, G14 the camera asset's tuning panel, G16 the bear demo's labels.
-            Put<MeshRenderer>("BlurPlane", new Vector3(0f, 2f, 0f)).sharedMaterial = Mat("BlurMaterial");
-            h.Find("BlurPlane").gameObject.AddComponent<BlurControl>();
+            var blur = Put<MeshRenderer>("BlurPlane", new Vector3(0f, 2f, 0f));
+            blur.sharedMaterial = Mat("BlurMaterial");
+            blur.gameObject.AddComponent<BlurControl>();
             var frog = Put<MeshRenderer>("Frog", new Vector3(-3f, 0f, 0f));
             frog.sharedMaterial = Mat("Expression1");
             var picker = Put<MaterialChange>("ExpressionPicker", Vector3.zero);
