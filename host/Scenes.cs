@@ -31,6 +31,7 @@ namespace GameHost
         {
             EngineLoop.RegisterLevel(IntroLevel, "Intro", BuildIntro);
             EngineLoop.RegisterLevel(TownLevel, "Town", BuildTown);
+            EngineLoop.RegisterLevel(FieldLevel, "Field", BuildField);
             Prefabs.Build();
         }
 
@@ -151,6 +152,7 @@ namespace GameHost
             var sys = BuildSystem();
             var login = BuildLoginCamera(playerCamera);
             BuildGui(guiRoot, cg, sys, login.GetComponent<LoginController>(), playerCamera);
+            BuildTownObjects(world, sys, guiRoot, login, playerCamera);
 
             // Wake in the order the code needs: systemGod.Awake finds the GUI by tag and the
             // NetworkController (on the login camera) among active objects, so those come first.

@@ -103,7 +103,7 @@ public class warpingGod : Photon.MonoBehaviour
                 if (Fields[I].KeyCombination[0] == xKeywords[(int)keywords.x] && Fields[I].KeyCombination[1] == yKeywords[(int)keywords.y] && Fields[I].KeyCombination[2] == zKeywords[(int)keywords.z])
                 {
                     CurrentLocation = I;
-                    return;
+                    break;
                 }
                 else if (I == Fields.Length - 1)
                 {
@@ -365,9 +365,9 @@ public class warpingGod : Photon.MonoBehaviour
     /// <param name="root"> Is the player in a root town </param>
     void MovePlayer(bool root)
     {
-        // Both spawn points are computed with a random ±0.7 offset on x and z so players arriving
-        // together do not stack; the town point also lifts 0.5 upward.
-        Vector3 randomLocation = Fields[CurrentLocation].SpawnPoint + new Vector3(UnityEngine.Random.Range(-0.7f, 0.7f), 0.0f, UnityEngine.Random.Range(-0.7f, 0.7f));
+        // The spawn point gets a random ±0.7 offset on x and z so players arriving together do
+        // not stack; the town point also lifts 0.5 upward.
+        Vector3 randomLocation = root ? Vector3.zero : Fields[CurrentLocation].SpawnPoint + new Vector3(UnityEngine.Random.Range(-0.7f, 0.7f), 0.0f, UnityEngine.Random.Range(-0.7f, 0.7f));
         Vector3 randomRootLocation = RootTowns[LastRootTown].SpawnPoint + new Vector3(UnityEngine.Random.Range(-0.7f, 0.7f), 0.5f, UnityEngine.Random.Range(-0.7f, 0.7f));
 
         if (!root) { GOD.mainPlayer.transform.position = randomLocation; }
@@ -489,6 +489,8 @@ public class warpingGod : Photon.MonoBehaviour
     public void FieldWarp()
     {
         GOD.guiHolder.ShowWarp = false;
+        // No field has the selected keywords (CurrentLocation is -1): the gate only closes.
+        if (CurrentLocation < 0) { return; }
         InitializeWarp(false);
     }
 

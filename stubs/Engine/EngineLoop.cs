@@ -314,6 +314,8 @@ namespace UnityEngine
             try { levels[index].build?.Invoke(); }
             catch (Exception e) { ReportException(e); }
             finally { Application.isLoadingLevel = false; }
+            // The load ends the frame: what the new scene's Awakes destroyed is gone before its messages.
+            RunDestroys();
             SendToAll("OnLevelWasLoaded", index, true);
         }
 
