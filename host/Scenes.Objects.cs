@@ -1,7 +1,10 @@
 // The town's part in the warp, dungeon, quest and world-object jobs (O1–O20): the town's system
 // objects kept across loads as their dontDelete does it, the chaos gate, warpingGod's fields and
 // keywords, and the gate, warp and request windows of the GUI.
+using System.Collections.Generic;
+using RPGBox.Quests;
 using UnityEngine;
+using UnityEngine.Audio;
 
 namespace GameHost
 {
@@ -9,6 +12,8 @@ namespace GameHost
     {
         /// <summary>The town's chaos gate, beside the spawn point.</summary>
         public static readonly Vector3 GatePoint = new Vector3(0f, 0f, 1f);
+
+        public static readonly Vector3 ElderPoint = new Vector3(3f, 0f, 0f);
 
         static void BuildTownObjects(GameObject world, GameObject sys, GameObject guiRoot, GameObject login, GameObject playerCamera)
         {
@@ -26,7 +31,26 @@ namespace GameHost
             warp.Fields = new[]
             {
                 new warpingGod.WarpLocation { Name = "Verdant Meadow", SceneNumber = FieldLevel, Level = 1, SpawnPoint = FieldSpawn, KeyCombination = new[] { "Verdant", "Meadow", "Vale" } },
+                new warpingGod.WarpLocation { Name = "Dark Hollow", SceneNumber = DungeonLevel, Level = 3, SpawnPoint = DungeonSpawn, KeyCombination = new[] { "Aqua", "Meadow", "Root" } },
             };
+
+            // The elder gives the goblin hunt (the monitor's quest 1) and pays its rewards.
+            var elder = Child("Elder", world.transform);
+            elder.transform.position = ElderPoint;
+            var chat = Add<npcChat>(elder);
+            chat.Name = "Elder";
+            chat.instances = new[] { "Goblins roam the meadow.", "Bring me proof of one." };
+            var giver = Add<questGiver>(elder);
+            giver.questList = new[] { 1 };
+            giver.chosenQuest = 0;
+            giver.ActivationDistance = 2f;
+            var exp = Add<QuestRewardExp>(elder); exp.exp = 50;
+            var gold = Add<QuestRewardGold>(elder); gold.gold = 100;
+            var item = Add<QuestRewardItem>(elder); item.item = "Small Potion";
+            var perk = Add<QuestRewardPerk>(elder); perk.perk = "Heavy Handed"; perk.tree = 1;
+            var hunt = new quest { id = 1, name = "Goblin Hunt", description = "Kill a goblin.", rewards = new List<QuestReward> { exp, gold, item, perk } };
+            hunt.questSteps.Add(new KillQuestRequirement { killBeing = "Goblin", killCount = 1 });
+            sys.GetComponent<questMonitor>().QuestList = new List<quest> { hunt };
 
             // The gate window: three keyword columns, the field's level and element, the warp button.
             var t = guiRoot.transform;
@@ -55,6 +79,80 @@ namespace GameHost
             cg.warpRequestLabel = Label(request.transform, "WarpRequestLabel");
             cg.warpRequestAccept = Button(request.transform, "WarpRequestAccept", warp, "AcceptWarpRequest");
             cg.warpRequestDecline = Button(request.transform, "WarpRequestDecline", warp, "DeclineWarpRequest");
+        }
+    }
+}
+
+namespace GameHost
+{
+    public static partial class Scenes
+    {
+        public static readonly Vector3 FlagPoint = FieldSpawn + new Vector3(5f, 0f, 0f);
+
+        /// <summary>The field's flag.</summary>
+        static void BuildFieldObjects(GameObject world)
+        {
+            var f = Child("Flag", world.transform);
+            f.transform.position = FlagPoint;
+            Add<PhotonView>(f);
+            Add<flag>(f);
+        }
+
+        // ---- level 4: a dungeon, two floors below its entrance ----
+
+        public const int DungeonLevel = 4;
+        public static readonly Vector3 DungeonSpawn = new Vector3(0f, 0f, 0f);
+        public static readonly Vector3 EntrancePoint = new Vector3(5f, 0f, 0f);
+        public static readonly Vector3[] FloorEntrances = { new Vector3(5f, -20f, 0f), new Vector3(5f, -40f, 0f) };
+        public static readonly Vector3[] FloorExits = { new Vector3(15f, -20f, 0f), new Vector3(15f, -40f, 0f) };
+        public static readonly Vector3 DoorPoint = new Vector3(-5f, 0f, 0f);
+        public static readonly Vector3 DoorExitPoint = new Vector3(-5f, -20f, 0f);
+        public static readonly Vector3 TrapPoint = new Vector3(0f, -20f, 5f);
+
+        public static void BuildDungeon()
+        {
+            var world = BuildGround("Dungeon", DungeonSpawn);
+            // Below the floors: who falls out of the dungeon comes back at its spawn; the floors'
+            // last stairs lead there too.
+            var back = world.transform.Find("Respawn").gameObject;
+            back.transform.position = new Vector3(0f, -100f, 0f);
+            Add<respawn>(back).respawnPoint = DungeonSpawn;
+
+            for (int i = 0; i < FloorEntrances.Length; i++)
+            {
+                var floor = Add<dungeonFloor>(Child("Floor" + i, world.transform));
+                floor.floorNumber = i;
+                floor.dungeonEntrance = FloorEntrances[i];
+                floor.dungeonExit = FloorExits[i];
+                floor.isActive = i == 0;
+            }
+            // After the floors, so the first floor's stairs don't take the press that brought the player there.
+            Add<dungeonEntrance>(Child("DungeonEntrance", world.transform)).transform.position = EntrancePoint;
+
+            // A door down to the first floor, beside the stairs.
+            var door = Child("DungeonDoor", world.transform);
+            door.transform.position = DoorPoint;
+            Add<BoxCollider>(door).isTrigger = true;
+            var d = Add<Door>(door);
+            d.IsDungeon = true;
+            d.WarpingTo = Child("DungeonDoorExit", world.transform).transform;
+            d.WarpingTo.position = DoorExitPoint;
+
+            var trap = Child("DeathTrap", world.transform);
+            trap.transform.position = TrapPoint;
+            Add<deathTrap>(trap);
+
+            // The first floor sounds different: its trigger switches the mixer's snapshots.
+            var mixer = new AudioMixer { name = "DungeonMixer" };
+            var zone = Child("FloorAudioZone", world.transform);
+            zone.transform.position = FloorEntrances[0];
+            Add<BoxCollider>(zone).isTrigger = true;
+            var audio = Add<AudioTransition>(zone);
+            audio.SnapshotA = new AudioMixerSnapshot { name = "Surface", audioMixer = mixer };
+            audio.SnapshotB = new AudioMixerSnapshot { name = "Depths", audioMixer = mixer };
+            audio.TimeToReachA = audio.TimeToReachB = 1;
+
+            world.SetActive(true);
         }
     }
 }

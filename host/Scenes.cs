@@ -32,6 +32,7 @@ namespace GameHost
             EngineLoop.RegisterLevel(IntroLevel, "Intro", BuildIntro);
             EngineLoop.RegisterLevel(TownLevel, "Town", BuildTown);
             EngineLoop.RegisterLevel(FieldLevel, "Field", BuildField);
+            EngineLoop.RegisterLevel(DungeonLevel, "Dungeon", BuildDungeon);
             Prefabs.Build();
         }
 

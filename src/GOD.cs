@@ -99,7 +99,8 @@ public class GOD : Photon.MonoBehaviour
 		if( mainPlayer.GetComponent<RPGBox.Beings.Player>().QuestLog == null ){
 			return;
 		}
-		for( int i = 0; i < mainPlayer.GetComponent<RPGBox.Beings.Player>().QuestLog.Count; ++i ){
+		for( int n = 0; n < mainPlayer.GetComponent<RPGBox.Beings.Player>().QuestLog.Count; ++n ){
+			int i = n; // each answer fills its own quest
 			netGod.getQuest(username, password, 1, mainPlayer.GetComponent<RPGBox.Beings.Player>().QuestLog[i].id, (temp) =>{
 				if( temp != -1 ){
 					mainPlayer.GetComponent<RPGBox.Beings.Player>().QuestLog[i].completed = Convert.ToBoolean(temp);

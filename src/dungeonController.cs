@@ -21,6 +21,9 @@ public class dungeonFloor : MonoBehaviour
 
 	public bool isBoss = false;
 
+	// The frame a move made this floor active: that frame's E press is the one already used.
+	int activatedFrame = -1;
+
 	/// <summary>
 	/// The tag is set here because moveFloor and dungeonEntrance find floors by it.
 	/// </summary>
@@ -35,7 +38,7 @@ public class dungeonFloor : MonoBehaviour
 	/// </summary>
 	public void Update()
 	{
-		if (isActive)
+		if (isActive && activatedFrame != Time.frameCount)
 		{
 			if (Vector3.Distance(GameObject.FindWithTag("Player").transform.position, dungeonExit) <= 3.0f)
 				if (Input.GetKeyUp(KeyCode.E))
@@ -59,12 +62,13 @@ public class dungeonFloor : MonoBehaviour
 			
 			if (o.GetComponent<dungeonFloor>().floorNumber == floorNumber + (down==false ? -1 : 1))
 			{
-				// The player always lands at the target floor's entrance, even when climbing back
-				// up.
-				GameObject.FindWithTag("Player").transform.position = o.GetComponent<dungeonFloor>().dungeonEntrance;
+				// Going down lands at the lower floor's entrance, climbing back up at the upper
+				// floor's exit (the stairs the player went down by).
+				GameObject.FindWithTag("Player").transform.position = down ? o.GetComponent<dungeonFloor>().dungeonEntrance : o.GetComponent<dungeonFloor>().dungeonExit;
 				// Exactly one floor should be active, so the others ignore E presses.
 				isActive=false;
 				o.GetComponent<dungeonFloor>().isActive=true;
+				o.GetComponent<dungeonFloor>().activatedFrame = Time.frameCount;
 				return;
 			}
 		}

@@ -1,14 +1,14 @@
 using UnityEngine;
 
 /// <summary>
-/// Pressing E anywhere sends the player to the entrance of floor 0; nothing checks distance, and
-/// isActive is left unchanged.
+/// Pressing E within 3 units of this entrance (as the floors' stairs) sends the player to the
+/// entrance of floor 0; isActive is left unchanged.
 /// </summary>
 public class dungeonEntrance : MonoBehaviour
 {
 	void Update ()
 	{
-		if (Input.GetKeyUp(KeyCode.E))
+		if (Input.GetKeyUp(KeyCode.E) && Vector3.Distance(GameObject.FindWithTag("Player").transform.position, transform.position) <= 3.0f)
 		{
 			GameObject[] DungeonFloors = GameObject.FindGameObjectsWithTag("Dungeon");
 			foreach (GameObject o in DungeonFloors)

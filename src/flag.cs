@@ -17,6 +17,8 @@ public class flag : MonoBehaviour {
 
 	public void findPlayers(){
 		allPlayers = GameObject.FindGameObjectsWithTag("People");
+		// The own player is tagged "Player", not "People": it can win too.
+		if (GOD.mainPlayer != null) { allPlayers = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Append(allPlayers, GOD.mainPlayer)); }
 		for (int i = 0; i < allPlayers.Length; i++){
 			// closestPlayer keeps its value between frames and only changes when another player is
 			// strictly closer.
@@ -27,8 +29,9 @@ public class flag : MonoBehaviour {
 		if (!hasWon && closestPlayer != null){
 			if (Vector3.Distance(closestPlayer.transform.position, transform.position) <= winDistance){
 				GOD.SendSystemMessage("/world The winner is " + closestPlayer.GetComponent<RPGBox.Beings.Player>().Name);
-				// The winner receives a fixed 200 experience.
-				closestPlayer.GetComponent<RPGBox.Beings.Player>().Exp += 200;
+				// The winner receives a fixed 200 experience, given by the winner's own client (a
+				// remote winner here is only a copy).
+				if (closestPlayer == GOD.mainPlayer) { closestPlayer.GetComponent<RPGBox.Beings.Player>().Exp += 200; }
 				// hasWon is set before the flag is destroyed, so the award happens once.
 				hasWon = true;
 				PhotonNetwork.Destroy(gameObject);

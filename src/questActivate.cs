@@ -31,14 +31,13 @@ public class questActivate : MonoBehaviour {
 					isActivated = true;}
 			GetComponent<npcChat> ().CanContinueTalking = true;
 			} else {
-                // The item is removed by its index i, so the first matching inventory slot is the
-                // one consumed.
+                // One unit of the first matching inventory slot is consumed.
                 for (int i = 0; i < GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Items.Count; i++)
                     if (GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Items[i].name == requiredInventoryItem)
                     {
 						if (GetComponent<npcChat>().CurrentMessage >= chatProgressToTurnInQuest){
 							isActivated = true;
-                            GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Remove(requiredInventoryItem, i);
+                            GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Remove(requiredInventoryItem, 1);
                         }
 					// The dialogue is allowed to continue whenever the item is held, even if the
 					// chat has not reached the turn-in message yet.

@@ -14,6 +14,20 @@ public class questGiver : MonoBehaviour {
     public string hoverText = "[Click] to shop.";
     public float ActivationDistance = 0.5f;
 	
+	/// <summary>
+	/// ActivationKey within ActivationDistance gives the chosen quest (questList[chosenQuest], one of
+	/// the monitor's quests): accepted, into the player's log, saved.
+	/// </summary>
+	void Update(){
+		if (chosenQuest < 0 || GOD.mainPlayer == null || !Input.GetKeyUp(ActivationKey)){return;}
+		if (Vector3.Distance(transform.position, GOD.mainPlayer.transform.position) > ActivationDistance){return;}
+		int q = GOD.questHolder.QuestList.FindIndex(x => x.id == questList[chosenQuest]);
+		if (q < 0 || GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().QuestLog.Contains(GOD.questHolder.QuestList[q])){return;}
+		GOD.questHolder.QuestList[q].questAccepted = true;
+		GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().QuestLog.Add(GOD.questHolder.QuestList[q]);
+		saveQuests();
+	}
+
 	public void OnDrawGizmosSelected(){
         Gizmos.color = Color.white;
         Gizmos.DrawWireSphere(transform.position, ActivationDistance);

@@ -22,7 +22,7 @@ public class questMonitor : MonoBehaviour {
 					// QuestList is indexed in step with the player's QuestLog, so both lists must
 					// hold the same quests in the same order.
 					QuestList[i].checkRequirements();
-                    if (GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().QuestLog[i].completed)
+                    if (QuestList[i].completedRequirements())
                     {
 						QuestList[FindQuest(QuestList[i].name)].complete();
 					}

@@ -24,7 +24,7 @@ public class respawn : MonoBehaviour {
 			// gizmo draws that range.
 			if(location.y < transform.position.y && Vector3.Distance(transform.position, player.transform.position) < maxRespawnDistance){
 				saveRespawn = respawnPoint +  new Vector3(Random.Range(-0.7f,0.7f),0, Random.Range(-0.7f,0.7f));
-				player.transform.position = respawnPoint;
+				player.transform.position = saveRespawn;
 			}
 		}
 		

@@ -4,6 +4,7 @@ using System;
 using System.Linq;
 using GameHost;
 using RPGBox.Beings;
+using RPGBox.Quests;
 using UnityEngine;
 using Xunit;
 
@@ -76,6 +77,135 @@ namespace Game.Tests
             Assert.Single(UnityEngine.Object.FindObjectsOfType<centralGUI>());
             Assert.Same(nc, GOD.netController);
             Assert.Equal(errors, EngineLoop.Exceptions.Count);
+        }
+
+        /// <summary>Warps through the town's gate to the place whose keywords are picked by pressing
+        /// Down <paramref name="downs"/>[c] times in column c.</summary>
+        static void WarpThroughGate(int level, params int[] downs)
+        {
+            OpenGate();
+            for (int c = 0; c < 3; c++)
+            {
+                for (int i = 0; i < downs[c]; i++) World.Run("key DownArrow");
+                World.Run("key RightArrow");
+            }
+            World.Run("click FieldWarpButton");
+            Assert.True(World.Until(() => Application.loadedLevel == level));
+            World.Run("wait 0.2");
+        }
+
+        [Fact]
+        public void O1_GateMenuPicksKeywordsAndClosesAwayFromTheGate()
+        {
+            World.EnterWorld("o1");
+            GOD.warpHolder.AddKeyword(wKeyword.y, "Meadow");
+            Assert.True(World.Until(() => World.Server.Store.Find("o1").Keywords[1] == "Polis,Meadow", 3));
+            OpenGate();
+            Assert.False(LocomotionController.IsControllable);
+            Assert.Equal(-1, GOD.warpHolder.CurrentLocation);
+
+            // Left from the first column wraps to the third; Up wraps to the last keyword.
+            World.Run("key LeftArrow", "key LeftArrow", "key UpArrow");
+            Assert.Equal(1, GOD.warpHolder.CurrentKeywordSelection);
+            Assert.Equal(1f, GOD.warpHolder.keywords.y);
+            Assert.Equal(1, GOD.warpHolder.CurrentLocation);
+            Assert.Equal("Level: 3", GOD.guiHolder.LevelLabel.text);
+
+            // With a match picked, walking away still closes the menu.
+            GOD.mainPlayer.transform.position = Scenes.GatePoint + new Vector3(5f, 0f, 0f);
+            Assert.True(World.Until(() => !GOD.guiHolder.ShowWarp, 1));
+            Assert.True(LocomotionController.IsControllable);
+
+            // No field for the keywords: the warp button only closes the gate.
+            OpenGate();
+            World.Run("key UpArrow");
+            Assert.Equal(-1, GOD.warpHolder.CurrentLocation);
+            World.Run("click FieldWarpButton", "wait 0.3");
+            Assert.False(GOD.guiHolder.ShowWarp);
+            Assert.Equal(Scenes.TownLevel, Application.loadedLevel);
+        }
+
+        [Fact]
+        public void O6_O13_O14_DungeonFloorsTrapAndFallOut()
+        {
+            World.EnterWorld("o6");
+            GOD.warpHolder.AddKeyword(wKeyword.y, "Meadow");
+            WarpThroughGate(Scenes.DungeonLevel, 0, 1, 0);
+            var player = GOD.mainPlayer;
+            Assert.InRange(Vector3.Distance(player.transform.position, Scenes.DungeonSpawn), 0f, 1f);
+
+            // E at the entrance: the first floor; at its exit: down to the second; at the second's
+            // entrance: back up to the first floor's exit.
+            player.transform.position = Scenes.EntrancePoint;
+            World.Run("key E");
+            Assert.Equal(Scenes.FloorEntrances[0], player.transform.position);
+            player.transform.position = Scenes.FloorExits[0];
+            World.Run("key E");
+            Assert.Equal(Scenes.FloorEntrances[1], player.transform.position);
+            World.Run("key E");
+            Assert.Equal(Scenes.FloorExits[0], player.transform.position);
+            // E far from the stairs and the entrance moves nobody.
+            var away = Scenes.FloorExits[0] + new Vector3(0f, 0f, 10f);
+            player.transform.position = away;
+            World.Run("key E");
+            Assert.Equal(away, player.transform.position);
+
+            // The death trap: E beside it takes all health.
+            player.transform.position = Scenes.TrapPoint;
+            World.Run("key E");
+            Assert.Equal(0, Me.MyStats.statList[STATS.HP]);
+
+            // Falling out below the dungeon brings the player back near its spawn.
+            player.transform.position = new Vector3(0f, -150f, 0f);
+            World.Run("wait 0.1");
+            Assert.InRange(Vector3.Distance(player.transform.position, Scenes.DungeonSpawn), 0f, 1f);
+        }
+
+        [Fact]
+        public void O8_StandingAtTheFlagWinsIt()
+        {
+            World.EnterWorld("o8");
+            GOD.warpHolder.AddKeyword(wKeyword.x, "Verdant");
+            GOD.warpHolder.AddKeyword(wKeyword.y, "Meadow");
+            GOD.warpHolder.AddKeyword(wKeyword.z, "Vale");
+            WarpThroughGate(Scenes.FieldLevel, 1, 1, 1);
+            int exp = Me.Exp;
+            Assert.NotNull(GameObject.Find("Flag"));
+
+            GOD.mainPlayer.transform.position = Scenes.FlagPoint;
+            Assert.True(World.Until(() => GameObject.Find("Flag") == null, 2));
+            Assert.Equal(exp + 200, Me.Exp);
+        }
+
+        [Fact]
+        public void O9_O10_O11_KillQuestFromTheElderPaysOnce()
+        {
+            World.EnterWorld("o9");
+            World.Run("wait 2.5"); // the saved stats and bag have loaded
+            Being.BeingsKilled.Remove("Goblin");
+            int exp = Me.Exp, gold = Me.MyInventory.Gold;
+            var hunt = GOD.questHolder.QuestList[0];
+
+            // E beside the elder: the goblin hunt is in the log, accepted and saved.
+            GOD.mainPlayer.transform.position = Scenes.ElderPoint;
+            World.Run("key E", "wait 0.3");
+            Assert.Same(hunt, Assert.Single(Me.QuestLog));
+            Assert.True(hunt.questAccepted);
+            Assert.True(World.Until(() => World.Server.Store.Find("o9").Quests.TryGetValue(1, out var q) && q.Accepted, 3));
+            Assert.False(hunt.completed);
+
+            // A goblin dies (what EnemyController.Die reports): the step and the quest complete.
+            Being.BeingsKilled["Goblin"] = 1;
+            Assert.True(World.Until(() => hunt.completed, 2));
+            World.Run("wait 0.5");
+            Assert.Equal(exp + 50, Me.Exp);
+            Assert.Equal(gold + 100, Me.MyInventory.Gold);
+            Assert.Equal(1, Me.MyInventory.Items.Single(i => i.name == "Small Potion").amount);
+            Assert.True(Me.Perks.warriorPerkTree[0].branchPerks[0].activated);
+
+            // Saved as completed.
+            GameObject.Find("Elder").GetComponent<questGiver>().saveQuests();
+            Assert.True(World.Until(() => World.Server.Store.Find("o9").Quests[1].Completed, 3));
         }
     }
 }

@@ -19,7 +19,7 @@ namespace RPGBox.Beings{
 		public    int HpHealRate = 10;
 		public    int SpHealthRate = 10;
 		public    bool isDead = false;
-		public	  Perks.perkTree Perks;
+		public	  Perks.perkTree Perks = new Perks.perkTree();
 		public	  Factions.factionRelationship factionAlignments = new factionRelationship();
 		public 	  bool IsNpc = false;
 		public	  bool IsInvulnerable = false;

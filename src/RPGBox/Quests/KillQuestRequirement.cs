@@ -9,10 +9,11 @@ namespace RPGBox.Quests
 		{	type = REQUIREMENT_TYPE.KILL;
 		}
 		/// <summary>
-		/// Done when the kill tally for killBeing reaches killCount, for example 5 of 5.
+		/// Done when the kill tally for killBeing reaches killCount, for example 5 of 5; a being
+		/// never killed has no tally yet.
 		/// </summary>
 		public override void isComplete()
-		{	if (Being.BeingsKilled[killBeing] >= killCount)
+		{	if (Being.BeingsKilled.ContainsKey(killBeing) && Being.BeingsKilled[killBeing] >= killCount)
 			{	complete = true;
 			}
 		}

@@ -12,10 +12,11 @@ namespace RPGBox.Quests
 		}
 		
 		/// <summary>
-		/// b is an index into SYSTEM.AllBeings, usually the quest owner.
+		/// b is the quest owner's index; the quest is in the main player's log, so the main player
+		/// is paid (SYSTEM.AllBeings is never filled).
 		/// </summary>
 		public override void give(int b)
-		{	SYSTEM.AllBeings[b].Exp += exp;
+		{	GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().Exp += exp;
 		}
 	}
 }

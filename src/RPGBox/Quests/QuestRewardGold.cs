@@ -15,7 +15,7 @@ namespace RPGBox.Quests
 		/// Adds to the owner's gold; the Gold setter also calls GOD.saveGP on each change.
 		/// </summary>
 		public override void give(int b)
-		{	SYSTEM.AllBeings[b].MyInventory.Gold +=gold;
+		{	GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Gold +=gold;
 		}
 	}
 }

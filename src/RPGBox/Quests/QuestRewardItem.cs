@@ -13,11 +13,10 @@ namespace RPGBox.Quests
 		}
 		
 		/// <summary>
-		/// The argument is used as an amount, and the item always goes to the main player, not to a
-		/// being index.
+		/// The argument is the quest owner's index; one of the item goes to the main player.
 		/// </summary>
 		public override void give(int amount)
-		{	GOD.mainPlayer.GetComponent<Player>().MyInventory.Add( item, amount);
+		{	GOD.mainPlayer.GetComponent<Player>().MyInventory.Add( item, 1);
 		}
 	}
 }

@@ -15,11 +15,12 @@ namespace RPGBox.Quests
 		}
 		
 		/// <summary>
-		/// b indexes SYSTEM.AllBeings; the perk is activated by name within the given tree.
+		/// b is the quest owner's index; the main player, whose log holds the quest, gets the perk,
+		/// activated by name within the given tree.
 		/// </summary>
 		public override void give(int b)
 		{
-			SYSTEM.AllBeings[b].Perks.forceActivatePerk(perk, tree);
+			GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().Perks.forceActivatePerk(perk, tree);
 		}
 	}
 }
