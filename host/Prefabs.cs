@@ -89,6 +89,7 @@ namespace GameHost
             var cust = root.AddComponent<CustomizationController>();
             root.AddComponent<TradeController>();
             root.AddComponent<RPGBox.Party.PartyController>();
+            root.AddComponent<popupMenu>();
             root.AddComponent<SoundController>();
             root.AddComponent<TransformSynchronization>();
             // ApplyPlayer switches these on for the local player only.

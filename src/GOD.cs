@@ -392,7 +392,7 @@ public class GOD : Photon.MonoBehaviour
 			string tempSubject = netGod.getMail(username, password, 2, i);
 			if( tempMessage != "-1" && flashMailHolder.FindEmptySlot() != -1 ){
 				int FreeMailSlot = flashMailHolder.FindEmptySlot();
-				flashMailHolder.myMessages[FreeMailSlot] = new flashMail.mail(tempSender, netGod.getMail(username, password, 0, i), tempSubject, DateTime.Now );
+				flashMailHolder.myMessages[FreeMailSlot] = new flashMail.mail(netGod.getMail(username, password, 0, i), tempSender, tempSubject, DateTime.Now );
 				flashMailHolder.myMessages[FreeMailSlot].Show = true;
 				flashMailHolder.NewMessage = true;
 			}

@@ -141,9 +141,8 @@ public class guildGod : MonoBehaviour
         for (int i = nextTier; i < GuildTierChecks.Count; i++)
         {
             TierRequirements requirements = GuildTierChecks[(Tiers)i];
-            // The member count is the array length, so empty slots count toward the member
-            // requirement.
-            if (GuildBank.Gold >= requirements.GoldRequirement && GuildMemberList.Length >= requirements.MemberRequirement && GuildRank >= requirements.RankRequirement)
+            // Only filled slots count toward the member requirement.
+            if (GuildBank.Gold >= requirements.GoldRequirement && System.Linq.Enumerable.Count(GuildMemberList, m => m != null && m.MemberName != string.Empty) >= requirements.MemberRequirement && GuildRank >= requirements.RankRequirement)
                 GuildTier = (Tiers)i;
         }
     }

@@ -473,9 +473,9 @@ public class NetworkController : MonoBehaviour
     private void ReceivedTradeUpdate(ISFSObject Trade)
     {
         SFSUser user = (SFSUser)smartFox.LastJoinedRoom.GetUserById(Trade.GetInt("id"));
-        GameObject remoteTarget = remotePlayers[user];
         if (user == smartFox.MySelf || !isJoined)
             return;
+        GameObject remoteTarget = remotePlayers[user];
         if (Trade.ContainsKey("itemNames") && Trade.ContainsKey("itemQuantities") && Trade.ContainsKey("tradeItemBlessings") && Trade.ContainsKey("tradeItemRarity"))
         {
             string[] items = new string[GOD.mainPlayer.GetComponent<TradeController>().tradeItems.Length];
@@ -1525,6 +1525,10 @@ public class NetworkController : MonoBehaviour
         SFSUser user = (SFSUser)smartFox.LastJoinedRoom.GetUserById(partyObject.GetInt("id"));
         if (!isJoined)
             return;
+        // A member the leader invited is new to the others' rosters.
+        RPGBox.Party.PartyController party = GOD.mainPlayer.GetComponent<RPGBox.Party.PartyController>();
+        if (!party.Contains(partyObject.GetUtfString("name")))
+            party.Add(partyObject.GetUtfString("name"), user.Id, new Stats());
         GOD.guiHolder.PartyJoinAccepted();
     }
     private void ReceivedRemovePartyMember (ISFSObject partyObject)

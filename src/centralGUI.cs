@@ -825,12 +825,11 @@ public class centralGUI : VRGUI
 												if (GOD.mainPlayer != null)
 												{
 																// While a trade is running the GP field is parsed
-																// every frame. int.Parse throws if the label holds
-																// anything that is not an integer, including an
-																// empty string.
-																if (GOD.mainPlayer.GetComponent<TradeController>().On)
+																// every frame; text that is not an integer leaves
+																// the last value.
+																if (GOD.mainPlayer.GetComponent<TradeController>().On && int.TryParse(gpLabel.text, out int typedGp))
 																{
-																				_gpValue = int.Parse(gpLabel.text);
+																				_gpValue = typedGp;
 																}
 																// The backquote key toggles the event window and F7
 																// toggles the stat editor, for moderators and admins
@@ -2818,7 +2817,7 @@ public class centralGUI : VRGUI
 								}
 								else if (popupList.value == "Friend Invite")
 								{
-												GOD.guiController.GetComponent<friendslist>().AddFriend(PlayerController.SelectedPopupCharacter.GetComponent<Player>().Name);
+												GOD.FriendsHolder.AddFriend(PlayerController.SelectedPopupCharacter.GetComponent<Player>().Name);
 								}
 								else if (popupList.value == "Guild Invite")
 								{
@@ -2864,7 +2863,7 @@ public class centralGUI : VRGUI
 								{
 												//this is a new party just from the two of you
 												PlayerController theController = (GOD.FindPlayer(JoiningSenderName)).GetComponent<PlayerController>();
-												GOD.netController.CreateParty(theController.netId.Id, theController.netId.Id, GOD.username);
+												GOD.netController.CreateParty(theController.netId.Id, GOD.netController.GetPlayerId(), GOD.username);
 												member1.text = JoiningSenderName;
 												partyUI.SetActive(true);
 												secondMemberUI.SetActive(false);
@@ -2879,12 +2878,12 @@ public class centralGUI : VRGUI
 												PlayerController oNetController = (GOD.FindPlayer(JoiningSenderName)).GetComponent<PlayerController>();
 												PlayerController tNetController = (GOD.FindPlayer(JoiningOtherName)).GetComponent<PlayerController>();
 
-												// JoiningPartyId starts at -1 and is never assigned
-												// in this class.
-												GOD.netController.JoinParty(JoiningPartyId);
 												PartyController myParty = GOD.mainPlayer.GetComponent<PartyController>();
 												myParty.FormParty(oNetController.GetName(), oNetController.netId.Id, new Stats());
 												myParty.SetLeader(oNetController.GetName());
+												// Sent once in the party (JoinParty needs InParty): the
+												// party's id is its leader's.
+												GOD.netController.JoinParty(myParty.GetPartyId());
 												myParty.Add(tNetController.GetName(), tNetController.netId.Id, new Stats());
 												member1.text = JoiningSenderName;
 												partyUI.SetActive(true);
@@ -2960,14 +2959,14 @@ public class centralGUI : VRGUI
 
 				/// <summary>
 				/// Fills the subject labels with a window of messages starting at MessageOffset;
-				/// slots past the end are blanked.
+				/// empty slots and slots past the end are blanked.
 				/// </summary>
 				public void ResetMessages()
 				{
 								int offset = FlashMailData.MessageOffset;
 								for (int i = 0; i < FlashMailData.NewMessageLabels.Length; i++)
 								{
-												if (i + offset < GOD.flashMailHolder.myMessages.Length)
+												if (i + offset < GOD.flashMailHolder.myMessages.Length && GOD.flashMailHolder.myMessages[i + offset] != null)
 												{
 																FlashMailData.NewMessageLabels[i].text = GOD.flashMailHolder.myMessages[i + offset].Subject;
 												}
@@ -3005,7 +3004,7 @@ public class centralGUI : VRGUI
 								{
 												if (FlashMailData.NewMessageButtons[i] == button)
 												{
-																FlashMailData.CurrentlySelectedMessage = i;
+																FlashMailData.CurrentlySelectedMessage = i + FlashMailData.MessageOffset;
 																break;
 												}
 								}
@@ -3019,7 +3018,7 @@ public class centralGUI : VRGUI
 				public void DisplayMail()
 				{
 								int messageIndex = FlashMailData.CurrentlySelectedMessage;
-								if (messageIndex < GOD.flashMailHolder.myMessages.Length && messageIndex >= 0)
+								if (messageIndex < GOD.flashMailHolder.myMessages.Length && messageIndex >= 0 && GOD.flashMailHolder.myMessages[messageIndex] != null)
 								{
 												SetMessageReadOnly();
 												FlashMailData.UsernameLabel.text = GOD.flashMailHolder.myMessages[messageIndex].Sender;
@@ -3237,7 +3236,7 @@ public class centralGUI : VRGUI
 								TradeController.TradeInfo[] tempTradeItems = GOD.mainPlayer.GetComponent<TradeController>().TradeTarget.GetComponent<TradeController>().tradeItems;
 								TradeController tc = GOD.mainPlayer.GetComponent<TradeController>();
 								List<Item> myTrade = GOD.mainPlayer.GetComponent<Player>().MyInventory.Items;
-								for (int i = 0; i < myTrade.Count; i++)
+								for (int i = 0; i < myTrade.Count && i < TradeInventoryAmounts.Length; i++)
 								{
 												TradeInventoryAmounts[i].text = "x" + myTrade[i].amount;
 												TradeInventoryTextures[i].mainTexture = GOD.systemHolder.GetIcon(myTrade[i]);
@@ -3364,7 +3363,7 @@ public class centralGUI : VRGUI
 												if (myTradeTexture[i].gameObject == _item)
 												{
 																myTradeTexture[i].mainTexture = null;
-																GOD.mainPlayer.GetComponent<TradeController>().AddOrRemoveInventoryItem(i, true);
+																GOD.mainPlayer.GetComponent<TradeController>().AddOrRemoveInventoryItem(i, false);
 																RefreshIcons();
 																return;
 												}

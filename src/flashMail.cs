@@ -58,12 +58,14 @@ public class flashMail : MonoBehaviour {
 
 	void Toggle(){
 		bool tEnabled = GOD.guiHolder.ShowMail;
-		GOD.guiHolder.ShowMail = !tEnabled;
+		// Opening loads the stored mailbox.
+		if (tEnabled) Close(); else Open();
 	}
 	
 	void Open(){
-		GOD.guiHolder.ShowMail = true;
+		// Loaded before the window lists it.
 		SetupMail();
+		GOD.guiHolder.ShowMail = true;
 	}
 	
 	void Close(){
@@ -86,9 +88,8 @@ public class flashMail : MonoBehaviour {
     {
         for (int i = 0; i < myMessages.Length; i++)
         {
-            // A deleted slot is filled with an empty mail instead of null, so FindEmptySlot does
-            // not treat it as free.
-            if (myMessages[i] == tMail) { myMessages[i] = new mail(string.Empty, string.Empty, string.Empty, DateTime.Now); break; }
+            // A deleted slot is free again.
+            if (myMessages[i] == tMail) { myMessages[i] = null; break; }
         }
         GOD.DeleteMail(tMail);
     }
@@ -96,8 +97,7 @@ public class flashMail : MonoBehaviour {
     public void Delete(int mID)
     {
         GOD.DeleteMail(myMessages[mID]);
-        // Same as above: the slot is marked with an empty mail rather than freed.
-        myMessages[mID] = new mail(string.Empty, string.Empty, string.Empty, DateTime.Now);
+        myMessages[mID] = null;
     }
 
     public void SendMail(string message, string receiver, string subject)

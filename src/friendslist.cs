@@ -39,16 +39,18 @@ public class friendslist : MonoBehaviour {
 	}
 
 	void Start(){
-		GOD.InputHolder.Add("FriendsList", new System.Action(Toggle), KeyState.Click);
+		GOD.InputHolder.Add("FriendsList", new System.Action(Toggle), KeyState.Up);
 	}
 
 	public void AddFriend(string _name){
-		// Returns early for a name already on the list; otherwise nothing is added.
+		// Returns early for a name already on the list; otherwise the friend is added and the list saved.
 		foreach (Friend friend in Friends){
 			if (friend.Name == _name){
 				return;
 			}
 		}
+		AddFriendToList(_name);
+		GOD.SetMyFriends();
 	}
 
     public void AddFriendToList(string friendName)
@@ -86,6 +88,21 @@ public class friendslist : MonoBehaviour {
 		}
 	}
 	
+	/// <summary>
+	/// While on, the list is shown: each friend and whether they are online.
+	/// </summary>
+	void OnGUI(){
+		if (!On){
+			return;
+		}
+		GUILayout.BeginArea(new Rect(10, 10, 200, 400));
+		GUILayout.Label("Friends");
+		foreach (Friend friend in Friends){
+			GUILayout.Label(friend.Name + (friend.Online ? " - Online" : " - Offline"));
+		}
+		GUILayout.EndArea();
+	}
+
 	public void TurnOn (){
 		On = true;
 	}

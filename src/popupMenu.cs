@@ -64,8 +64,6 @@ public class popupMenu : MonoBehaviour
                     NamesList.Add("Guild Kick");
                 }
 				
-				// Each option fires on every frame in which ClickResult matches, for as long as
-				// Active stays true.
 				if(ClickResult == "Trade")
 				{
 					GOD.mainPlayer.GetComponent<TradeController>().TradeTarget = this.gameObject;
@@ -79,7 +77,7 @@ public class popupMenu : MonoBehaviour
 				
 				if(ClickResult == "Add Friend")
 				{
-					GOD.guiController.GetComponent<friendslist>().AddFriend(GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().Name);
+					GOD.FriendsHolder.AddFriend(GetComponent<RPGBox.Beings.Player>().Name);
 				}
 				
 				if(ClickResult == "Kick")
@@ -115,6 +113,31 @@ public class popupMenu : MonoBehaviour
 					// menu closes.
 					Active = false;
 				}
+			}
+
+			// A choice acts once and closes the menu.
+			if(ClickResult != string.Empty)
+			{
+				ClickResult = string.Empty;
+				Active = false;
+			}
+		}
+	}
+
+	/// <summary>
+	/// The open menu: a button a choice (this player's own list on the local player), read by Update.
+	/// </summary>
+	void OnGUI()
+	{
+		if(!Active)
+		{
+			return;
+		}
+		foreach(string choice in tag != "Player" ? NamesList : PlayerNamesList)
+		{
+			if(GUILayout.Button(choice))
+			{
+				ClickResult = choice;
 			}
 		}
 	}

@@ -273,7 +273,7 @@ namespace RPGBox.Party
         }
 
         /// <summary>
-        /// Does not reset InParty, IsLeader or Id.
+        /// Ends the party: every slot is cleared, with its leader mark and Id, so a new one can form.
         /// </summary>
         public void Disband()
         {
@@ -281,7 +281,10 @@ namespace RPGBox.Party
             {
                 Members[i].Name = string.Empty;
                 Members[i].Stats = new Stats();
+                Members[i].IsLeader = false;
+                Members[i].Id = 0;
             }
+            InParty = false;
         }
 
 
