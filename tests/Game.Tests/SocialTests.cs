@@ -163,10 +163,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P13_AcceptingANewPartyTellsTheLeaderThisPlayersId()
+        public void P13_AcceptingANewPartyTellsTheLeaderThisPlayersIdAndLaterMembersJoinTheRoster()
         {
             World.EnterWorld("pc3");
             var amy = Join("pa3", out _);
+            var bob = Join("pb3", out _);
             amy.Send("sendPartyRequest", Obj(("targetID", MyId)));
             Assert.True(World.Until(() => Gui.tradeRequestWindow.activeSelf));
             World.Run("click TradeRequestAcceptButton");
@@ -178,9 +179,17 @@ namespace Game.Tests
             Assert.False(MyParty.IsLeader("pc3"));
             Assert.Equal(amy.Id, MyParty.GetPartyId());
 
+            // amy invites bob too; his joining reaches this member's roster and bars.
+            amy.Send("sendPartyRequest", Obj(("targetID", bob.Id), ("other", "pc3")));
+            bob.WaitFor("partyRequest");
+            bob.Send("sendJoinParty", Obj(("pId", amy.Id), ("name", "pb3")));
+            Assert.True(World.Until(() => Gui.secondMemberUI.activeSelf && Gui.member2.text == "pb3"));
+            Assert.Equal(bob.Id, MyParty.Members[2].Id);
+
             // A member who leaves is taken off the roster.
-            amy.Send("sendLeaveParty", Obj(("pId", amy.Id)));
-            Assert.True(World.Until(() => MyParty.Members[1].Name == string.Empty));
+            bob.Send("sendLeaveParty", Obj(("pId", amy.Id)));
+            Assert.True(World.Until(() => MyParty.Members[2].Name == string.Empty));
+            Assert.Equal("pa3", MyParty.Members[1].Name);
         }
 
         [Fact]
