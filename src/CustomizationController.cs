@@ -145,7 +145,7 @@ public class CustomizationController : MonoBehaviour
 		BodyMesh.GetComponent<RenderTextureCombiner>()._materialRT = tempSecondary;
 		BodyMesh.SendMessage("ApplyProperties", SendMessageOptions.DontRequireReceiver);  
 
-		BodyMesh.GetComponent<Renderer>().materials[1].SetTexture("_Mask", tempPrimary.mainTexture);  
+		BodyMesh.GetComponent<Renderer>().materials[1].SetTexture("_Mask", tempSecondary.mainTexture);  
 	}
 
 	/// <summary>
@@ -321,8 +321,7 @@ public class CustomizationController : MonoBehaviour
 			// An out-of-range choice leaves the texture untouched.
 			bool validChoice = choices[i] >= 0 && choices[i] < textureChoices.Length;
 
-			// Two materials with the same texture are kept in step; this branch never changes
-			// enabled.
+			// Two materials with the same texture are kept in step.
 			if (((Renderer)allSyncedRenderers[i]).materials.Length == 2 && ((Renderer)allSyncedRenderers[i]).materials[0].mainTexture == ((Renderer)allSyncedRenderers[i]).materials[1].mainTexture)
 			{
 				if (validChoice)
@@ -330,6 +329,7 @@ public class CustomizationController : MonoBehaviour
 					((Renderer)allSyncedRenderers[i]).material.mainTexture = textureChoices[choices[i]];  
 					((Renderer)allSyncedRenderers[i]).materials[1].mainTexture = ((Renderer)allSyncedRenderers[i]).material.mainTexture; 
 				}
+				((Renderer)allSyncedRenderers[i]).enabled = colorAlpha[i]; 
 			}
 			else
 			{

@@ -270,7 +270,7 @@ public class NetworkController : MonoBehaviour
         if (smartFox.LastJoinedRoom == null || !isJoined|| GOD.mainPlayer == null)
             return;
 
-        spawnObject = new SFSObject ();
+        SFSObject spawnObject = new SFSObject ();
         spawnObject.PutUtfString ("ItemName", name);
 
         UniRx.IObservable<UniRx.Unit> observable = UniRx.Observable.Start(()=>{
@@ -671,7 +671,7 @@ public class NetworkController : MonoBehaviour
         if (smartFox.LastJoinedRoom == null || !isJoined|| GOD.mainPlayer == null)
             return;
 
-        spawnObject = new SFSObject ();
+        SFSObject spawnObject = new SFSObject ();
         spawnObject.PutUtfString ("ItemName", name);
 
         UniRx.IObservable<UniRx.Unit> observable = UniRx.Observable.Start(()=>{

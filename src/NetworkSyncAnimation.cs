@@ -155,8 +155,7 @@ public class FauxAnimatorParameters
 public class NetworkSyncAnimation : MonoBehaviour
 {
     /// <summary>
-    /// Index 0 is newest. Playback reads the last index, so it lags 19 received states behind.
-    /// Nothing plays until 20 states have arrived, since the slots start null.
+    /// Index 0 is newest, and playback reads it. Nothing plays until a state has arrived.
     /// </summary>
     public FauxAnimatorParameters[] BufferedState = new FauxAnimatorParameters[20];
     FauxAnimatorParameters lastStateReceived = new FauxAnimatorParameters();
@@ -166,7 +165,7 @@ public class NetworkSyncAnimation : MonoBehaviour
         // Only characters whose root is tagged People replay states.
         if (transform.root.tag == "People")
         {
-            FauxAnimatorParameters newState = BufferedState[BufferedState.Length - 1];
+            FauxAnimatorParameters newState = BufferedState[0];
             Animator anim = GetComponent<Animator>();
             if (newState != null)
             {

@@ -79,11 +79,11 @@ public class Spawner : Photon.MonoBehaviour
 
         if (Gender == 0)
         {
-            target.GetComponent<RPGBox.Beings.Player>().Gender = GENDER.FEMALE;
+            target.GetComponent<RPGBox.Beings.Player>().Gender = GENDER.MALE;
         }
         else
         {
-            target.GetComponent<RPGBox.Beings.Player>().Gender = GENDER.MALE;
+            target.GetComponent<RPGBox.Beings.Player>().Gender = GENDER.FEMALE;
 
         }
 
@@ -104,6 +104,9 @@ public class Spawner : Photon.MonoBehaviour
         Destroy(GOD.mainPlayer);
         // isFemale indexes GenderModels and must be 0 or 1.
         GOD.mainPlayer = (GameObject)Instantiate(GenderModels[isFemale], position, rotation);
+        GOD.player = GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>();
+        GOD.customizationIdentifier = GOD.mainPlayer.GetComponent<CustomizationController>();
+        GOD.animController = GOD.mainPlayer.GetComponent<AnimationController>();
 
         PlayerController pControl = GOD.mainPlayer.GetComponent<PlayerController>();
         pControl.NetworkUpdateNotification += GOD.netController.SynchronizePlayerController;
@@ -122,13 +125,13 @@ public class Spawner : Photon.MonoBehaviour
             fields2[i].SetValue(GOD.mainPlayer.GetComponent<Player>(), fields2[i].GetValue(tempRef));
         }
       
-        if (Gender == 0)
+        if (isFemale == 0)
         {
-            GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().Gender = GENDER.FEMALE;
+            GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().Gender = GENDER.MALE;
         }
         else
         {
-            GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().Gender = GENDER.MALE;
+            GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().Gender = GENDER.FEMALE;
         }
 
         //give administrator access

@@ -34,8 +34,8 @@ public class TransformSynchronization : MonoBehaviour
     /// down one slot, so the oldest of the 20 is dropped.
     /// </summary>
     public State[] BufferedState = new State[20];
-    public State lastSentState = new State(Time.time, Vector3.zero, Quaternion.identity, Vector3.zero, Vector3.zero);
-    public State lastStateReceived = new State(Time.time, Vector3.zero, Quaternion.identity, Vector3.zero, Vector3.zero);
+    public State lastSentState = new State(0, Vector3.zero, Quaternion.identity, Vector3.zero, Vector3.zero);
+    public State lastStateReceived = new State(0, Vector3.zero, Quaternion.identity, Vector3.zero, Vector3.zero);
 
     public bool CurrentlyInterpolating = true;
     void Update()
@@ -61,9 +61,8 @@ public class TransformSynchronization : MonoBehaviour
         if (shouldMove)
         {
             CurrentlyInterpolating = true;
-            // The last slot is the oldest state kept, so movement chases a position about 20
-            // updates behind the newest one.
-            State target = BufferedState[BufferedState.Length - 1];
+            // Movement chases the newest state (slot 0).
+            State target = BufferedState[0];
             Vector3 moveVector = target.Pos - this.transform.position;
             if (this.tag == "People")
             {
@@ -88,7 +87,7 @@ public class TransformSynchronization : MonoBehaviour
         else
         {
             CurrentlyInterpolating = false;
-            State target = BufferedState[BufferedState.Length - 1];
+            State target = BufferedState[0];
             if (this.tag == "People")
             {
                 Vector3 moveVector = target.Pos - this.transform.position;

@@ -363,6 +363,7 @@ public class systemGod : MonoBehaviour
     }
     else
     {
+      Destroy(weapon[0]);
       return;
     }
 
@@ -383,7 +384,7 @@ public class systemGod : MonoBehaviour
 
         foreach (MeshRenderer MRs in MR)
         {
-          MRs.sharedMaterial.mainTexture = wTexture[i]; //sets material as weapon texture
+          MRs.material.mainTexture = wTexture[i]; //sets material as weapon texture
         }
 
         weapon[i].transform.parent = location[i]; //assigns parent as the location on the body

@@ -17,7 +17,7 @@ public class tagController : Photon.MonoBehaviour {
 			GetComponent<TextMesh> ().text = string.Empty;
 				
 		} else {
-			transform.root.GetComponent<PlayerController>().SetName(false);
+			transform.root.GetComponent<PlayerController>().SetName(transform.root.GetComponent<PlayerController>().IsAdmin || transform.root.GetComponent<PlayerController>().IsModerator);
 		}
 
 		if (gameObject.transform.root.tag == "Player" && gameObject.layer !=  LayerMask.NameToLayer ("FloatingText") && copy.layer != LayerMask.NameToLayer("FloatingText")) {
