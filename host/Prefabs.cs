@@ -46,6 +46,8 @@ namespace GameHost
             Shield = Weapon("Shield");
             MalePlayer = Player("MalePlayer");
             FemalePlayer = Player("FemalePlayer");
+            RegisterLooks(MalePlayer, "Male");
+            RegisterLooks(FemalePlayer, "Female");
         }
 
         static Material NewMaterial(string name, Texture tex = null)

@@ -351,6 +351,8 @@ namespace GameHost
             list.items.AddRange(new[] { "Party Invite", "Trade Invite", "Friend Invite" });
             cg.RightClickChild = popup;
 
+            BuildPlayers(t, cg);
+
             // Everything else the inspector would have set: blank widgets of their own.
             // (kept under an inactive holder: nothing shows them until a job wires them for real).
             var widgets = Child("Widgets", t);

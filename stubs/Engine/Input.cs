@@ -81,7 +81,7 @@ namespace UnityEngine
         public static bool GetKeyUp(string name) => Named(name, out var k) && GetKeyUp(k);
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static Vector3 mousePosition => Vector3.zero;
+        public static Vector3 mousePosition { get; set; }
         public static string inputString => typed;
 
         static readonly Dictionary<string, KeyCode> names = BuildNames();

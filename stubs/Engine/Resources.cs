@@ -9,6 +9,7 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Object> registered = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 
+        public static void Register(string path, Object obj) => registered[Norm(path)] = obj;
         internal static void Clear() => registered.Clear();
         static string Norm(string p) => (p ?? "").Replace('\\', '/').Trim('/');
 

@@ -46,6 +46,31 @@ namespace Game.Tests
             return t;
         }
 
+        static StandInServer.Account Account(string name, Action<StandInServer.Account> seed)
+        {
+            var account = World.Server.Store.Create(name, "secret1");
+            lock (World.Server.Store) seed(account);
+            return account;
+        }
+
+        /// <summary>Enters the world as a knight (so the saved stats are seen to have loaded) and opens the customization window.</summary>
+        static StandInServer.Account EnterAndCustomize(string name, Action<StandInServer.Account> seed = null)
+        {
+            var account = Account(name, a => { a.Stats[3] = (int)JOB.KNIGHT; seed?.Invoke(a); });
+            World.EnterWorld(name);
+            Assert.True(World.Until(() => Me.Job == JOB.KNIGHT));
+            World.Run("key F2");
+            Assert.True(GOD.guiHolder.customizationWindow.activeSelf);
+            return account;
+        }
+
+        /// <summary>The renderer of customization option <paramref name="option"/> of category 0 (hair).</summary>
+        static Renderer Hair(GameObject player, int option) =>
+            player.GetComponent<CustomizationController>().myCustomizationOptions[0].CustomizationObjects[option].GetComponent<Renderer>();
+
+        /// <summary>The index CustomizationController syncs for a texture: its place among the model's Resources.</summary>
+        static int ChoiceOf(string folder, Texture tex) => Array.IndexOf(Resources.LoadAll<Texture>(folder), tex);
+
         static bool Near(Vector3 a, Vector3 b, float d = 0.2f) => Vector3.Distance(a, b) < d;
 
         [Fact]
@@ -122,6 +147,131 @@ namespace Game.Tests
             Assert.True(World.Until(() => anim.GetBool("walk") && anim.GetFloat("MoveSpeed") == 4f, 3));
             Assert.True(World.Until(() => Near(new Vector3(4f, 0f, 0f), remote.transform.position), 3));
             Assert.True(World.Until(() => Quaternion.Angle(remote.transform.rotation, Quaternion.Euler(0f, 90f, 0f)) < 5f, 5));
+        }
+    
+        [Fact]
+        public void P5_P6_TheCustomizationWindowChangesTheLookAndSubmitSavesItForTheNextLogin()
+        {
+            var account = EnterAndCustomize("p5");
+            var player = GOD.mainPlayer;
+            var hair = player.GetComponent<CustomizationController>().myCustomizationOptions[0];
+
+            World.Run("click NextHair", "click NextColorHair", "click ClassPopup", "click Wavemaster");
+            Assert.False(Hair(player, 0).enabled);
+            Assert.True(Hair(player, 1).enabled);
+            Assert.Same(hair.CustomizationObjects[1].TextureOptions[1], Hair(player, 1).material.mainTexture);
+            Assert.Equal(JOB.WAVEMASTER, Me.Job);
+
+            // P6: each of the body's two materials gets the mask of its own pass.
+            var body = player.GetComponent<CustomizationController>().BodyMesh.materials;
+            Assert.NotNull(body[1].GetTexture("_Mask"));
+            Assert.NotSame(body[0].GetTexture("_Mask"), body[1].GetTexture("_Mask"));
+
+            World.Run("click SubmitCustomizationButton");
+            Assert.False(GOD.guiHolder.customizationWindow.activeSelf);
+            Assert.True(World.Until(() => account.GetStat(21) == 1 && account.GetStat(22) == 1 && account.GetStat(3) == (int)JOB.WAVEMASTER));
+
+            GOD.netController.Disconnect();
+            World.Until(() => !World.Server.Sfs.Users.Contains("p5"));
+            player = World.EnterWorld("p5");
+            Assert.True(World.Until(() => Me.Job == JOB.WAVEMASTER));
+            hair = player.GetComponent<CustomizationController>().myCustomizationOptions[0];
+            Assert.False(Hair(player, 0).enabled);
+            Assert.True(Hair(player, 1).enabled);
+            Assert.Same(hair.CustomizationObjects[1].TextureOptions[1], Hair(player, 1).material.mainTexture);
+        }
+
+        [Fact]
+        public void P5_PartAndColourStepsStopAtTheEndsAndAPartCanBeTakenOff()
+        {
+            EnterAndCustomize("p5b");
+            var player = GOD.mainPlayer;
+            var hair = player.GetComponent<CustomizationController>().myCustomizationOptions[0];
+
+            World.Run("click PreviousHair", "click PreviousColorHair");
+            Assert.Equal((0, 0), (hair.SelectedCustomization, hair.SelectedTexture));
+            World.Run("click NextColorHair", "click NextColorHair");
+            Assert.Equal(1, hair.SelectedTexture);
+            Assert.Same(hair.CustomizationObjects[0].TextureOptions[1], Hair(player, 0).material.mainTexture);
+            World.Run("click NextHair", "click NextHair");
+            Assert.Equal((1, 0), (hair.SelectedCustomization, hair.SelectedTexture));
+            Assert.True(Hair(player, 1).enabled);
+
+            World.Run("click ToggleHair");
+            Assert.Equal(-1, hair.SelectedCustomization);
+            Assert.False(Hair(player, 0).enabled || Hair(player, 1).enabled);
+            World.Run("click NextHair");   // nothing to step from while the part is off
+            Assert.Equal(-1, hair.SelectedCustomization);
+            World.Run("click ToggleHair");
+            Assert.Equal(0, hair.SelectedCustomization);
+            Assert.True(Hair(player, 0).enabled);
+        }
+
+        [Fact]
+        public void P7_SwitchingGenderRespawnsThePlayerWithItsStatsKept()
+        {
+            EnterAndCustomize("p7", a => { a.Stats[0] = 42; a.Stats[1] = 3; });
+            Assert.True(World.Until(() => Me.Level == 3 && Me.MyInventory.Gold == 42));
+            var old = GOD.mainPlayer;
+            int maxHp = Me.MyStats.statList[STATS.MAX_HP];
+
+            World.Run("click SwitchFemaleButton");
+            var female = GOD.mainPlayer;
+            Assert.NotSame(old, female);
+            Assert.True(World.Until(() => old == null));
+            Assert.StartsWith("FemalePlayer", female.name);
+            Assert.Equal(GENDER.FEMALE, Me.Gender);
+            Assert.Equal((3, 42, maxHp), (Me.Level, Me.MyInventory.Gold, Me.MyStats.statList[STATS.MAX_HP]));
+            Assert.Same(female.GetComponent<Player>(), GOD.player);
+            Assert.Same(female.GetComponent<CustomizationController>(), GOD.customizationIdentifier);
+            Assert.Same(female.GetComponent<AnimationController>(), GOD.animController);
+            Assert.Equal("Player", female.tag);
+
+            World.Run("click SwitchMaleButton");
+            Assert.StartsWith("MalePlayer", GOD.mainPlayer.name);
+            Assert.Equal(GENDER.MALE, Me.Gender);
+            Assert.Equal(3, Me.Level);
+        }
+
+        [Fact]
+        public void P8_AChangedHairColourShowsOnTheOtherClient()
+        {
+            EnterAndCustomize("p8");
+            using var peer = new Peer("p8peer");
+            var remote = WaitRemote(peer, "p8peer");
+            var player = GOD.mainPlayer;
+
+            // This client's change reaches the peer as texture choices and shown flags.
+            World.Run("click NextColorHair");
+            var mine = Hair(player, 0).material.mainTexture;
+            Assert.True(World.Until(() =>
+            {
+                peer.Sfs.ProcessEvents();
+                var c = peer.Received.LastOrDefault(r => r.cmd == "customization").data;
+                return c != null && c.GetSFSArray("cID").GetInt(0) == ChoiceOf("Male", mine);
+            }));
+            var look = peer.Received.Last(r => r.cmd == "customization").data;
+            Assert.True(look.GetSFSArray("aID").GetBool(0));
+            Assert.False(look.GetSFSArray("aID").GetBool(1));
+            Assert.False(look.GetBool("g"));
+
+            // The peer's change shows on its copy here; a two-material part is hidden as well.
+            var hairB = remote.GetComponent<CustomizationController>().myCustomizationOptions[0].CustomizationObjects[1].TextureOptions[1];
+            var twoMaterials = remote.GetComponent<CustomizationController>().myCustomizationOptions[1].CustomizationObjects[0].GetComponent<Renderer>();
+            twoMaterials.materials = new[] { twoMaterials.sharedMaterial, twoMaterials.sharedMaterial };
+            var cID = new SFSArray();
+            var aID = new SFSArray();
+            for (int i = 0; i < remote.GetComponent<CustomizationController>().choices.Length; i++)
+            {
+                cID.AddInt(i == 1 ? ChoiceOf("Male", hairB) : 0);
+                aID.AddBool(i == 1);
+            }
+            var theirs = new SFSObject();
+            theirs.PutSFSArray("cID", cID); theirs.PutSFSArray("aID", aID); theirs.PutBool("g", false);
+            peer.Send("sendCustomization", theirs);
+            Assert.True(World.Until(() => Hair(remote, 1).enabled && Hair(remote, 1).material.mainTexture == hairB));
+            Assert.False(Hair(remote, 0).enabled);
+            Assert.False(twoMaterials.enabled);
         }
     }
 }
