@@ -273,5 +273,79 @@ namespace Game.Tests
             Assert.False(Hair(remote, 0).enabled);
             Assert.False(twoMaterials.enabled);
         }
+    
+        static SFSObject ItemNamed(string name)
+        {
+            var o = new SFSObject();
+            o.PutUtfString("ItemName", name);
+            return o;
+        }
+
+        [Fact]
+        public void P21_AnEquippedWeaponShowsOnThePlayerHereAndOnTheOtherClient()
+        {
+            // Row: the sword (a Berserker's), equipped in slot -2, a weapon.
+            Account("p21", a => { a.Stats[3] = (int)JOB.BERSERKER; a.Inventory[-2] = new[] { 0, 1, 1, -2, 1, 0, 0 }; });
+            World.LoginScreen();
+            var peer = new Peer("p21peer");
+            World.EnterWorld("p21");
+            var spawn = peer.WaitFor("spawn");
+            Assert.Equal("Rusty Sword", spawn.GetUtfString("ItemName"));
+            Assert.Equal(GOD.netController.GetPlayerId(), spawn.GetInt("id"));
+
+            // The peer equips the same: its copy here holds a sword with the class texture, and the prefab's material keeps its own.
+            var remote = WaitRemote(peer, "p21peer");
+            var hand = remote.GetComponent<PlayerController>().AttachmentPoints.RightHand.transform;
+            peer.Send("sendItemSpawn", ItemNamed("Rusty Sword"));
+            Transform sword = null;
+            Assert.True(World.Until(() => (sword = hand.GetComponentsInChildren<Transform>().FirstOrDefault(t => t.name == "Rusty Sword")) != null));
+            Assert.Equal("SwordTexture", sword.GetComponent<MeshRenderer>().material.mainTexture.name);
+            Assert.Equal("Sword", Prefabs.Sword.GetComponent<MeshRenderer>().sharedMaterial.mainTexture.name);
+
+            peer.Send("sendItemDespawn", ItemNamed("Rusty Sword"));
+            Assert.True(World.Until(() => sword == null));
+            peer.Dispose();
+        }
+
+        [Fact]
+        public void P21_AnItemForASlotThePlayerLacksLeavesNoModelBehind()
+        {
+            World.EnterWorld("p21b");
+            var item = new RPGBox.Items.Item(RPGBox.Items.ITEMLIST.AllItems[0]) { equipmentSlot = RPGBox.Items.ATTACH_SLOT.NONE };
+            int before = UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.name == item.name);
+
+            Commands.InFrame(() => GOD.systemHolder.SpawnWeapon(item, GOD.mainPlayer));
+            Assert.Equal(before, UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.name == item.name));
+        }
+
+        [Fact]
+        public void P22_P23_AnAdminTeleportsTheNamedPlayerWhoIsListedOnline()
+        {
+            // A moderator's good login: is_mod.php has said so (LoginController.IsGm) before the world is joined.
+            World.LoginScreen();
+            World.Server.Store.Create("moddy", "secret1");
+            Commands.InFrame(() =>
+            {
+                GameObject.FindWithTag("loginAuthorized").GetComponent<LoginController>().IsGm = World.Server.Store.IsModerator("moddy");
+                GOD.username = "moddy"; GOD.password = "secret1"; GOD.netController.Login();
+            });
+            Assert.True(World.Until(() => GOD.mainPlayer != null, 20));
+            Assert.True(GOD.mainPlayer.GetComponent<PlayerController>().IsAdmin);
+            using var peer = new Peer("p22peer");
+            WaitRemote(peer, "p22peer");
+
+            // P23: the debug list (an inspector switch) names the players online.
+            GOD.guiHolder.showOnlineUsers = true;
+            Assert.True(World.Until(() => GOD.guiHolder.userList.text.Contains("p22peer")));
+            Assert.True(GOD.guiHolder.onlineUserHolder.activeSelf);
+
+            Commands.InFrame(() => GOD.guiHolder.sendChat("/tp p22peer 0 1,0,2 true"));
+            var tp = peer.WaitFor("teleportPlayer");
+            Assert.NotNull(tp);
+            Assert.Equal(GOD.netController.GetPlayerId(), tp.GetInt("id"));   // the sender, as the server adds it
+            Assert.Equal(0, tp.GetInt("sceneNum"));
+            Assert.Equal(2f, tp.GetSFSArray("pos").GetFloat(2));
+            Assert.True(tp.GetBool("isRoot"));
+        }
     }
 }
