@@ -1,6 +1,6 @@
 // The town's parts for other players and appearance: the customization window (F2) with the NGUI
 // buttons centralGUI's handlers take (each passes itself, as the inspector wires them), the debug
-// list of players online, and a townsperson in its random outfit.
+// list of players online, a townsperson in its random outfit, and the Photon peer's settings.
 using UnityEngine;
 
 namespace GameHost
@@ -48,6 +48,8 @@ namespace GameHost
             cg.userList = Label(online.transform, "UserList");
 
             Prefabs.Townsperson(null).transform.position = new Vector3(4f, 0f, 6f);
+            // The Photon peer's settings, made when the scene wakes.
+            Add<SetUpNetworking>(Child("PhotonSetup", null));
         }
 
         /// <summary>A button whose onClick calls <paramref name="method"/> with the button's own GameObject.</summary>

@@ -347,5 +347,49 @@ namespace Game.Tests
             Assert.Equal(2f, tp.GetSFSArray("pos").GetFloat(2));
             Assert.True(tp.GetBool("isRoot"));
         }
+    
+        [Fact]
+        public void P9_P24_TheTownspersonWearsARandomOutfitAndTurnsWhenDraggedAndThePhotonPeerIsSetUp()
+        {
+            World.LoginScreen();
+            var npc = GameObject.Find("Townsperson");
+            var outfit = npc.GetComponent<OufitSetter>();
+            Renderer Piece(string name) => npc.transform.Find(name).GetComponent<Renderer>();
+            Assert.True(World.Until(() => outfit.hairTextures.Contains(Piece("YUUKA_HAIR").sharedMaterial.mainTexture)));
+            var armor = Piece("Armor").sharedMaterial;
+            Assert.Contains(armor.mainTexture, outfit.armorTextures);
+            foreach (var piece in new[] { "LeftBoot", "RightFoot", "Shorts", "Shoulder_Armor", "LHand", "LHand002" })
+            {
+                Assert.Same(armor.mainTexture, Piece(piece).sharedMaterial.mainTexture);
+                Assert.NotSame(armor, Piece(piece).sharedMaterial);
+            }
+
+            // 20 px to the right at 0.5 degrees a pixel.
+            Input.mousePosition = Vector3.zero;
+            npc.SendMessage("OnMouseDown");
+            Input.mousePosition = new Vector3(20f, 0f, 0f);
+            npc.SendMessage("OnMouseDrag");
+            Assert.True(Quaternion.Angle(Quaternion.Euler(0f, -10f, 0f), npc.transform.rotation) < 0.01f);
+
+            Assert.Equal(30000, PhotonNetwork.networkingPeer.DisconnectTimeout);
+            Assert.Equal(15, PhotonNetwork.networkingPeer.SentCountAllowance);
+        }
+
+        [Fact]
+        public void P10_AnOutfitKeepsOneItemPerTypeAndTakesOnTheStyleItNeeds()
+        {
+            var type = (CommonBaseItem.CustomizationItemTypes)0;
+            var mask = new BaseItem { Id = 4242, CustomType = type, ItemSubType = BaseItem.ItemSubTypes.HeadMask };
+            var info = new CustomInfo();
+
+            info.SetItemId(type, 4242);
+            Assert.Same(mask, info.FindItemByType(type));
+            Assert.Single(info.ListItems);
+            Assert.Equal(BaseItem.ItemSubTypes.HeadMask, info.HeadDressType);
+
+            info.SetItemId(type, 4243);   // no such asset: the slot is emptied
+            Assert.Empty(info.ListItems);
+            Assert.Null(info.FindItemByType(type));
+        }
     }
 }

@@ -591,7 +591,7 @@ namespace RPGBox.Beings{
 		}
 
 		public void SendExp(int amount){
-			photonView.RPC("ReceiveExp", PhotonTargets.Others, new object[]{photonView.viewID, amount});
+			photonView.RPC("NetworkSendExp", PhotonTargets.Others, new object[]{photonView.viewID, amount});
 		}
 
 		[RPC]
