@@ -357,6 +357,7 @@ namespace GameHost
             cg.RightClickChild = popup;
 
             BuildSocial(t, cg);
+            BuildPlayers(t, cg);
 
             // Everything else the inspector would have set: blank widgets of their own.
             // (kept under an inactive holder: nothing shows them until a job wires them for real).
