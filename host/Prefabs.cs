@@ -24,7 +24,7 @@ namespace GameHost
         static readonly (string name, AnimatorControllerParameterType type)[] PlayerParameters =
         {
             ("Dead", AnimatorControllerParameterType.Bool), ("Falling", AnimatorControllerParameterType.Bool),
-            ("Grounded", AnimatorControllerParameterType.Bool), ("Roll", AnimatorControllerParameterType.Bool),
+            ("Grounded", AnimatorControllerParameterType.Bool), ("Roll", AnimatorControllerParameterType.Trigger),
             ("Rotate", AnimatorControllerParameterType.Bool), ("Sit", AnimatorControllerParameterType.Bool),
             ("walk", AnimatorControllerParameterType.Bool),
             ("Class", AnimatorControllerParameterType.Float), ("MoveSpeed", AnimatorControllerParameterType.Float),
@@ -184,6 +184,7 @@ namespace GameHost
             var equipped = (Item[])typeof(Inventory).GetField("Equipped", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(player.MyInventory);
             for (int i = 0; i < equipped.Length; i++) equipped[i] = new Item();
             Inspector.Fill(player, null);
+            MoveParts(model, anim, rig);
             return root;
         }
 

@@ -134,7 +134,7 @@ public class LocomotionController : MonoBehaviour
     }
 
     /// <summary>
-    /// Removes the four handlers added in Awake, but only on the object tagged Player.
+    /// Removes the four handlers added in Start, which only the local player (tagged Player) runs.
     /// </summary>
     void OnDestroy()
     {
@@ -156,13 +156,20 @@ public class LocomotionController : MonoBehaviour
         FallLandNotification += GetComponent<Player>().TakeFallDamage;
         JumpStartNotification += GetComponent<AnimationController>().SetJumping;
 
-        // Roll and Sit fire on key release; Jump and Walk fire on click.
+        MyAnimator = GetComponentInChildren<Animator>();
+	}
+
+	/// <summary>
+	/// Runs once this component is enabled, which happens for the local player only, so remote
+	/// copies add no keys.
+	/// </summary>
+	void Start()
+	{
+        // Roll and Sit fire on key release; Jump fires each held frame, Walk once a press.
         GOD.InputHolder.Add("Roll", SetRollDirection, KeyState.Up);
         GOD.InputHolder.Add("Jump", UpdateJumpTime, KeyState.Click);
         GOD.InputHolder.Add("Sit", ToggleSit, KeyState.Up);
-        GOD.InputHolder.Add("Walk", ToggleWalking, KeyState.Click);
-
-        MyAnimator = GetComponentInChildren<Animator>();
+        GOD.InputHolder.Add("Walk", ToggleWalking, KeyState.Down);
 	}
 	
 	/// <summary>
@@ -470,7 +477,7 @@ public class LocomotionController : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Gravity is subtracted every step, grounded or not.
+	/// On the ground the vertical speed is reset; in the air gravity is subtracted every step.
 	/// </summary>
 	public void ApplyGravity() 
 	{
@@ -485,7 +492,10 @@ public class LocomotionController : MonoBehaviour
                 JumpApexNotification();
 		}
 		
-		verticalSpeed -= Gravity * Time.deltaTime;
+		if (IsGrounded())
+			verticalSpeed = 0.0f;
+		else
+			verticalSpeed -= Gravity * Time.deltaTime;
 	}
 
 	public void Move()
@@ -647,7 +657,7 @@ public class LocomotionController : MonoBehaviour
 
 			if( transform.position.x <= minx + 20 || transform.position.z <= minz + 20 )
 			{
-				transform.position = new Vector3( (transform.position.x <= minx + 20) ? transform.position.x : GOD.warpHolder.TerrainBorders[1].x- 30, transform.position.y, (transform.position.z <= minz + 20) ? transform.position.z : GOD.warpHolder.TerrainBorders[1].y- 30);
+				transform.position = new Vector3( (transform.position.x <= minx + 20) ? GOD.warpHolder.TerrainBorders[1].x- 30 : transform.position.x, transform.position.y, (transform.position.z <= minz + 20) ? GOD.warpHolder.TerrainBorders[1].y- 30 : transform.position.z);
 				// The height is resampled in world space after the move so the character stands on
 				// the surface.
 				transform.position = new Vector3(transform.position.x, Terrain.activeTerrain.SampleHeight(transform.position)+Terrain.activeTerrain.GetPosition().y, transform.position.z);
@@ -655,7 +665,7 @@ public class LocomotionController : MonoBehaviour
 
 			if( transform.position.x >= maxx - 20 || transform.position.z >= maxz - 20 )
 			{
-				transform.position = new Vector3( (transform.position.x >= maxx - 20) ? transform.position.x : GOD.warpHolder.TerrainBorders[0].x + 30, transform.position.y, (transform.position.z >= maxz - 20) ? transform.position.z : GOD.warpHolder.TerrainBorders[0].y + 30);
+				transform.position = new Vector3( (transform.position.x >= maxx - 20) ? GOD.warpHolder.TerrainBorders[0].x + 30 : transform.position.x, transform.position.y, (transform.position.z >= maxz - 20) ? GOD.warpHolder.TerrainBorders[0].y + 30 : transform.position.z);
 				transform.position = new Vector3(transform.position.x, Terrain.activeTerrain.SampleHeight(transform.position)+Terrain.activeTerrain.GetPosition().y, transform.position.z);
 			}
 		}
@@ -743,7 +753,7 @@ public class LocomotionController : MonoBehaviour
 
     public bool IsRunning()
     {
-        return moveSpeed == RunSpeed;
+        return Mathf.Approximately(moveSpeed, RunSpeed);
     }
 
     public bool IsGrounded()
@@ -760,8 +770,8 @@ public class LocomotionController : MonoBehaviour
     public bool IsLanded()
     {
         RaycastHit lowerhit;
-        // Only colliders on the Player and weapon layers within 0.2 units count.
-        if (Physics.Raycast(transform.position, Vector3.down, out lowerhit, 0.2f, LayerMaskExtensions.NamesToMask("Player", "weapon").value))
+        // Colliders on any layer but Player and weapon within 0.2 units count.
+        if (Physics.Raycast(transform.position, Vector3.down, out lowerhit, 0.2f, ~LayerMaskExtensions.NamesToMask("Player", "weapon").value))
         {
             return true;
         }

@@ -177,6 +177,8 @@ public class LoginController : Photon.MonoBehaviour
         GetComponent<GlowEffect>().enabled = false;
         GetComponent<Camera>().enabled = false;
         GOD.guiHolder.DeactivateLogin();
+        // The orbit camera, frozen since its Awake, follows the mouse in the game view.
+        ManualMouseOrbit.CursorOff();
     }
     public void Exit()
     {

@@ -334,7 +334,7 @@ private void collisionTest () {
         collisionPoints.Add(hitInfo.point);
     }
     for (int i = 0; i < this.charCorners.Length; i++) {
-        if (Physics.Raycast(this.fCenter, (this.cfCenter - this.charCorners[i]).normalized, out hitInfo, Vector3.Distance(this.charCorners[i], this.cfCenter), layerMask)) {
+        if (Physics.Raycast(this.charCorners[i], (this.cfCenter - this.charCorners[i]).normalized, out hitInfo, Vector3.Distance(this.charCorners[i], this.cfCenter), layerMask)) {
             collisionPoints.Add(hitInfo.point);
         }
     }

@@ -490,10 +490,6 @@ public class centralGUI : VRGUI
 								}
 				}
 
-				/// <summary>
-				/// This setter ignores the assigned value and flips the flag, so "showQuest =
-				/// false" opens the quest window when it was closed. turnAllOff relies on this.
-				/// </summary>
 				public bool showQuest
 				{
 								get
@@ -503,7 +499,7 @@ public class centralGUI : VRGUI
 
 								set
 								{
-												_showQuest = !_showQuest;
+												_showQuest = value;
 												if (!GOD.warpHolder.InRootTown() || GOD.mainPlayer.GetComponent<PlayerController>().IsAdmin)
 												{
 																if (!_showQuest)
@@ -691,8 +687,7 @@ public class centralGUI : VRGUI
 				}
 
 				/// <summary>
-				/// The getter returns _minimapOn, but the setter writes _showMiniMap and only
-				/// caches the KGFMapSystem. Assigning here does not change what the getter returns.
+				/// The setter records the value and caches the KGFMapSystem.
 				/// </summary>
 				public bool minimapOn
 				{
@@ -703,7 +698,7 @@ public class centralGUI : VRGUI
 
 								set
 								{
-												_showMiniMap = value;
+												_minimapOn = value;
 												// The tag lookup runs only until a map system has
 												// been found; after that the cached component is
 												// reused.
@@ -1022,8 +1017,6 @@ public class centralGUI : VRGUI
 								showChat = false;
 								ShowWarp = false;
 								ShowShop = false;
-								// showQuest's setter toggles instead of assigning, so this line
-								// opens the quest window when it was closed.
 								showQuest = false;
 								showStats = false;
 								showHud = false;
@@ -2361,7 +2354,6 @@ public class centralGUI : VRGUI
 				}
 
 				/// <summary>
-				/// The toggling variant does not touch Tonemapping, unlike advancedShadersToggle.
 				/// The saved value follows mCamera's Vignetting.
 				/// </summary>
 				public void advancedShadersToggleS()
@@ -2371,16 +2363,19 @@ public class centralGUI : VRGUI
 								primaryOption.mCamera.GetComponent<SSAOEffect>().enabled = !primaryOption.mCamera.GetComponent<SSAOEffect>().enabled;
 								primaryOption.mCamera.GetComponent<AntialiasingAsPostEffect>().enabled = !primaryOption.mCamera.GetComponent<AntialiasingAsPostEffect>().enabled;
 								primaryOption.mCamera.GetComponent<ColorCorrectionCurves>().enabled = !primaryOption.mCamera.GetComponent<ColorCorrectionCurves>().enabled;
+								primaryOption.mCamera.GetComponent<Tonemapping>().enabled = !primaryOption.mCamera.GetComponent<Tonemapping>().enabled;
 								primaryOption.oCamera.GetComponent<Vignetting>().enabled = !primaryOption.oCamera.GetComponent<Vignetting>().enabled;
 								primaryOption.oCamera.GetComponent<RangedAmbientObscurance>().enabled = !primaryOption.oCamera.GetComponent<RangedAmbientObscurance>().enabled;
 								primaryOption.oCamera.GetComponent<SSAOEffect>().enabled = !primaryOption.oCamera.GetComponent<SSAOEffect>().enabled;
 								primaryOption.oCamera.GetComponent<AntialiasingAsPostEffect>().enabled = !primaryOption.oCamera.GetComponent<AntialiasingAsPostEffect>().enabled;
 								primaryOption.oCamera.GetComponent<ColorCorrectionCurves>().enabled = !primaryOption.oCamera.GetComponent<ColorCorrectionCurves>().enabled;
+								primaryOption.oCamera.GetComponent<Tonemapping>().enabled = !primaryOption.oCamera.GetComponent<Tonemapping>().enabled;
 								primaryOption.oCameraR.GetComponent<Vignetting>().enabled = !primaryOption.oCameraR.GetComponent<Vignetting>().enabled;
 								primaryOption.oCameraR.GetComponent<RangedAmbientObscurance>().enabled = !primaryOption.oCameraR.GetComponent<RangedAmbientObscurance>().enabled;
 								primaryOption.oCameraR.GetComponent<SSAOEffect>().enabled = !primaryOption.oCameraR.GetComponent<SSAOEffect>().enabled;
 								primaryOption.oCameraR.GetComponent<AntialiasingAsPostEffect>().enabled = !primaryOption.oCameraR.GetComponent<AntialiasingAsPostEffect>().enabled;
 								primaryOption.oCameraR.GetComponent<ColorCorrectionCurves>().enabled = !primaryOption.oCameraR.GetComponent<ColorCorrectionCurves>().enabled;
+								primaryOption.oCameraR.GetComponent<Tonemapping>().enabled = !primaryOption.oCameraR.GetComponent<Tonemapping>().enabled;
 								PlayerPrefsX.SetBool("AdvancedShaders", primaryOption.mCamera.GetComponent<Vignetting>().enabled);
 								primaryOption.AdvancedShadersLabel.text = (primaryOption.mCamera.GetComponent<Vignetting>().enabled ? "<< " : string.Empty) + "Advanced Shaders Toggle";
 				}

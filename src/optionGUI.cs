@@ -109,7 +109,7 @@ public class optionGUI
 	{
 		SoundLabel.text = (audioState ? "<< " : string.Empty) + "Sound Toggle";
 		VSyncLabel.text = (_vsyncOn ? "<< " : string.Empty) + "VSync Toggle";
-		MouseInvertLabel.text = (RPGCamera.invertMouse ? "<< " : string.Empty) + "Y Mouse Invert";
+		MouseInvertLabel.text = (mCamera.GetComponent<ManualMouseOrbit>().yInverted ? "<< " : string.Empty) + "Y Mouse Invert";
 		// Each image-effect component must be on the main camera, or GetComponent returns null and
 		// this line throws.
 		DOFLabel.text = (mCamera.GetComponent<DepthOfFieldScatter>().enabled ? "<< " : string.Empty) + "Depth of Field Toggle";
@@ -126,26 +126,25 @@ public class optionGUI
     public void loadOptions()
     {
 		hasLoaded = true;
-        // A key that was never saved reads as false, so a fresh install starts with sound, vsync
-        // and effects off.
-        audioState = PlayerPrefsX.GetBool("audioState");
+        // A key that was never saved keeps the option on (Y invert and Oculus off).
+        audioState = PlayerPrefsX.GetBool("audioState", true);
         AudioListener.volume = audioState ? 1 : 0;
 
-        _vsyncOn = PlayerPrefsX.GetBool("vSyncOn");
+        _vsyncOn = PlayerPrefsX.GetBool("vSyncOn", true);
 
-        GOD.guiHolder.dofToggle(PlayerPrefsX.GetBool("DOF"));
+        GOD.guiHolder.dofToggle(PlayerPrefsX.GetBool("DOF", true));
 
-        GOD.guiHolder.contrastEnhanceToggle(PlayerPrefsX.GetBool("ContrastEnhance"));
+        GOD.guiHolder.contrastEnhanceToggle(PlayerPrefsX.GetBool("ContrastEnhance", true));
 
-        GOD.guiHolder.bloomAndFlareToggle(PlayerPrefsX.GetBool("Bloom"));
+        GOD.guiHolder.bloomAndFlareToggle(PlayerPrefsX.GetBool("Bloom", true));
 
-        antiOn = PlayerPrefsX.GetBool("antiOn");
+        antiOn = PlayerPrefsX.GetBool("antiOn", true);
 
-        RPGCamera.invertMouse = PlayerPrefsX.GetBool("YInvert");
+        mCamera.GetComponent<ManualMouseOrbit>().yInverted = PlayerPrefsX.GetBool("YInvert");
 
         RPGCamera.activateOculus = PlayerPrefsX.GetBool("OculusOn");
 
-        GOD.guiHolder.advancedShadersToggle(PlayerPrefsX.GetBool("AdvancedShaders"));
+        GOD.guiHolder.advancedShadersToggle(PlayerPrefsX.GetBool("AdvancedShaders", true));
 
         // Grass is the only option that defaults to on when its key has never been saved.
         if (PlayerPrefs.HasKey("GrassOn"))

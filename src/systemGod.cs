@@ -82,7 +82,7 @@ public class systemGod : MonoBehaviour
   public void Start()
   {
     GetComponent<InputManager>().Add("Debug", OutputDebugInformation, KeyState.Click);
-    GetComponent<InputManager>().Add("Screenshot", TakeScreenshot, KeyState.Click);
+    GetComponent<InputManager>().Add("Screenshot", TakeScreenshot, KeyState.Down);
   }
 
   public void Update() {

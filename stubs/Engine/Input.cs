@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Input and KeyCode: key and mouse-button state set by the host (Press/Hold/Release), read by the scripts;
-// the host has no pointer, so the mouse stays at (0, 0).
+// the host has no pointer, so the mouse stays at (0, 0); the host may move it by a delta for one frame (Mouse X/Y axes).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,12 +34,15 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> releaseNext = new HashSet<KeyCode>();
         static readonly HashSet<string> warned = new HashSet<string>();
         static string typed = "";
+        static Vector2 mouseDelta;
 
         // ---- host control ----
         /// <summary>Key goes down on the next frame and up on the one after.</summary>
         public static void Press(KeyCode key) { Down(key); releaseNext.Add(key); }
         public static void Hold(KeyCode key) { releaseNext.Remove(key); Down(key); }
         public static void Release(KeyCode key) { releaseNext.Remove(key); if (held.Remove(key)) ups.Add(key); }
+        /// <summary>The mouse moves by delta over the next frame: the "Mouse X"/"Mouse Y" axes read it.</summary>
+        public static void MoveMouse(Vector2 delta) => mouseDelta = delta;
 
         static void Down(KeyCode key)
         {
@@ -64,13 +67,13 @@ namespace UnityEngine
 
         internal static void EndFrame()
         {
-            downs.Clear(); ups.Clear(); typed = "";
+            downs.Clear(); ups.Clear(); typed = ""; mouseDelta = Vector2.zero;
             foreach (var k in releaseNext) if (held.Remove(k)) ups.Add(k);
             releaseNext.Clear();
         }
         internal static void Reset()
         {
-            held.Clear(); downs.Clear(); ups.Clear(); releaseNext.Clear(); typed = "";
+            held.Clear(); downs.Clear(); ups.Clear(); releaseNext.Clear(); typed = ""; mouseDelta = Vector2.zero;
         }
 
         // ---- script side ----
@@ -124,7 +127,9 @@ namespace UnityEngine
             {
                 case "Horizontal": return Pair(KeyCode.D, KeyCode.RightArrow, KeyCode.A, KeyCode.LeftArrow);
                 case "Vertical": return Pair(KeyCode.W, KeyCode.UpArrow, KeyCode.S, KeyCode.DownArrow);
-                case "Mouse X": case "Mouse Y": case "Mouse ScrollWheel": return 0f;
+                case "Mouse X": return mouseDelta.x;
+                case "Mouse Y": return mouseDelta.y;
+                case "Mouse ScrollWheel": return 0f;
             }
             var keys = ButtonKeys(axisName);
             return keys != null && keys.Any(GetKey) ? 1f : 0f;

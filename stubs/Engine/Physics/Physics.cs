@@ -1,6 +1,8 @@
-// Stand-in for UnityEngine physics: Physics.Raycast finds nothing (no job needs a hit); Rigidbody
-// moves its transform by its velocity each fixed step (no gravity: there is no floor);
-// CharacterController.Move moves its transform, stopping at the height it last rested on.
+// Stand-in for UnityEngine physics: solid (non-trigger) BoxColliders are the only shapes, as boxes
+// aligned to the world axes; Physics.Raycast hits them (not those the ray starts inside);
+// Rigidbody moves its transform by its velocity each fixed step (no gravity);
+// CharacterController.Move moves its transform, stopping on the top of a box below it (or on a
+// terrain), or where there is none, at the height it last rested on.
 using System;
 
 namespace UnityEngine
@@ -16,9 +18,89 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) => false;
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { hitInfo = default; return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
+        const int DefaultRaycastLayers = ~(1 << 2);   // all but "Ignore Raycast"
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) => Raycast(origin, direction, out _, maxDistance, DefaultRaycastLayers);
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) => Raycast(origin, direction, out hitInfo, maxDistance, DefaultRaycastLayers);
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            hitInfo = default;
+            direction = direction.normalized;
+            float best = maxDistance;
+            bool hit = false;
+            foreach (var box in Object.FindObjectsOfType<BoxCollider>())
+            {
+                if (!box.enabled || box.isTrigger || (layerMask & (1 << box.gameObject.layer)) == 0) continue;
+                Box(box, out var min, out var max);
+                if (Inside(origin, min, max) || !Enter(origin, direction, min, max, out float d) || d > best) continue;
+                best = d;
+                hit = true;
+                hitInfo = new RaycastHit { point = origin + direction * d, collider = box };
+            }
+            return hit;
+        }
+
+        /// <summary>The world-axis box around a BoxCollider (a unit cube on its transform).</summary>
+        internal static void Box(BoxCollider box, out Vector3 min, out Vector3 max)
+        {
+            var t = box.transform;
+            min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
+            max = -min;
+            for (int i = 0; i < 8; i++)
+            {
+                var c = t.TransformPoint(new Vector3((i & 1) - 0.5f, ((i >> 1) & 1) - 0.5f, ((i >> 2) & 1) - 0.5f));
+                min = Vector3.Min(min, c);
+                max = Vector3.Max(max, c);
+            }
+        }
+
+        static bool Inside(Vector3 p, Vector3 min, Vector3 max) =>
+            p.x > min.x && p.x < max.x && p.y > min.y && p.y < max.y && p.z > min.z && p.z < max.z;
+
+        /// <summary>Distance along the ray to where it enters the box (slab test).</summary>
+        static bool Enter(Vector3 origin, Vector3 dir, Vector3 lo, Vector3 hi, out float dist)
+        {
+            float[] o = { origin.x, origin.y, origin.z }, d = { dir.x, dir.y, dir.z }, min = { lo.x, lo.y, lo.z }, max = { hi.x, hi.y, hi.z };
+            float near = 0f, far = float.MaxValue;
+            dist = 0f;
+            for (int a = 0; a < 3; a++)
+            {
+                if (Mathf.Abs(d[a]) < 1e-8f)
+                {
+                    if (o[a] < min[a] || o[a] > max[a]) return false;
+                    continue;
+                }
+                float t1 = (min[a] - o[a]) / d[a], t2 = (max[a] - o[a]) / d[a];
+                if (t1 > t2) { float x = t1; t1 = t2; t2 = x; }
+                near = Mathf.Max(near, t1);
+                far = Mathf.Min(far, t2);
+                if (near > far) return false;
+            }
+            dist = near;
+            return true;
+        }
+
+        /// <summary>The highest ground under (x, z) no higher than <paramref name="top"/>: the top of a
+        /// solid box or the surface of an enabled terrain; null where there is none.</summary>
+        internal static float? GroundUnder(Vector3 p, float top)
+        {
+            float? ground = null;
+            foreach (var box in Object.FindObjectsOfType<BoxCollider>())
+            {
+                if (!box.enabled || box.isTrigger) continue;
+                Box(box, out var min, out var max);
+                if (p.x < min.x || p.x > max.x || p.z < min.z || p.z > max.z || max.y > top) continue;
+                if (ground == null || max.y > ground) ground = max.y;
+            }
+            foreach (var terrain in Terrain.activeTerrains)
+            {
+                Vector3 at = terrain.GetPosition(), size = terrain.terrainData.size;
+                if (p.x < at.x || p.x > at.x + size.x || p.z < at.z || p.z > at.z + size.z) continue;
+                float y = at.y + terrain.SampleHeight(p);
+                if (y <= top && (ground == null || y > ground)) ground = y;
+            }
+            return ground;
+        }
     }
 
     public class Collider : Component
@@ -81,17 +163,22 @@ namespace UnityEngine
         public bool isGrounded => grounded;
         public CollisionFlags collisionFlags { get; private set; }
 
-        /// <summary>Moves the transform by motion. The stand-in world's floor is the height the controller
-        /// last rested on (or was put at by other code): moving down stops there, touching ground below.</summary>
+        public float stepOffset { get; set; } = 0.3f;
+
+        /// <summary>Moves the transform by motion. The floor is the ground under the controller (a box top
+        /// or terrain no higher than a step above it); where there is none, the height it last rested on
+        /// (or was put at by other code). Moving down stops on the floor, touching ground below.</summary>
         public CollisionFlags Move(Vector3 motion)
         {
             Vector3 p = transform.position;
             if (restY == null || movedToY == null || Mathf.Abs(p.y - movedToY.Value) > 1e-4f) restY = p.y;   // placed by other code
             Vector3 target = p + motion;
+            float floor = Physics.GroundUnder(target, p.y + stepOffset) ?? restY.Value;
             CollisionFlags flags = CollisionFlags.None;
-            if (target.y <= restY.Value && motion.y <= 0f)
+            if (target.y <= floor && motion.y <= 0f)
             {
-                target.y = restY.Value;
+                target.y = floor;
+                restY = floor;
                 flags |= CollisionFlags.Below;
             }
             transform.position = target;

@@ -12,4 +12,7 @@ public static class PlayerPrefsX
 
     /// <summary>True only if the int stored under name is 1 (a missing key reads as false).</summary>
     public static bool GetBool(string name) => PlayerPrefs.GetInt(name) == 1;
+
+    /// <summary>The stored value, or defaultValue when name was never saved.</summary>
+    public static bool GetBool(string name, bool defaultValue) => PlayerPrefs.HasKey(name) ? GetBool(name) : defaultValue;
 }
