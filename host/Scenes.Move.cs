@@ -39,5 +39,12 @@ namespace GameHost
             o.GrassLabel = Toggle("Grass", "GrassToggle");
             Button(page.transform, "BackButton", cg, "ToggleOptions");
         }
+
+        /// <summary>Puts the UI on the "UI" layer, as NGUI does, out of the world's physics.</summary>
+        static void UILayer(Transform t)
+        {
+            t.gameObject.layer = LayerMask.NameToLayer("UI");
+            foreach (Transform c in t) UILayer(c);
+        }
     }
 }

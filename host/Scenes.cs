@@ -155,6 +155,7 @@ namespace GameHost
 
             // Wake in the order the code needs: systemGod.Awake finds the GUI by tag and the
             // NetworkController (on the login camera) among active objects, so those come first.
+            UILayer(guiRoot.transform);
             world.SetActive(true);
             guiRoot.SetActive(true);
             login.SetActive(true);

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine physics: solid (non-trigger) BoxColliders are the only shapes, as boxes
-// aligned to the world axes; Physics.Raycast hits them (not those the ray starts inside);
+// aligned to the world axes, except those on the "UI" layer, which belong to the UI camera; Physics.Raycast hits them (not those the ray starts inside);
 // Rigidbody moves its transform by its velocity each fixed step (no gravity);
 // CharacterController.Move moves its transform, stopping on the top of a box below it (or on a
 // terrain), or where there is none, at the height it last rested on.
@@ -30,15 +30,19 @@ namespace UnityEngine
             bool hit = false;
             foreach (var box in Object.FindObjectsOfType<BoxCollider>())
             {
-                if (!box.enabled || box.isTrigger || (layerMask & (1 << box.gameObject.layer)) == 0) continue;
+                if (!Solid(box) || (layerMask & (1 << box.gameObject.layer)) == 0) continue;
                 Box(box, out var min, out var max);
                 if (Inside(origin, min, max) || !Enter(origin, direction, min, max, out float d) || d > best) continue;
+                if (d == 0f && !Inside(origin + direction * 1e-3f, min, max)) continue;   // on the surface, heading out
                 best = d;
                 hit = true;
                 hitInfo = new RaycastHit { point = origin + direction * d, collider = box };
             }
             return hit;
         }
+
+        static bool Solid(BoxCollider box) => box.enabled && !box.isTrigger && box.gameObject.layer != UILayer;
+        const int UILayer = 5;
 
         /// <summary>The world-axis box around a BoxCollider (a unit cube on its transform).</summary>
         internal static void Box(BoxCollider box, out Vector3 min, out Vector3 max)
@@ -87,7 +91,7 @@ namespace UnityEngine
             float? ground = null;
             foreach (var box in Object.FindObjectsOfType<BoxCollider>())
             {
-                if (!box.enabled || box.isTrigger) continue;
+                if (!Solid(box)) continue;
                 Box(box, out var min, out var max);
                 if (p.x < min.x || p.x > max.x || p.z < min.z || p.z > max.z || max.y > top) continue;
                 if (ground == null || max.y > ground) ground = max.y;
