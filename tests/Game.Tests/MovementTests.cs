@@ -252,6 +252,7 @@ namespace Game.Tests
             Assert.Equal(new[] { "Screenshot0.png" }, Directory.GetFiles(Application.dataPath, "Screenshot*.png").Select(Path.GetFileName));
             World.Run("key F5");
             Assert.True(File.Exists(Path.Combine(Application.dataPath, "Screenshot1.png")));
+            foreach (var f in Directory.GetFiles(Application.dataPath, "Screenshot*.png")) File.Delete(f);
 
             var output = Console.Out;
             var log = new StringWriter();
