@@ -156,9 +156,11 @@ namespace GameHost
             var login = BuildLoginCamera(playerCamera);
             BuildGui(guiRoot, cg, sys, login.GetComponent<LoginController>(), playerCamera);
             BuildTownObjects(world, sys, guiRoot, login, playerCamera);
+            BuildMove(cg, sys, playerCamera);
 
             // Wake in the order the code needs: systemGod.Awake finds the GUI by tag and the
             // NetworkController (on the login camera) among active objects, so those come first.
+            UILayer(guiRoot.transform);
             world.SetActive(true);
             guiRoot.SetActive(true);
             login.SetActive(true);
