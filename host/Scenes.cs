@@ -144,6 +144,7 @@ namespace GameHost
             var spawner = Child("Spawner", world.transform, "spawner");
             spawner.transform.position = SpawnPoint;
             Add<Spawner>(spawner).GenderModels = new[] { Prefabs.MalePlayer, Prefabs.FemalePlayer };
+            BuildInfonaut(world.transform);
 
             var playerCamera = BuildPlayerCamera();
             var guiRoot = Root("GuiGod", "GuiGod");
@@ -308,6 +309,7 @@ namespace GameHost
             var chat = Window("Chat", t, true);
             cg.chatGameObject = chat;
             cg.chatLabel = Label(chat.transform, "ChatLabel");
+            BuildChat(chat.transform, cg);
 
             // HUD: bars, texts, experience, eight spell hotkeys, the action bar.
             var hud = Window("HUD", t, false);

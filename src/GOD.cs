@@ -86,12 +86,12 @@ public class GOD : Photon.MonoBehaviour
 		return null;
 	}
 
-	// Sends a system message to the root chat.
+	// Sends a system message to the root chat (as another's line, mine 0, so a message starting "/" runs no command).
 	public static void SendSystemMessage(string message) {
-		GOD.systemHolder.ApplyGlobalChatText("System", message, 1, mainPlayer.transform.position, warpHolder.CurrentLocation);
+		GOD.systemHolder.ApplyGlobalChatText("System", message, 0, mainPlayer.transform.position, warpHolder.CurrentLocation);
 	}
 	public static void SendSystemMessage(string name, string message) {
-		GOD.systemHolder.ApplyGlobalChatText(name, message, 1, mainPlayer.transform.position, warpHolder.CurrentLocation);
+		GOD.systemHolder.ApplyGlobalChatText(name, message, 0, mainPlayer.transform.position, warpHolder.CurrentLocation);
 	}
 	
 	

@@ -1037,7 +1037,7 @@ public class centralGUI : VRGUI
 				/// <summary>
 				/// Rebuilds the whole chat label from every stored entry on each GUI event. Each
 				/// tab prints only its own entry types: tab 3 shows type 2, tab 2 type 3, tab 0
-				/// type 13, and every other tab shows types 4 and 5.
+				/// type 13, and every other tab shows types 4 and 5 and the whispers (type 1).
 				/// </summary>
 				void chatGUI()
 				{
@@ -1069,7 +1069,7 @@ public class centralGUI : VRGUI
 												}
 												else
 												{
-																if (entry.type == 4 || entry.type == 5)
+																if (entry.type == 4 || entry.type == 5 || entry.type == 1)
 																{
 																				toBePrinted = true;
 																}

@@ -20,6 +20,7 @@ public class chatlogger : MonoBehaviour {
 
 	void Awake(){
 		_FileLocation = Application.dataPath;
+		_FileName = "ChatLog.xml";
 	}
 	
 	/// <summary>
@@ -81,7 +82,6 @@ public class chatlogger : MonoBehaviour {
 	
 	public void LoadXML() {
 		_FileLocation = Application.dataPath;
-		// _FileName is only set by Save, so Save has to run before this.
 		StreamReader r = File.OpenText(_FileLocation + "/" + _FileName);
        	string _info = r.ReadToEnd();
        	r.Close();

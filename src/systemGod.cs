@@ -619,22 +619,24 @@ public class systemGod : MonoBehaviour
     //commands
     if (str[0] == '/')
     {
+      // The prefix tests read up to the eighth character: they test a copy padded to that length, so a short "/x" does not throw.
+      string cmd = str.PadRight(8);
       //chat: global
-      if (str[1] == 'w' && str[2] == 'o' && str[3] == 'r' && str[4] == 'l' && str[5] == 'd')
+      if (cmd[1] == 'w' && cmd[2] == 'o' && cmd[3] == 'r' && cmd[4] == 'l' && cmd[5] == 'd')
       {
         newEntry.type = 2;
         GOD.guiHolder.newMessage[1] = true;
       }
 
       //chat: party
-      else if (str[1] == 'p' && str[2] == 'a' && str[3] == 'r' && str[4] == 't' && str[5] == 'y')
+      else if (cmd[1] == 'p' && cmd[2] == 'a' && cmd[3] == 'r' && cmd[4] == 't' && cmd[5] == 'y')
       {
         newEntry.type = 3;
         GOD.guiHolder.newMessage[2] = true;
       }
 
       //admin kicks player
-      else if (str[1] == 'k' && str[2] == 'i' && str[3] == 'c' && str[4] == 'k')
+      else if (cmd[1] == 'k' && cmd[2] == 'i' && cmd[3] == 'c' && cmd[4] == 'k')
       {
         if (GOD.mainPlayer.GetComponent<PlayerController>().IsAdmin)
         {
@@ -643,7 +645,7 @@ public class systemGod : MonoBehaviour
       }
 
       //admin kills their target
-      else if (str[1] == 'k' && str[2] == 'i' && str[3] == 'l' && str[4] == 'l')
+      else if (cmd[1] == 'k' && cmd[2] == 'i' && cmd[3] == 'l' && cmd[4] == 'l')
       {
         if (GOD.mainPlayer.GetComponent<PlayerController>().IsAdmin)
         {
@@ -652,7 +654,7 @@ public class systemGod : MonoBehaviour
       }
 
       //admin teleports player to location
-      else if (str[1] == 't' && str[2]=='p')
+      else if (cmd[1] == 't' && cmd[2]=='p')
       {
         if (GOD.mainPlayer.GetComponent<PlayerController>().IsAdmin)
         {
@@ -661,7 +663,7 @@ public class systemGod : MonoBehaviour
       }
 
       //admin spawns item
-      else if (str[1] == 's' && str[2] == 'p' && str[3] == 'a' && str[4] == 'w' && str[5] == 'n')
+      else if (cmd[1] == 's' && cmd[2] == 'p' && cmd[3] == 'a' && cmd[4] == 'w' && cmd[5] == 'n')
       {
         if (GOD.mainPlayer.GetComponent<PlayerController>().IsAdmin)
         {
@@ -670,7 +672,7 @@ public class systemGod : MonoBehaviour
       }
 
       //admin sets the text of the nearest infonaut
-      else if (str[1] == 'm' && str[2] == 'i' && str[3] == 'm' && str[4] == 'i' && str[5] == 'c')
+      else if (cmd[1] == 'm' && cmd[2] == 'i' && cmd[3] == 'm' && cmd[4] == 'i' && cmd[5] == 'c')
       {
         if (GOD.mainPlayer.GetComponent<PlayerController>().IsAdmin)
         {
@@ -679,7 +681,7 @@ public class systemGod : MonoBehaviour
       }
 
       //admin creates item and assigns to inv
-      else if (str[1] == 'a' && str[2] == 'd' && str[3] == 'd')
+      else if (cmd[1] == 'a' && cmd[2] == 'd' && cmd[3] == 'd')
       {
         if (GOD.mainPlayer.GetComponent<PlayerController>().IsAdmin)
         {
@@ -688,14 +690,14 @@ public class systemGod : MonoBehaviour
       }
 
       //chat: guild
-      else if (str[1] == 'g' && str[2] == 'u' && str[3] == 'i' && str[4] == 'l' && str[5] == 'd')
+      else if (cmd[1] == 'g' && cmd[2] == 'u' && cmd[3] == 'i' && cmd[4] == 'l' && cmd[5] == 'd')
       {
         newEntry.type = 13;
         GOD.guiHolder.newMessage[3] = true;
       }
 
       //admin makes admin immortal
-      else if (str[1] == 'i' && str[2] == 'n' && str[3] == 'v' && str[4] == 'u' && str[5] == 'l')
+      else if (cmd[1] == 'i' && cmd[2] == 'n' && cmd[3] == 'v' && cmd[4] == 'u' && cmd[5] == 'l')
       {
         if (GOD.mainPlayer.GetComponent<PlayerController>().IsAdmin)
         {
@@ -704,7 +706,7 @@ public class systemGod : MonoBehaviour
       }
 
       //admin cam toggle
-      else if (str[1] == 's' && str[2] == 'p' && str[3] == 'i' && str[4] == 'r' && str[5] == 'i' && str[6] == 't')
+      else if (cmd[1] == 's' && cmd[2] == 'p' && cmd[3] == 'i' && cmd[4] == 'r' && cmd[5] == 'i' && cmd[6] == 't')
       {
         if (GOD.mainPlayer.GetComponent<PlayerController>().IsAdmin)
         {
@@ -713,13 +715,13 @@ public class systemGod : MonoBehaviour
       }
 
       //warp out to town
-      else if (str[1] == 'u' && str[2] == 'n' && str[3] == 's' && str[4] == 't' && str[5] == 'u' && str[6] == 'c' && str[7] =='k' )
+      else if (cmd[1] == 'u' && cmd[2] == 'n' && cmd[3] == 's' && cmd[4] == 't' && cmd[5] == 'u' && cmd[6] == 'c' && cmd[7] =='k' )
       {
         newEntry.type = 16;
       }
 
       //admin save server state
-      else if (str[1] == 's' && str[2] == 'a' && str[3] == 'v' && str[4] == 'e')
+      else if (cmd[1] == 's' && cmd[2] == 'a' && cmd[3] == 'v' && cmd[4] == 'e')
       {
         if (GOD.mainPlayer.GetComponent<PlayerController>().IsAdmin)
         {
@@ -728,7 +730,7 @@ public class systemGod : MonoBehaviour
       }
 
       //admin toggle combat on server
-      else if (str[1] == 'c' && str[2] == 'o' && str[3] == 'm' && str[4] == 'b' && str[5] == 'a' && str[6] == 't')
+      else if (cmd[1] == 'c' && cmd[2] == 'o' && cmd[3] == 'm' && cmd[4] == 'b' && cmd[5] == 'a' && cmd[6] == 't')
       {
         if (GOD.mainPlayer.GetComponent<PlayerController>().IsAdmin)
         {
@@ -765,6 +767,12 @@ public class systemGod : MonoBehaviour
         newEntry.type = 4;
         GOD.guiHolder.newMessage[0] = true;
       }
+    }
+
+    //commands run only where they were typed (mine 1); the copy every other player receives runs nothing there
+    if (mine != 1 && newEntry.type >= 7 && newEntry.type != 13)
+    {
+      return;
     }
 
     //if our message was normal chat
@@ -873,8 +881,9 @@ public class systemGod : MonoBehaviour
         }
       }
 
-      //the entry needs to also be sent back to the sender (in cases where the sender is disconnected from the server after sending and having it recorded)
-      if (mine == 1)
+      //the entry needs to also be sent back to the sender (in cases where the sender is disconnected from the server after sending and having it recorded),
+      //unless the loop above already added it for a sender still in the party
+      if (mine == 1 && !centralGUI.entries.Contains(newEntry))
       {
         newEntry.sender = sName;
         StringBuilder textCutter = new StringBuilder(str);
@@ -1074,7 +1083,7 @@ public class systemGod : MonoBehaviour
       string[] data = str.Split(',');
       string itemName = data[0];
       string itemRarity = data[1].Replace(" ", string.Empty);
-      GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Add(itemName, int.Parse(itemRarity));
+      GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Add(itemName, 1, 0, (RARITY)int.Parse(itemRarity));
 
 
       Debug.Log(str + " has been successfully created.");

@@ -48,6 +48,7 @@ namespace Game.Tests
             LoginScreen();
             Server.Store.Create(name, password);
             Commands.InFrame(() => { GOD.username = name; GOD.password = password; GOD.netController.Login(); });
+            netGod.isMod(name, password, gm => GOD.guiHolder.primaryLogin.IsGm = gm);   // beside the login, as LoginController.LoginUpdate asks
             Assert.True(Until(() => GOD.mainPlayer != null, 20), "the player never spawned");
             return GOD.mainPlayer;
         }
