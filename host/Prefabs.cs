@@ -46,6 +46,7 @@ namespace GameHost
             Shield = Weapon("Shield");
             MalePlayer = Player("MalePlayer");
             FemalePlayer = Player("FemalePlayer");
+            BuildAdmin();
         }
 
         static Material NewMaterial(string name, Texture tex = null)

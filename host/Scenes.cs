@@ -152,6 +152,7 @@ namespace GameHost
             var sys = BuildSystem();
             var login = BuildLoginCamera(playerCamera);
             BuildGui(guiRoot, cg, sys, login.GetComponent<LoginController>(), playerCamera);
+            BuildAdmin(sys, guiRoot.transform, playerCamera);
 
             // Wake in the order the code needs: systemGod.Awake finds the GUI by tag and the
             // NetworkController (on the login camera) among active objects, so those come first.

@@ -88,6 +88,10 @@ public class adminGod : Photon.MonoBehaviour
 		{	itemList.items.Add(spawnableItems[i].name);
 			spawnableItemsString += i + ". " + spawnableItems[i].name + "    ";
 		}
+		
+		for( int i = 0; i < spawnableMisc.Length; i++)
+		{	spawnableMiscString += i + ". " + spawnableMisc[i].name + "    ";
+		}
 			
 		setSpawnableList();
 	}
@@ -120,17 +124,20 @@ public class adminGod : Photon.MonoBehaviour
 	
 	public void setListToItem()
 	{	showListType = 0;
+		setSpawnableList();
 	}
 	public void setListToMonsters()
 	{	showListType = 1;
+		setSpawnableList();
 	}
 	public void setListToMisc()
 	{	showListType = 2;
+		setSpawnableList();
 	}
 	
 	/// <summary>
 	/// Called every second by InvokeRepeating. It stops itself at 0:0:0 and borrows from minutes
-	/// and hours as each one runs out.
+	/// and hours only once the seconds (then the minutes) have run out.
 	/// </summary>
 	public void CountDown()
 	{	
@@ -144,13 +151,14 @@ public class adminGod : Photon.MonoBehaviour
 		if(seconds > 0)
 		{	seconds -= 1;
 		}
-		if( minute > 0 && seconds <= 0)
+		else if( minute > 0)
 		{	minute -= 1;
 			seconds = 59;
 		}
-		if( hour > 0 && minute <= 0)
+		else if( hour > 0)
 		{	hour -= 1;
 			minute = 59;
+			seconds = 59;
 		}
 		timerLabel.text = "(" + hour +":"+ minute+ ":" + seconds +")";
 	}
@@ -194,10 +202,9 @@ public class adminGod : Photon.MonoBehaviour
 	public IEnumerator spawnMonsters()
 	{	startTime = Time.time;
 		
-		// monsterTime holds seconds. For 3725, minute = 62 and hour = 1; seconds = 3725 − (3600 +
-		// 3720), which is negative, because minute is not reduced below 60.
-		minute = Convert.ToInt32(monsterTime.text) / 60;
-		hour = minute / 60;
+		// monsterTime holds seconds. For 3725, hour = 1, minute = 2 and seconds = 5.
+		minute = Convert.ToInt32(monsterTime.text) / 60 % 60;
+		hour = Convert.ToInt32(monsterTime.text) / 3600;
 		seconds = (Convert.ToInt32(monsterTime.text) - (hour*60*60+ minute*60));
 		timerLabel.text = "(" + hour +":"+ minute+ ":" + seconds +")";
 		

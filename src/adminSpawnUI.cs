@@ -10,8 +10,8 @@ public class adminSpawnUI : MonoBehaviour {
 	
 	void OnGUI(){
 		if (showRezItemMenu) {
-			// Window id 2 must not be shared with any other GUI.Window drawn at the same time.
-			window = GUI.Window(2, window, GlobalRezWindow, "Spawn Items");
+			// Window id 3: adminGod's window, opened by the same key, is id 2.
+			window = GUI.Window(3, window, GlobalRezWindow, "Spawn Items");
 		}
 	}
 

@@ -477,6 +477,7 @@ public class systemGod : MonoBehaviour
   /// <param name="viewID"></param>
   public void localDestroy(int viewID)
   {
+    sendDestroy(viewID);
   }
 
   /// <summary>

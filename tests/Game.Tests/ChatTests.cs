@@ -43,6 +43,7 @@ namespace Game.Tests
         /// <summary>Enters the world as "moddy", the account the server's moderator setting names, an admin once spawned.</summary>
         internal static void EnterAsModerator()
         {
+            World.Until(() => !World.Server.Sfs.Users.Contains("moddy"));   // the last test's session has closed
             var account = World.Server.Store.Find("moddy");
             World.EnterWorld("moddy", account != null ? account.Password : "secret1");
             Assert.True(World.Until(() => GOD.mainPlayer.GetComponent<PlayerController>().IsAdmin, 3));
