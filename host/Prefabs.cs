@@ -48,6 +48,7 @@ namespace GameHost
             FemalePlayer = Player("FemalePlayer");
             RegisterLooks(MalePlayer, "Male");
             RegisterLooks(FemalePlayer, "Female");
+            BuildAdmin();
         }
 
         static Material NewMaterial(string name, Texture tex = null)

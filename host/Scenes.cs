@@ -147,6 +147,7 @@ namespace GameHost
             var spawner = Child("Spawner", world.transform, "spawner");
             spawner.transform.position = SpawnPoint;
             Add<Spawner>(spawner).GenderModels = new[] { Prefabs.MalePlayer, Prefabs.FemalePlayer };
+            BuildInfonaut(world.transform);
 
             var playerCamera = BuildPlayerCamera();
             AddGraphics(world, playerCamera);
@@ -157,6 +158,7 @@ namespace GameHost
             BuildGui(guiRoot, cg, sys, login.GetComponent<LoginController>(), playerCamera);
             BuildTownObjects(world, sys, guiRoot, login, playerCamera);
             BuildMove(cg, sys, playerCamera);
+            BuildAdmin(sys, guiRoot.transform, playerCamera);
 
             // Wake in the order the code needs: systemGod.Awake finds the GUI by tag and the
             // NetworkController (on the login camera) among active objects, so those come first.
@@ -315,6 +317,7 @@ namespace GameHost
             var chat = Window("Chat", t, true);
             cg.chatGameObject = chat;
             cg.chatLabel = Label(chat.transform, "ChatLabel");
+            BuildChat(chat.transform, cg);
 
             // HUD: bars, texts, experience, eight spell hotkeys, the action bar.
             var hud = Window("HUD", t, false);
