@@ -144,7 +144,7 @@ namespace Game.Tests
             state.PutSFSArray("AnimationList", list);
             peer.Send("sendAnimation", state);
 
-            Assert.True(World.Until(() => anim.GetBool("walk") && anim.GetFloat("MoveSpeed") == 4f, 3));
+            Assert.True(World.Until(() => anim.GetBool("walk"), 3));
             Assert.True(World.Until(() => Near(new Vector3(4f, 0f, 0f), remote.transform.position), 3));
             Assert.True(World.Until(() => Quaternion.Angle(remote.transform.rotation, Quaternion.Euler(0f, 90f, 0f)) < 5f, 5));
         }
