@@ -194,7 +194,7 @@ namespace GameHost
         {
             Item Make(string name, string description, ITEMTYPE type, ATTACH_SLOT slot, int price)
             {
-                var item = new Item { name = name, description = description, type = type, equipmentSlot = slot, Price = price };
+                var item = new Item(name) { description = description, type = type, equipmentSlot = slot, Price = price };
                 item.stacks = type == ITEMTYPE.CONSUMABLE;
                 return item;
             }
@@ -202,6 +202,7 @@ namespace GameHost
             sword.spells.Add("Fire Blast");
             var shirt = Make("Cloth Shirt", "Plain cloth.", ITEMTYPE.ARMOR, ATTACH_SLOT.BODY, 30);
             var potion = Make("Small Potion", "Restores a little health.", ITEMTYPE.CONSUMABLE, ATTACH_SLOT.NONE, 10);
+            potion.WeaponStats.statList[STATS.HP] = 30;
             return new[] { sword, shirt, potion };
         }
 

@@ -181,7 +181,8 @@ namespace GameHost
         }
 
         /// <summary>Clicks the object named <paramref name="name"/>: the NGUI click (OnPress, OnClick,
-        /// so a UIButton runs its onClick delegates), then OnMouseDown and OnMouseUpAsButton.</summary>
+        /// so a UIButton runs its onClick delegates), then OnMouseDown and OnMouseUpAsButton.
+        /// While Mouse1 is held (`hold Mouse1`) the click is a right click.</summary>
         public static void Click(string name)
         {
             name = name.Trim();
@@ -189,7 +190,7 @@ namespace GameHost
             {
                 var g = Find<UIButton>(name);
                 if (g == null) { Say("click: no active object named " + name); return; }
-                UICamera.Click(g);
+                UICamera.Click(g, Input.GetMouseButton(1) ? -2 : -1);   // with Mouse1 held: a right click
                 if (g != null && g.GetComponent<UIButton>() == null)
                 {
                     g.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);

@@ -158,6 +158,7 @@ namespace GameHost
             guiRoot.SetActive(true);
             login.SetActive(true);
             sys.SetActive(true);
+            BuildShopkeeper(cg);
         }
 
         /// <summary>The game view's cameras, off until LoginController.SetupGame turns them on.</summary>
@@ -350,6 +351,8 @@ namespace GameHost
             var list = Add<UIPopupList>(popup);
             list.items.AddRange(new[] { "Party Invite", "Trade Invite", "Friend Invite" });
             cg.RightClickChild = popup;
+
+            BuildItemWindows(t, cg, sg);
 
             // Everything else the inspector would have set: blank widgets of their own.
             // (kept under an inactive holder: nothing shows them until a job wires them for real).

@@ -2498,7 +2498,7 @@ public class centralGUI : VRGUI
 																								+ "Phy Def:" + phydefense + "  "
 																								+ "Phy Eva:" + phyevasion + "  "
 																								+ "Mag Def:" + magdefense + "  "
-																								+ "Mag Acc:" + magevasion;
+																								+ "Mag Eva:" + magevasion;
 																				}
 																				else if (tempItem.type == ITEMTYPE.CONSUMABLE)
 																				{
@@ -3512,7 +3512,7 @@ public class centralGUI : VRGUI
 																					+ "Phy Def:" + phydefense + "  "
 																					+ "Phy Eva:" + phyevasion + "  "
 																					+ "Mag Def:" + magdefense + "  "
-																					+ "Mag Acc:" + magevasion;
+																					+ "Mag Eva:" + magevasion;
 																	}
 																	else if (currentItem.type == ITEMTYPE.CONSUMABLE)
 																	{
@@ -3575,14 +3575,14 @@ public class centralGUI : VRGUI
 				}
 
 				/// <summary>
-				/// The inventory texture and amount arrays must be at least as long as the item
-				/// list. Only consumables show a count. Equipment slot i is read as ATTACH_SLOT i.
+				/// The window shows as many bag slots as it has textures. Only consumables show a
+				/// count. Equipment slot i is read as ATTACH_SLOT i.
 				/// </summary>
 				public void PopulateInventory()
 				{
 								List<Item> myinventory = GOD.mainPlayer.GetComponent<Player>().MyInventory.Items;
 								Inventory inventory = GOD.mainPlayer.GetComponent<Player>().MyInventory;
-								for (int i = 0; i < myinventory.Count; i++)
+								for (int i = 0; i < myinventory.Count && i < inventoryTextures.Length; i++)
 								{
 												inventoryTextures[i].mainTexture = GOD.systemHolder.GetIcon(myinventory[i]);
 												if (myinventory[i].Empty())

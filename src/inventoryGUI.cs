@@ -116,11 +116,11 @@ public class inventoryGUI : Photon.MonoBehaviour
 	{
 		if(UICamera.currentTouchID == -2)
 		{
-			// Shows the slot as selected without adding it to selectedForDeletion; only the remove
-			// path changes the list.
+			// A right click selects the slot for deletion, a second one deselects it.
 			if(!selectedForDeletion.Contains(value))
 			{
 				selectionTexture[value].enabled = true;
+				selectedForDeletion.Add(value);
 			}
 			else
 			{

@@ -121,8 +121,7 @@ public class requestBox : MonoBehaviour
     {
         GUI.Box(staticWindowRect, selectedItem.name, staticWindowStyle);
 
-        // The type label reuses the weapon locations, not dataLocationsCons.
-        GUI.Label(dataLocations[1], "Consumable", staticLabelStyle);
+        GUI.Label(dataLocationsCons[1], "Consumable", staticLabelStyle);
 
         GUI.Label(new Rect(xPos, 230, 0, 0), "Is Temporary: " + (selectedItem.consumableData.temporary == false ? "No" : "Yes"), staticLabelStyle);
 

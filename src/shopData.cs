@@ -122,7 +122,7 @@ public class shopData : MonoBehaviour {
                         GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Gold -= allNPCShops[ActiveShop].ShopItems[6 * (ActivePage - 1) + itemNumber].Price;
                     }
                 }
-                else if (GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Find(allNPCShops[ActiveShop].CustomCurrencyName).amount >= newItem.customCurrencyPrice)
+                else if (GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Contains(allNPCShops[ActiveShop].CustomCurrencyName) && GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Find(allNPCShops[ActiveShop].CustomCurrencyName).amount >= newItem.customCurrencyPrice)
                 {
                     string tempName = newItem.Name;
 					int itemID = GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.AddPos(tempName);
@@ -137,10 +137,12 @@ public class shopData : MonoBehaviour {
         }
         else
         {
-            // Selling pays out the item's sell price and removes it by name.
+            // Selling pays out the item's sell price and takes one from its bag slot (the sell
+            // list follows the bag's order), then saves the bag.
             GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Gold += sellShop.ShopItems[6 * (ActivePage - 1) + itemNumber].Price;
             GOD.SendSystemMessage("System", "You just obtained " + sellShop.ShopItems[6 * (ActivePage - 1) + itemNumber].Price + "GP !");
-            GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Remove(sellShop.ShopItems[6 * (ActivePage - 1) + itemNumber].Name);
+            GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Remove(6 * (ActivePage - 1) + itemNumber, 1);
+            GOD.SaveEquipment();
         }
 
         // The sell list is rebuilt after every purchase or sale, so its indexes follow the

@@ -26,7 +26,7 @@ namespace RPGBox
 		/// </summary>
 		public static void Trade( Being a, ref Item aItem, int aAmount, Being b, ref Item bItem, int bAmount)
 		{
-			if(a.MyInventory.Find(bItem.name) == null)
+			if(a.MyInventory.Find(bItem.name).Empty())
 			{	a.MyInventory.Add(bItem);
 				// Add places the item as a single unit or adds one to a stack, so the amount is
 				// overwritten with the traded quantity.
@@ -40,7 +40,7 @@ namespace RPGBox
 			// is not cleared.
 			a.MyInventory.Items[a.MyInventory.FindPos(aItem.name)].amount -= aAmount;
 			
-			if(b.MyInventory.Find(aItem.name) == null)
+			if(b.MyInventory.Find(aItem.name).Empty())
 			{	b.MyInventory.Add(aItem);
 				b.MyInventory.Items[b.MyInventory.FindPos(aItem.name)].amount = aAmount;
 			}
@@ -60,22 +60,21 @@ namespace RPGBox
 			{	
 				for ( int i = 0; i < ITEMLIST.GetItem(itemName).craftingRequirements.Count; i++ )
 				{	
-					// Each ingredient is looked up fresh from the item list, and its amount is set
-					// to the recipe quantity.
-					Item needed = ITEMLIST.GetItem(ITEMLIST.GetItem(itemName).craftingRequirements[i].name);
+					// Each ingredient is a copy from the item list, its amount set to the recipe
+					// quantity.
+					Item needed = new Item(ITEMLIST.GetItem(ITEMLIST.GetItem(itemName).craftingRequirements[i].name));
 					needed.amount = ITEMLIST.GetItem(itemName).craftingRequirements[i].amount;
 					Item has = AllBeings[beingID].MyInventory.Find(needed.name);
 					
-					if( has == null)
+					if( has.Empty())
 					{	return null;
 					}
 					if( has.amount < needed.amount)
 					{	return null;
 					}
-					// An exact match empties the slot by setting it to null, unlike Remove, which
-					// puts a new empty Item there.
+					// An exact match empties the slot.
 					if( has.amount == needed.amount)
-					{	AllBeings[beingID].MyInventory.Items[AllBeings[beingID].MyInventory.FindPos(needed.name)] = null;
+					{	AllBeings[beingID].MyInventory.Items[AllBeings[beingID].MyInventory.FindPos(needed.name)] = new Item();
 					}
 					else if( has.amount > needed.amount)
 					{	has.amount -= needed.amount;

@@ -32,7 +32,8 @@ namespace RPGBox.Items
         [HideInInspector]
         public Dictionary<ITEMTYPE, Action> use = new Dictionary<ITEMTYPE, Action>();
 
-        public Stats WeaponStats = new Stats();
+        // What the item adds: nothing until set (a bare Stats holds 100 HP, SP and stamina).
+        public Stats WeaponStats = new Stats(0, 0, 0, 0) { statList = { [STATS.MAX_STAMINA] = 0, [STATS.STAMINA] = 0 } };
 
         private playerStats percentageIncreaseValue = new playerStats();
 
@@ -90,16 +91,18 @@ namespace RPGBox.Items
         }
 
         /// <summary>
-        /// Shallow copy: WeaponStats, use, craftingRequirements, spells and the data objects are
-        /// shared references, so changing them on the copy also changes the source. rarity,
-        /// percentageBasedStats and the per-item percentage record are not copied.
+        /// The copy has its own use actions and WeaponStats; craftingRequirements, spells and the
+        /// data objects are shared references, so changing them on the copy also changes the
+        /// source. percentageBasedStats and the per-item percentage record are not copied.
         /// </summary>
-        public Item(Item copy)
+        public Item(Item copy) : this()
         {
             name = copy.name;
             description = copy.description;
             type = copy.type;
-            WeaponStats = copy.WeaponStats;
+            WeaponStats = new Stats { statList = new Stats.StatDictionary() };
+            foreach (var stat in copy.WeaponStats.statList) WeaponStats.statList.Add(stat.Key, stat.Value);
+            rarity = copy.rarity;
             amount = copy.amount;
             weight = copy.weight;
             blessing = copy.blessing;
@@ -109,10 +112,7 @@ namespace RPGBox.Items
             reqLvl = copy.reqLvl;
             durability = copy.durability;
 
-            // The copied delegates stay bound to the source item, so using the copy toggles and
-            // reads the source's isAttached and WeaponStats; the copy itself starts unattached.
-            use = copy.use;
-
+            // The use actions (from this()) act on the copy, which starts unattached.
             stacks = copy.stacks;
             isAttached = false;
 
@@ -698,8 +698,8 @@ namespace RPGBox.Items
         public Store() { }
 
         /// <summary>
-        /// Does nothing when gold is short. The same Item instance goes into the player's
-        /// inventory, so the store entry and the bought item share state.
+        /// Does nothing when gold is short. A copy of the store entry goes into the player's
+        /// inventory.
         /// </summary>
         public void buy()
         {

@@ -49,15 +49,15 @@ namespace RPGBox.Storage
 		}
 		
 		/// <summary>
-		/// The use action runs first, then non-consumables are copied into their slot, then one
+		/// The use action runs on a copy, which non-consumables keep in their slot, then one
 		/// unit is taken from the bag.
 		/// </summary>
 		public void Equip(int pos)
-		{	
-			Items[pos].use[ Items[pos].type]();
+		{	Item equipping = new Item(Items[pos]);
+			equipping.use[ equipping.type]();
 			
 			if(Items[pos].type != RPGBox.Items.ITEMTYPE.CONSUMABLE)
-			{	Equipped[(int)Items[pos].equipmentSlot] = new Item(Items[pos]);	
+			{	Equipped[(int)Items[pos].equipmentSlot] = equipping;	
 			}
 			
 			Remove(pos,1);
