@@ -115,9 +115,9 @@ public class shopData : MonoBehaviour {
                     {
                         string tempName = newItem.Name;
 						int itemID = GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.AddPos(tempName);
-						// The new item is saved by the id AddPos returns, before the price is
-						// deducted.
-						GOD.saveSpecificItem(itemID);
+						// The bag is saved whole, before the price is deducted: loading packs the
+						// bag, so slot itemID may hold another item in the saved one.
+						GOD.SaveEquipment();
                         GOD.SendSystemMessage("System", "You just obtained " + tempName + " !");
                         GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Gold -= allNPCShops[ActiveShop].ShopItems[6 * (ActivePage - 1) + itemNumber].Price;
                     }
@@ -127,7 +127,7 @@ public class shopData : MonoBehaviour {
                     string tempName = newItem.Name;
 					int itemID = GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.AddPos(tempName);
 
-					GOD.saveSpecificItem(itemID);
+					GOD.SaveEquipment();
                     GOD.SendSystemMessage("System", "You just obtained " + tempName + " !");
                     GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Remove(allNPCShops[ActiveShop].CustomCurrencyName, newItem.customCurrencyPrice);
                 }

@@ -363,6 +363,15 @@ namespace Game.Tests
             Assert.Equal(-1, Slot("Cloth Shirt"));
             World.Run("key C", "wait 0.1");
             Assert.Equal(attack.ToString(), Gui.statValues[2].text);
+
+            // The load packed the potion into slot 0 (it was saved in slot 1); a shirt bought now
+            // goes to slot 1 and the potion must survive the save.
+            Assert.Equal(0, Slot("Small Potion"));
+            WalkToShop();
+            World.Run("key E", "click ShopBuy2");
+            WaitSaved(a => a.Inventory.Values.Count(r => r[0] >= 0) == 3, "i9");
+            me = LoginAgain("i9", 8, JOB.BERSERKER);
+            Assert.Equal((1, 1), (me.MyInventory.Find("Small Potion").amount, me.MyInventory.Items.Count(i => i.name == "Cloth Shirt")));
         }
 
         [Fact]
