@@ -127,9 +127,10 @@ public class shopData : MonoBehaviour {
                     string tempName = newItem.Name;
 					int itemID = GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.AddPos(tempName);
 
-					GOD.SaveEquipment();
                     GOD.SendSystemMessage("System", "You just obtained " + tempName + " !");
                     GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Remove(allNPCShops[ActiveShop].CustomCurrencyName, newItem.customCurrencyPrice);
+					// Saved once the currency is taken too.
+					GOD.SaveEquipment();
                 }
             } else {
                 GOD.SendSystemMessage("Sorry, your inventory is full...");

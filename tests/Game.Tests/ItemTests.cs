@@ -454,6 +454,7 @@ namespace Game.Tests
             World.Run("click ShopBuy2");
             Assert.True(Slot("Cloth Shirt") >= 0);
             Assert.Equal(1, inv.Find("Small Potion").amount);
+            WaitSaved(a => a.Inventory.Values.Any(r => r[0] == 2 && r[1] == 1) && a.Inventory.Values.Any(r => r[0] == 1), "i11c");
 
             for (int i = 0; i < inv.Items.Count; i++) if (inv.Items[i].Empty()) inv.Items[i] = new Item(ITEMLIST.GetItem("Rusty Sword"));
             World.Run("click ShopBuy2");
