@@ -167,6 +167,7 @@ namespace GameHost
             guiRoot.SetActive(true);
             login.SetActive(true);
             sys.SetActive(true);
+            BuildShopkeeper(cg);
         }
 
         /// <summary>The game view's cameras, off until LoginController.SetupGame turns them on.</summary>
@@ -363,6 +364,7 @@ namespace GameHost
 
             BuildSocial(t, cg);
             BuildPlayers(t, cg);
+            BuildItemWindows(t, cg, sg);
 
             // Everything else the inspector would have set: blank widgets of their own.
             // (kept under an inactive holder: nothing shows them until a job wires them for real).

@@ -115,21 +115,22 @@ public class shopData : MonoBehaviour {
                     {
                         string tempName = newItem.Name;
 						int itemID = GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.AddPos(tempName);
-						// The new item is saved by the id AddPos returns, before the price is
-						// deducted.
-						GOD.saveSpecificItem(itemID);
+						// The bag is saved whole, before the price is deducted: loading packs the
+						// bag, so slot itemID may hold another item in the saved one.
+						GOD.SaveEquipment();
                         GOD.SendSystemMessage("System", "You just obtained " + tempName + " !");
                         GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Gold -= allNPCShops[ActiveShop].ShopItems[6 * (ActivePage - 1) + itemNumber].Price;
                     }
                 }
-                else if (GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Find(allNPCShops[ActiveShop].CustomCurrencyName).amount >= newItem.customCurrencyPrice)
+                else if (GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Contains(allNPCShops[ActiveShop].CustomCurrencyName) && GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Find(allNPCShops[ActiveShop].CustomCurrencyName).amount >= newItem.customCurrencyPrice)
                 {
                     string tempName = newItem.Name;
 					int itemID = GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.AddPos(tempName);
 
-					GOD.saveSpecificItem(itemID);
                     GOD.SendSystemMessage("System", "You just obtained " + tempName + " !");
                     GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Remove(allNPCShops[ActiveShop].CustomCurrencyName, newItem.customCurrencyPrice);
+					// Saved once the currency is taken too.
+					GOD.SaveEquipment();
                 }
             } else {
                 GOD.SendSystemMessage("Sorry, your inventory is full...");
@@ -137,10 +138,12 @@ public class shopData : MonoBehaviour {
         }
         else
         {
-            // Selling pays out the item's sell price and removes it by name.
+            // Selling pays out the item's sell price and takes one from its bag slot (the sell
+            // list follows the bag's order), then saves the bag.
             GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Gold += sellShop.ShopItems[6 * (ActivePage - 1) + itemNumber].Price;
             GOD.SendSystemMessage("System", "You just obtained " + sellShop.ShopItems[6 * (ActivePage - 1) + itemNumber].Price + "GP !");
-            GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Remove(sellShop.ShopItems[6 * (ActivePage - 1) + itemNumber].Name);
+            GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Remove(6 * (ActivePage - 1) + itemNumber, 1);
+            GOD.SaveEquipment();
         }
 
         // The sell list is rebuilt after every purchase or sale, so its indexes follow the
