@@ -198,7 +198,8 @@ namespace GameHost
             });
         }
 
-        /// <summary><paramref name="a"/> enters <paramref name="b"/>'s trigger: OnTriggerEnter on both, each with the other's Collider.</summary>
+        /// <summary><paramref name="a"/> enters <paramref name="b"/>'s trigger: OnTriggerEnter on both, each with the other's Collider;
+        /// when both have a solid collider too, they also collide: OnCollisionEnter on both.</summary>
         public static void Touch(string a, string b)
         {
             InFrame(() =>
@@ -208,6 +209,11 @@ namespace GameHost
                 if (ga == null || gb == null) { Say("touch: no active object named " + (ga == null ? a : b)); return; }
                 gb.SendMessage("OnTriggerEnter", ga.GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
                 ga.SendMessage("OnTriggerEnter", gb.GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
+                if (ga != null && gb != null && ga.GetComponents<Collider>().Any(c => !c.isTrigger) && gb.GetComponents<Collider>().Any(c => !c.isTrigger))
+                {
+                    gb.SendMessage("OnCollisionEnter", new Collision { gameObject = ga }, SendMessageOptions.DontRequireReceiver);
+                    if (ga != null && gb != null) ga.SendMessage("OnCollisionEnter", new Collision { gameObject = gb }, SendMessageOptions.DontRequireReceiver);
+                }
             });
         }
 

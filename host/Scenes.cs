@@ -32,6 +32,7 @@ namespace GameHost
             EngineLoop.RegisterLevel(IntroLevel, "Intro", BuildIntro);
             EngineLoop.RegisterLevel(TownLevel, "Town", BuildTown);
             Prefabs.Build();
+            Prefabs.BuildFight();
         }
 
         // ---- small builders ----
@@ -198,6 +199,7 @@ namespace GameHost
             sg.SpellList = Prefabs.Spells();
             sg.ClassWeapons = Prefabs.ClassWeapons();
             sg.IconList = Prefabs.Icons();
+            sg.ChestPrefab = Prefabs.Chest; sg.MonsterDamagePrefab = Prefabs.DamageNumber;
             Inspector.Fill(sg, null);
 
             // The warp keywords the saved ones replace (GOD.GetKeywords keeps these over a one-word list).
@@ -350,6 +352,8 @@ namespace GameHost
             var list = Add<UIPopupList>(popup);
             list.items.AddRange(new[] { "Party Invite", "Trade Invite", "Friend Invite" });
             cg.RightClickChild = popup;
+
+            BuildDeathWindow(t, cg);
 
             // Everything else the inspector would have set: blank widgets of their own.
             // (kept under an inactive holder: nothing shows them until a job wires them for real).

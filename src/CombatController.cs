@@ -534,6 +534,7 @@ public partial class CombatController : MonoBehaviour {
 			else
 				LastAttackAnimation = 1;
 			TimeOfLastAttack = Time.time;
+			player.MyStats.statList[STATS.STAMINA] -= WeakAttackStaminaCost;
 		}
 	}
 	
@@ -597,6 +598,7 @@ public partial class CombatController : MonoBehaviour {
 			else
 				LastAttackAnimation = 1;
 			TimeOfLastAttack = Time.time;
+			player.MyStats.statList[STATS.STAMINA] -= StrongAttackStaminaCost;
 		}
 	}
 
@@ -699,9 +701,7 @@ public partial class CombatController : MonoBehaviour {
 				GetComponent<Player>().MyStats.statList[STATS.STAMINA] += 20;
 			}
 			else {
-				// Sets stamina to a flat 100, not MAX_STAMINA, once adding 20 would pass the
-				// maximum.
-				GetComponent<Player>().MyStats.statList[STATS.STAMINA] = 100;
+				GetComponent<Player>().MyStats.statList[STATS.STAMINA] = GetComponent<Player>().MyStats.statList[STATS.MAX_STAMINA];
 			}
 		}
 	}

@@ -11,7 +11,7 @@ using RPGBox.Effects;
 /// </summary>
 public class DamageSpawn : Photon.MonoBehaviour
 {
-    public long timeOfDeath;
+    public float timeOfDeath;
     public GameObject holder;
     public GameObject holder2;
     public float DestroyAt = 3f;
@@ -20,9 +20,7 @@ public class DamageSpawn : Photon.MonoBehaviour
     // Use this for initialization
     void Awake()
     {
-        // Truncated to whole seconds, so removal can come up to a second earlier than DestroyAt
-        // after spawn.
-        timeOfDeath = (long)Time.time;
+        timeOfDeath = Time.time;
     }
 
 	

@@ -103,7 +103,7 @@ public class EnemyController : MonoBehaviour
 	 */
 
     Vector3 NewTransform;
-    Quaternion NewRotation;
+    Quaternion NewRotation = Quaternion.identity;
     /*
 	 *	This is how we actually rotate the Monster.
 	 *	We compute the new Quaternion in the "Rotate" function.
@@ -278,7 +278,7 @@ public class EnemyController : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-		if (other.gameObject.layer != LayerMask.NameToLayer("Player"))
+		if (other.gameObject.layer == LayerMask.NameToLayer("Player"))
         {
             if (MyAnimator.GetCurrentAnimatorStateInfo(0).IsName("Attack"))
             {
@@ -479,7 +479,7 @@ public class EnemyController : MonoBehaviour
 			}
 			else
 			{
-				Being.BeingsKilled.Add(name, 0); //if not add
+				Being.BeingsKilled.Add(name, 1); //if not add
 			}
 			GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Gold += MonsterInformation.MyInventory.Gold;
 		}
@@ -821,6 +821,11 @@ public class EnemyController : MonoBehaviour
 
 		damageLocation.x += (UnityEngine.Random.Range(-0.3f,0.3f));
 		
+		if ((int)passElement - (int)CurrentElement == 1 || (int)passElement - (int)CurrentElement == 4)
+		{
+			damage *= 2;
+		}
+
 		monsterDamager = (GameObject)Instantiate(GOD.systemHolder.MonsterDamagePrefab, damageLocation, Quaternion.identity);
 
         monsterDamager.GetComponent<TextMesh>().text = damage + "";
@@ -832,14 +837,7 @@ public class EnemyController : MonoBehaviour
 
         CurrentDamageTime = (Time.time + DamageColorDuration + .1f);
 
-        if ((int)passElement - (int)CurrentElement == 1 || (int)passElement - (int)CurrentElement == 4)
-        {
-            GOD.netController.MonsterTakeDamage(damage * 2, id);
-        }
-        else
-        {
-            GOD.netController.MonsterTakeDamage(damage, id);
-        }
+        GOD.netController.MonsterTakeDamage(damage, id);
     }//End of Take Damage
     #endregion
 

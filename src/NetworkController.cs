@@ -1633,7 +1633,7 @@ public class NetworkController : MonoBehaviour
     private void ReceivedSpawnMonster(ISFSObject dt)
     {
         SFSUser user = (SFSUser)smartFox.LastJoinedRoom.GetUserById(dt.GetInt("id"));
-        MMOItem monster = (MMOItem)((MMORoom)smartFox.LastJoinedRoom).GetMMOItem(Trans.GetInt("id"));
+        MMOItem monster = (MMOItem)((MMORoom)smartFox.LastJoinedRoom).GetMMOItem(dt.GetInt("id"));
         if (!isJoined || monster == null)
             return;
 

@@ -78,8 +78,7 @@ public class die : Photon.MonoBehaviour
 			// Owner check skips damage to the caster, but sound, effect and despawn still happen.
 			if(collision.gameObject.GetPhotonView().owner != GetComponent<PhotonView>().owner)
 			{
-					// The damaged player's own Name is passed in as the name argument.
-					collision.gameObject.GetComponent<Player>().SendTakeDamage(damage, collision.gameObject.GetComponent<Player>().Name, 1,0,0, int.MaxValue);
+					collision.gameObject.GetComponent<Player>().SendTakeDamage(damage, GOD.mainPlayer.GetComponent<Player>().Name, 1,0,0, int.MaxValue);
 					if (effectsStatus)
 					{
 						collision.gameObject.GetComponent<Player>().AfflictedWith = statusCaused;
@@ -132,7 +131,7 @@ public class die : Photon.MonoBehaviour
 					// in OnDestroy.
 					summonedImpact = (GameObject)Instantiate(impactEffect, transform.position, transform.rotation);
 				}
-				collision.gameObject.GetComponent<Player>().SendTakeDamage(damage, collision.gameObject.GetComponent<Player>().Name, 1,0,0, int.MaxValue);
+				collision.gameObject.GetComponent<Player>().SendTakeDamage(damage, GOD.mainPlayer.GetComponent<Player>().Name, 1,0,0, int.MaxValue);
 				if (effectsStatus)
 				{
 					collision.gameObject.GetComponent<Player>().AfflictedWith = statusCaused;
@@ -178,7 +177,7 @@ public class die : Photon.MonoBehaviour
 				{
 					summonedImpact = (GameObject)Instantiate(impactEffect, transform.position, transform.rotation);
 				}
-				collision.gameObject.GetComponent<Player>().SendTakeDamage(damage, collision.gameObject.GetComponent<Player>().Name, 1,0,0, int.MaxValue);
+				collision.gameObject.GetComponent<Player>().SendTakeDamage(damage, GOD.mainPlayer.GetComponent<Player>().Name, 1,0,0, int.MaxValue);
 				if (effectsStatus)
 				{
 					collision.gameObject.GetComponent<Player>().AfflictedWith = statusCaused;
@@ -220,7 +219,7 @@ public class die : Photon.MonoBehaviour
 				}
 			if(collision.gameObject.GetPhotonView().owner != GetComponent<PhotonView>().owner)
 			{
-					collision.gameObject.GetComponent<Player>().SendTakeDamage(damage, collision.gameObject.GetComponent<Player>().Name, 1,0,0, int.MaxValue);
+					collision.gameObject.GetComponent<Player>().SendTakeDamage(damage, GOD.mainPlayer.GetComponent<Player>().Name, 1,0,0, int.MaxValue);
 					if (effectsStatus)
 					{
 						collision.gameObject.GetComponent<Player>().AfflictedWith = statusCaused;

@@ -41,7 +41,7 @@ public class monsterSpawn : Photon.MonoBehaviour {
 			}
 			else
 			{
-				if (Enemy == null && IsRespawning == false)
+				if (ActiveEnemy == null && IsRespawning == false)
 				{
                     IsRespawning = true;
 					Invoke("RespawnTimer", RespawnTime);

@@ -245,6 +245,7 @@ public class systemGod : MonoBehaviour
     //newSpell will be the GameObject we hold until it is instantiated, afterwards it will hold nothing.
     Vector3 SpawnPosition = new Vector3(GOD.mainPlayer.transform.position.x, GOD.mainPlayer.transform.position.y + 1, GOD.mainPlayer.transform.position.z);
     GameObject newSpell = (GameObject)Instantiate(Resources.Load("Dark Vortex"), SpawnPosition, Quaternion.identity);
+    newSpell.GetComponent<die>().target = CombatController.Target;
 
     //Having the gameobject look at the monster
     newSpell.transform.LookAt(CombatController.Target.transform.position);
@@ -308,10 +309,15 @@ public class systemGod : MonoBehaviour
 
     var spell = Spell.FindSpell(equippedWeapon.spells[activeSpell]);
 
-    //handles mana cost
-    if (GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyStats.statList[RPGBox.Beings.STATS.SP] >= Spell.spellList[activeSpell].cost)
+    if (spell.coolDown > Time.time - spell.lastCastTime)
     {
-      GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyStats.statList[RPGBox.Beings.STATS.SP] -= Spell.spellList[activeSpell].cost;
+      return;
+    }
+
+    //handles mana cost
+    if (GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyStats.statList[RPGBox.Beings.STATS.SP] >= spell.cost)
+    {
+      GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyStats.statList[RPGBox.Beings.STATS.SP] -= spell.cost;
     }
     else
     {

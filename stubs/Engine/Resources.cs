@@ -10,6 +10,8 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> registered = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 
         internal static void Clear() => registered.Clear();
+        /// <summary>Host: puts an asset (a prefab) in Resources under <paramref name="path"/>.</summary>
+        public static void Register(string path, Object asset) => registered[Norm(path)] = asset;
         static string Norm(string p) => (p ?? "").Replace('\\', '/').Trim('/');
 
         public static Object Load(string path) => Load(path, typeof(Object));

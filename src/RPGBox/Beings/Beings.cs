@@ -520,7 +520,7 @@ namespace RPGBox.Beings{
 			// The lower your Player level, the higher amount of Exp you will gain as a bonus
 			int expGain = MyStats.baseExp * (int)Mathf.Pow(level, 2.0f) * ((int)rank+1) / (3 * Level);
 			if(Level >= level - 3 && Level <= level +3 && Level > 3){
-				expGain = MyStats.baseExp * ((int)rank+1) * (Level/3 + 1/(3 * Level));
+				expGain = (int)(MyStats.baseExp * ((int)rank+1) * (Level/3f + 1f/(3 * Level)));
 			}
 			if(Level <= 3){
 				expGain += 70;
@@ -634,7 +634,7 @@ namespace RPGBox.Beings{
 	
 		
 		public void levelUp(int level, ref int healRate){
-			Player player = GOD.mainPlayer.GetComponent<Player>();
+			Player player = Array.Find(UnityEngine.Object.FindObjectsOfType<Player>(), p => p.MyStats == this);
 			player.ReqExp = (int)Mathf.Pow(level, expGrowthRate) * baseExp;
 			player.PerkPoints+=1;
 			//		0		1		2		3		4		5		6		7		8		9		10		11
