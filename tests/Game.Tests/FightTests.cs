@@ -25,12 +25,13 @@ namespace Game.Tests
 
         /// <summary>Enters the world as a berserker of <paramref name="level"/> with the sword in hand,
         /// then goes to the field (where fighting is allowed).</summary>
-        static GameObject EnterField(string name, int level = 2)
+        static GameObject EnterField(string name, int level = 2, int exp = 0)
         {
             var account = World.Server.Store.Create(name, "secret1");
             lock (World.Server.Store)
             {
                 account.Stats[Account.Level] = level;
+                account.Stats[Account.Exp] = exp;
                 account.Stats[Account.Job] = (int)JOB.BERSERKER;
                 account.Inventory[-2] = new[] { 0, 1, 1, -2, 1, 0, 0 };
             }
@@ -60,16 +61,305 @@ namespace Game.Tests
             return enemy;
         }
 
-        [Fact]
-        public void Smoke()
+        static int ServerHp(EnemyController enemy) => enemy.MonsterInformation.MyStats.statList[STATS.HP];
+
+        /// <summary>A swing of the sword (Mouse0) that touches the monster once the attack has started.</summary>
+        static void Hit(EnemyController enemy)
         {
-            EnterField("smoke");
+            World.Run("key Mouse0", "wait 0.2", "touch " + enemy.name + " Rusty Sword", "wait 0.9");
+        }
+
+        [Fact]
+        public void F6_F7_WalkingToTheGateSpawnsOneMonsterForEveryoneThatChasesThePlayer()
+        {
+            EnterField("f6");
+            using (var bob = new Peer("f6bob"))
+            {
+                var enemy = MeetMonster();
+                var id = enemy.getID().Id;
+                Assert.Equal("Goblin" + Scenes.GateId, enemy.name);
+                Assert.Same(enemy.gameObject, Gate.GetComponent<monsterSpawn>().ActiveEnemy);
+                Assert.True(World.Until(() => { bob.Sfs.ProcessEvents(); return ((MMORoom)bob.Sfs.LastJoinedRoom).GetMMOItem(id) != null; }));
+
+                // Staying near the gate spawns no second one; the monster closes in on the player.
+                World.Run("wait 1");
+                Assert.Single(UnityEngine.Object.FindObjectsOfType<EnemyController>());
+                GOD.mainPlayer.transform.position = enemy.transform.position + new Vector3(10f, 0f, 0f);
+                World.Run("wait 1");
+                Assert.True(Vector3.Distance(enemy.transform.position, GOD.mainPlayer.transform.position) < 8f);
+            }
+        }
+
+        [Fact]
+        public void F1_F2_TheTargetKeyPicksTheNearestLiveMonsterShowsItsHealthAndTheStance()
+        {
+            EnterField("f1");
             var enemy = MeetMonster();
+            var cg = GOD.guiHolder;
+            GOD.mainPlayer.transform.position = enemy.transform.position + new Vector3(30f, 0f, 0f);
+
             World.Run("key Mouse2");
             Assert.Equal(enemy.gameObject, CombatController.Target);
-            int stamina = Me.MyStats.statList[STATS.STAMINA];
-            World.Run("key Mouse0", "wait 0.2", "touch " + enemy.name + " Rusty Sword");
-            Assert.True(World.Until(() => enemy.MonsterInformation.MyStats.statList[STATS.HP] < 200, 3), World.Output.ToString());
+            Assert.Equal(enemy.name, cg.enemyHealth.GetComponent<UILabel>().text);
+            Assert.True(cg.enemyHealth.transform.parent.GetComponent<UIPanel>().enabled);
+            Assert.Same(enemy.Center, cg.enemyHealth.GetComponent<UIFollowTarget>().target);
+
+            // Within reach the player takes the battle stance; half the health halves the bar.
+            GOD.mainPlayer.transform.position = enemy.transform.position + new Vector3(2f, 0f, 0f);
+            enemy.MonsterInformation.MyStats.statList[STATS.HP] = 100;
+            var anim = GOD.mainPlayer.GetComponentInChildren<Animator>();
+            Assert.True(World.Until(() => anim.GetFloat("idleSpeed") == 1f, 2));
+            Assert.Equal(cg.enemyHealthBarWidth / 2, cg.enemyHealthBar.width);
+
+            World.Run("key Mouse2");
+            Assert.Null(CombatController.Target);
+            Assert.True(World.Until(() => anim.GetFloat("idleSpeed") == 0f, 2));
+            Assert.False(cg.enemyHealth.transform.parent.GetComponent<UIPanel>().enabled);
+        }
+
+        [Fact]
+        public void F3_F4_F9_F19_ASwingThatTouchesTheMonsterHurtsItAndShowsAFadingNumber()
+        {
+            EnterField("f3");
+            var enemy = MeetMonster();
+            var stamina = Me.MyStats.statList[STATS.STAMINA];
+            int attack = Me.MyStats.statList[STATS.PHYSICAL_ATTACK];
+
+            // A touch before any swing does nothing; a swing costs stamina and plays the first attack.
+            World.Run("touch " + enemy.name + " Rusty Sword", "wait 0.3");
+            Assert.Equal(200, ServerHp(enemy));
+            World.Run("key Mouse0");
+            Assert.True(GOD.mainPlayer.GetComponent<AnimationController>().GetBaseState().IsName("Base Layer.atk1"));
+            Assert.Equal(stamina - 15, Me.MyStats.statList[STATS.STAMINA]);
+            World.Run("wait 0.2", "touch " + enemy.name + " Rusty Sword");
+
+            Assert.True(World.Until(() => ServerHp(enemy) == 200 - attack, 3), "the hit never reached the server");
+            var number = UnityEngine.Object.FindObjectsOfType<DamageSpawn>().Single();
+            Assert.Equal(attack.ToString(), number.holder.GetComponent<TextMesh>().text);
+            float alpha = number.holder.GetComponent<Renderer>().material.color.a;
+            World.Run("wait 1");
+            Assert.True(number.holder.GetComponent<Renderer>().material.color.a < alpha - 0.5f);
+            Assert.True(World.Until(() => number == null || !number.gameObject.activeSelf, 3));
+        }
+
+        [Fact]
+        public void F3_NoSwingInTheRootTown()
+        {
+            EnterField("f3town");
+            GOD.warpHolder.IsCurrentlyInRootTown = true;
+            var stamina = Me.MyStats.statList[STATS.STAMINA];
+            World.Run("key Mouse0", "key LeftControl");
+            Assert.Equal(stamina, Me.MyStats.statList[STATS.STAMINA]);
+            Assert.False(GOD.mainPlayer.GetComponent<AnimationController>().GetBaseState().IsName("Base Layer.atk1"));
+        }
+
+        [Fact]
+        public void F9_AnElementOneOrFourAheadDoublesTheDamageShownAndSent()
+        {
+            EnterField("f9");
+            var enemy = MeetMonster();   // a fire monster
+
+            Commands.InFrame(() => enemy.LocalTakeDamage(10, 0, ELEMENTS.WATER));
+            Assert.True(World.Until(() => ServerHp(enemy) == 180, 3));
+            Commands.InFrame(() => enemy.LocalTakeDamage(10, 0, ELEMENTS.THUNDER));
+            Assert.True(World.Until(() => ServerHp(enemy) == 170, 3));
+            Commands.InFrame(() => enemy.LocalTakeDamage(10, 0, ELEMENTS.DARKNESS));
+            Assert.True(World.Until(() => ServerHp(enemy) == 150, 3));
+            var shown = UnityEngine.Object.FindObjectsOfType<DamageSpawn>().Select(d => d.GetComponent<TextMesh>().text).OrderBy(t => t);
+            Assert.Equal(new[] { "10", "20", "20" }, shown);
+        }
+
+        [Fact]
+        public void F10_F14_AKillPaysExpAndGoldDropsAChestLevelsUpAndTheMonsterGoesForEveryoneAndComesBack()
+        {
+            EnterField("f10", 2, 900);
+            var account = World.Server.Store.Find("f10");
+            Assert.True(World.Until(() => Me.Exp == 900));
+            using (var bob = new Peer("f10bob"))
+            {
+                var enemy = MeetMonster();
+                var id = enemy.getID().Id;
+                int gold = Me.MyInventory.Gold;
+
+                Hit(enemy);
+                Hit(enemy);      // 2 x 110 of 200 HP
+                Assert.True(World.Until(() => enemy.MonsterInformation.IsDead, 3), "the monster never died");
+                Assert.True(enemy.GetComponent<Animator>().GetBool("Dead"));
+                Assert.Equal(3, Me.Level);   // 900 + 236 passes 1000
+                Assert.Equal(0, Me.Exp);
+                Assert.Equal(Me.MyStats.statList[STATS.MAX_HP], Me.MyStats.statList[STATS.HP]);
+                Assert.InRange(Me.MyInventory.Gold - gold, 10, 49);
+                Assert.Equal(1, Being.BeingsKilled[enemy.name]);
+                var chest = UnityEngine.Object.FindObjectOfType<treasure>();
+                Assert.Contains(chest.itemName, ITEMLIST.AllItems.Select(i => i.name));
+                Assert.True(World.Until(() => account.GetStat(Account.Level) == 3), "the level was not saved");
+                Assert.True(World.Until(() => GOD.guiHolder.xpCounter.text == "0/2250 XP" && GOD.guiHolder.primaryHUD.values[0] == Me.MyInventory.Gold + " GP"));
+
+                // 7 s after its death the monster is gone here and for the other client; the gate spawns anew.
+                Assert.True(World.Until(() => { bob.Sfs.ProcessEvents(); return enemy == null && ((MMORoom)bob.Sfs.LastJoinedRoom).GetMMOItem(id) == null; }, 9));
+                Assert.True(World.Until(() => UnityEngine.Object.FindObjectOfType<EnemyController>() != null, 8), "the gate never spawned again");
+            }
+        }
+
+        [Fact]
+        public void F8_F12_TheMonstersBlowLandsOnlyWhenItTouchesThePlayerMidAttack()
+        {
+            EnterField("f8");
+            var enemy = MeetMonster();
+            var me = GOD.mainPlayer;
+            int hp = Me.MyStats.statList[STATS.HP];
+            var anim = enemy.GetComponent<Animator>();
+
+            Assert.True(World.Until(() => anim.GetCurrentAnimatorStateInfo(0).IsName("Attack"), 5), "the monster never attacked");
+            Commands.Touch(enemy.name, me.name);
+            Assert.InRange(hp - Me.MyStats.statList[STATS.HP], 30, 59);   // a level 2 grunt: 15..30 a level
+
+            hp = Me.MyStats.statList[STATS.HP];
+            Assert.True(World.Until(() => anim.GetCurrentAnimatorStateInfo(0).IsName("Idle"), 3));
+            Commands.Touch(enemy.name, me.name);
+            Assert.Equal(hp, Me.MyStats.statList[STATS.HP]);
+        }
+
+        [Fact]
+        public void F13_DeathOpensTheWindowAndReviveGoesHomeHealed()
+        {
+            EnterField("f13");
+            var cg = GOD.guiHolder;
+            var camera = GameObject.FindWithTag("MainCamera");
+            Me.MyStats.statList[STATS.HP] = 0;
+            Assert.True(World.Until(() => cg.deathWindow.activeSelf, 2));
+            Assert.True(Me.IsDead);
+            Assert.True(camera.GetComponent<GrayscaleEffect>().enabled);
+            Assert.True(GOD.mainPlayer.GetComponentInChildren<Animator>().GetBool("Dead"));
+            Assert.Contains("button ReviveButton", Commands.Screen());
+
+            World.Run("click ReviveButton", "wait 0.5");
+            Assert.False(cg.deathWindow.activeSelf);
+            Assert.False(Me.IsDead);
+            Assert.Equal(Me.MyStats.statList[STATS.MAX_HP], Me.MyStats.statList[STATS.HP]);
+            Assert.True(GOD.warpHolder.InRootTown());
+            Assert.Equal(Scenes.TownLevel, Application.loadedLevel);
+        }
+
+        [Fact]
+        public void F13_RegenerationAddsHealRatesAndStaminaUpToTheMaximum()
+        {
+            EnterField("f13r");
+            var combat = GOD.mainPlayer.GetComponent<CombatController>();
+            var s = Me.MyStats.statList;
+            s[STATS.HP] = 10; s[STATS.SP] = 10; s[STATS.MAX_STAMINA] = 150; s[STATS.STAMINA] = 140;
+
+            // In battle (an action just now) nothing regenerates; 30 s later HP, SP and stamina do.
+            combat.TimeOfLastBattleAction = Time.time;
+            combat.IncrementWait();
+            Assert.Equal((10, 10, 140), (s[STATS.HP], s[STATS.SP], s[STATS.STAMINA]));
+            combat.TimeOfLastBattleAction = Time.time - 31;
+            combat.IncrementWait();
+            Assert.Equal((10 + Me.HpHealRate, 10 + Me.SpHealthRate, 150), (s[STATS.HP], s[STATS.SP], s[STATS.STAMINA]));
+        }
+
+        [Fact]
+        public void F16_F17_ADigitCastsTheWeaponsSpellOnceACooldownAndItsProjectileHurtsTheMonster()
+        {
+            EnterField("f16");
+            var enemy = MeetMonster();
+            // Another spell first in the list: the cost is the cast spell's, not the list's first.
+            var other = new Spell { name = "Costly", cost = 1000 };
+            Spell.FindSpell("Fire Blast").lastCastTime = -100f;
+            Spell.spellList.Insert(0, other);
+            try
+            {
+                int sp = Me.MyStats.statList[STATS.SP];
+                World.Run("key Alpha1");
+                Assert.Equal(sp - 10, Me.MyStats.statList[STATS.SP]);
+                var blast = GameObject.FindObjectsOfType<die>().Single();
+                Assert.Equal(SPELL_TYPE.STANDARD, blast.spellType);
+
+                World.Run("key Alpha1");      // within the 1 s cooldown: nothing, nothing paid
+                Assert.Equal(sp - 10, Me.MyStats.statList[STATS.SP]);
+                Assert.Single(GameObject.FindObjectsOfType<die>());
+
+                Commands.Touch(blast.name, enemy.name);
+                Assert.True(World.Until(() => ServerHp(enemy) == 180, 3));
+                Assert.True(World.Until(() => blast == null || !blast.gameObject.activeSelf, 1));
+
+                World.Run("wait 1", "key Alpha1");
+                Assert.Equal(sp - 20, Me.MyStats.statList[STATS.SP]);
+            }
+            finally { Spell.spellList.Remove(other); }
+        }
+
+        [Fact]
+        public void F12_F18_AnotherPlayersDamageReachesOnlyTheOneNamed()
+        {
+            EnterField("f18");
+            using (var bob = new Peer("f18bob"))
+            {
+                Assert.True(World.Until(() => { bob.Sfs.ProcessEvents(); return bob.Sfs.LastJoinedRoom.GetUserByName("f18") != null; }));
+                int myId = bob.Sfs.LastJoinedRoom.GetUserByName("f18").Id;
+                int hp = Me.MyStats.statList[STATS.HP];
+                GOD.mainPlayer.GetComponent<CombatController>().TimeOfLastBattleAction = Time.time;   // no regeneration meanwhile
+                var hit = new SFSObject();
+                hit.PutInt("damage", 30); hit.PutInt("accuracy", int.MaxValue); hit.PutBool("isMagic", false); hit.PutInt("targetId", myId);
+                bob.Send("sendPlayerDamage", hit);
+                Assert.True(World.Until(() => Me.MyStats.statList[STATS.HP] == hp - 30, 3));
+
+                var miss = new SFSObject();
+                miss.PutInt("damage", 30); miss.PutInt("accuracy", int.MaxValue); miss.PutBool("isMagic", false); miss.PutInt("targetId", bob.Id);
+                bob.Send("sendPlayerDamage", miss);
+                Assert.Equal(miss.GetInt("damage"), bob.WaitFor("playerTakeDamage").GetInt("damage"));
+                Assert.Equal(hp - 30, Me.MyStats.statList[STATS.HP]);
+            }
+        }
+
+        [Fact]
+        public void F14_ARemotePlayersLevelUpChangesOnlyItsOwnStats()
+        {
+            EnterField("f14");
+            using (var bob = new Peer("f14bob"))
+            {
+                Player copy = null;
+                Assert.True(World.Until(() => (copy = GameObject.FindGameObjectsWithTag("People").Select(g => g.GetComponent<Player>()).FirstOrDefault()) != null));
+                int myMaxHp = Me.MyStats.statList[STATS.MAX_HP], myReq = Me.ReqExp;
+                copy.Job = JOB.KNIGHT;
+                copy.Exp = copy.ReqExp;
+                Assert.Equal(2, copy.Level);
+                Assert.Equal(60, copy.MyStats.statList[STATS.MAX_HP]);   // knight level 2: 6 x 10
+                Assert.Equal((myMaxHp, myReq), (Me.MyStats.statList[STATS.MAX_HP], Me.ReqExp));
+            }
+        }
+
+        [Fact]
+        public void Rules_PhysicalDamageLandsAndStopsAtZero()
+        {
+            EnterField("rules1");
+            var s = Me.MyStats.statList;
+            int hp = s[STATS.HP];
+            Me.TakeDamage(30, int.MaxValue, false);
+            Assert.Equal(hp - 30, s[STATS.HP]);
+            Me.MakeInvincible();
+            Me.TakeDamage(30, int.MaxValue, false);
+            Assert.Equal(hp - 30, s[STATS.HP]);
+            Me.RevokeInvicibility();
+            Me.TakeDamage(100000, int.MaxValue, false);
+            Assert.Equal(0, s[STATS.HP]);
+        }
+
+        [Fact]
+        public void Rules_ExpForAKillGrowsWithTheMonstersLevelAndRankAndHalvesInAParty()
+        {
+            EnterField("rules2");
+            Me.ReqExp = 1000000;
+            Me.Exp = 0;
+            Me.AddExp(false, 2, MONSTER_RANK.GRUNT);     // level 2 player: 250 * 4 * 1 / 6 + 70
+            Assert.Equal(236, Me.Exp);
+            Me.AddExp(true, 2, MONSTER_RANK.ELITE);      // 250 * 4 * 2 / 6 + 70, halved
+            Assert.Equal(236 + 201, Me.Exp);
+
+            Me.Level = 5;                                 // near the monster's level: 250 * rank * (5/3 + 1/15)
+            Me.Exp = 0;
+            Me.AddExp(false, 5, MONSTER_RANK.GRUNT);
+            Assert.Equal(433, Me.Exp);
         }
     }
 }
