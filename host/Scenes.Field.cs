@@ -14,6 +14,7 @@ namespace GameHost
         public static void BuildField()
         {
             var world = BuildGround("Field", FieldSpawn);
+            BuildFieldGates(world.transform);
             world.SetActive(true);
         }
 

@@ -6,9 +6,12 @@ namespace GameHost
 {
     public static partial class Scenes
     {
-        /// <summary>Where the field's monster gate stands, and its id.</summary>
-        public static readonly Vector3 GatePosition = new Vector3(20f, 0f, 20f);
-        public const int GateId = 0;
+        /// <summary>Where the field's monster gate stands (15 from the field's spawn point), and its id.</summary>
+        public static readonly Vector3 MonsterGatePoint = new Vector3(35f, 0f, 20f);
+        public const int MonsterGateId = 0;
+
+        /// <summary>The field's monster gate, with the goblin.</summary>
+        static void BuildFieldGates(Transform world) => MonsterGate(world, MonsterGateId, MonsterGatePoint, Prefabs.Goblin);
 
         /// <summary>The death window centralGUI shows on death; its Revive button calls the local
         /// player's CombatController.Revive, as the inspector wires it.</summary>

@@ -24,8 +24,8 @@ namespace Game.Tests
         static Player Me => GOD.mainPlayer.GetComponent<Player>();
 
         /// <summary>Enters the world as a berserker of <paramref name="level"/> with the sword in hand,
-        /// then goes to the field (where fighting is allowed).</summary>
-        static GameObject EnterField(string name, int level = 2, int exp = 0)
+        /// then goes to the field, where fighting is allowed.</summary>
+        static GameObject EnterField(string name, int level = 2, int exp = 0, bool field = true)
         {
             var account = World.Server.Store.Create(name, "secret1");
             lock (World.Server.Store)
@@ -38,18 +38,19 @@ namespace Game.Tests
             var player = World.EnterWorld(name);
             Assert.True(World.Until(() => Me.Level == level && Me.MyInventory.IsWeaponEquipped()
                 && player.GetComponentInChildren<DamageCollision>() != null), "stats or sword never loaded");
-            ToField();
+            if (field) ToField();
             return GOD.mainPlayer;
         }
 
+        /// <summary>Warps to the field as its gate's warp button does (the field is the first of the warp list).</summary>
         static void ToField()
         {
-            // TODO: the field level
-            GOD.warpHolder.IsCurrentlyInRootTown = false;
-            Scenes.MonsterGate(null, Scenes.GateId, GOD.mainPlayer.transform.position + new Vector3(20f, 0f, 0f), Prefabs.Goblin);
+            GOD.warpHolder.CurrentLocation = 0;
+            Commands.InFrame(() => GOD.warpHolder.InitializeWarp(false));
+            Assert.True(World.Until(() => Application.loadedLevel == Scenes.FieldLevel && GOD.mainPlayer.GetComponent<CharacterController>().enabled));
         }
 
-        static GameObject Gate => monsterSpawn.FindGate(Scenes.GateId);
+        static GameObject Gate => monsterSpawn.FindGate(Scenes.MonsterGateId);
 
         /// <summary>Walks to the gate (within its spawn distance) and waits for the monster with its server stats.</summary>
         static EnemyController MeetMonster()
@@ -77,7 +78,7 @@ namespace Game.Tests
             {
                 var enemy = MeetMonster();
                 var id = enemy.getID().Id;
-                Assert.Equal("Goblin" + Scenes.GateId, enemy.name);
+                Assert.Equal("Goblin" + Scenes.MonsterGateId, enemy.name);
                 Assert.Same(enemy.gameObject, Gate.GetComponent<monsterSpawn>().ActiveEnemy);
                 Assert.True(World.Until(() => { bob.Sfs.ProcessEvents(); return ((MMORoom)bob.Sfs.LastJoinedRoom).GetMMOItem(id) != null; }));
 
@@ -145,8 +146,7 @@ namespace Game.Tests
         [Fact]
         public void F3_NoSwingInTheRootTown()
         {
-            EnterField("f3town");
-            GOD.warpHolder.IsCurrentlyInRootTown = true;
+            EnterField("f3town", field: false);
             var stamina = Me.MyStats.statList[STATS.STAMINA];
             World.Run("key Mouse0", "key LeftControl");
             Assert.Equal(stamina, Me.MyStats.statList[STATS.STAMINA]);
