@@ -202,7 +202,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void F8_F12_TheMonstersBlowLandsOnlyWhenItTouchesThePlayerMidAttack()
+        public void F8_F12_F20_TheMonstersBlowLandsOnlyWhenItTouchesThePlayerMidAttack()
         {
             EnterField("f8");
             var enemy = MeetMonster();
@@ -213,6 +213,7 @@ namespace Game.Tests
             Assert.True(World.Until(() => anim.GetCurrentAnimatorStateInfo(0).IsName("Attack"), 5), "the monster never attacked");
             Commands.Touch(enemy.name, me.name);
             Assert.InRange(hp - Me.MyStats.statList[STATS.HP], 30, 59);   // a level 2 grunt: 15..30 a level
+            Assert.True(me.GetComponent<SoundController>().IsPlayingBattleMusic());
 
             hp = Me.MyStats.statList[STATS.HP];
             Assert.True(World.Until(() => anim.GetCurrentAnimatorStateInfo(0).IsName("Idle"), 3));
@@ -330,7 +331,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Rules_PhysicalDamageLandsAndStopsAtZero()
+        public void Rules_PhysicalDamageLandsUnlessInvulnerableAndStopsAtZero()
         {
             EnterField("rules1");
             var s = Me.MyStats.statList;
@@ -341,6 +342,10 @@ namespace Game.Tests
             Me.TakeDamage(30, int.MaxValue, false);
             Assert.Equal(hp - 30, s[STATS.HP]);
             Me.RevokeInvicibility();
+            // A dodge (no hit roll above the evasion roll) takes off what evasion beats accuracy by, never adds.
+            s[STATS.PHYSICAL_EVASION] = 1;
+            Me.TakeDamage(20, 1, false);
+            Assert.Equal(hp - 50, s[STATS.HP]);
             Me.TakeDamage(100000, int.MaxValue, false);
             Assert.Equal(0, s[STATS.HP]);
         }

@@ -483,8 +483,8 @@ namespace RPGBox.Beings{
 							MyStats.statList[STATS.HP] = 0;
 						}
 					}else{
-						if(MyStats.statList[STATS.HP] - (damage-(int)Convert.ToUInt32(ability-accuracy)) > 0){
-							MyStats.statList[STATS.HP] = MyStats.statList[STATS.HP]-(damage-(int)Convert.ToUInt32(ability-accuracy));
+						if(MyStats.statList[STATS.HP] - (damage-Math.Max(0, ability-accuracy)) > 0){
+							MyStats.statList[STATS.HP] = MyStats.statList[STATS.HP]-(damage-Math.Max(0, ability-accuracy));
 						}else{
 							MyStats.statList[STATS.HP] = 0;
 						}
