@@ -28,7 +28,7 @@ namespace GameHost
             foreach (var player in new[] { MalePlayer, FemalePlayer })
             {
                 var model = player.transform.Find("Model").gameObject;
-                model.AddComponent<EventController>();
+                if (model.GetComponent<EventController>() == null) model.AddComponent<EventController>();
                 var anim = model.GetComponent<Animator>();
                 anim.AddParameter("takeDamage", AnimatorControllerParameterType.Trigger);
                 foreach (var clip in new[] { "Atk1", "Atk2", "Atk3" })

@@ -6,8 +6,8 @@ namespace GameHost
 {
     public static partial class Scenes
     {
-        /// <summary>Where the field's monster gate stands (15 from the field's spawn point), and its id.</summary>
-        public static readonly Vector3 MonsterGatePoint = new Vector3(35f, 0f, 20f);
+        /// <summary>Where the field's monster gate stands (15 ahead of the field's spawn point), and its id.</summary>
+        public static readonly Vector3 MonsterGatePoint = new Vector3(20f, 0f, 35f);
         public const int MonsterGateId = 0;
 
         /// <summary>The field's monster gate, with the goblin.</summary>

@@ -18,6 +18,13 @@ namespace Game.Tests
     {
         public void Dispose()
         {
+            // The server keeps a room's monsters while anyone is in it: this test's go, as a death sends them.
+            if (GOD.netController != null && GOD.mainPlayer != null)
+            {
+                foreach (var e in UnityEngine.Object.FindObjectsOfType<EnemyController>())
+                    if (e.getID() != null) GOD.netController.DestroyMonster(e.getID());
+                World.Until(() => UnityEngine.Object.FindObjectsOfType<EnemyController>().Length == 0, 2);
+            }
             if (GOD.netController != null) GOD.netController.Disconnect();
         }
 
@@ -76,6 +83,9 @@ namespace Game.Tests
             EnterField("f6");
             using (var bob = new Peer("f6bob"))
             {
+                // At the field's spawn point, 15 from the gate, nothing comes; within 10 of it, the monster does.
+                World.Run("wait 1");
+                Assert.Null(UnityEngine.Object.FindObjectOfType<EnemyController>());
                 var enemy = MeetMonster();
                 var id = enemy.getID().Id;
                 Assert.Equal("Goblin" + Scenes.MonsterGateId, enemy.name);
@@ -119,10 +129,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void F3_F4_F9_F19_ASwingThatTouchesTheMonsterHurtsItAndShowsAFadingNumber()
+        public void F3_F4_F5_F9_F19_ASwingThatTouchesTheMonsterHurtsItAndShowsAFadingNumber()
         {
             EnterField("f3");
             var enemy = MeetMonster();
+            var trail = GOD.mainPlayer.GetComponent<CombatController>()._trail;
+            Assert.True(trail._trailObject != null && trail._trailMesh.name == "f3TrailMesh");   // kept across the warp
             var stamina = Me.MyStats.statList[STATS.STAMINA];
             int attack = Me.MyStats.statList[STATS.PHYSICAL_ATTACK];
 
@@ -320,7 +332,7 @@ namespace Game.Tests
             using (var bob = new Peer("f14bob"))
             {
                 Player copy = null;
-                Assert.True(World.Until(() => (copy = GameObject.FindGameObjectsWithTag("People").Select(g => g.GetComponent<Player>()).FirstOrDefault()) != null));
+                Assert.True(World.Until(() => (copy = GameObject.FindGameObjectsWithTag("People").Select(g => g.GetComponent<Player>()).FirstOrDefault(p => p.Name == "f14bob")) != null));
                 int myMaxHp = Me.MyStats.statList[STATS.MAX_HP], myReq = Me.ReqExp;
                 copy.Job = JOB.KNIGHT;
                 copy.Exp = copy.ReqExp;

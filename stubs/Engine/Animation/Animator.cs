@@ -2,9 +2,10 @@
 // RuntimeAnimatorController and Avatar: the animator keeps the parameters its prefab declared
 // (AddParameter) and a current state per layer ("Base Layer" first; AddLayer adds more). Once a
 // frame it consumes the triggers set: each trigger enters the state of that name on the base layer,
-// which plays for 1 s and then returns to the layer's default state ("Idle"). A state's animation
-// events (AddEvent, as its clip declares them) are sent to the animator's object when the state's
-// time passes them. No poses are computed: deltaPosition is zero. IsName compares ignoring case, since trigger and state names
+// which plays for 1 s and then returns to the layer's default state ("Idle"). The prefab may declare
+// what its clips carry: a curve that drives a parameter each frame (AddCurve) and events that call a
+// function on the animator's object at a time into a base-layer state (AddEvent). No poses are
+// computed: deltaPosition is zero. IsName compares ignoring case, since trigger and state names
 // differ only in case.
 using System;
 using System.Collections.Generic;
@@ -39,7 +40,7 @@ namespace UnityEngine
         {
             public string name; public float weight;
             public string defaultState = "Idle";
-            public StateDef current; public float enteredAt, eventsDone = -1f;
+            public StateDef current; public float enteredAt, eventsUpTo = -1f;
         }
         /// <summary>All mutable animator data in one object, copied on first use by a clone (Instantiate copies fields).</summary>
         sealed class Store
@@ -49,17 +50,19 @@ namespace UnityEngine
             public readonly Dictionary<string, Param> parameters = new Dictionary<string, Param>();
             public readonly List<Layer> layers = new List<Layer> { new Layer { name = "Base Layer", weight = 1f } };
             public readonly List<string> firedTriggers = new List<string>();
+            public readonly List<(string parameter, Func<Animator, float> value)> curves = new List<(string, Func<Animator, float>)>();
             public readonly List<(string state, float time, string function)> events = new List<(string, float, string)>();
             public Store Copy(Animator newOwner)
             {
                 var s = new Store { owner = newOwner };
                 s.order.AddRange(order);
+                s.curves.AddRange(curves);
                 s.events.AddRange(events);
                 foreach (var kv in parameters) s.parameters[kv.Key] = new Param { type = kv.Value.type, f = kv.Value.f, i = kv.Value.i, b = kv.Value.b };
                 s.layers.Clear();
                 foreach (var l in layers)
                 {
-                    s.layers.Add(new Layer { name = l.name, weight = l.weight, defaultState = l.defaultState, current = l.current, enteredAt = l.enteredAt });
+                    s.layers.Add(new Layer { name = l.name, weight = l.weight, defaultState = l.defaultState, current = l.current, enteredAt = l.enteredAt, eventsUpTo = l.eventsUpTo });
                 }
                 return s;
             }
@@ -93,7 +96,11 @@ namespace UnityEngine
         }
         /// <summary>Adds a layer after the existing ones (the first is "Base Layer").</summary>
         public int AddLayer(string name) { S.layers.Add(new Layer { name = name, weight = 0f }); return S.layers.Count - 1; }
-        /// <summary>An animation event: <paramref name="function"/> is called <paramref name="time"/> s into the state, as its clip declares.</summary>
+        /// <summary>A curve of the clips that sets the float <paramref name="parameter"/> every frame, from
+        /// the animator's parameters and state.</summary>
+        public void AddCurve(string parameter, Func<Animator, float> value) => S.curves.Add((parameter, value));
+        /// <summary>An animation event: <paramref name="function"/> is sent to this object when the base-layer
+        /// state <paramref name="state"/> has played <paramref name="time"/> seconds.</summary>
         public void AddEvent(string state, float time, string function) => S.events.Add((state, time, function));
 
         // ---- parameters ----
@@ -130,7 +137,7 @@ namespace UnityEngine
             int dot = stateName.LastIndexOf('.');
             if (dot >= 0 && stateName.Substring(0, dot) == l.name) shortName = stateName.Substring(dot + 1);
             l.current = DefOf(l, shortName);
-            l.eventsDone = -1f;
+            l.eventsUpTo = -1f;
             l.enteredAt = Time.time - Math.Max(0f, normalizedTime) * l.current.length / Math.Max(0.0001f, Math.Abs(speed));
         }
 
@@ -162,16 +169,18 @@ namespace UnityEngine
             foreach (var n in s.order) { var p = s.parameters[n]; if (p.type == AnimatorControllerParameterType.Trigger && p.b) { p.b = false; fired.Add(n); } }
             var baseLayer = s.layers[0];
             foreach (var n in fired) Enter(baseLayer, n, 0f);
+            var playing = Current(baseLayer);
+            float played = (Time.time - baseLayer.enteredAt) * speed;
+            foreach (var e in s.events)
+                if (string.Equals(e.state, playing.name, StringComparison.OrdinalIgnoreCase) && e.time > baseLayer.eventsUpTo && e.time <= played)
+                    gameObject.SendMessage(e.function);
+            baseLayer.eventsUpTo = played;
             foreach (var l in s.layers)
             {
                 var d = Current(l);
-                float t = (Time.time - l.enteredAt) * speed;
-                foreach (var e in s.events)
-                    if (e.time > l.eventsDone && e.time <= t && string.Equals(e.state, d.name, StringComparison.OrdinalIgnoreCase))
-                        SendMessage(e.function, SendMessageOptions.DontRequireReceiver);
-                l.eventsDone = t;
                 if (!d.loop && d.length > 0f && (Time.time - l.enteredAt) * speed >= d.length) Enter(l, l.defaultState, 0f);
             }
+            foreach (var c in s.curves) SetFloat(c.parameter, c.value(this));
             foreach (var mb in GetComponents<MonoBehaviour>())
             {
                 if (mb == null || !mb.enabled) continue;
