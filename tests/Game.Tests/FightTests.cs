@@ -153,6 +153,11 @@ namespace Game.Tests
             World.Run("wait 1");
             Assert.True(number.holder.GetComponent<Renderer>().material.color.a < alpha - 0.5f);
             Assert.True(World.Until(() => number == null || !number.gameObject.activeSelf, 3));
+
+            // The heavy attack (LeftControl) costs 50 and plays slower.
+            World.Run("key LeftControl");
+            Assert.Equal(stamina - 65, Me.MyStats.statList[STATS.STAMINA]);
+            Assert.Equal(0.6f, GOD.mainPlayer.GetComponentInChildren<Animator>().speed);
         }
 
         [Fact]
