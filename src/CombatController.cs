@@ -445,7 +445,7 @@ public partial class CombatController : MonoBehaviour {
 			return Target.GetComponentInChildren<EnemyController>().MonsterInformation.IsDead;
 		
 		if (Target.tag == "People")
-			return Target.GetComponent<LocomotionController>().myBody.GetComponent<Animator>().GetBool("Base Layer.Dead");
+			return Target.GetComponent<LocomotionController>().myBody.GetComponent<Animator>().GetBool("Dead");
 		
 		return false;
 	}
