@@ -15,6 +15,7 @@ namespace GameHost
         {
             var world = BuildGround("Field", FieldSpawn);
             BuildFieldObjects(world);
+            BuildFieldGates(world.transform);
             world.SetActive(true);
         }
 

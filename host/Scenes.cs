@@ -35,6 +35,7 @@ namespace GameHost
             EngineLoop.RegisterLevel(DungeonLevel, "Dungeon", BuildDungeon);
             EngineLoop.RegisterLevel(GraphicsLevel, "Graphics", BuildGraphics);
             Prefabs.Build();
+            Prefabs.BuildFight();
         }
 
         // ---- small builders ----
@@ -208,6 +209,7 @@ namespace GameHost
             sg.SpellList = Prefabs.Spells();
             sg.ClassWeapons = Prefabs.ClassWeapons();
             sg.IconList = Prefabs.Icons();
+            sg.ChestPrefab = Prefabs.Chest; sg.MonsterDamagePrefab = Prefabs.DamageNumber;
             Inspector.Fill(sg, null);
 
             // The warp keywords the saved ones replace (GOD.GetKeywords keeps these over a one-word list).
@@ -365,6 +367,7 @@ namespace GameHost
             BuildSocial(t, cg);
             BuildPlayers(t, cg);
             BuildItemWindows(t, cg, sg);
+            BuildDeathWindow(t, cg);
 
             // Everything else the inspector would have set: blank widgets of their own.
             // (kept under an inactive holder: nothing shows them until a job wires them for real).
