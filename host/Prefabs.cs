@@ -80,6 +80,7 @@ namespace GameHost
             var t = root.transform;
 
             root.AddComponent<CharacterController>();
+            root.AddComponent<Rigidbody>();   // Door stills it while warping
             root.AddComponent<PhotonView>();
             var player = root.AddComponent<Player>();
             var pc = root.AddComponent<PlayerController>();

@@ -124,7 +124,14 @@ namespace GameHost
                     return true;
                 case "touch":
                     {
+                        // Names may hold spaces (a player's parts end in its name): split where both name objects.
+                        line = line.Trim();
                         string a = Word(ref line);
+                        for (int sp = line.IndexOf(' '); sp >= 0 && Find<Collider>(a) == null; sp = line.IndexOf(' '))
+                        {
+                            a += " " + line.Substring(0, sp);
+                            line = line.Substring(sp + 1);
+                        }
                         Touch(a, line.Trim());
                         return true;
                     }

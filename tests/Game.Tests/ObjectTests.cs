@@ -207,5 +207,26 @@ namespace Game.Tests
             GameObject.Find("Elder").GetComponent<questGiver>().saveQuests();
             Assert.True(World.Until(() => World.Server.Store.Find("o9").Quests[1].Completed, 3));
         }
+    
+
+        [Fact]
+        public void O7_TheDoorPromptsAndETakesThePlayerDownWithPvPOn()
+        {
+            World.EnterWorld("o7");
+            GOD.warpHolder.AddKeyword(wKeyword.y, "Meadow");
+            WarpThroughGate(Scenes.DungeonLevel, 0, 1, 0);
+            var player = GOD.mainPlayer;
+            player.transform.position = Scenes.DoorPoint;
+            // E outside the door's trigger does nothing; inside, the prompt shows and E warps down.
+            World.Run("key E");
+            Assert.Equal(Scenes.DoorPoint, player.transform.position);
+            World.Run("touch " + player.name + " DungeonDoor", "wait 0.1");
+            Assert.Contains(GUI.LastFrameControls, c => c.Text == "[e] to enter.");
+            World.Run("key E");
+            Assert.Equal(Scenes.DoorExitPoint, player.transform.position);
+            Assert.True(GOD.warpHolder.IsCurrentlyInDungeon);
+            Assert.True(player.GetComponent<CombatController>().PvPEnabled);
+            Assert.DoesNotContain(GUI.LastFrameControls, c => c.Text == "[e] to enter.");
+        }
     }
 }
