@@ -14,6 +14,28 @@ namespace GameHost
         public static readonly Vector3 GatePoint = new Vector3(0f, 0f, 1f);
 
         public static readonly Vector3 ElderPoint = new Vector3(3f, 0f, 0f);
+        public static readonly Vector3 AltarPoint = new Vector3(-3f, 0f, 0f);
+        public static readonly Vector3 PetPoint = new Vector3(0f, 0f, -3f);
+
+        static GameObject[] gruntyStages;
+
+        /// <summary>The pet's stage prefabs, each knowing all stages, its feed thresholds and colours.</summary>
+        public static GameObject[] GruntyStages()
+        {
+            if (gruntyStages != null) return gruntyStages;
+            gruntyStages = new GameObject[3];
+            var mat = new Material(Shader.Find("Standard")) { name = "Grunty" };
+            for (int i = 0; i < 3; i++) gruntyStages[i] = EngineLoop.NewPrefab("Grunty" + new[] { "Baby", "Kid", "Adult" }[i]);
+            foreach (var stage in gruntyStages)
+            {
+                var g = Add<gruntyGrow>(stage);
+                g.gruntyStages = gruntyStages;
+                g.changeValues = new[] { 10, 30, 60 };
+                g.gruntyTypes = new Texture[] { new Texture2D(4, 4) { name = "GruntyGreen" }, new Texture2D(4, 4) { name = "GruntyBlue" }, new Texture2D(4, 4) { name = "GruntyRed" } };
+                g.gruntyMat = mat;
+            }
+            return gruntyStages;
+        }
 
         static void BuildTownObjects(GameObject world, GameObject sys, GameObject guiRoot, GameObject login, GameObject playerCamera)
         {
@@ -52,6 +74,25 @@ namespace GameHost
             hunt.questSteps.Add(new KillQuestRequirement { killBeing = "Goblin", killCount = 1 });
             sys.GetComponent<questMonitor>().QuestList = new List<quest> { hunt };
 
+            // An altar that takes a potion once its words are read (a quest's activation step).
+            var altar = Child("Altar", world.transform, "activation");
+            altar.transform.position = AltarPoint;
+            var words = Add<npcChat>(altar);
+            words.Name = "Altar";
+            words.instances = new[] { "An old altar.", "It asks for a potion.", "The altar glows." };
+            var act = Add<questActivate>(altar);
+            act.activationName = "Altar";
+            act.requiredInventoryItem = "Small Potion";
+            act.chatProgressToTurnInQuest = 2;
+
+            // The game view's camera hears while it is on.
+            Add<AudioAddRemove>(playerCamera.transform.Find("MainCamera").gameObject);
+
+            // A pet in three stages, changing colour when grown.
+            var pet = Object.Instantiate(GruntyStages()[0], PetPoint, Quaternion.identity);
+            pet.name = "Grunty";
+            pet.transform.SetParent(world.transform, true);
+
             // The gate window: three keyword columns, the field's level and element, the warp button.
             var t = guiRoot.transform;
             var cg = guiRoot.GetComponent<centralGUI>();
@@ -72,6 +113,9 @@ namespace GameHost
             var display = Window("WarpDisplay", t, false);
             cg.warpDisplayUI = display;
             cg.warpDisplayLabel = Label(display.transform, "WarpDisplayLabel");
+
+            // The sprite ocarina's button: back to the last town.
+            Button(t, "SpriteOcarinaButton", warp, "SpriteOcarina");
 
             // A party member's group warp request.
             var request = Window("WarpRequestWindow", t, false);

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class AudioAddRemove : MonoBehaviour 
 {
-	void Awake()
+	void OnEnable()
 	{
 		// Adds a listener while this object is active and removes it on disable, so only one
 		// listener is live at a time.

@@ -61,6 +61,7 @@ public class WC_Wind : MonoBehaviour {
                 timer = 3.0f;
                 Debug.Log("Gust!");
                 sourceB.clip = GustClip[randomClip(GustClip)];
+                sourceB.Play();
             }
             float i = 0.0f;
             // step is 1/timer, so i climbs from 0 to 1 over about timer seconds; a gust's timer of

@@ -53,8 +53,8 @@ public class gruntyGrow : MonoBehaviour {
 
         currentChangeValue += amount;
 
-        // Stages count from 0, so with three stages gruntyNum never reaches 3 through ageChange.
-        if (gruntyNum >= 3)
+        // Stages count from 0: the last stage changes texture instead of growing.
+        if (gruntyNum >= gruntyStages.Length - 1)
         {
             for (int i = 0; i < changeValues.Length; i++)
             {
@@ -62,9 +62,8 @@ public class gruntyGrow : MonoBehaviour {
                 // there is one try per entry of changeValues.
                 if(Random.Range(0,50) == amount)
                 {
-                    // The accumulated feed total picks the texture index, so it must stay below
-                    // gruntyTypes.Length.
-                    typeChange(currentChangeValue);
+                    // The entry that hit picks the texture, so changeValues is as long as gruntyTypes.
+                    typeChange(i);
 
                     GOD.SendSystemMessage("Your grunty has changed!");
 
@@ -74,7 +73,7 @@ public class gruntyGrow : MonoBehaviour {
             }
         }
         //age brings you from baby to kid, kid to adult
-        else if(gruntyNum < 3)
+        else if(gruntyNum < gruntyStages.Length - 1)
         {
 
             for (int i = gruntyNum; i < gruntyStages.Length; i++)

@@ -357,6 +357,9 @@ public class warpingGod : Photon.MonoBehaviour
         }
         GOD.guiHolder.ShowWarp = false;
 		if(statHUD.sh_on){GOD.guiHolder.showChat = true;}
+
+        // Party members are offered the same warp (warpGroup).
+        photonView.RPC("warpGroup", PhotonTargets.All, GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().Name, root, CurrentLocation);
     }
 
     /// <summary>

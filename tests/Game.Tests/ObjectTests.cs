@@ -210,7 +210,7 @@ namespace Game.Tests
     
 
         [Fact]
-        public void O7_TheDoorPromptsAndETakesThePlayerDownWithPvPOn()
+        public void O7_O15_TheDoorTakesThePlayerDownWithPvPOnAndTheAudioZoneSwitchesTheMix()
         {
             World.EnterWorld("o7");
             GOD.warpHolder.AddKeyword(wKeyword.y, "Meadow");
@@ -227,6 +227,107 @@ namespace Game.Tests
             Assert.True(GOD.warpHolder.IsCurrentlyInDungeon);
             Assert.True(player.GetComponent<CombatController>().PvPEnabled);
             Assert.DoesNotContain(GUI.LastFrameControls, c => c.Text == "[e] to enter.");
+
+            // O15: the first floor's audio zone switches the mixer to its snapshot, leaving it back.
+            var zone = GameObject.Find("FloorAudioZone").GetComponent<AudioTransition>();
+            World.Run("touch " + player.name + " FloorAudioZone");
+            Assert.Equal("Depths", zone.SnapshotB.audioMixer.activeSnapshot.name);
+            Commands.InFrame(() => zone.OnTriggerExit(player.GetComponent<Collider>()));
+            Assert.Equal("Surface", zone.SnapshotA.audioMixer.activeSnapshot.name);
+        }
+
+        [Fact]
+        public void O4_AGroupWarpReachesAPartyMemberAtTheGateAndAcceptBringsThemAlong()
+        {
+            World.EnterWorld("o4");
+            GOD.mainPlayer.GetComponent<RPGBox.Party.PartyController>().FormParty("o4b", new Stats());
+            GOD.mainPlayer.transform.position = Scenes.GatePoint;
+            var window = GOD.guiHolder.warpRequestWindow;
+            // What the party member's warp sends (warpGroup) arrives: the request shows; Decline closes it.
+            Commands.InFrame(() => GOD.warpHolder.warpGroup("o4b", false, 0));
+            Assert.True(window.activeSelf);
+            Assert.Contains("has warped to [i]\"Verdant\" \"Meadow\" \"Vale\"", GOD.guiHolder.warpRequestLabel.text);
+            World.Run("click WarpRequestDecline");
+            Assert.False(window.activeSelf);
+            // Who is not in the party, or a member far from the gate, offers nothing.
+            Commands.InFrame(() => GOD.warpHolder.warpGroup("stranger", false, 0));
+            Assert.False(window.activeSelf);
+            GOD.mainPlayer.transform.position = Scenes.GatePoint + new Vector3(10f, 0f, 0f);
+            Commands.InFrame(() => GOD.warpHolder.warpGroup("o4b", false, 0));
+            Assert.False(window.activeSelf);
+
+            // Accept: the field's keywords are learned and saved, and the member warps there.
+            GOD.mainPlayer.transform.position = Scenes.GatePoint;
+            Commands.InFrame(() => GOD.warpHolder.warpGroup("o4b", false, 0));
+            World.Run("click WarpRequestAccept");
+            Assert.False(window.activeSelf);
+            Assert.True(World.Until(() => Application.loadedLevel == Scenes.FieldLevel));
+            World.Run("wait 0.2");
+            Assert.InRange(Vector3.Distance(GOD.mainPlayer.transform.position, Scenes.FieldSpawn), 0f, 1f);
+            Assert.Contains("Verdant", GOD.warpHolder.xKeywords);
+            Assert.Contains("Vale", GOD.warpHolder.zKeywords);
+            // The three saves race one another; each carries the first keyword.
+            Assert.True(World.Until(() => World.Server.Store.Find("o4").Keywords[0] == "Aqua,Verdant", 3));
+        }
+
+        [Fact]
+        public void O5_TheSpriteOcarinaTakesThePlayerBackToTheTown()
+        {
+            World.EnterWorld("o5");
+            GOD.warpHolder.AddKeyword(wKeyword.y, "Meadow");
+            WarpThroughGate(Scenes.DungeonLevel, 0, 1, 0);
+            World.Run("click SpriteOcarinaButton");
+            Assert.True(World.Until(() => Application.loadedLevel == Scenes.TownLevel));
+            World.Run("wait 0.2");
+            Assert.True(GOD.warpHolder.InRootTown());
+            Assert.InRange(Vector3.Distance(GOD.mainPlayer.transform.position, Scenes.SpawnPoint), 0f, 1.2f);
+            Assert.False(GOD.mainPlayer.GetComponent<CombatController>().PvPEnabled);
+            Assert.False(GOD.guiHolder.warpDisplayUI.activeSelf);
+        }
+
+        [Fact]
+        public void O12_O15_O18_TheAltarTakesOnePotionTheCameraHearsAndThePetGrows()
+        {
+            World.EnterWorld("o12");
+            World.Run("wait 2.5"); // the saved bag has loaded
+            var bag = Me.MyInventory;
+            bag.Add("Small Potion", 2);
+            var step = new ActivationQuestRequirement { itemName = "Altar" };
+            var altar = GameObject.Find("Altar").GetComponent<questActivate>();
+
+            // The first E reads the altar's first words only; the second activates it and takes one potion.
+            GOD.mainPlayer.transform.position = Scenes.AltarPoint;
+            World.Run("key E");
+            Assert.False(altar.isActivated);
+            step.isComplete();
+            Assert.False(step.complete);
+            World.Run("key E");
+            Assert.True(altar.isActivated);
+            Assert.Equal(1, bag.Items.Single(i => i.name == "Small Potion").amount);
+            step.isComplete();
+            Assert.True(step.complete);
+
+            // O15: the game camera's listener comes back when its view is switched on again.
+            var view = GameObject.Find("PlayerCamera");
+            Commands.InFrame(() => view.SetActive(false));
+            Commands.InFrame(() => view.SetActive(true));
+            World.Run("wait 0.1");
+            Assert.NotNull(view.transform.Find("MainCamera").GetComponent<AudioListener>());
+
+            // O18: fed past each threshold the pet grows a stage; grown, feeding changes its colour.
+            gruntyGrow Pet() => UnityEngine.Object.FindObjectsOfType<gruntyGrow>().Single();
+            Assert.Equal(0, Pet().gruntyNum);
+            Commands.InFrame(() => Pet().feed(10));
+            World.Run("wait 0.1");
+            Assert.Equal(1, Pet().gruntyNum);
+            Assert.Equal(10, Pet().currentChangeValue);
+            Commands.InFrame(() => Pet().feed(20));
+            World.Run("wait 0.1");
+            Assert.Equal(2, Pet().gruntyNum);
+            var colour = Pet().gruntyMat.mainTexture;
+            Assert.True(World.Until(() => { Commands.InFrame(() => { for (int i = 0; i < 10; i++) Pet().feed(0); }); return Pet().gruntyMat.mainTexture != colour; }, 5));
+            Assert.Contains(Pet().gruntyMat.mainTexture, Pet().gruntyTypes);
+            Assert.Equal(2, Pet().gruntyNum);
         }
     }
 }

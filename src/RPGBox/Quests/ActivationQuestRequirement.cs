@@ -4,7 +4,7 @@ namespace RPGBox.Quests
 {
     public class ActivationQuestRequirement : QuestRequirement
     {
-        private string itemName;
+        public string itemName;
 
         public ActivationQuestRequirement()
         {

@@ -1,6 +1,6 @@
 // Stand-in for Photon PUN (compiled into Assembly-CSharp, where PUN's own enums already live): an
 // offline room in which this client is the only player and the master. Photon.MonoBehaviour,
-// PhotonView (ids, ownership, RPC: src only targets "Others", who are nobody here), PhotonNetwork
+// PhotonView (ids, ownership, RPC: "Others" are nobody here, "All" runs on this client), PhotonNetwork
 // (Instantiate from Resources, Destroy, Disconnect, peer settings), PhotonPlayer, PhotonStream,
 // PhotonMessageInfo, PhotonTargets, ViewSynchronization, GetPhotonView().
 using System.Collections.Generic;
@@ -14,7 +14,7 @@ namespace Photon
     }
 }
 
-public enum PhotonTargets { Others, OthersBuffered }
+public enum PhotonTargets { All, Others, OthersBuffered }
 
 public enum ViewSynchronization { Off }
 
@@ -75,11 +75,15 @@ public class PhotonView : UnityEngine.MonoBehaviour
     public PhotonPlayer owner => isSceneView ? PhotonNetwork.masterClient : PhotonNetwork.player.ID == ownerId ? PhotonNetwork.player : null;
     public bool isMine => ownerId == PhotonNetwork.player.ID || (isSceneView && PhotonNetwork.isMasterClient);
 
-    /// <summary>Sends the call to the targets; the "Others" targets src uses are nobody in the offline room.</summary>
+    /// <summary>Sends the call to the targets: "Others" are nobody in the offline room; "All" is this
+    /// client, which runs the method on this view's object at once.</summary>
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
         if (!PhotonNetwork.inRoom)
             Debug.LogError("RPC \"" + methodName + "\" could not be sent: not in a room (not connected).");
+        else if (target == PhotonTargets.All)
+            foreach (var mb in GetComponents<UnityEngine.MonoBehaviour>())
+                mb.GetType().GetMethod(methodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)?.Invoke(mb, parameters);
     }
 
     public override string ToString() => string.Format("View ({0}) {1} on {2}", viewID, isSceneView ? "(scene)" : "", gameObject != null ? gameObject.name : "GO==null");
