@@ -35,6 +35,7 @@ namespace GameHost
             ("Atk1", AnimatorControllerParameterType.Trigger), ("Atk2", AnimatorControllerParameterType.Trigger),
             ("Atk3", AnimatorControllerParameterType.Trigger), ("Jump", AnimatorControllerParameterType.Trigger),
             ("Damaged", AnimatorControllerParameterType.Trigger),
+            ("Pose", AnimatorControllerParameterType.Float), ("TitansFrenzy", AnimatorControllerParameterType.Trigger),
         };
 
         public static void Build()
@@ -81,6 +82,7 @@ namespace GameHost
 
             root.AddComponent<CharacterController>();
             root.AddComponent<Rigidbody>();   // Door stills it while warping
+            root.AddComponent<loopMe>();
             root.AddComponent<PhotonView>();
             var player = root.AddComponent<Player>();
             var pc = root.AddComponent<PlayerController>();

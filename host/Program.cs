@@ -205,7 +205,8 @@ namespace GameHost
             });
         }
 
-        /// <summary><paramref name="a"/> enters <paramref name="b"/>'s trigger: OnTriggerEnter on both, each with the other's Collider.</summary>
+        /// <summary><paramref name="a"/> enters <paramref name="b"/>'s trigger: OnTriggerEnter on both, each with the other's Collider
+        /// (and OnControllerColliderHit on a character <paramref name="a"/> when <paramref name="b"/> is solid).</summary>
         public static void Touch(string a, string b)
         {
             InFrame(() =>
@@ -215,6 +216,10 @@ namespace GameHost
                 if (ga == null || gb == null) { Say("touch: no active object named " + (ga == null ? a : b)); return; }
                 gb.SendMessage("OnTriggerEnter", ga.GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
                 ga.SendMessage("OnTriggerEnter", gb.GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
+                // A character walking into a solid collider hits it.
+                var solid = gb.GetComponent<Collider>();
+                if (ga.GetComponent<CharacterController>() != null && solid != null && !solid.isTrigger)
+                    ga.SendMessage("OnControllerColliderHit", new ControllerColliderHit { collider = solid }, SendMessageOptions.DontRequireReceiver);
             });
         }
 

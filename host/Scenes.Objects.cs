@@ -16,6 +16,7 @@ namespace GameHost
         public static readonly Vector3 ElderPoint = new Vector3(3f, 0f, 0f);
         public static readonly Vector3 AltarPoint = new Vector3(-3f, 0f, 0f);
         public static readonly Vector3 PetPoint = new Vector3(0f, 0f, -3f);
+        public static readonly Vector3 PosePoint = new Vector3(-3f, 0f, -5f);
 
         static GameObject[] gruntyStages;
 
@@ -85,6 +86,23 @@ namespace GameHost
             act.requiredInventoryItem = "Small Potion";
             act.chatProgressToTurnInQuest = 2;
 
+            Add<MeshRenderer>(altar).sharedMaterial = new Material(Shader.Find("Standard")) { name = "Altar" };
+            Add<highlight>(altar);
+
+            // A pose spot: standing on it locks the player in place; 1-3 play its camera
+            // sequences, 4-8 pick a pose.
+            var spot = Child("PoseSpot", world.transform);
+            var pose = Add<activateSequence>(spot);
+            pose.sequencePositioner = Child("PosePositioner", spot.transform);
+            pose.sequencePositioner.transform.position = PosePoint;
+            pose.sequencePositioner.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+            pose.cameraTransform = Child("PoseCamera", spot.transform);
+            pose.swordFocus = Child("PoseSwordFocus", spot.transform);
+            pose.mainCamera = playerCamera.transform.Find("MainCamera").gameObject;
+            pose.dof = pose.mainCamera.GetComponent<DepthOfFieldScatter>();
+            pose.sequences = new WellFired.USSequencer[3];
+            for (int i = 0; i < 3; i++) pose.sequences[i] = Add<WellFired.USSequencer>(Child("PoseSequence" + i, spot.transform));
+
             // The game view's camera hears while it is on.
             Add<AudioAddRemove>(playerCamera.transform.Find("MainCamera").gameObject);
 
@@ -140,6 +158,40 @@ namespace GameHost
             f.transform.position = FlagPoint;
             Add<PhotonView>(f);
             Add<flag>(f);
+
+            // The clock and the sky: WC_GM's hours drive the sun, ambient, torch and star colours.
+            var sky = Child("Sky", world.transform);
+            Add<WC_GM>(sky).StartHour = 7;
+            var cycle = Add<WC_DayCycle>(sky);
+            cycle.ambGrad = new Gradient(); cycle.sunGrad = new Gradient(); cycle.torchGrad = new Gradient();
+            cycle.windowGrad = new Gradient(); cycle.starGrad = new Gradient(); cycle.sunSkyGrad = new Gradient();
+            var sun = Child("Sun", sky.transform);
+            cycle.directionalLight = Add<Light>(sun);
+            var second = Add<WC_secondDirLight>(sun);
+            second.down = Add<Light>(Child("SunDown", sun.transform));
+            second.angle = Add<Light>(Child("SunAngle", sun.transform));
+            cycle.sunSkyLight = Add<Light>(Child("SunSky", sky.transform));
+            cycle.sunFlare = Child("SunFlare", sky.transform).transform;
+            cycle.Lights = new[] { Add<Light>(Child("Torch", world.transform)) };
+            cycle.LightIntensity = new float[1];
+            cycle.windows = new Material[0];
+            cycle.stars = new[] { new Material(Shader.Find("Standard")) { name = "Stars" } };
+            Add<Skybox>(sky);
+            var skybox = Add<Set_Skybox>(sky);
+            skybox.newSkybox = new Material(Shader.Find("Standard")) { name = "FieldSky" };
+            skybox.change = true;
+
+            // Wind with gusts, and rain that follows the player.
+            var wind = Add<WC_Wind>(Child("Wind", world.transform));
+            wind.WindClip = new AudioClip { name = "Wind" };
+            wind.GustClip = new[] { new AudioClip { name = "Gust" } };
+            Add<WeatherFollow>(Child("Rain", world.transform)).transform.position = new Vector3(0f, 30f, 0f);
+
+            // The field's east edge loops the player back to its west.
+            var edge = Child("EastBarrier", world.transform, "barrier");
+            edge.transform.position = FieldSpawn + new Vector3(90f, 0f, 0f);
+            Add<BoxCollider>(edge);
+            Add<barrierMovement>(edge).addX = -170f;
         }
 
         // ---- level 4: a dungeon, two floors below its entrance ----

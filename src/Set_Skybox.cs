@@ -4,9 +4,8 @@ using UnityEngine;
 public class Set_Skybox : MonoBehaviour {
 	
 	public Material newSkybox;
-	private bool _change;
-	
 	[SerializeField]
+	private bool _change;
 	
 	public bool change{
 		get{return _change;}

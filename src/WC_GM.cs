@@ -64,6 +64,7 @@ public class WC_GM : MonoBehaviour {
 
 	void Awake () {
 		instance = this;
+		hour = StartHour;
 	}
 
 	public bool DayTime () {

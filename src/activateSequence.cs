@@ -49,8 +49,7 @@ public class activateSequence : MonoBehaviour {
 				// object.
 				mainCamera.transform.parent = cameraTransform.transform;
 				mainCamera.transform.localPosition =new Vector3(0f,0f,0f);
-				// An all-zero quaternion, not the identity quaternion.
-				mainCamera.transform.localRotation =new Quaternion(0f,0f,0f,0f);
+				mainCamera.transform.localRotation =Quaternion.identity;
 				sequences[0].Play();
 			}
 			if (Input.GetKeyUp(KeyCode.Alpha2)) {
@@ -58,14 +57,14 @@ public class activateSequence : MonoBehaviour {
 				mainCamera.transform.parent = cameraTransform.transform;
 				dof.focalTransform = swordFocus.transform;
 				mainCamera.transform.localPosition =new Vector3(0f,0f,0f);
-				mainCamera.transform.localRotation =new Quaternion(0f,0f,0f,0f);
+				mainCamera.transform.localRotation =Quaternion.identity;
 				sequences[1].Play();
 			}
 			if (Input.GetKeyUp(KeyCode.Alpha3)) {
 				mainCamera.GetComponent<ManualMouseOrbit>().enabled = false;
 				mainCamera.transform.parent = cameraTransform.transform;
 				mainCamera.transform.localPosition =new Vector3(0f,0f,0f);
-				mainCamera.transform.localRotation =new Quaternion(0f,0f,0f,0f);
+				mainCamera.transform.localRotation =Quaternion.identity;
 				sequences[2].Play();
 			}
 			if (Input.GetKeyUp(KeyCode.Alpha4)) {

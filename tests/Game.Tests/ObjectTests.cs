@@ -329,5 +329,69 @@ namespace Game.Tests
             Assert.Contains(Pet().gruntyMat.mainTexture, Pet().gruntyTypes);
             Assert.Equal(2, Pet().gruntyNum);
         }
+
+        [Fact]
+        public void O16_O17_O20_TheFieldsClockSkyWindRainAndEdge()
+        {
+            World.EnterWorld("o16");
+            GOD.warpHolder.AddKeyword(wKeyword.x, "Verdant");
+            GOD.warpHolder.AddKeyword(wKeyword.y, "Meadow");
+            GOD.warpHolder.AddKeyword(wKeyword.z, "Vale");
+            WarpThroughGate(Scenes.FieldLevel, 1, 1, 1);
+            var player = GOD.mainPlayer;
+
+            // The clock starts at the field's start hour; the sun stands where that hour puts it.
+            var sky = GameObject.Find("Sky");
+            var cycle = sky.GetComponent<WC_DayCycle>();
+            Assert.Equal(7, WC_GM.instance.hour);
+            Assert.InRange(cycle.gradientTime, 7f / 24f, 7.01f / 24f);
+            Assert.True(Quaternion.Angle(Quaternion.Euler(Mathf.Lerp(270f, -90f, cycle.gradientTime), 0f, 0f), cycle.sunFlare.localRotation) < 0.5f);
+            Assert.Same(sky.GetComponent<Set_Skybox>().newSkybox, sky.GetComponent<Skybox>().material);
+            var sun = sky.transform.Find("Sun").GetComponent<WC_secondDirLight>();
+            Assert.Equal(sun.GetComponent<Light>().intensity * 0.7f, sun.down.intensity, 3);
+
+            // O17: a gust plays its sound; the rain keeps above the player.
+            var wind = GameObject.Find("Wind").GetComponent<WC_Wind>();
+            Assert.True(wind.sourceA.isPlaying);
+            // A cycle that always gusts.
+            Commands.InFrame(() => { wind.gustChance = 100; wind.StartCoroutine("WindCycle"); });
+            Assert.True(wind.sourceB.isPlaying);
+            player.transform.position = Scenes.FieldSpawn + new Vector3(3f, 0f, 4f);
+            World.Run("wait 0.1");
+            var rain = GameObject.Find("Rain").transform.position;
+            Assert.Equal(new Vector3(player.transform.position.x, 30f, player.transform.position.z), rain);
+
+            // O20: walking into the east edge comes out at the west.
+            player.transform.position = Scenes.FieldSpawn + new Vector3(89f, 0f, 0f);
+            World.Run("touch " + player.name + " EastBarrier");
+            Assert.Equal(Scenes.FieldSpawn.x - 81f, player.transform.position.x, 3);
+        }
+
+        [Fact]
+        public void O19_O20_ThePoseSpotHoldsThePlayerAndPicksPosesAndTheAltarOutlinesUnderTheMouse()
+        {
+            World.EnterWorld("o19");
+            int errors = EngineLoop.Exceptions.Count;
+            var player = GOD.mainPlayer;
+            var anim = player.GetComponentInChildren<Animator>();
+            player.transform.position = Scenes.PosePoint + new Vector3(0.5f, 0f, 0f);
+            World.Run("wait 0.1");
+            Assert.Equal(Scenes.PosePoint, player.transform.position);
+            Assert.True(Quaternion.Angle(Quaternion.Euler(0f, 90f, 0f), player.transform.rotation) < 0.1f);
+            Assert.False(GOD.guiHolder.showChat);
+            World.Run("key Alpha5");
+            Assert.Equal(1f, anim.GetFloat("Pose"));
+            World.Run("key Alpha8");
+            Assert.Equal(-1f, anim.GetFloat("Pose"));
+
+            // The altar's outline widens while the mouse is over it.
+            var altar = GameObject.Find("Altar");
+            var look = altar.GetComponent<MeshRenderer>();
+            Commands.InFrame(() => altar.SendMessage("OnMouseEnter"));
+            Assert.Equal(0.01f, look.material.GetFloat("_Outline"));
+            Commands.InFrame(() => altar.SendMessage("OnMouseExit"));
+            Assert.Equal(0f, look.material.GetFloat("_Outline"));
+            Assert.Equal(errors, EngineLoop.Exceptions.Count);
+        }
     }
 }
