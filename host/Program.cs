@@ -124,7 +124,14 @@ namespace GameHost
                     return true;
                 case "touch":
                     {
+                        // Names may hold spaces (a player's parts end in its name): split where both name objects.
+                        line = line.Trim();
                         string a = Word(ref line);
+                        for (int sp = line.IndexOf(' '); sp >= 0 && Find<Collider>(a) == null; sp = line.IndexOf(' '))
+                        {
+                            a += " " + line.Substring(0, sp);
+                            line = line.Substring(sp + 1);
+                        }
                         Touch(a, line.Trim());
                         return true;
                     }
@@ -200,7 +207,8 @@ namespace GameHost
         }
 
         /// <summary><paramref name="a"/> enters <paramref name="b"/>'s trigger: OnTriggerEnter on both, each with the other's Collider;
-        /// when both have a solid collider too, they also collide: OnCollisionEnter on both.</summary>
+        /// when both have a solid collider too, they also collide: OnCollisionEnter on both (and OnControllerColliderHit
+        /// on a character <paramref name="a"/>).</summary>
         public static void Touch(string a, string b)
         {
             InFrame(() =>
@@ -215,6 +223,10 @@ namespace GameHost
                     gb.SendMessage("OnCollisionEnter", new Collision { gameObject = ga }, SendMessageOptions.DontRequireReceiver);
                     if (ga != null && gb != null) ga.SendMessage("OnCollisionEnter", new Collision { gameObject = gb }, SendMessageOptions.DontRequireReceiver);
                 }
+                // A character walking into a solid collider hits it.
+                var solid = gb != null ? gb.GetComponent<Collider>() : null;
+                if (ga != null && gb != null && ga.GetComponent<CharacterController>() != null && solid != null && !solid.isTrigger)
+                    ga.SendMessage("OnControllerColliderHit", new ControllerColliderHit { collider = solid }, SendMessageOptions.DontRequireReceiver);
             });
         }
 
