@@ -426,8 +426,15 @@ public class NetworkController : MonoBehaviour
         {
             GOD.warpHolder.CurrentLocation = tp.GetInt("sceneNum");
             GOD.warpHolder.InitializeWarp(tp.GetBool("isRoot"));
-            GOD.mainPlayer.transform.position = new Vector3(tp.GetSFSArray("pos").GetFloat(0), tp.GetSFSArray("pos").GetFloat(1), tp.GetSFSArray("pos").GetFloat(2));
+            // The warp puts the player on the spawn once the level has loaded; the position comes after it.
+            StartCoroutine(TeleportAfterWarp(new Vector3(tp.GetSFSArray("pos").GetFloat(0), tp.GetSFSArray("pos").GetFloat(1), tp.GetSFSArray("pos").GetFloat(2))));
         }
+    }
+
+    private IEnumerator TeleportAfterWarp(Vector3 position)
+    {
+        while (!warpingGod.IsFinishedWarping) { yield return null; }
+        GOD.mainPlayer.transform.position = position;
     }
 
     public void UpdateTrade()

@@ -389,6 +389,7 @@ public class warpingGod : Photon.MonoBehaviour
         else { GOD.mainPlayer.GetComponent<PlayerController>().CurrentWarpLocation = RootTowns[LastRootTown].Name; }
 
         GOD.mainPlayer.GetComponent<LocomotionController>().InteriorCenter();
+        IsFinishedWarping = true;
     }
 
     /// <summary>

@@ -349,6 +349,27 @@ namespace Game.Tests
         }
     
         [Fact]
+        public void P22_TheNamedPlayerIsWarpedToWhereTheTeleportSays()
+        {
+            // This program is the player named; the peer is the admin's client, whose "/tp" sends this.
+            World.EnterWorld("p22me");
+            using var admin = new Peer("p22admin");
+            var tp = new SFSObject();
+            tp.PutInt("id", GOD.netController.GetPlayerId());
+            tp.PutInt("sceneNum", 0);
+            var pos = new SFSArray(); pos.AddFloat(4f); pos.AddFloat(0f); pos.AddFloat(6f);
+            tp.PutSFSArray("pos", pos);
+            tp.PutBool("isRoot", true);
+            var before = GameObject.Find("World");
+            admin.Send("sendTeleport", tp);
+
+            Assert.True(World.Until(() => before == null), "the town was never loaded again");
+            World.Run("wait 0.5");
+            Assert.True(Vector3.Distance(new Vector3(4f, 0f, 6f), GOD.mainPlayer.transform.position) < 0.6f, GOD.mainPlayer.transform.position.ToString());
+            Assert.True(GOD.mainPlayer.GetComponent<CharacterController>().enabled);
+        }
+
+        [Fact]
         public void P9_P24_TheTownspersonWearsARandomOutfitAndTurnsWhenDraggedAndThePhotonPeerIsSetUp()
         {
             World.LoginScreen();
