@@ -45,15 +45,15 @@ namespace GameHost
             cg.sp2NumValue = Label(second.transform, "Sp2Value");
         }
 
-        /// <summary>The request window; its accept and decline buttons get their handlers from the code
-        /// (centralGUI.SetupDelegates and each request).</summary>
+        /// <summary>The request window; its accept button gets its handler from the code (each request),
+        /// the decline button closes it (centralGUI.DeclineTradeRequest) beside SetupDelegates' handler.</summary>
         static void BuildTradeRequest(Transform t, centralGUI cg)
         {
             var request = Window("TradeRequestWindow", t, false);
             cg.tradeRequestWindow = request;
             cg.tradeRequestLabel = Label(request.transform, "TradeRequestLabel");
             cg.tradeRequestAcceptButton = Button(request.transform, "TradeRequestAcceptButton", null, null);
-            cg.tradeRequestDeclineButton = Button(request.transform, "TradeRequestDeclineButton", null, null);
+            cg.tradeRequestDeclineButton = Button(request.transform, "TradeRequestDeclineButton", cg, "DeclineTradeRequest");
         }
 
         /// <summary>The trade window: 30 inventory slots (a click offers one unit), my 15 offer slots

@@ -193,6 +193,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void P13_DecliningAPartyInviteClosesTheWindowAndATradeRequestIsDeclinedOnce()
+        {
+            World.EnterWorld("pc5");
+            var amy = Join("pa5", out _);
+            amy.Send("sendPartyRequest", Obj(("targetID", MyId)));
+            Assert.True(World.Until(() => Gui.tradeRequestWindow.activeSelf));
+            World.Run("click TradeRequestDeclineButton");
+            Assert.False(Gui.tradeRequestWindow.activeSelf);
+            Assert.False(MyParty.InParty || Gui.partyUI.activeSelf);
+
+            amy.Send("sendRequestTrade", Obj(("PlayerName", "pc5"), ("RequesterName", "pa5")));
+            Assert.True(World.Until(() => Gui.tradeRequestWindow.activeSelf));
+            World.Run("click TradeRequestDeclineButton");
+            Assert.NotNull(amy.WaitFor("declineRequestTrade"));
+            World.Run("wait 0.3");
+            amy.Sfs.ProcessEvents();
+            Assert.Equal(1, Received(amy, "declineRequestTrade"));
+            Assert.False(Gui.tradeRequestWindow.activeSelf || MyTrade.On);
+        }
+
+        [Fact]
         public void P14_PartySlotsJoinLeaveAndDisband()
         {
             World.EnterWorld("pd4");
