@@ -841,7 +841,7 @@ public class systemGod : MonoBehaviour
       newEntry.sender = sName;
 
       StringBuilder textCutter = new StringBuilder(str); //holds the command type
-      textCutter.Remove(0, 7); //removes the slash command type /world
+      textCutter.Remove(0, Math.Min(7, textCutter.Length)); //removes the slash command type /world
       str = textCutter.ToString();
 
       newEntry.text = str; //records the text
@@ -870,7 +870,7 @@ public class systemGod : MonoBehaviour
         if (GOD.mainPlayer.GetComponent<RPGBox.Party.PartyController>().Members[i].Name == sName)
         {
           StringBuilder textCutter = new StringBuilder(str);
-          textCutter.Remove(0, 7);
+          textCutter.Remove(0, Math.Min(7, textCutter.Length));
           str = textCutter.ToString();
           newEntry.text = str;
           if (sName == GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().Name)
@@ -895,7 +895,7 @@ public class systemGod : MonoBehaviour
       {
         newEntry.sender = sName;
         StringBuilder textCutter = new StringBuilder(str);
-        textCutter.Remove(0, 7);
+        textCutter.Remove(0, Math.Min(7, textCutter.Length));
         str = textCutter.ToString();
         newEntry.text = str;
         newEntry.mine = true;
@@ -962,7 +962,7 @@ public class systemGod : MonoBehaviour
       textCutter.Remove(0, 4); //removes the slash command type /kill 
       str = textCutter.ToString();
 
-      string target = CombatController.Target.tag;
+      string target = CombatController.Target != null ? CombatController.Target.tag : string.Empty;
 
       if (target == "People")
       {
@@ -1105,7 +1105,7 @@ public class systemGod : MonoBehaviour
       newEntry.sender = sName;
 
       StringBuilder textCutter = new StringBuilder(str); //holds the command type
-      textCutter.Remove(0, 7); //removes the slash command type /guild
+      textCutter.Remove(0, Math.Min(7, textCutter.Length)); //removes the slash command type /guild
       str = textCutter.ToString();
       newEntry.text = str;
 

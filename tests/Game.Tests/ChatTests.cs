@@ -122,6 +122,10 @@ namespace Game.Tests
 
             // Short slash lines are whispers to nobody, not errors.
             foreach (var s in new[] { "/", "/w", "/par", "/spir", "/unstu" }) sg.ApplyGlobalChatText("zed", s, 0, at, 0);
+            // A bare channel prefix is an empty line in that channel.
+            sg.ApplyGlobalChatText("zed", "/world", 0, at, 0);
+            sg.ApplyGlobalChatText("c2r", "/party", 1, at, 0);
+            Assert.Equal(new[] { (2, ""), (3, "") }, centralGUI.entries.Cast<centralGUI.ChatEntry>().Where(e => e.text == "").Select(e => (e.type, e.text)));
 
             // Whispers: to me from another, and my own to another, show in the local tab; another's to a third do not.
             sg.ApplyGlobalChatText("zed", "/c2r psst", 0, at, 0);
@@ -180,6 +184,9 @@ namespace Game.Tests
         public void C5_AnAdminsCommandsRunForTheAdminOnly()
         {
             EnterAsModerator();
+            // With no target, /kill does nothing.
+            CombatController.Target = null;
+            GOD.systemHolder.ApplyGlobalChatText("moddy", "/kill", 1, GOD.mainPlayer.transform.position, 0);
             using var peer = TargetedPeer("c5v");
 
             Say("/kill");
