@@ -1,17 +1,17 @@
-// What the admin tools spawn, registered for Resources by the names their lists hold: a monster, the
-// gold chest ("Chest Template", tagged "treasure"), the info boards (plain, blue, red) for the Photon
-// spawns, and the props "/spawn N" places (Resources "Spawn", with PropSync).
+// What the admin tools spawn, registered for Resources by the names their lists hold (their monster is
+// the field's Goblin, Prefabs.Fight.cs): the gold chest ("Chest Template", tagged "treasure"), the info
+// boards (plain, blue, red) for the Photon spawns, and the props "/spawn N" places (Resources "Spawn",
+// with PropSync).
 using UnityEngine;
 
 namespace GameHost
 {
     public static partial class Prefabs
     {
-        public static GameObject AdminMonster, Gold, ChestTemplate, InfoBoard, InfoBoardBlue, InfoBoardRed;
+        public static GameObject Gold, ChestTemplate, InfoBoard, InfoBoardBlue, InfoBoardRed;
 
         public static void BuildAdmin()
         {
-            AdminMonster = Networked("Goblin", "Enemy");
             // Only the name of the "Gold" entry is read: it spawns a Chest Template holding the gold.
             Gold = EngineLoop.NewPrefab("Gold");
             ChestTemplate = Networked("Chest Template", "treasure");

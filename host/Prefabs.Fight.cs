@@ -48,6 +48,7 @@ namespace GameHost
             Resources.Register(aura.name, aura);
 
             Chest = EngineLoop.NewPrefab("Chest");
+            Chest.tag = "treasure";
             Chest.AddComponent<MeshRenderer>().sharedMaterial = NewMaterial("Chest");
             Chest.AddComponent<BoxCollider>();
             Chest.AddComponent<treasure>();
@@ -82,6 +83,8 @@ namespace GameHost
             monster.Name = name;
             monster.level = level;
             monster.Rank = rank;
+            // The gold it pays on death, as the inspector sets the inventory's serialized gold.
+            typeof(RPGBox.Storage.Inventory).GetField("gold", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(monster.MyInventory, 50);
             var anim = root.AddComponent<Animator>();
             anim.AddParameter("Dead", AnimatorControllerParameterType.Bool);
             anim.AddParameter("Rotate", AnimatorControllerParameterType.Bool);

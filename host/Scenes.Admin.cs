@@ -14,13 +14,13 @@ namespace GameHost
         {
             var sg = sys.GetComponent<systemGod>();
             sg.SpawnableItems = new List<GameObject> { Prefabs.ChestTemplate };
-            sg.SpawnableMonsters = new List<GameObject> { Prefabs.AdminMonster };
+            sg.SpawnableMonsters = new List<GameObject> { Prefabs.Goblin };
             sg.SpawnableMisc = new List<GameObject> { Prefabs.InfoBoard };
             Add<adminSpawnUI>(sys);
 
             var admin = Add<adminGod>(sys);
             admin.spawnableItems = new[] { Prefabs.Gold, Prefabs.ChestTemplate };
-            admin.spawnableMonsters = new[] { Prefabs.AdminMonster };
+            admin.spawnableMonsters = new[] { Prefabs.Goblin };
             admin.spawnableMisc = new[] { Prefabs.InfoBoard, Prefabs.InfoBoardBlue, Prefabs.InfoBoardRed };
             admin.eventBoard = Prefabs.InfoBoard;
 

@@ -473,13 +473,13 @@ public class EnemyController : MonoBehaviour
 		{
 			Drop();
 			
-			if (Being.BeingsKilled.ContainsKey(this.name))
+			if (Being.BeingsKilled.ContainsKey(MonsterInformation.Name))
 			{
-				Being.BeingsKilled[name]++;      //if exist
+				Being.BeingsKilled[MonsterInformation.Name]++;      //if exist
 			}
 			else
 			{
-				Being.BeingsKilled.Add(name, 1); //if not add
+				Being.BeingsKilled.Add(MonsterInformation.Name, 1); //if not add
 			}
 			GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Gold += MonsterInformation.MyInventory.Gold;
 		}
@@ -543,7 +543,7 @@ public class EnemyController : MonoBehaviour
         {
             NearestPlayer.GetComponent<SoundController>().Play(PlayerSoundEffects.Hurt3, 0.4f);
         }
-        NearestPlayer.GetComponent<RPGBox.Beings.Player>().TakeDamage(damage, Int32.MaxValue, false);
+        GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().TakeDamage(damage, Int32.MaxValue, false);
 		CombatTimer = Time.time;
     }
     #endregion
@@ -645,7 +645,7 @@ public class EnemyController : MonoBehaviour
 			} else if (monsterLevel == 2) {
 				monsterLevelDifference = UnityEngine.Random.Range (0, 2);
 			} else {
-				monsterLevelDifference = monsterLevel - UnityEngine.Random.Range (monsterLevel - 2, monsterLevel + 2);
+				monsterLevelDifference = monsterLevel - UnityEngine.Random.Range ((int)monsterLevel - 2, (int)monsterLevel + 2);
 			}
 			monsterLevel = monsterLevel + (monsterLevelDifference);
 		}
@@ -670,7 +670,7 @@ public class EnemyController : MonoBehaviour
 
 		if (SpecificDropItem == false)
 		{
-			if (ValidItemIndices.Count > 1)
+			if (ValidItemIndices.Count > 0)
 			{
 				randomChoice = UnityEngine.Random.Range(0, ValidItemIndices.Count);
 				chest.GetComponent<treasure>().itemName = ITEMLIST.AllItems[ValidItemIndices[randomChoice]].name;

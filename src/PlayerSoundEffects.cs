@@ -1,7 +1,8 @@
 /// <summary>
-/// Player sound effects. 0..30 are SoundController's 31 keys in order, one AudioSource each.
+/// Player sound effects. 0..30 are SoundController's 31 keys, one AudioSource each.
 /// DamageCollision plays SwordAttackLight1 + 0..2 on a hit and SwordClash1 + 0..2 on a clash:
-/// those are the flesh and hard impact sounds, so they name the same sources.
+/// those are the flesh and hard impact sounds, so they name the same sources. PlayWooshSound plays
+/// 16 + 0..2: the three Woosh sounds stand there.
 /// </summary>
 public enum PlayerSoundEffects
 {
@@ -27,6 +28,9 @@ public enum PlayerSoundEffects
     SwordClash2 = HardImpact2,
     HardImpact3,
     SwordClash3 = HardImpact3,
+    Woosh1,
+    Woosh2,
+    Woosh3,
     HardImpact4,
     Hurt1,
     Hurt2,
@@ -38,8 +42,5 @@ public enum PlayerSoundEffects
     PickupCoins,
     Roll,
     SandWalk,
-    WoodWalk,
-    Woosh1,
-    Woosh2,
-    Woosh3
+    WoodWalk
 }

@@ -332,8 +332,6 @@ public class systemGod : MonoBehaviour
     //invokes the method
     spell.cast = this.spellEffects[spell.type];
     spell.cast.Invoke();
-
-    GOD.mainPlayer.GetComponent<SoundController>().Stop(PlayerSoundEffects.CastMagic);
   }
 
   //called whenever player equips WEAPON in INVENTORY

@@ -197,6 +197,7 @@ namespace Game.Tests
                 var enemy = MeetMonster();
                 var id = enemy.getID().Id;
                 int gold = Me.MyInventory.Gold;
+                Being.BeingsKilled.TryGetValue("Goblin", out int killed);
 
                 Hit(enemy);
                 Hit(enemy);      // 2 x 110 of 200 HP
@@ -205,16 +206,134 @@ namespace Game.Tests
                 Assert.Equal(3, Me.Level);   // 900 + 236 passes 1000
                 Assert.Equal(0, Me.Exp);
                 Assert.Equal(Me.MyStats.statList[STATS.MAX_HP], Me.MyStats.statList[STATS.HP]);
-                Assert.InRange(Me.MyInventory.Gold - gold, 10, 49);
-                Assert.Equal(1, Being.BeingsKilled[enemy.name]);
+                Assert.InRange(Me.MyInventory.Gold - gold, 10 + 50, 49 + 50);   // a grunt's roll and the goblin's own 50
+                Assert.Equal(killed + 1, Being.BeingsKilled["Goblin"]);        // by the monster's name, not "Goblin0"
                 var chest = UnityEngine.Object.FindObjectOfType<treasure>();
                 Assert.Contains(chest.itemName, ITEMLIST.AllItems.Select(i => i.name));
+                Assert.Contains(chest.gameObject, GameObject.FindGameObjectsWithTag("treasure"));   // what Reset Chests clears
                 Assert.True(World.Until(() => account.GetStat(Account.Level) == 3), "the level was not saved");
                 Assert.True(World.Until(() => GOD.guiHolder.xpCounter.text == "0/2250 XP" && GOD.guiHolder.primaryHUD.values[0] == Me.MyInventory.Gold + " GP"));
 
                 // 7 s after its death the monster is gone here and for the other client; the gate spawns anew.
                 Assert.True(World.Until(() => { bob.Sfs.ProcessEvents(); return enemy == null && ((MMORoom)bob.Sfs.LastJoinedRoom).GetMMOItem(id) == null; }, 9));
                 Assert.True(World.Until(() => UnityEngine.Object.FindObjectOfType<EnemyController>() != null, 8), "the gate never spawned again");
+            }
+        }
+
+        [Fact]
+        public void F10_TheDropRollsTheMonstersLevelAndPicksAnItemOfThatLevel()
+        {
+            EnterField("f10drop");
+            var enemy = MeetMonster();
+            var items = ITEMLIST.AllItems;
+            var levels = items.Select(i => i.level).ToArray();
+            var drop = typeof(EnemyController).GetMethod("Drop", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            var names = new System.Collections.Generic.List<string>();
+            try
+            {
+                // A level 4 monster rolls a level of 3 to 6 (or far above): only the sword is level 4.
+                items[0].level = 4; items[1].level = 5; items[2].level = 1;
+                enemy.MonsterInformation.Level = 4;
+                Commands.InFrame(() =>
+                {
+                    for (int i = 0; i < 60; i++) drop.Invoke(enemy, null);
+                    foreach (var chest in UnityEngine.Object.FindObjectsOfType<treasure>())
+                    {
+                        names.Add(chest.itemName);
+                        UnityEngine.Object.Destroy(chest.gameObject);
+                    }
+                });
+            }
+            finally { for (int i = 0; i < items.Length; i++) items[i].level = levels[i]; }
+            Assert.Equal(60, names.Count);
+            Assert.Contains("Rusty Sword", names);
+            Assert.Contains("Small Potion", names);   // no item of the rolled level: the last one at or below it
+        }
+
+        [Fact]
+        public void F10_KillingASpawnedGoblinCompletesTheEldersHunt()
+        {
+            EnterField("f10quest", field: false);
+            World.Run("wait 1");   // the saved quests have loaded
+            Being.BeingsKilled.Remove("Goblin");
+            var hunt = GOD.questHolder.QuestList[0];
+            GOD.mainPlayer.transform.position = Scenes.ElderPoint;
+            World.Run("key E", "wait 0.3");
+            Assert.True(hunt.questAccepted);
+
+            ToField();
+            var enemy = MeetMonster();
+            Hit(enemy);
+            Hit(enemy);
+            Assert.True(World.Until(() => enemy.MonsterInformation.IsDead, 3), "the monster never died");
+            Assert.True(World.Until(() => hunt.completed, 2));
+        }
+
+        [Fact]
+        public void F11_AMonsterTenMinutesOutOfCombatGoesForEveryone()
+        {
+            EnterField("f11");
+            using (var bob = new Peer("f11bob"))
+            {
+                var enemy = MeetMonster();
+                var id = enemy.getID().Id;
+                var timer = typeof(EnemyController).GetField("CombatTimer", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                GOD.mainPlayer.transform.position = Gate.transform.position + new Vector3(100f, 0f, 0f);
+
+                // Nine minutes without combat: it stays; over ten: it goes here and for the other client.
+                Commands.InFrame(() => timer.SetValue(enemy, Time.time - 540f));
+                World.Run("wait 0.3");
+                Assert.True(enemy != null);
+                Commands.InFrame(() => timer.SetValue(enemy, Time.time - 601f));
+                Assert.True(World.Until(() => { bob.Sfs.ProcessEvents(); return enemy == null && ((MMORoom)bob.Sfs.LastJoinedRoom).GetMMOItem(id) == null; }, 3));
+            }
+        }
+
+        [Fact]
+        public void F1_WithPvPOnCyclingStepsOutwardAndBackAmongMonstersAndPlayers()
+        {
+            EnterField("f1pvp");
+            var enemy = MeetMonster();
+            using (var bob = new Peer("f1pvpbob"))
+            {
+                var me = GOD.mainPlayer;
+                GameObject copy = null;
+                Assert.True(World.Until(() => { bob.Sfs.ProcessEvents(); return (copy = GameObject.FindGameObjectsWithTag("People").FirstOrDefault(g => g.GetComponent<Player>().Name == "f1pvpbob")) != null; }));
+                Commands.InFrame(() => copy.transform.position = me.transform.position + new Vector3(0f, 0f, 12f));
+                me.GetComponent<CombatController>().PvPEnabled = true;
+
+                World.Run("key Mouse2");
+                Assert.Equal(enemy.gameObject, CombatController.Target);
+                World.Run("key E");        // Cycle Right: the next one out
+                Assert.Equal(copy, CombatController.Target);
+                World.Run("key Q");        // Cycle Left: the next one in
+                Assert.Equal(enemy.gameObject, CombatController.Target);
+            }
+        }
+
+        [Fact]
+        public void F8_AMonsterAfterAnotherPlayerHurtsOnlyTheLocalPlayerItTouches()
+        {
+            EnterField("f8b");
+            var enemy = MeetMonster();
+            using (var bob = new Peer("f8bbob"))
+            {
+                var me = GOD.mainPlayer;
+                Player copy = null;
+                Assert.True(World.Until(() => { bob.Sfs.ProcessEvents(); return (copy = GameObject.FindGameObjectsWithTag("People").Select(g => g.GetComponent<Player>()).FirstOrDefault(p => p.Name == "f8bbob")) != null; }));
+                Commands.InFrame(() => copy.transform.position = me.transform.position + new Vector3(1f, 0f, 0f));
+                // Bob's blow makes the monster turn on him (the server's "updateMonsterTarget").
+                var blow = new SFSObject();
+                blow.PutInt("id", enemy.getID().Id); blow.PutInt("damage", 0);
+                bob.Send("sendMonsterDamage", blow);
+                Assert.True(World.Until(() => enemy.NearestPlayer == copy.gameObject, 3));
+                int hp = Me.MyStats.statList[STATS.HP], copyHp = copy.MyStats.statList[STATS.HP];
+
+                var anim = enemy.GetComponent<Animator>();
+                Assert.True(World.Until(() => anim.GetCurrentAnimatorStateInfo(0).IsName("Attack"), 5), "the monster never attacked");
+                Commands.Touch(enemy.name, me.name);
+                Assert.True(Me.MyStats.statList[STATS.HP] < hp);
+                Assert.Equal(copyHp, copy.MyStats.statList[STATS.HP]);
             }
         }
 
@@ -236,6 +355,14 @@ namespace Game.Tests
             Assert.True(World.Until(() => anim.GetCurrentAnimatorStateInfo(0).IsName("Idle"), 3));
             Commands.Touch(enemy.name, me.name);
             Assert.Equal(hp, Me.MyStats.statList[STATS.HP]);
+
+            // The swing's woosh is one of the three Woosh sounds.
+            var sounds = me.GetComponent<SoundController>();
+            var wooshes = new[] { PlayerSoundEffects.Woosh1, PlayerSoundEffects.Woosh2, PlayerSoundEffects.Woosh3 }.Select(w => sounds.SoundEffects[w]).ToArray();
+            var before = me.GetComponents<AudioSource>().Where(a => a.isPlaying).ToArray();
+            Commands.InFrame(() => sounds.PlayWooshSound());
+            var started = me.GetComponents<AudioSource>().Where(a => a.isPlaying).Except(before).Single();
+            Assert.Contains(started.clip, wooshes);
         }
 
         [Fact]
@@ -290,6 +417,8 @@ namespace Game.Tests
                 int sp = Me.MyStats.statList[STATS.SP];
                 World.Run("key Alpha1");
                 Assert.Equal(sp - 10, Me.MyStats.statList[STATS.SP]);
+                var cast = GOD.mainPlayer.GetComponent<SoundController>().SoundEffects[PlayerSoundEffects.CastMagic];
+                Assert.Contains(GOD.mainPlayer.GetComponents<AudioSource>(), a => a.clip == cast && a.isPlaying);   // not stopped at once
                 var blast = GameObject.FindObjectsOfType<die>().Single();
                 Assert.Equal(SPELL_TYPE.STANDARD, blast.spellType);
 
@@ -365,6 +494,21 @@ namespace Game.Tests
             Assert.Equal(hp - 50, s[STATS.HP]);
             Me.TakeDamage(100000, int.MaxValue, false);
             Assert.Equal(0, s[STATS.HP]);
+        }
+
+        [Fact]
+        public void Rules_MagicDamageAboveMagicDefenseHurtsDoubleOnAHitAndNeverHealsOnADodge()
+        {
+            EnterField("rules3");
+            var s = Me.MyStats.statList;
+            s[STATS.MAGIC_DEFENSE] = 5; s[STATS.MAGIC_EVASION] = 1;
+            s[STATS.HP] = 200;
+            Me.TakeDamage(5, int.MaxValue, true);      // not above the defense: nothing
+            Assert.Equal(200, s[STATS.HP]);
+            Me.TakeDamage(20, int.MaxValue, true);     // a hit: 2 x 20 - 5
+            Assert.Equal(165, s[STATS.HP]);
+            Me.TakeDamage(20, 1, true);                // a dodge (accuracy 1 never beats the roll): 20 - 5
+            Assert.Equal(150, s[STATS.HP]);
         }
 
         [Fact]

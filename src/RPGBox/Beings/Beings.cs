@@ -500,8 +500,8 @@ namespace RPGBox.Beings{
 								MyStats.statList[STATS.HP] = 0;
 							}
 						}else{
-							if(MyStats.statList[STATS.HP] - ((ability-accuracy)-damage-MyStats.statList[STATS.MAGIC_DEFENSE]) > 0){
-								MyStats.statList[STATS.HP] = MyStats.statList[STATS.HP]-((ability-accuracy)-damage-MyStats.statList[STATS.MAGIC_DEFENSE]);
+							if(MyStats.statList[STATS.HP] - (damage-Math.Max(0, ability-accuracy)-MyStats.statList[STATS.MAGIC_DEFENSE]) > 0){
+								MyStats.statList[STATS.HP] = MyStats.statList[STATS.HP]-(damage-Math.Max(0, ability-accuracy)-MyStats.statList[STATS.MAGIC_DEFENSE]);
 							}else{
 								MyStats.statList[STATS.HP] = 0;
 							}
