@@ -509,6 +509,12 @@ namespace Game.Tests
             Assert.Equal(165, s[STATS.HP]);
             Me.TakeDamage(20, 1, true);                // a dodge (accuracy 1 never beats the roll): 20 - 5
             Assert.Equal(150, s[STATS.HP]);
+
+            // An affliction (F15): its response runs each frame, as does no affliction's (value 0).
+            GOD.mainPlayer.GetComponent<CombatController>().causeStatusEffect(STATUS_EFFECTS.BURN, 1);
+            World.Run("wait 0.1");
+            Assert.Equal(STATUS_EFFECTS.BURN, Me.AfflictedWith);
+            Assert.DoesNotContain(EngineLoop.Exceptions, e => e.StackTrace != null && e.StackTrace.Contains("CombatController.Update"));
         }
 
         [Fact]
