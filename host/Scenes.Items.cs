@@ -121,7 +121,7 @@ namespace GameHost
             var stat = Add<statAllocation>(alloc);
             Inspector.Fill(stat, alloc.transform);
             cg.primaryStat = stat;
-            Button(cg.primaryHUDGameObject.transform, "StatsToggleButton", stat, "toggle");
+            UILayer(Button(cg.primaryHUDGameObject.transform, "StatsToggleButton", stat, "toggle").transform);
             alloc.SetActive(true);
         }
     }
