@@ -186,10 +186,40 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void M9_TheRpgCameraPansWithTheRightButtonOnlyWhileNoWindowIsOpen()
+        {
+            Enter("m9");
+            var rpg = GOD.mainPlayer.GetComponentInChildren<RPGCamera>();
+            Assert.True(rpg.enabled);
+            var cam = rpg.UsedCamera.transform;
+            float Yaw() { World.Run("hold Mouse1"); float y = cam.eulerAngles.y; Commands.InFrame(() => Input.MoveMouse(1f, 0f)); World.Run("release Mouse1"); return Mathf.Repeat(cam.eulerAngles.y - y + 180f, 360f) - 180f; }
+
+            Assert.True(Yaw() > 1f);
+            World.Run("key I", "wait 0.1");                               // the inventory window stops the pan
+            Assert.Equal(0f, Yaw());
+            World.Run("key I");
+            Assert.True(Yaw() > 1f);
+        }
+
+        [Fact]
         public void M10_WindowHotkeysOpenAndCloseButNotWhileTyping()
         {
-            Enter("m10");
+            World.LoginScreen();                                          // off at the login screen
             var cg = GOD.guiHolder;
+            World.Run("key I", "key C", "key F2", "key Escape");
+            Assert.False(cg.ShowInventory || cg.showStats || cg.ShowCustomization || cg.showOptionsMenu);
+
+            Enter("m10");
+            cg = GOD.guiHolder;
+            World.Run("key I", "wait 0.1");
+            Assert.True(cg.InventoryWindow.activeSelf);
+            Assert.False(RPGCamera.CanPanCamera);
+            World.Run("key I", "key C");
+            Assert.False(cg.InventoryWindow.activeSelf);
+            Assert.True(RPGCamera.CanPanCamera);
+            Assert.True(cg.statWindow.activeSelf);
+            World.Run("key C");
+            Assert.False(cg.statWindow.activeSelf);
             World.Run("key F2");
             Assert.True(cg.ShowCustomization);
             World.Run("key F2", "key Escape");
@@ -204,9 +234,10 @@ namespace Game.Tests
             var chat = new GameObject("ChatInput");
             chat.AddComponent<UIInput>();
             UICamera.selectedObject = chat;
-            World.Run("key Escape", "key LeftAlt");
+            World.Run("key Escape", "key LeftAlt", "key I", "key C");
             Assert.False(cg.optionSelectionWindow.activeSelf);
             Assert.True(cg.primaryHUDGameObject.activeSelf);
+            Assert.False(cg.InventoryWindow.activeSelf || cg.statWindow.activeSelf);
             UICamera.selectedObject = null;
         }
 
