@@ -71,7 +71,10 @@ namespace Game.Tests
             var start = player.transform.position;
             var forward = camera.forward; forward.y = 0; forward = forward.normalized;
 
-            World.Run("hold W", "wait 1", "release W", "wait 0.3");
+            World.Run("hold W", "wait 1");
+            Assert.Equal(1f, Anim.GetFloat("Vertical"));                   // M7: AnimationController drives the Animator
+            Assert.Equal(1f, Anim.GetFloat("MoveType"));
+            World.Run("release W", "wait 0.3");
             var moved = player.transform.position - start;
             Assert.InRange(Vector3.Dot(moved, forward), 1.5f, 3f);       // up to 2.5 units a second
             Assert.Equal(start.y, player.transform.position.y, 3);       // stays on the ground
@@ -81,6 +84,19 @@ namespace Game.Tests
             Assert.True(line.Success, GOD.guiHolder.chatLabel.text);
             Assert.Equal(player.transform.position.z, float.Parse(line.Groups[3].Value), 1);
             Assert.Equal(player.transform.position.x, float.Parse(line.Groups[1].Value), 1);
+        }
+
+        [Fact]
+        public void M3_AfterAWarpTheMainCameraComesAlongAndWStillMoves()
+        {
+            var player = Enter("m3w");
+            GOD.warpHolder.CurrentLocation = 0;                               // the field, as its gate's warp button does
+            Commands.InFrame(() => GOD.warpHolder.InitializeWarp(false));
+            Assert.True(World.Until(() => Application.loadedLevel == Scenes.FieldLevel && player.GetComponent<CharacterController>().enabled));
+            Assert.NotNull(GameObject.FindWithTag("MainCamera"));             // unparented by the orbit camera, still kept
+            var start = player.transform.position;
+            World.Run("hold W", "wait 1", "release W");
+            Assert.True(Vector3.Distance(start, player.transform.position) > 1.5f);
         }
 
         [Fact]
