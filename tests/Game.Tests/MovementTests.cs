@@ -71,7 +71,10 @@ namespace Game.Tests
             var start = player.transform.position;
             var forward = camera.forward; forward.y = 0; forward = forward.normalized;
 
-            World.Run("hold W", "wait 1", "release W", "wait 0.3");
+            World.Run("hold W", "wait 1");
+            Assert.Equal(1f, Anim.GetFloat("Vertical"));                   // M7: AnimationController drives the Animator
+            Assert.Equal(1f, Anim.GetFloat("MoveType"));
+            World.Run("release W", "wait 0.3");
             var moved = player.transform.position - start;
             Assert.InRange(Vector3.Dot(moved, forward), 1.5f, 3f);       // up to 2.5 units a second
             Assert.Equal(start.y, player.transform.position.y, 3);       // stays on the ground
@@ -81,6 +84,19 @@ namespace Game.Tests
             Assert.True(line.Success, GOD.guiHolder.chatLabel.text);
             Assert.Equal(player.transform.position.z, float.Parse(line.Groups[3].Value), 1);
             Assert.Equal(player.transform.position.x, float.Parse(line.Groups[1].Value), 1);
+        }
+
+        [Fact]
+        public void M3_AfterAWarpTheMainCameraComesAlongAndWStillMoves()
+        {
+            var player = Enter("m3w");
+            GOD.warpHolder.CurrentLocation = 0;                               // the field, as its gate's warp button does
+            Commands.InFrame(() => GOD.warpHolder.InitializeWarp(false));
+            Assert.True(World.Until(() => Application.loadedLevel == Scenes.FieldLevel && player.GetComponent<CharacterController>().enabled));
+            Assert.NotNull(GameObject.FindWithTag("MainCamera"));             // unparented by the orbit camera, still kept
+            var start = player.transform.position;
+            World.Run("hold W", "wait 1", "release W");
+            Assert.True(Vector3.Distance(start, player.transform.position) > 1.5f);
         }
 
         [Fact]
@@ -186,10 +202,40 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void M9_TheRpgCameraPansWithTheRightButtonOnlyWhileNoWindowIsOpen()
+        {
+            Enter("m9");
+            var rpg = GOD.mainPlayer.GetComponentInChildren<RPGCamera>();
+            Assert.True(rpg.enabled);
+            var cam = rpg.UsedCamera.transform;
+            float Yaw() { World.Run("hold Mouse1"); float y = cam.eulerAngles.y; Commands.InFrame(() => Input.MoveMouse(1f, 0f)); World.Run("release Mouse1"); return Mathf.Repeat(cam.eulerAngles.y - y + 180f, 360f) - 180f; }
+
+            Assert.True(Yaw() > 1f);
+            World.Run("key I", "wait 0.1");                               // the inventory window stops the pan
+            Assert.Equal(0f, Yaw());
+            World.Run("key I");
+            Assert.True(Yaw() > 1f);
+        }
+
+        [Fact]
         public void M10_WindowHotkeysOpenAndCloseButNotWhileTyping()
         {
-            Enter("m10");
+            World.LoginScreen();                                          // off at the login screen
             var cg = GOD.guiHolder;
+            World.Run("key I", "key C", "key F2", "key Escape");
+            Assert.False(cg.ShowInventory || cg.showStats || cg.ShowCustomization || cg.showOptionsMenu);
+
+            Enter("m10");
+            cg = GOD.guiHolder;
+            World.Run("key I", "wait 0.1");
+            Assert.True(cg.InventoryWindow.activeSelf);
+            Assert.False(RPGCamera.CanPanCamera);
+            World.Run("key I", "key C");
+            Assert.False(cg.InventoryWindow.activeSelf);
+            Assert.True(RPGCamera.CanPanCamera);
+            Assert.True(cg.statWindow.activeSelf);
+            World.Run("key C");
+            Assert.False(cg.statWindow.activeSelf);
             World.Run("key F2");
             Assert.True(cg.ShowCustomization);
             World.Run("key F2", "key Escape");
@@ -204,9 +250,10 @@ namespace Game.Tests
             var chat = new GameObject("ChatInput");
             chat.AddComponent<UIInput>();
             UICamera.selectedObject = chat;
-            World.Run("key Escape", "key LeftAlt");
+            World.Run("key Escape", "key LeftAlt", "key I", "key C");
             Assert.False(cg.optionSelectionWindow.activeSelf);
             Assert.True(cg.primaryHUDGameObject.activeSelf);
+            Assert.False(cg.InventoryWindow.activeSelf || cg.statWindow.activeSelf);
             UICamera.selectedObject = null;
         }
 
