@@ -127,7 +127,7 @@ namespace GameHost
                         // Names may hold spaces (a player's parts end in its name): split where both name objects.
                         line = line.Trim();
                         string a = Word(ref line);
-                        for (int sp = line.IndexOf(' '); sp >= 0 && Find<Collider>(a) == null; sp = line.IndexOf(' '))
+                        for (int sp = line.IndexOf(' '); sp >= 0 && (Find<Collider>(a) == null || Find<Collider>(line.Trim()) == null); sp = line.IndexOf(' '))
                         {
                             a += " " + line.Substring(0, sp);
                             line = line.Substring(sp + 1);

@@ -15,8 +15,14 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-    public class GraphicsTests
+    public class GraphicsTests : IDisposable
     {
+        // A world left connected would stay in the room as another player in later tests.
+        public void Dispose()
+        {
+            if (GOD.netController != null) GOD.netController.Disconnect();
+        }
+
         /// <summary>A fresh start in the graphics demo level.</summary>
         static GameObject Demo(string name = null)
         {
