@@ -46,6 +46,7 @@ namespace UnityEngine
             for (var t = p; t != null; t = t.parentT) if (t == this) return;
             Vector3 wp = position; Quaternion wr = rotation; Vector3 ws = lossyScale;
             bool wasActive = go.activeInHierarchy;
+            if (p == null) go.keepOnLoad = root.go.keepOnLoad;   // stays in its root's scene (kept across loads if that is)
             parentT?.children.Remove(this);
             parentT = p;
             p?.children.Add(this);

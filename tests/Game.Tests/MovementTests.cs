@@ -87,6 +87,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void M3_AfterAWarpTheMainCameraComesAlongAndWStillMoves()
+        {
+            var player = Enter("m3w");
+            GOD.warpHolder.CurrentLocation = 0;                               // the field, as its gate's warp button does
+            Commands.InFrame(() => GOD.warpHolder.InitializeWarp(false));
+            Assert.True(World.Until(() => Application.loadedLevel == Scenes.FieldLevel && player.GetComponent<CharacterController>().enabled));
+            Assert.NotNull(GameObject.FindWithTag("MainCamera"));             // unparented by the orbit camera, still kept
+            var start = player.transform.position;
+            World.Run("hold W", "wait 1", "release W");
+            Assert.True(Vector3.Distance(start, player.transform.position) > 1.5f);
+        }
+
+        [Fact]
         public void M4_JumpRollSitAndWalk()
         {
             var player = Enter("m4");
