@@ -138,16 +138,7 @@ namespace GameHost
         static void BuildTown()
         {
             // World: the root town's ground, its "Respawn" point and the spawner there.
-            var world = Root("World");
-            var ground = Child("Ground", world.transform);
-            ground.transform.localScale = new Vector3(200f, 1f, 200f);
-            ground.transform.position = new Vector3(0f, -0.5f, 0f);
-            Add<BoxCollider>(ground);
-            Add<MeshRenderer>(ground);
-            Child("Respawn", world.transform, "Respawn").transform.position = SpawnPoint;
-            var spawner = Child("Spawner", world.transform, "spawner");
-            spawner.transform.position = SpawnPoint;
-            Add<Spawner>(spawner).GenderModels = new[] { Prefabs.MalePlayer, Prefabs.FemalePlayer };
+            var world = BuildGround("World", SpawnPoint);
             BuildInfonaut(world.transform);
 
             var playerCamera = BuildPlayerCamera();
