@@ -33,10 +33,7 @@ namespace Game.Tests
             var player = World.EnterWorld("o2");
             var nc = GOD.netController;
             int errors = EngineLoop.Exceptions.Count;
-            // The field's keywords, as a party member's warp hands them on.
-            GOD.warpHolder.AddKeyword(wKeyword.x, "Verdant");
-            GOD.warpHolder.AddKeyword(wKeyword.y, "Meadow");
-            GOD.warpHolder.AddKeyword(wKeyword.z, "Vale");
+            LearnFieldKeywords();
             OpenGate();
             // Down in each column picks the second keyword: Verdant Meadow Vale.
             World.Run("key DownArrow", "key RightArrow", "key DownArrow", "key RightArrow", "key DownArrow");
@@ -81,6 +78,14 @@ namespace Game.Tests
 
         /// <summary>Warps through the town's gate to the place whose keywords are picked by pressing
         /// Down <paramref name="downs"/>[c] times in column c.</summary>
+        /// <summary>The field's keywords, as a party member's warp hands them on.</summary>
+        static void LearnFieldKeywords()
+        {
+            GOD.warpHolder.AddKeyword(wKeyword.x, "Verdant");
+            GOD.warpHolder.AddKeyword(wKeyword.y, "Meadow");
+            GOD.warpHolder.AddKeyword(wKeyword.z, "Vale");
+        }
+
         static void WarpThroughGate(int level, params int[] downs)
         {
             OpenGate();
@@ -165,9 +170,7 @@ namespace Game.Tests
         public void O8_StandingAtTheFlagWinsIt()
         {
             World.EnterWorld("o8");
-            GOD.warpHolder.AddKeyword(wKeyword.x, "Verdant");
-            GOD.warpHolder.AddKeyword(wKeyword.y, "Meadow");
-            GOD.warpHolder.AddKeyword(wKeyword.z, "Vale");
+            LearnFieldKeywords();
             WarpThroughGate(Scenes.FieldLevel, 1, 1, 1);
             int exp = Me.Exp;
             Assert.NotNull(GameObject.Find("Flag"));
@@ -334,9 +337,7 @@ namespace Game.Tests
         public void O16_O17_O20_TheFieldsClockSkyWindRainAndEdge()
         {
             World.EnterWorld("o16");
-            GOD.warpHolder.AddKeyword(wKeyword.x, "Verdant");
-            GOD.warpHolder.AddKeyword(wKeyword.y, "Meadow");
-            GOD.warpHolder.AddKeyword(wKeyword.z, "Vale");
+            LearnFieldKeywords();
             WarpThroughGate(Scenes.FieldLevel, 1, 1, 1);
             var player = GOD.mainPlayer;
 

@@ -132,26 +132,7 @@ namespace Game.Tests
             public void Send(string cmd, SFSObject p) => Sfs.Send(new ExtensionRequest(cmd, p, Sfs.LastJoinedRoom));
 
             /// <summary>The peer's offer as its NetworkController.UpdateTrade sends it.</summary>
-            public void Offer(string to, string item, int amount, int gp)
-            {
-                var p = new SFSObject();
-                SFSArray names = new SFSArray(), amounts = new SFSArray(), blessings = new SFSArray(), rarities = new SFSArray();
-                for (int i = 0; i < 15; i++)
-                {
-                    names.AddUtfString(i == 0 ? item : "");
-                    amounts.AddInt(i == 0 ? amount : 0);
-                    blessings.AddInt(0);
-                    rarities.AddInt(0);
-                }
-                p.PutSFSArray("itemNames", names);
-                p.PutSFSArray("itemQuantities", amounts);
-                p.PutSFSArray("tradeItemBlessings", blessings);
-                p.PutSFSArray("tradeItemRarity", rarities);
-                p.PutBool("Accept", false);
-                p.PutInt("gp", gp);
-                p.PutUtfString("Target", to);
-                Send("sendTradeState", p);
-            }
+            public void Offer(string to, string item, int amount, int gp) => Send("sendTradeState", SocialTests.Offer(to, gp, false, item, amount));
 
             public void Dispose() => Sfs.Disconnect();
         }

@@ -250,7 +250,7 @@ namespace Game.Tests
 
         // ---- trade ----
 
-        static SFSObject Offer(string target, int gp, bool accept, string item = "", int amount = 0)
+        internal static SFSObject Offer(string target, int gp, bool accept, string item = "", int amount = 0)
         {
             var o = new SFSObject();
             var names = new SFSArray(); var amounts = new SFSArray(); var blessings = new SFSArray(); var rarities = new SFSArray();
