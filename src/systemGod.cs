@@ -1168,6 +1168,7 @@ public class systemGod : MonoBehaviour
       Camera cam = GameObject.FindWithTag("MainCamera").GetComponent<Camera>();
       AdminCamera adminCam = cam.GetComponent<AdminCamera>();
       adminCam.enabled = !adminCam.enabled;
+      cam.GetComponent<ManualMouseOrbit>().enabled = !adminCam.enabled; // the orbit would pin the camera to the body
       GOD.mainPlayer.GetComponentInChildren<RPGCamera>().enabled = !GOD.mainPlayer.GetComponentInChildren<RPGCamera>().enabled;
       if (adminCam.enabled)
       {

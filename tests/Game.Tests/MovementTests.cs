@@ -184,7 +184,6 @@ namespace Game.Tests
         [Fact]
         public void M8_TheOrbitCameraFollowsTheBodyAndTurnsWithTheMouse()
         {
-            ManualMouseOrbit.released = false;                               // as in a new program
             var player = Enter("m8");
             var camera = GameObject.FindWithTag("MainCamera").transform;
             var body = Loco.myBody;

@@ -35,6 +35,8 @@ namespace Game.Tests
         {
             var s = Server;
             EngineLoop.Reset();
+            LocomotionController.IsControllable = true;                     // statics as in a new program
+            ManualMouseOrbit.released = false;
             Output = new StringWriter();
             Commands.Output = Output;
             Scenes.IntroSeconds = 0.1f;
