@@ -823,7 +823,7 @@ public class EnemyController : MonoBehaviour
 		
 		if ((int)passElement - (int)CurrentElement == 1 || (int)passElement - (int)CurrentElement == 4)
 		{
-			damage *= 2;
+			damage = damage > int.MaxValue / 2 ? int.MaxValue : damage * 2; // doubled damage must not wrap around
 		}
 
 		monsterDamager = (GameObject)Instantiate(GOD.systemHolder.MonsterDamagePrefab, damageLocation, Quaternion.identity);

@@ -620,6 +620,7 @@ public class LocomotionController : MonoBehaviour
                 if (!currentBaseState.IsName("Base Layer.jump"))
                 {
                     FallLandNotification(FallStartHeight);
+                    NetworkSyncAnimation.SetBool("Falling", false); // one landing, one charge
                 }
             }
         }

@@ -81,7 +81,7 @@ public class systemGod : MonoBehaviour
 
   public void Start()
   {
-    GetComponent<InputManager>().Add("Debug", OutputDebugInformation, KeyState.Click);
+    GetComponent<InputManager>().Add("Debug", OutputDebugInformation, KeyState.Down);
     GetComponent<InputManager>().Add("Screenshot", TakeScreenshot, KeyState.Down);
   }
 

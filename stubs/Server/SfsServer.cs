@@ -188,11 +188,11 @@ namespace StandInServer
         private void LeaveRoom(Session s)
         {
             if (s.Room == null) return;
+            LeaveParty(s, "removePartyMember");   // while the others can still find the member by id
             room.Users.Remove(s);
             s.Room = null;
             foreach (var o in room.Users)
                 o.Send(Proximity(removedUsers: new[] { s.Id }));
-            LeaveParty(s, "removePartyMember");
             UpdateMonsterOwner();
             if (room.Users.Count == 0)
                 foreach (var id in room.Items.Values.Where(i => i.IsMonster).Select(i => i.Id).ToList()) room.Items.Remove(id);

@@ -184,6 +184,11 @@ namespace Game.Tests
             Assert.True(World.Until(() => ServerHp(enemy) == 150, 3));
             var shown = UnityEngine.Object.FindObjectsOfType<DamageSpawn>().Select(d => d.GetComponent<TextMesh>().text).OrderBy(t => t);
             Assert.Equal(new[] { "10", "20", "20" }, shown);
+
+            // An admin's /kill deals the most there is as darkness: doubled, it stays the most there is.
+            Commands.InFrame(() => enemy.LocalTakeDamage(int.MaxValue, 5, ELEMENTS.DARKNESS));
+            Assert.True(World.Until(() => ServerHp(enemy) == 0, 3));
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<DamageSpawn>(), d => d.GetComponent<TextMesh>().text == int.MaxValue + "");
         }
 
         [Fact]

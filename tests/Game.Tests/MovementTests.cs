@@ -79,9 +79,10 @@ namespace Game.Tests
             Assert.InRange(Vector3.Dot(moved, forward), 1.5f, 3f);       // up to 2.5 units a second
             Assert.Equal(start.y, player.transform.position.y, 3);       // stays on the ground
 
-            World.Run("key F8");
-            var line = System.Text.RegularExpressions.Regex.Match(GOD.guiHolder.chatLabel.text, @"Loc#: 0 X:   (\S+) Y:   (\S+) Z:   ([^\[]+)");
-            Assert.True(line.Success, GOD.guiHolder.chatLabel.text);
+            World.Run("hold F8", "wait 0.2", "release F8");                // one line a press
+            var lines = System.Text.RegularExpressions.Regex.Matches(GOD.guiHolder.chatLabel.text, @"Loc#: 0 X:   (\S+) Y:   (\S+) Z:   ([^\[]+)");
+            Assert.True(lines.Count == 1, GOD.guiHolder.chatLabel.text);
+            var line = lines[0];
             Assert.Equal(player.transform.position.z, float.Parse(line.Groups[3].Value), 1);
             Assert.Equal(player.transform.position.x, float.Parse(line.Groups[1].Value), 1);
         }
@@ -140,7 +141,8 @@ namespace Game.Tests
 
             Commands.InFrame(() => player.transform.position = new Vector3(p.x, 3.3f, p.z));
             Assert.True(World.Until(() => Anim.GetBool("Falling"), 1));
-            Assert.True(World.Until(() => Loco.IsGrounded() && !Anim.GetBool("Falling"), 3));
+            // Frames of two fixed steps each, as a slow frame has: the landing is charged once all the same.
+            for (int i = 0; i < 90 && !(Loco.IsGrounded() && !Anim.GetBool("Falling")); i++) EngineLoop.Step(2 * Time.fixedDeltaTime);
             World.Run("wait 0.2");
             Assert.Equal(p.y, player.transform.position.y, 3);
             Assert.Equal(1000 - 3 * 200, stats[STATS.HP]);

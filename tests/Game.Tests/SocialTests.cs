@@ -190,6 +190,8 @@ namespace Game.Tests
             bob.Send("sendLeaveParty", Obj(("pId", amy.Id)));
             Assert.True(World.Until(() => MyParty.Members[2].Name == string.Empty));
             Assert.Equal("pa3", MyParty.Members[1].Name);
+            amy.Dispose();                                                   // and so is one who quits
+            Assert.True(World.Until(() => MyParty.Members[1].Name == string.Empty, 3));
         }
 
         [Fact]
