@@ -17,7 +17,7 @@ namespace GameHost
     {
         public static int Main(string[] args)
         {
-            Scenes.Build();
+            Scenes.Build(args.Length > 0 && int.TryParse(args[0], out int level) ? level : Scenes.IntroLevel);
             var lines = new BlockingCollection<string>();
             var reader = new Thread(() =>
             {
@@ -43,8 +43,8 @@ namespace GameHost
         }
     }
 
-    /// <summary>The player's commands (see DESIGN.md): wait, key, hold, release, type, click, gui,
-    /// touch, screen, quit. Tests can run them after building the scenes.</summary>
+    /// <summary>The player's commands (see DESIGN.md): wait, key, hold, release, type, click, mouse, scroll,
+    /// hover, gui, touch, screen, quit. Tests can run them after building the scenes.</summary>
     public static class Commands
     {
         public const float FrameTime = 1f / 30f;
@@ -118,6 +118,26 @@ namespace GameHost
                 case "click":
                     Click(line);
                     return true;
+                case "mouse":
+                    {
+                        var d = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                        if (d.Length == 2 && float.TryParse(d[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float dx)
+                            && float.TryParse(d[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float dy))
+                            InFrame(() => Input.MoveMouse(dx, dy));
+                        else Say("mouse: DX DY expected");
+                        return true;
+                    }
+                case "scroll":
+                    if (float.TryParse(line, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float turn)) InFrame(() => Input.Scroll(turn));
+                    else Say("scroll: amount expected");
+                    return true;
+                case "hover":
+                    {
+                        var g = line.Trim().Length == 0 ? null : Find<Collider>(line.Trim());
+                        if (g == null && line.Trim().Length > 0) Say("hover: no active object named " + line.Trim());
+                        else Hover(g);
+                        return true;
+                    }
                 case "gui":
                     GUI.ClickNext(line);
                     Frame();
@@ -185,6 +205,15 @@ namespace GameHost
                 if (input != null) input.value = text;
                 else GUI.TypeInto(name, text);
             });
+        }
+
+        /// <summary>The pointer rests over <paramref name="g"/>, at its place on the main camera's screen (null: over
+        /// nothing, at the screen's corner).</summary>
+        public static void Hover(GameObject g)
+        {
+            Input.Hovered = g;
+            Input.mousePosition = g != null && Camera.main != null ? Camera.main.WorldToScreenPoint(g.transform.position) : Vector3.zero;
+            Frame();
         }
 
         /// <summary>Clicks the object named <paramref name="name"/>: the NGUI click (OnPress, OnClick,

@@ -13,22 +13,32 @@ namespace GameHost
 
         public static void BuildField()
         {
-            var world = BuildGround("Field", FieldSpawn);
+            var world = BuildGround("Field", FieldSpawn, true);
             BuildFieldObjects(world);
             BuildFieldGates(world.transform);
             world.SetActive(true);
         }
 
-        /// <summary>An inactive root <paramref name="name"/> with the ground, the "Respawn" point and the
-        /// "spawner" (remote players are spawned by it) at <paramref name="spawn"/>.</summary>
-        public static GameObject BuildGround(string name, Vector3 spawn)
+        /// <summary>An inactive root <paramref name="name"/> with the ground (200 square about the spawn; where
+        /// <paramref name="terrain"/>, a Terrain 400 square, beyond the field's looping edge, whose corner and size
+        /// give the terrain wrap its borders), the "Respawn" point and the "spawner" (remote players are spawned
+        /// by it) at <paramref name="spawn"/>.</summary>
+        public static GameObject BuildGround(string name, Vector3 spawn, bool terrain = false)
         {
             var world = Root(name);
             var ground = Child("Ground", world.transform);
-            ground.transform.localScale = new Vector3(200f, 1f, 200f);
-            ground.transform.position = new Vector3(spawn.x, spawn.y - 0.5f, spawn.z);
-            Add<BoxCollider>(ground);
-            Add<MeshRenderer>(ground);
+            if (terrain)
+            {
+                ground.transform.position = new Vector3(spawn.x - 200f, spawn.y, spawn.z - 200f);
+                Add<Terrain>(ground).terrainData.size = new Vector3(400f, 600f, 400f);
+            }
+            else
+            {
+                ground.transform.localScale = new Vector3(200f, 1f, 200f);
+                ground.transform.position = new Vector3(spawn.x, spawn.y - 0.5f, spawn.z);
+                Add<BoxCollider>(ground);
+                Add<MeshRenderer>(ground);
+            }
             Child("Respawn", world.transform, "Respawn").transform.position = spawn;
             var spawner = Child("Spawner", world.transform, "spawner");
             spawner.transform.position = spawn;

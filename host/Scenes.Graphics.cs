@@ -68,7 +68,12 @@ namespace GameHost
                 return g.AddComponent<T>();
             }
 
-            Put<Camera>("DemoCamera", new Vector3(0f, 2f, -10f), "MainCamera");
+            // M9 the other cameras: the demo camera flies (WASD, Q/E), one follows the windmill, one looks
+            // round with the mouse while a move key is held (it reads a Player beside it and cInput's axes).
+            Put<FlyCam>("DemoCamera", new Vector3(0f, 2f, -10f), "MainCamera").gameObject.AddComponent<Camera>();
+            h.Find("DemoCamera").GetComponent<FlyCam>().defaultCam = h.Find("DemoCamera").gameObject;
+            Put<Setup>("KeySetup", Vector3.zero);
+            Put<RPGBox.Beings.Player>("Watcher", new Vector3(0f, 1f, -5f)).gameObject.AddComponent<MouseLook>();
 
             // G2 blur plane, G13 expression picker, G14 the camera asset's tuning panel, G16 the bear demo's labels.
             var blur = Put<MeshRenderer>("BlurPlane", new Vector3(0f, 2f, 0f));
@@ -108,6 +113,7 @@ namespace GameHost
             water.sharedMaterial = Mat("WaterSheet", Tex("WaterSheet", 4, 4, Color.cyan));
             water.gameObject.AddComponent(typeof(Clip2Tri).Assembly.GetType("AnimateTiledTexture"));   // an internal class
             Put<Rotate>("Windmill", new Vector3(-20f, 0f, 10f)).duration = 4f;
+            Put<SmoothFollow>("FollowCamera", new Vector3(-20f, 5f, 0f)).target = h.Find("Windmill");
             Put<BoxCollider>("Turntable", new Vector3(-20f, 0f, 20f)).gameObject.AddComponent<RotateObject>();
             Put<cameraFacingBillboard>("Signpost", new Vector3(3f, 1f, 5f));
 

@@ -203,10 +203,11 @@ namespace GameHost
             sg.ChestPrefab = Prefabs.Chest; sg.MonsterDamagePrefab = Prefabs.DamageNumber;
             Inspector.Fill(sg, null);
 
-            // The warp keywords the saved ones replace (GOD.GetKeywords keeps these over a one-word list).
-            warp.xKeywords = new[] { "Aqua" };
-            warp.yKeywords = new[] { "Polis" };
-            warp.zKeywords = new[] { "Root" };
+            // A new player's warp keywords: the town's and the field's (the gate's first place). The saved ones
+            // replace them (GOD.GetKeywords keeps these over a one-word list).
+            warp.xKeywords = new[] { "Aqua", "Verdant" };
+            warp.yKeywords = new[] { "Polis", "Meadow" };
+            warp.zKeywords = new[] { "Root", "Vale" };
             Inspector.Fill(warp, null);
             foreach (var town in warp.RootTowns)
             {

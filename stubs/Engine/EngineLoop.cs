@@ -68,6 +68,7 @@ namespace UnityEngine
                 }
                 if (steps == 8) fixedAccumulator = 0f;
                 RunStarts();
+                MouseEvents();
                 Broadcast("Update");
                 FrameHook?.Invoke();
                 RunInvokes();
@@ -84,6 +85,36 @@ namespace UnityEngine
                 sceneObjects.RemoveAll(g => g.destroyed);
             }
             finally { inStep = false; }
+        }
+
+        static GameObject mouseOver, mousePressed;
+
+        /// <summary>The pointer's messages to the object it rests over (Input.Hovered): OnMouseEnter, OnMouseOver each
+        /// frame, OnMouseExit when it leaves; with the left button, OnMouseDown, OnMouseDrag while held, OnMouseUp
+        /// (and OnMouseUpAsButton when let go over the same object).</summary>
+        static void MouseEvents()
+        {
+            GameObject now = Input.Hovered != null && Input.Hovered.activeInHierarchy ? Input.Hovered : null;
+            if (mouseOver != now)
+            {
+                if (mouseOver != null) mouseOver.SendMessage("OnMouseExit", SendMessageOptions.DontRequireReceiver);
+                mouseOver = now;
+                if (now != null) now.SendMessage("OnMouseEnter", SendMessageOptions.DontRequireReceiver);
+            }
+            if (mouseOver != null) mouseOver.SendMessage("OnMouseOver", SendMessageOptions.DontRequireReceiver);
+            if (mouseOver != null && Input.GetMouseButtonDown(0))
+            {
+                mousePressed = mouseOver;
+                mousePressed.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+            }
+            else if (mousePressed != null && Input.GetMouseButton(0)) mousePressed.SendMessage("OnMouseDrag", SendMessageOptions.DontRequireReceiver);
+            else if (mousePressed != null)
+            {
+                var up = mousePressed;
+                mousePressed = null;
+                up.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+                if (up == mouseOver) up.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
+            }
         }
 
         static void RunStarts()
@@ -340,6 +371,7 @@ namespace UnityEngine
             Application.loadedLevelValue = 0;
             Time.Reset();
             Input.Reset();
+            mouseOver = mousePressed = null;
             Resources.Clear();
             PlayerPrefs.Reset();
             lock (Exceptions) Exceptions.Clear();

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Input and KeyCode: key and mouse-button state set by the host (Press/Hold/Release), read by the scripts;
-// the host has no pointer, so the mouse stays at (0, 0); MoveMouse gives the "Mouse X"/"Mouse Y" motion of one frame.
+// MoveMouse gives the "Mouse X"/"Mouse Y" motion of one frame and moves the pointer as many pixels, Scroll the wheel's turn of one
+// frame; Hovered is the object the pointer rests over (EngineLoop sends it the OnMouse messages).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,6 +36,9 @@ namespace UnityEngine
         static readonly HashSet<string> warned = new HashSet<string>();
         static string typed = "";
         static Vector2 mouseMove;
+        static float scroll;
+        /// <summary>The object the pointer rests over, or null.</summary>
+        public static GameObject Hovered { get; set; }
 
         // ---- host control ----
         /// <summary>Key goes down on the next frame and up on the one after.</summary>
@@ -42,7 +46,9 @@ namespace UnityEngine
         public static void Hold(KeyCode key) { releaseNext.Remove(key); Down(key); }
         public static void Release(KeyCode key) { releaseNext.Remove(key); if (held.Remove(key)) ups.Add(key); }
         /// <summary>The mouse moves by (dx, dy) during this frame.</summary>
-        public static void MoveMouse(float dx, float dy) => mouseMove = new Vector2(dx, dy);
+        public static void MoveMouse(float dx, float dy) { mouseMove = new Vector2(dx, dy); mousePosition += new Vector3(dx, dy, 0f); }
+        /// <summary>The scroll wheel turns by d during this frame.</summary>
+        public static void Scroll(float d) => scroll = d;
 
         static void Down(KeyCode key)
         {
@@ -67,13 +73,14 @@ namespace UnityEngine
 
         internal static void EndFrame()
         {
-            downs.Clear(); ups.Clear(); typed = ""; mouseMove = Vector2.zero;
+            downs.Clear(); ups.Clear(); typed = ""; mouseMove = Vector2.zero; scroll = 0f;
             foreach (var k in releaseNext) if (held.Remove(k)) ups.Add(k);
             releaseNext.Clear();
         }
         internal static void Reset()
         {
             held.Clear(); downs.Clear(); ups.Clear(); releaseNext.Clear(); typed = ""; mouseMove = Vector2.zero;
+            scroll = 0f; mousePosition = Vector3.zero; Hovered = null;
         }
 
         // ---- script side ----
@@ -129,7 +136,7 @@ namespace UnityEngine
                 case "Vertical": return Pair(KeyCode.W, KeyCode.UpArrow, KeyCode.S, KeyCode.DownArrow);
                 case "Mouse X": return mouseMove.x;
                 case "Mouse Y": return mouseMove.y;
-                case "Mouse ScrollWheel": return 0f;
+                case "Mouse ScrollWheel": return scroll;
             }
             var keys = ButtonKeys(axisName);
             return keys != null && keys.Any(GetKey) ? 1f : 0f;

@@ -205,10 +205,16 @@ namespace Game.Tests
             // Select it, drag it (the gizmo moves it), let go: the new place reaches the other client.
             World.Run("click Crate(Clone)");
             Assert.Equal(crate.transform, GameObject.Find("GizmoAdvancedCS").GetComponent<GizmoControllerCS>().GetSelectedObject());
-            crate.transform.position = new Vector3(4f, 0f, 6f);
+            var start = crate.transform.position;
+            World.Run("hover Crate(Clone)");
+            Assert.True(crate.GetComponent<BoxSelector>().OverBox);                       // lit up under the pointer
+            World.Run("hold Mouse0", "mouse 0 40", "release Mouse0", "hover");           // the pointer grabs a handle
+            Assert.False(crate.GetComponent<BoxSelector>().OverBox);
+            var moved = crate.transform.position;
+            Assert.True(Vector3.Distance(start, moved) > 0.1f, "the gizmo did not move it");
             World.Run("click Crate(Clone)");
             Assert.True(PeerUntil(peer, () => peer.Received.Any(r => r.cmd == "updatePropTransform"
-                && Enumerable.Range(0, 3).Select(i => r.data.GetSFSArray("SpawnPos").GetFloat(i)).SequenceEqual(new[] { 4f, 0f, 6f }))));
+                && Vector3.Distance(moved, new Vector3(r.data.GetSFSArray("SpawnPos").GetFloat(0), r.data.GetSFSArray("SpawnPos").GetFloat(1), r.data.GetSFSArray("SpawnPos").GetFloat(2))) < 1e-3f)));
 
             // The other client moves it: this one follows.
             var move = new SFSObject();

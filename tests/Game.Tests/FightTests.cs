@@ -49,12 +49,11 @@ namespace Game.Tests
             return GOD.mainPlayer;
         }
 
-        /// <summary>Warps to the field as its gate's warp button does (the field is the first of the warp list).</summary>
+        /// <summary>Warps to the field through the town's gate, with a new player's keywords.</summary>
         static void ToField()
         {
-            GOD.warpHolder.CurrentLocation = 0;
-            Commands.InFrame(() => GOD.warpHolder.InitializeWarp(false));
-            Assert.True(World.Until(() => Application.loadedLevel == Scenes.FieldLevel && GOD.mainPlayer.GetComponent<CharacterController>().enabled));
+            ObjectTests.WarpThroughGate(Scenes.FieldLevel, 1, 1, 1);
+            Assert.True(World.Until(() => GOD.mainPlayer.GetComponent<CharacterController>().enabled));
         }
 
         static GameObject Gate => monsterSpawn.FindGate(Scenes.MonsterGateId);

@@ -323,9 +323,30 @@ namespace Game.Tests
             Near(start + 45f, windmill.transform.eulerAngles.y, 1f);
 
             var table = GameObject.Find("Turntable");
-            Commands.InFrame(() => { Input.MoveMouse(2f, 0f); table.SendMessage("OnMouseDrag"); });
+            World.Run("hover Turntable", "hold Mouse0", "mouse 2 0", "release Mouse0", "mouse 2 0");   // dragged, then let go
             Near(30f, table.transform.localEulerAngles.y, 1e-2f);
             Assert.Equal(10f, table.GetComponent<RotateObject>().ClampAngle(370f, -360f, 360f));
+        }
+
+        // ---- M9 the other cameras ----
+
+        [Fact]
+        public void M9_TheDemoCameraFliesOneCameraFollowsTheWindmillAndOneLooksRoundWhileMoving()
+        {
+            var cam = Demo("DemoCamera").transform;
+            var watcher = GameObject.Find("Watcher").transform;
+            var start = cam.position;
+            World.Run("hold W", "mouse 2 0", "release W");
+            Assert.True(cam.position.z > start.z + 0.1f, "the fly camera stayed");
+            Near(20f, watcher.localEulerAngles.y, 1e-2f);                   // turned while a move key is held
+            World.Run("mouse 2 0");
+            Near(20f, watcher.localEulerAngles.y, 1e-2f);                   // not while standing
+
+            Frames(60);
+            var follow = GameObject.Find("FollowCamera").transform;
+            var mill = GameObject.Find("Windmill").transform;
+            Vector3 flat = follow.position - mill.position; flat.y = 0f;
+            Near(10f, flat.magnitude, 1e-2f);                                 // its distance behind the turning target
         }
 
         // ---- G10 billboard ----

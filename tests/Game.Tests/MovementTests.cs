@@ -155,32 +155,21 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void M6_TheTerrainWrapsToTheFarSideOutsideTown()
+        public void M6_TheFieldsTerrainWrapsToTheFarSide()
         {
             var player = Enter("m6");
-            var warp = GOD.warpHolder;
-            Commands.InFrame(() =>
-            {
-                var terrain = new GameObject("Terrain").AddComponent<Terrain>();
-                terrain.transform.position = new Vector3(-500f, 2f, -500f);
-                warp.TerrainBorders = new[] { new Vector2(-500f, -500f), new Vector2(500f, 500f) };
-                warp.IsCurrentlyInRootTown = false;
-                player.transform.position = new Vector3(485f, 2f, 0f);      // within 20 of the east border
-            });
+            ObjectTests.WarpThroughGate(Scenes.FieldLevel, 1, 1, 1);
+            // The field's terrain: 400 square about its spawn (20, 20), so its borders are -180 and 220.
+            Commands.InFrame(() => player.transform.position = new Vector3(205f, 0f, 20f));   // within 20 of the east border
             World.Run("wait 0.1");
-            Assert.Equal(-470f, player.transform.position.x, 1);
-            Assert.Equal(0f, player.transform.position.z, 1);
-            Assert.Equal(2f, player.transform.position.y, 1);
+            Assert.Equal(-150f, player.transform.position.x, 1);
+            Assert.Equal(20f, player.transform.position.z, 1);
+            Assert.Equal(0f, player.transform.position.y, 1);
 
-            Commands.InFrame(() => player.transform.position = new Vector3(0f, 2f, -490f));   // the south border
+            Commands.InFrame(() => player.transform.position = new Vector3(20f, 0f, -165f));  // the south border
             World.Run("wait 0.1");
-            Assert.Equal(0f, player.transform.position.x, 1);
-            Assert.Equal(470f, player.transform.position.z, 1);
-
-            warp.IsCurrentlyInRootTown = true;                                   // in town: no wrap
-            Commands.InFrame(() => player.transform.position = new Vector3(490f, 2f, 0f));
-            World.Run("wait 0.1");
-            Assert.Equal(490f, player.transform.position.x, 1);
+            Assert.Equal(20f, player.transform.position.x, 1);
+            Assert.Equal(190f, player.transform.position.z, 1);
         }
 
         [Fact]
@@ -194,9 +183,14 @@ namespace Game.Tests
             Assert.InRange(Vector3.Distance(camera.position, body.position + new Vector3(0f, 0.16f, 0f)), 0.4f, 0.7f);
 
             float yaw = camera.eulerAngles.y;
-            Commands.InFrame(() => Input.MoveMouse(1f, 0f));
-            World.Run("wait 0.1");
+            World.Run("mouse 1 0", "wait 0.1");
             Assert.Equal(Mathf.Repeat(yaw + 8f, 360f), camera.eulerAngles.y, 1);   // 8 degrees a unit
+
+            var orbit = camera.GetComponent<ManualMouseOrbit>();
+            World.Run("scroll 1", "wait 0.1");                                // one step in: the head view
+            Assert.True(orbit.firstPersonLock);
+            World.Run("scroll -1", "wait 0.1");
+            Assert.False(orbit.firstPersonLock);
 
             World.Run("hold W", "wait 0.5", "release W");
             Assert.InRange(Vector3.Distance(camera.position, body.position + new Vector3(0f, 0.16f, 0f)), 0.4f, 0.7f);
@@ -209,7 +203,7 @@ namespace Game.Tests
             var rpg = GOD.mainPlayer.GetComponentInChildren<RPGCamera>();
             Assert.True(rpg.enabled);
             var cam = rpg.UsedCamera.transform;
-            float Yaw() { World.Run("hold Mouse1"); float y = cam.eulerAngles.y; Commands.InFrame(() => Input.MoveMouse(1f, 0f)); World.Run("release Mouse1"); return Mathf.Repeat(cam.eulerAngles.y - y + 180f, 360f) - 180f; }
+            float Yaw() { World.Run("hold Mouse1"); float y = cam.eulerAngles.y; World.Run("mouse 1 0", "release Mouse1"); return Mathf.Repeat(cam.eulerAngles.y - y + 180f, 360f) - 180f; }
 
             Assert.True(Yaw() > 1f);
             World.Run("key I", "wait 0.1");                               // the inventory window stops the pan

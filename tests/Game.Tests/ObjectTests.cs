@@ -33,9 +33,8 @@ namespace Game.Tests
             var player = World.EnterWorld("o2");
             var nc = GOD.netController;
             int errors = EngineLoop.Exceptions.Count;
-            LearnFieldKeywords();
             OpenGate();
-            // Down in each column picks the second keyword: Verdant Meadow Vale.
+            // A new player's keywords: Down in each column picks the second, Verdant Meadow Vale.
             World.Run("key DownArrow", "key RightArrow", "key DownArrow", "key RightArrow", "key DownArrow");
             Assert.Equal(0, GOD.warpHolder.CurrentLocation);
             Assert.Equal("Vale", GOD.guiHolder.KeywordLabelsC[0].text);
@@ -78,15 +77,7 @@ namespace Game.Tests
 
         /// <summary>Warps through the town's gate to the place whose keywords are picked by pressing
         /// Down <paramref name="downs"/>[c] times in column c.</summary>
-        /// <summary>The field's keywords, as a party member's warp hands them on.</summary>
-        static void LearnFieldKeywords()
-        {
-            GOD.warpHolder.AddKeyword(wKeyword.x, "Verdant");
-            GOD.warpHolder.AddKeyword(wKeyword.y, "Meadow");
-            GOD.warpHolder.AddKeyword(wKeyword.z, "Vale");
-        }
-
-        static void WarpThroughGate(int level, params int[] downs)
+        internal static void WarpThroughGate(int level, params int[] downs)
         {
             OpenGate();
             for (int c = 0; c < 3; c++)
@@ -103,8 +94,8 @@ namespace Game.Tests
         public void O1_GateMenuPicksKeywordsAndClosesAwayFromTheGate()
         {
             World.EnterWorld("o1");
-            GOD.warpHolder.AddKeyword(wKeyword.y, "Meadow");
-            Assert.True(World.Until(() => World.Server.Store.Find("o1").Keywords[1] == "Polis,Meadow", 3));
+            GOD.warpHolder.AddKeyword(wKeyword.x, "Hollow");                 // a keyword learnt is saved
+            Assert.True(World.Until(() => World.Server.Store.Find("o1").Keywords[0] == "Aqua,Verdant,Hollow", 3));
             OpenGate();
             Assert.False(LocomotionController.IsControllable);
             Assert.Equal(-1, GOD.warpHolder.CurrentLocation);
@@ -134,7 +125,6 @@ namespace Game.Tests
         public void O6_O13_O14_DungeonFloorsTrapAndFallOut()
         {
             World.EnterWorld("o6");
-            GOD.warpHolder.AddKeyword(wKeyword.y, "Meadow");
             WarpThroughGate(Scenes.DungeonLevel, 0, 1, 0);
             var player = GOD.mainPlayer;
             Assert.InRange(Vector3.Distance(player.transform.position, Scenes.DungeonSpawn), 0f, 1f);
@@ -170,7 +160,6 @@ namespace Game.Tests
         public void O8_StandingAtTheFlagWinsIt()
         {
             World.EnterWorld("o8");
-            LearnFieldKeywords();
             WarpThroughGate(Scenes.FieldLevel, 1, 1, 1);
             int exp = Me.Exp;
             Assert.NotNull(GameObject.Find("Flag"));
@@ -216,7 +205,6 @@ namespace Game.Tests
         public void O7_O15_TheDoorTakesThePlayerDownWithPvPOnAndTheAudioZoneSwitchesTheMix()
         {
             World.EnterWorld("o7");
-            GOD.warpHolder.AddKeyword(wKeyword.y, "Meadow");
             WarpThroughGate(Scenes.DungeonLevel, 0, 1, 0);
             var player = GOD.mainPlayer;
             player.transform.position = Scenes.DoorPoint;
@@ -259,7 +247,9 @@ namespace Game.Tests
             Commands.InFrame(() => GOD.warpHolder.warpGroup("o4b", false, 0));
             Assert.False(window.activeSelf);
 
-            // Accept: the field's keywords are learned and saved, and the member warps there.
+            // Accept: the field's keywords are learned and saved (by a player whose saved ones hold only the
+            // town's), and the member warps there.
+            GOD.warpHolder.xKeywords = new[] { "Aqua" }; GOD.warpHolder.yKeywords = new[] { "Polis" }; GOD.warpHolder.zKeywords = new[] { "Root" };
             GOD.mainPlayer.transform.position = Scenes.GatePoint;
             Commands.InFrame(() => GOD.warpHolder.warpGroup("o4b", false, 0));
             World.Run("click WarpRequestAccept");
@@ -277,7 +267,6 @@ namespace Game.Tests
         public void O5_TheSpriteOcarinaTakesThePlayerBackToTheTown()
         {
             World.EnterWorld("o5");
-            GOD.warpHolder.AddKeyword(wKeyword.y, "Meadow");
             WarpThroughGate(Scenes.DungeonLevel, 0, 1, 0);
             World.Run("click SpriteOcarinaButton");
             Assert.True(World.Until(() => Application.loadedLevel == Scenes.TownLevel));
@@ -311,11 +300,11 @@ namespace Game.Tests
             Assert.True(step.complete);
 
             // O15: the game camera's listener comes back when its view is switched on again.
-            var view = GameObject.Find("PlayerCamera");
+            var view = GameObject.FindWithTag("MainCamera");                    // the orbit camera takes it out of PlayerCamera
             Commands.InFrame(() => view.SetActive(false));
             Commands.InFrame(() => view.SetActive(true));
             World.Run("wait 0.1");
-            Assert.NotNull(view.transform.Find("MainCamera").GetComponent<AudioListener>());
+            Assert.NotNull(view.GetComponent<AudioListener>());
 
             // O18: fed past each threshold the pet grows a stage; grown, feeding changes its colour.
             gruntyGrow Pet() => UnityEngine.Object.FindObjectsOfType<gruntyGrow>().Single();
@@ -337,7 +326,6 @@ namespace Game.Tests
         public void O16_O17_O20_TheFieldsClockSkyWindRainAndEdge()
         {
             World.EnterWorld("o16");
-            LearnFieldKeywords();
             WarpThroughGate(Scenes.FieldLevel, 1, 1, 1);
             var player = GOD.mainPlayer;
 
@@ -388,9 +376,9 @@ namespace Game.Tests
             // The altar's outline widens while the mouse is over it.
             var altar = GameObject.Find("Altar");
             var look = altar.GetComponent<MeshRenderer>();
-            Commands.InFrame(() => altar.SendMessage("OnMouseEnter"));
+            World.Run("hover Altar");
             Assert.Equal(0.01f, look.material.GetFloat("_Outline"));
-            Commands.InFrame(() => altar.SendMessage("OnMouseExit"));
+            World.Run("hover");
             Assert.Equal(0f, look.material.GetFloat("_Outline"));
             Assert.Equal(errors, EngineLoop.Exceptions.Count);
         }

@@ -386,10 +386,7 @@ namespace Game.Tests
             }
 
             // 20 px to the right at 0.5 degrees a pixel.
-            Input.mousePosition = Vector3.zero;
-            npc.SendMessage("OnMouseDown");
-            Input.mousePosition = new Vector3(20f, 0f, 0f);
-            npc.SendMessage("OnMouseDrag");
+            World.Run("hover Townsperson", "hold Mouse0", "mouse 20 0", "release Mouse0", "hover");
             Assert.True(Quaternion.Angle(Quaternion.Euler(0f, -10f, 0f), npc.transform.rotation) < 0.01f);
 
             Assert.Equal(30000, PhotonNetwork.networkingPeer.DisconnectTimeout);

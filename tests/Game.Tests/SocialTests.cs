@@ -59,7 +59,9 @@ namespace Game.Tests
         /// <summary>Clicks another player and picks <paramref name="choice"/> from the popup.</summary>
         static void Popup(GameObject other, string choice)
         {
-            Commands.InFrame(() => other.SendMessage("OnMouseUpAsButton"));
+            Commands.Hover(other);
+            World.Run("key Mouse0");
+            Commands.Hover(null);
             Assert.True(Gui.RightClickChild.GetComponent<UIPopupList>().isOpen);
             World.Run("click " + choice);
         }
@@ -529,27 +531,28 @@ namespace Game.Tests
             EnterWithAFriend("pm12");
             var bob = Join("pn12", out var bobCopy);
             var menu = bobCopy.GetComponent<popupMenu>();
+            void RightPress(GameObject who) { Commands.Hover(who); World.Run("key Mouse1"); Commands.Hover(null); }   // the menu opens over who
 
-            Commands.InFrame(menu.SetActive);
+            RightPress(bobCopy);
             World.Run("wait 0.1");
             Assert.Contains("Form Party", UnityEngine.GUI.LastFrameControls.Select(c => c.Text));
             World.Run("gui Add Friend", "wait 0.2");
             Assert.Equal(new[] { "oldpm12", "pn12" }, GOD.FriendsHolder.Friends.Select(f => f.Name));
             Assert.False(menu.Active);
 
-            Commands.InFrame(menu.SetActive);
+            RightPress(bobCopy);
             World.Run("wait 0.1", "gui Trade", "wait 0.5");
             bob.WaitFor("requestTrade");
             Assert.Equal(1, Received(bob, "requestTrade"));
             Assert.False(menu.Active);
 
-            Commands.InFrame(menu.SetActive);
+            RightPress(bobCopy);
             World.Run("wait 0.1", "gui Form Party", "wait 0.2");
             Assert.True(MyParty.InParty && MyParty.Contains("pn12"));
 
             // The player's own menu: Leave Party, which the leader's leaving makes a disband.
             var mine = GOD.mainPlayer.GetComponent<popupMenu>();
-            Commands.InFrame(mine.SetActive);
+            RightPress(GOD.mainPlayer);
             World.Run("wait 0.1", "gui Leave Party", "wait 0.2");
             Assert.False(MyParty.InParty);
             Assert.False(mine.Active);

@@ -73,7 +73,7 @@ namespace Game.Tests
             Assert.False(cg.LoginWindow.activeSelf);
             Assert.True(cg.chatGameObject.activeSelf);
             Assert.True(cg.primaryHUDGameObject.activeSelf);
-            Assert.True(rig.transform.Find("MainCamera").GetComponent<Camera>().enabled);
+            Assert.True(GameObject.FindWithTag("MainCamera").GetComponent<Camera>().enabled);   // the orbit camera takes it out of the rig
             Assert.False(rig.transform.Find("MinimapCamera").GetComponent<Camera>().enabled);
             Assert.False(rig.transform.Find("OculusCameraLeft").GetComponent<Camera>().enabled);
             Assert.False(GameObject.FindWithTag("loginAuthorized").GetComponent<Camera>().enabled);
@@ -178,10 +178,10 @@ namespace Game.Tests
             });
             World.EnterWorld("w7");
 
-            Assert.True(World.Until(() => GOD.warpHolder.xKeywords.Length == 2 && GOD.FriendsHolder.Friends.Count == 2, 12));
+            Assert.True(World.Until(() => GOD.warpHolder.xKeywords.Contains("Lumina") && GOD.FriendsHolder.Friends.Count == 2, 12));
             Assert.Equal(new[] { "amy", "bob" }, GOD.FriendsHolder.Friends.Select(f => f.Name).OrderBy(n => n));
             Assert.Equal(new[] { "Polis", "Fort" }, GOD.warpHolder.yKeywords);
-            Assert.Equal(new[] { "Root" }, GOD.warpHolder.zKeywords);
+            Assert.Equal(new[] { "Root", "Vale" }, GOD.warpHolder.zKeywords);
         }
 
         [Fact]
