@@ -70,8 +70,9 @@ namespace GameHost
 
             // M9 the other cameras: the demo camera flies (WASD, Q/E), one follows the windmill, one looks
             // round with the mouse while a move key is held (it reads a Player beside it and cInput's axes).
-            Put<FlyCam>("DemoCamera", new Vector3(0f, 2f, -10f), "MainCamera").gameObject.AddComponent<Camera>();
-            h.Find("DemoCamera").GetComponent<FlyCam>().defaultCam = h.Find("DemoCamera").gameObject;
+            var fly = Put<FlyCam>("DemoCamera", new Vector3(0f, 2f, -10f), "MainCamera");
+            fly.gameObject.AddComponent<Camera>();
+            fly.defaultCam = fly.gameObject;
             Put<Setup>("KeySetup", Vector3.zero);
             Put<RPGBox.Beings.Player>("Watcher", new Vector3(0f, 1f, -5f)).gameObject.AddComponent<MouseLook>();
 
