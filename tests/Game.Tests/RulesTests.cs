@@ -92,6 +92,9 @@ namespace Game.Tests
             player.Exp += 100;
             player.Exp += 100;
             Assert.Equal((1, 200), (player.Level, player.Exp));             // short of 250: no level
+            // Each change posts its saves at once, on threads of their own: the earlier ones land first.
+            Assert.True(World.Until(() => account.GetStat(Account.Exp) == 200));
+            World.Run("wait 0.5");
 
             player.Exp += 50;
             Assert.Equal((2, 0, 1000), (player.Level, player.Exp, player.ReqExp));

@@ -37,6 +37,7 @@ namespace Game.Tests
             EngineLoop.Reset();
             LocomotionController.IsControllable = true;                     // statics as in a new program
             ManualMouseOrbit.released = false;
+            ThirdPersonCamera.guiOn = false;
             Output = new StringWriter();
             Commands.Output = Output;
             Scenes.IntroSeconds = 0.1f;
