@@ -89,12 +89,11 @@ namespace Game.Tests
             int perks = player.PerkPoints, fire = player.MyStats.statList[STATS.FIRE_AFFINITY];
             Assert.Equal(250, player.ReqExp);                               // 1^2 * 250
 
-            player.Exp += 100;
-            player.Exp += 100;
+            // Each change posts its saves at once, each on a thread of its own: the next waits until they have landed.
+            void Gain(int exp, int saved) { player.Exp += exp; Assert.True(World.Until(() => account.GetStat(Account.Exp) == saved)); World.Run("wait 0.3"); }
+            Gain(100, 100);
+            Gain(100, 200);
             Assert.Equal((1, 200), (player.Level, player.Exp));             // short of 250: no level
-            // Each change posts its saves at once, on threads of their own: the earlier ones land first.
-            Assert.True(World.Until(() => account.GetStat(Account.Exp) == 200));
-            World.Run("wait 0.5");
 
             player.Exp += 50;
             Assert.Equal((2, 0, 1000), (player.Level, player.Exp, player.ReqExp));
