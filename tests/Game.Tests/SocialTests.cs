@@ -56,12 +56,18 @@ namespace Game.Tests
             return peer;
         }
 
+        /// <summary>Presses and lets go of the mouse button <paramref name="button"/> with the pointer over <paramref name="who"/>.</summary>
+        static void PressOver(GameObject who, string button)
+        {
+            Commands.Hover(who);
+            World.Run("key " + button);
+            Commands.Hover(null);
+        }
+
         /// <summary>Clicks another player and picks <paramref name="choice"/> from the popup.</summary>
         static void Popup(GameObject other, string choice)
         {
-            Commands.Hover(other);
-            World.Run("key Mouse0");
-            Commands.Hover(null);
+            PressOver(other, "Mouse0");
             Assert.True(Gui.RightClickChild.GetComponent<UIPopupList>().isOpen);
             World.Run("click " + choice);
         }
@@ -531,7 +537,7 @@ namespace Game.Tests
             EnterWithAFriend("pm12");
             var bob = Join("pn12", out var bobCopy);
             var menu = bobCopy.GetComponent<popupMenu>();
-            void RightPress(GameObject who) { Commands.Hover(who); World.Run("key Mouse1"); Commands.Hover(null); }   // the menu opens over who
+            void RightPress(GameObject who) => PressOver(who, "Mouse1");   // the menu opens over who
 
             RightPress(bobCopy);
             World.Run("wait 0.1");
