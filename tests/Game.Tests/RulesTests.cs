@@ -17,7 +17,8 @@ namespace Game.Tests
 {
     public class RulesTests
     {
-        /// <summary>Enters the world with the account's stats seeded, once GOD.getStats has applied them.</summary>
+        /// <summary>Enters the world with the account's stats seeded, once GOD.getStats has applied them (each test its
+        /// own gold: a load the previous test asked for may still land on this player).</summary>
         static Player Enter(string name, int gold, JOB job = JOB.KNIGHT)
         {
             var account = World.Server.Store.Create(name, "secret1");
@@ -38,7 +39,7 @@ namespace Game.Tests
         [Fact]
         public void BagStacksFindsAndRemoves()
         {
-            var inv = Enter("bagger", 0).MyInventory;
+            var inv = Enter("bagger", 10).MyInventory;
             Assert.True(inv.Add("Small Potion", 3));
             Assert.True(inv.Add(ITEMLIST.GetItem("Small Potion")));      // stacks by one
             Assert.True(inv.Add("Rusty Sword", 1) && inv.Add("Rusty Sword", 1));
@@ -62,7 +63,7 @@ namespace Game.Tests
         [Fact]
         public void EquipAddsTheItemsStatsAndDequipTakesThemBack()
         {
-            var player = Enter("wielder", 0);
+            var player = Enter("wielder", 20);
             var inv = player.MyInventory;
             var stats = player.MyStats.statList;
             int attack = stats[STATS.PHYSICAL_ATTACK];
@@ -84,7 +85,7 @@ namespace Game.Tests
         [Fact]
         public void ExpUpToReqExpLevelsUpByJob()
         {
-            var player = Enter("climber", 0, JOB.KNIGHT);
+            var player = Enter("climber", 30, JOB.KNIGHT);
             var account = World.Server.Store.Find("climber");
             int perks = player.PerkPoints, fire = player.MyStats.statList[STATS.FIRE_AFFINITY];
             Assert.Equal(250, player.ReqExp);                               // 1^2 * 250
