@@ -1,6 +1,6 @@
 // What the player model's animator controller and clips give movement: the "MoveSpeed" curve of the
 // walk, run and roll clips, the roll clip's ExitRoll event, and root motion handed to the parent;
-// the RPG camera drives a camera of its own on the camera rig.
+// the RPG camera drives a camera of its own on a child of the camera rig.
 using UnityEngine;
 
 namespace GameHost
@@ -21,7 +21,7 @@ namespace GameHost
                 : 0f);
             anim.AddEvent("Roll", 1f, "ExitRoll");
 
-            var cam = rig.AddComponent<Camera>();
+            var cam = Part("RPGCamera", rig.transform).AddComponent<Camera>();
             cam.enabled = false;
             rig.GetComponent<RPGCamera>().UsedCamera = cam;
         }

@@ -203,6 +203,9 @@ namespace Game.Tests
             var rpg = GOD.mainPlayer.GetComponentInChildren<RPGCamera>();
             Assert.True(rpg.enabled);
             var cam = rpg.UsedCamera.transform;
+            World.Run("wait 0.5");                                        // the camera stays Distance from the pivot over its player
+            Assert.Equal(rpg.Distance, Vector3.Distance(cam.position, rpg.transform.position + rpg.CameraPivotLocalPosition), 2);
+            Assert.InRange(Vector3.Distance(rpg.transform.position, GOD.mainPlayer.transform.position), 0f, 0.1f);
             float Yaw() { World.Run("hold Mouse1"); float y = cam.eulerAngles.y; World.Run("mouse 1 0", "release Mouse1"); return Mathf.Repeat(cam.eulerAngles.y - y + 180f, 360f) - 180f; }
 
             Assert.True(Yaw() > 1f);
