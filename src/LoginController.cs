@@ -83,9 +83,8 @@ public class LoginController : Photon.MonoBehaviour
     {
         netGod.login(GOD.username, GOD.password, (s) => {
             if (s == 0) {
-                // The login callback may not run on Unity's main thread, so engine and network
-                // work is posted to the dispatcher. Create first, then, once it has answered, a login
-                // with the same credentials.
+                // Engine and network work is posted to the dispatcher. Create first, then, once it
+                // has answered, a login with the same credentials.
                 MainThreadDispatcher.Post(() => netGod.create(GOD.username, GOD.password, () => MainThreadDispatcher.Post(() => netGod.login(GOD.username, GOD.password, (result) => {
                     // Results 1 and -1 both count as success here; -1 means the account exists but
                     // still needs a key.

@@ -1609,7 +1609,8 @@ public class NetworkController : MonoBehaviour
             return;
         if (dt.ContainsKey("name"))
         {
-            GOD.systemHolder.ApplyGlobalChatText(dt.GetUtfString("name"), dt.GetUtfString("str"), dt.GetInt("mine"), new Vector3(dt.GetFloat("x"), dt.GetFloat("y"),dt.GetFloat("z")), dt.GetInt("zone"));
+            // A line from another user is never this client's own (mine 0), whatever it carries, so its commands run nothing here.
+            GOD.systemHolder.ApplyGlobalChatText(dt.GetUtfString("name"), dt.GetUtfString("str"), 0, new Vector3(dt.GetFloat("x"), dt.GetFloat("y"),dt.GetFloat("z")), dt.GetInt("zone"));
         }
     }
 

@@ -24,12 +24,12 @@ public class netGod : MonoBehaviour {
 		.Subscribe(x => 
 			{	
 				setResult(x.text, finishAction);
-			}, ex => Debug.LogError(ex));
+			}, ex => { Debug.LogError(ex); finishAction(0); });
 	}
 
 	public static void setResult(string t, System.Action<int> finishAction)
 	{
-		var stream = Observable.Start(()=>
+		MainThreadDispatcher.Post(()=>
 		{	
 			finishAction(completeLogin(t));
 		});
@@ -68,7 +68,7 @@ public class netGod : MonoBehaviour {
 		           {
 			Debug.Log(x.text);
 			if (finishAction != null) finishAction();
-		}, ex => Debug.LogError(ex));
+		}, ex => { Debug.LogError(ex); if (finishAction != null) finishAction(); });
 	}
 
 	public static void createGuild (string uName, string pWord, string guildName, string guildType, string guildDescription)
@@ -476,7 +476,7 @@ public class netGod : MonoBehaviour {
 
 	public static int getNumMail(string uName, string pWord)
 	{
-		string tempInfo = string.Empty;
+		string tempInfo = "0"; // what a failed request gives (no mail), as nothing is read then
 		string serverURL = "https://www.game-server.example/[TheWorld]/Get_Mail.php";
 		WWWForm queryString = new WWWForm ();
 		queryString.AddField ("myform_hash", webHash);
@@ -506,7 +506,7 @@ public class netGod : MonoBehaviour {
 
 	public static int getStat(string uName, string pWord, int statNum)
 	{
-		string tempInfo = string.Empty;
+		string tempInfo = "-1"; // what a failed request gives (no value), as nothing is read then
 		string serverURL = "https://www.game-server.example/[TheWorld]/Get_Stat.php";
 		WWWForm queryString = new WWWForm ();
 		queryString.AddField ("myform_hash", webHash);
@@ -567,7 +567,7 @@ public class netGod : MonoBehaviour {
 
 	public static int getInventoryItem(string uName, string pWord, int inventoryPosition, int infoID)
 	{
-		string tempInfo = string.Empty;
+		string tempInfo = "-1"; // what a failed request gives (no value), as nothing is read then
 		string serverURL = "https://www.game-server.example/[TheWorld]/Get_Inventory.php";
 		WWWForm queryString = new WWWForm ();
 		queryString.AddField ("myform_hash", webHash);

@@ -136,6 +136,35 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void S6_TheLoginAnswerRunsOnTheMainLoopWhereItsErrorsAreSeen()
+        {
+            World.LoginScreen();
+            int loop = Environment.CurrentManagedThreadId, ran = 0;
+            netGod.login("nobody", "nothing", r => { ran = Environment.CurrentManagedThreadId; throw new InvalidOperationException("answer seen"); });
+            Assert.True(World.Until(() => ran != 0));
+            Assert.Equal(loop, ran);
+            Assert.Contains(EngineLoop.Exceptions, e => e.Message == "answer seen");
+        }
+
+        [Fact]
+        public void S5_S6_AnUnreachableWebServerEndsTheWaitAndTheReads()
+        {
+            World.LoginScreen();
+            string shared = World.Server.WebUrl;
+            Environment.SetEnvironmentVariable("GAME_WEB", "http://127.0.0.1:1/");
+            try
+            {
+                Assert.Equal((-1, -1, 0), (netGod.getStat("s6down", "s6secret", 1), netGod.getInventoryItem("s6down", "s6secret", 0, 0), netGod.getNumMail("s6down", "s6secret")));
+                Submit("s6down", "s6secret", "LoginButton");
+                Assert.True(World.Until(() => Notified("Login failed, bad login credentials.") && !Shown(Gui.LoginConnectingWindow)));
+                Submit("s5down", "s5secret", "RegisterButton");
+                Assert.True(Shown(Gui.LoginConnectingWindow));
+                Assert.True(World.Until(() => !Shown(Gui.LoginConnectingWindow)));
+            }
+            finally { Environment.SetEnvironmentVariable("GAME_WEB", shared); }
+        }
+
+        [Fact]
         public void S7_EveryKeyIsInvalidAndTheScreenStaysInKeyMode()
         {
             World.LoginScreen();
