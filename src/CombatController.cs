@@ -557,8 +557,7 @@ public partial class CombatController : MonoBehaviour {
 				!currentBaseState.IsName("Base Layer.Sit");
 		
 		var player = GetComponent<Player>();
-		// Unlike PrimaryAttack, this check ignores AllowCombat.
-		if (!notTakingDamage || player.IsDead ||
+		if (!AllowCombat || !notTakingDamage || player.IsDead ||
 			player.MyStats.statList[STATS.STAMINA] < StrongAttackStaminaCost ||
 			(GOD.warpHolder.InRootTown() && !GOD.mainPlayer.GetComponent<PlayerController>().IsAdmin)
 			|| !player.MyInventory.IsWeaponEquipped())

@@ -149,6 +149,10 @@ public class DamageCollision : MonoBehaviour
     
     void checkWeaponDamage()
     {
+        // Every trigger frame of a swing queues a check; only the first to run applies the hit.
+        if (!CombatController.FreshAttack)
+            return;
+
         // Cleared first, so triggers that fire after this point in the same swing schedule no
         // further damage until FreshAttack is set again.
         CombatController.FreshAttack = false;

@@ -610,6 +610,7 @@ public class EnemyController : MonoBehaviour
 			}
 			else
 			{
+				dropPercentile = UnityEngine.Random.Range(0, 100);
 				if (dropPercentile <= 1)
 				{
 					monsterLevelDifference = UnityEngine.Random.Range (11,12);
@@ -763,11 +764,11 @@ public class EnemyController : MonoBehaviour
         if (IsSpecialWeaponRequired == true)
         {
             bool foundWeapon = false;
-            if (GOD.mainPlayer.GetComponent<Player>().MyInventory.FindEquip(ATTACH_SLOT.RIGHT_HAND).isAttached)
+            if (GOD.mainPlayer.GetComponent<Player>().MyInventory.FindEquip(SpecialWeaponSlot).isAttached)
             {
                 for (int i = 0; i < SpecialWeaponName.Length; i++)
                 {
-                    if (GOD.mainPlayer.GetComponent<Player>().MyInventory.FindEquip(ATTACH_SLOT.RIGHT_HAND).name == SpecialWeaponName[i])
+                    if (GOD.mainPlayer.GetComponent<Player>().MyInventory.FindEquip(SpecialWeaponSlot).name == SpecialWeaponName[i])
                     {
                         foundWeapon = true;
                         break; // save time
@@ -848,6 +849,7 @@ public class EnemyController : MonoBehaviour
             GetComponent<BehaviorTree>().DisableBehavior();
             return;
         }
+        GetComponent<BehaviorTree>().EnableBehavior();
     }
 
     void FindGate()

@@ -68,7 +68,7 @@ public class die : Photon.MonoBehaviour
 			{
 				if (myAudio.clip != null)
 				{
-			        myAudio.Play();
+			        AudioSource.PlayClipAtPoint(myAudio.clip, transform.position, myAudio.volume); // the projectile goes at once
 				}
 				if (impactEffect != null)
 				{
@@ -90,7 +90,7 @@ public class die : Photon.MonoBehaviour
 			{
 				if (myAudio.clip != null)
 				{
-		            myAudio.Play();
+		            AudioSource.PlayClipAtPoint(myAudio.clip, transform.position, myAudio.volume); // the projectile goes at once
 				}
 				if (impactEffect != null)
 				{
@@ -113,7 +113,7 @@ public class die : Photon.MonoBehaviour
 	public void OnTriggerStay(Collider collision) 
 	{
 		
-		// canCheckAoe gates damage so an area hits at most once per aoeDamageRate seconds.
+		// canCheckAoe gates damage so an area hits each collider in it at most once per aoeDamageRate seconds.
 		if (spellType == SPELL_TYPE.AOE && canCheckAoe == true)
 		{
 			if(collision.gameObject.tag == "People") 
@@ -286,6 +286,8 @@ public class die : Photon.MonoBehaviour
 	}
 	public IEnumerator aoeTime()
 	{
+		// Closed once this physics step is over, so every collider inside it this step is hit.
+		yield return new WaitForFixedUpdate();
 		canCheckAoe = false;
 		yield return new WaitForSeconds((float)aoeDamageRate);
 		canCheckAoe = true;

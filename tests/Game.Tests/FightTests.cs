@@ -97,6 +97,17 @@ namespace Game.Tests
                 GOD.mainPlayer.transform.position = enemy.transform.position + new Vector3(10f, 0f, 0f);
                 World.Run("wait 1");
                 Assert.True(Vector3.Distance(enemy.transform.position, GOD.mainPlayer.transform.position) < 8f);
+
+                // Another field picked in the warp menu stills it; its own field picked again wakes it.
+                int field = GOD.warpHolder.CurrentLocation;
+                Commands.InFrame(() => GOD.warpHolder.CurrentLocation = -1);
+                World.Run("wait 1.2");
+                GOD.mainPlayer.transform.position = enemy.transform.position + new Vector3(0f, 0f, 10f);
+                World.Run("wait 1");
+                Assert.True(Vector3.Distance(enemy.transform.position, GOD.mainPlayer.transform.position) > 9f);
+                Commands.InFrame(() => GOD.warpHolder.CurrentLocation = field);
+                World.Run("wait 2");
+                Assert.True(Vector3.Distance(enemy.transform.position, GOD.mainPlayer.transform.position) < 8f);
             }
         }
 
@@ -144,6 +155,8 @@ namespace Game.Tests
             Assert.True(GOD.mainPlayer.GetComponent<AnimationController>().GetBaseState().IsName("Base Layer.atk1"));
             Assert.Equal(stamina - 15, Me.MyStats.statList[STATS.STAMINA]);
             World.Run("wait 0.2", "touch " + enemy.name + " Rusty Sword");
+            var sword = GOD.mainPlayer.GetComponentInChildren<DamageCollision>();
+            Commands.InFrame(() => sword.SendMessage("OnTriggerStay", enemy.GetComponent<Collider>()));   // still inside: one hit a swing
 
             Assert.True(World.Until(() => ServerHp(enemy) == 200 - attack, 3), "the hit never reached the server");
             var number = UnityEngine.Object.FindObjectsOfType<DamageSpawn>().Single();
@@ -153,7 +166,11 @@ namespace Game.Tests
             Assert.True(number.holder.GetComponent<Renderer>().material.color.a < alpha - 0.5f);
             Assert.True(World.Until(() => number == null || !number.gameObject.activeSelf, 3));
 
-            // The heavy attack (LeftControl) costs 50 and plays slower.
+            // The heavy attack (LeftControl) costs 50 and plays slower; while combat is barred, none.
+            CombatController.AllowCombat = false;
+            try { World.Run("key LeftControl"); }
+            finally { CombatController.AllowCombat = true; }
+            Assert.Equal(stamina - 15, Me.MyStats.statList[STATS.STAMINA]);
             World.Run("key LeftControl");
             Assert.Equal(stamina - 65, Me.MyStats.statList[STATS.STAMINA]);
             Assert.Equal(0.6f, GOD.mainPlayer.GetComponentInChildren<Animator>().speed);
@@ -174,6 +191,16 @@ namespace Game.Tests
         {
             EnterField("f9");
             var enemy = MeetMonster();   // a fire monster
+
+            // A monster that needs the sword in the left hand takes nothing from it in the right;
+            // needing it in the right hand, it takes the hits below.
+            enemy.IsSpecialWeaponRequired = true;
+            enemy.SpecialWeaponName = new[] { "Rusty Sword" };
+            enemy.SpecialWeaponSlot = ATTACH_SLOT.LEFT_HAND;
+            Commands.InFrame(() => enemy.LocalTakeDamage(10, 0, ELEMENTS.WATER));
+            World.Run("wait 0.5");
+            Assert.Equal(200, ServerHp(enemy));
+            enemy.SpecialWeaponSlot = ATTACH_SLOT.RIGHT_HAND;
 
             Commands.InFrame(() => enemy.LocalTakeDamage(10, 0, ELEMENTS.WATER));
             Assert.True(World.Until(() => ServerHp(enemy) == 180, 3));
@@ -235,8 +262,8 @@ namespace Game.Tests
             var names = new System.Collections.Generic.List<string>();
             try
             {
-                // A level 4 monster rolls a level of 3 to 6 (or far above): only the sword is level 4.
-                items[0].level = 4; items[1].level = 5; items[2].level = 1;
+                // A level 4 monster rolls a level of 3 to 6 (or, rarely, far above): only the sword is level 4.
+                items[0].level = 4; items[1].level = 15; items[2].level = 1;
                 enemy.MonsterInformation.Level = 4;
                 Commands.InFrame(() =>
                 {
@@ -252,6 +279,7 @@ namespace Game.Tests
             Assert.Equal(60, names.Count);
             Assert.Contains("Rusty Sword", names);
             Assert.Contains("Small Potion", names);   // no item of the rolled level: the last one at or below it
+            Assert.InRange(names.Count(n => n == "Cloth Shirt"), 0, 4);   // 11 levels above: one roll in fifty of a third
         }
 
         [Fact]
@@ -430,12 +458,25 @@ namespace Game.Tests
                 Assert.Equal(sp - 10, Me.MyStats.statList[STATS.SP]);
                 Assert.Single(GameObject.FindObjectsOfType<die>());
 
+                var impact = new AudioClip { name = "Impact" };
+                blast.GetComponent<AudioSource>().clip = impact;
                 Commands.Touch(blast.name, enemy.name);
                 Assert.True(World.Until(() => ServerHp(enemy) == 180, 3));
                 Assert.True(World.Until(() => blast == null || !blast.gameObject.activeSelf, 1));
+                Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), a => a.clip == impact && a.isPlaying && a.gameObject.activeInHierarchy);
 
                 World.Run("wait 1", "key Alpha1");
                 Assert.Equal(sp - 20, Me.MyStats.statList[STATS.SP]);
+
+                // An area hits all inside it in a step (the caster stands in it too), then none until its next tick.
+                GameObject rain = null;
+                int hp = ServerHp(enemy);
+                Commands.InFrame(() => rain = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Fire Rain AOE"), enemy.transform.position, Quaternion.identity));
+                Commands.InFrame(() => { rain.SendMessage("OnTriggerStay", GOD.mainPlayer.GetComponent<Collider>()); rain.SendMessage("OnTriggerStay", enemy.GetComponent<Collider>()); });
+                Assert.True(World.Until(() => ServerHp(enemy) == hp - 20, 3));
+                Commands.InFrame(() => rain.SendMessage("OnTriggerStay", enemy.GetComponent<Collider>()));
+                World.Run("wait 0.3");
+                Assert.Equal(hp - 20, ServerHp(enemy));
             }
             finally { Spell.spellList.Remove(other); }
         }

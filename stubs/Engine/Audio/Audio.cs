@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.AudioSource, AudioClip and AudioListener: nothing is heard; Play marks
 // the source playing until Stop, or until its clip's length has passed (when the clip has a length
-// and does not loop); playOnAwake plays on Awake.
+// and does not loop); playOnAwake plays on Awake; PlayClipAtPoint plays on a new object that goes
+// when the clip has played (a blank clip's stays, as it plays until stopped).
 using System;
 
 namespace UnityEngine
@@ -39,6 +40,17 @@ namespace UnityEngine
 
         public void Play() { playing = true; startedAt = Time.time; }
         public void Stop() => playing = false;
+
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f)
+        {
+            var go = new GameObject("One shot audio");
+            go.transform.position = position;
+            var source = go.AddComponent<AudioSource>();
+            source.clip = clip;
+            source.volume = volume;
+            source.Play();
+            if (clip != null && clip.length > 0f) Destroy(go, clip.length);
+        }
 
         internal override void EngineAwake() { if (playOnAwake && clip != null && enabled) Play(); }
     }
