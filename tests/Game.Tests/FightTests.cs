@@ -340,6 +340,21 @@ namespace Game.Tests
                 Assert.Equal(copy, CombatController.Target);
                 World.Run("key Q");        // Cycle Left: the next one in
                 Assert.Equal(enemy.gameObject, CombatController.Target);
+
+                // Bob's copy targeted dies (its animator's Dead arrives): the target moves off it.
+                World.Run("key E");
+                Assert.Equal(copy, CombatController.Target);
+                var list = new SFSArray();
+                foreach (var p in copy.GetComponentInChildren<Animator>().parameters)
+                {
+                    if (p.type == AnimatorControllerParameterType.Float) list.AddFloat(0f);
+                    else if (p.type == AnimatorControllerParameterType.Int) list.AddInt(0);
+                    else list.AddBool(p.name == "Dead");
+                }
+                var state = new SFSObject();
+                state.PutSFSArray("AnimationList", list);
+                bob.Send("sendAnimation", state);
+                Assert.True(World.Until(() => CombatController.Target != copy, 3));
             }
         }
 
