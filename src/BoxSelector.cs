@@ -35,8 +35,11 @@ public class BoxSelector : MonoBehaviour {
 		
 		
 		
-		GC = GameObject.Find("GizmoAdvancedCS").GetComponent<GizmoControllerCS>();
-		GC.Hide();
+		if(GameObject.Find("GizmoAdvancedCS"))
+		{
+			GC = GameObject.Find("GizmoAdvancedCS").GetComponent<GizmoControllerCS>();
+			GC.Hide();
+		}
 		
 		Player = GameObject.FindWithTag("Player");
 	}
@@ -132,7 +135,7 @@ public class BoxSelector : MonoBehaviour {
 			{
 				// Delete acts only on the selected prop, and the gizmo is released before
 				// destruction.
-				if(GC.GetSelectedObject() == transform)
+				if(GC != null && GC.GetSelectedObject() == transform)
 				{
 					GC.SetSelectedObject(null);
 					GC.Hide();

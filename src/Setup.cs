@@ -54,8 +54,8 @@ public class Setup : MonoBehaviour {
 		cInput.SetKey("Rotate Down", "Mouse Down");
 		cInput.SetKey("Primary Attack", "Mouse0");
 		cInput.SetKey("Secondary Attack", "LeftControl");
-		// LeftAlt is also used by "HUD" below, so one press reports both.
-		cInput.SetKey("Toggle HUD", "LeftAlt");
+		// Both Alt keys are also used by "HUD" below, so one press reports both.
+		cInput.SetKey("Toggle HUD", "LeftAlt", "RightAlt");
 		
 		/*
 		 Target Controls

@@ -777,9 +777,13 @@ public class centralGUI : VRGUI
 								DefaultKeywordFontSize = KeywordLabelsA[1].fontSize;
 								healthStartingWidth = health1.width;
 								// Focus is taken off the chat input whenever a warp starts. The
-								// handler is subscribed on a static event and never removed in
-								// this class.
+								// handler is subscribed on a static event and removed in OnDestroy.
 								warpingGod.StartWarping += RemoveChatFocus;
+				}
+
+				private void OnDestroy()
+				{
+								warpingGod.StartWarping -= RemoveChatFocus;
 				}
 
 				/// <summary>
@@ -792,6 +796,7 @@ public class centralGUI : VRGUI
 								GOD.InputHolder.Add("Customize", ToggleCustomize, KeyState.Up);
 								GOD.InputHolder.Add("Stats", ToggleStats, KeyState.Up);
 								GOD.InputHolder.Add("Options", ToggleOptionsMenu, KeyState.Up);
+								GOD.InputHolder.Add("Toggle HUD", primaryHUD.Update, KeyState.Up);
 								GOD.InputHolder.Add("HUD", ToggleHud, KeyState.Up);
 				}
 

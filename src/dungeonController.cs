@@ -22,7 +22,7 @@ public class dungeonFloor : MonoBehaviour
 	public bool isBoss = false;
 
 	// The frame a move made this floor active: that frame's E press is the one already used.
-	int activatedFrame = -1;
+	internal int activatedFrame = -1;
 
 	/// <summary>
 	/// The tag is set here because moveFloor and dungeonEntrance find floors by it.

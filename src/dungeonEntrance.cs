@@ -16,6 +16,7 @@ public class dungeonEntrance : MonoBehaviour
 				if (o.GetComponent<dungeonFloor>().floorNumber == 0)
 				{
 					GameObject.FindWithTag("Player").transform.position = o.GetComponent<dungeonFloor>().dungeonEntrance;
+					o.GetComponent<dungeonFloor>().activatedFrame = Time.frameCount;
 					break;
 				}
 			}

@@ -78,7 +78,10 @@ public class statHUD
         loc[(int)CHUD.chat] = new Rect(0, 488.6f, 253.9f, 111.8f);
     }
 
-	private void Update()
+	/// <summary>
+	/// Not a component: centralGUI registers this on the "Toggle HUD" key.
+	/// </summary>
+	public void Update()
 	{
 		if (cInput.GetKeyUp("Toggle HUD"))
 		{

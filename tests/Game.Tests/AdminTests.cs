@@ -242,6 +242,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void A7_APropSpawnedInAFieldWithoutTheGizmoWakesAndLightsUp()
+        {
+            ChatTests.EnterAsModerator();
+            ObjectTests.WarpThroughGate(Scenes.FieldLevel, 1, 1, 1);          // the gizmo is the town's
+            var shown = new List<IMMOItem>();
+            using var peer = ItemWatcher("a7c", shown);
+            int errors = EngineLoop.Exceptions.Count;
+            Say("/spawn 1");
+            Assert.True(PeerUntil(peer, () => shown.Count == 1) && World.Until(() => Count("Crate(Clone)") == 1));
+            World.Run("hover Crate(Clone)");
+            Assert.True(GameObject.Find("Crate(Clone)").GetComponent<BoxSelector>().OverBox);
+            World.Run("key Delete", "hover");                                  // nothing is selected here
+            Assert.Equal(1, Count("Crate(Clone)"));
+            Assert.Equal(errors, EngineLoop.Exceptions.Count);
+            GameObject.Find("Crate(Clone)").GetComponent<PropSync>().DestroySelf = true;
+            Assert.True(PeerUntil(peer, () => shown.Count == 0));
+        }
+
+        [Fact]
         public void A10_KillMeForThisPlayerDisconnectsToTheIntro()
         {
             ChatTests.EnterAsModerator();

@@ -247,6 +247,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void C6_AfterTheSceneReloadsAWarpReachesOnlyTheLiveChat()
+        {
+            World.EnterWorld("c6r");
+            Commands.InFrame(() => GOD.systemHolder.ReloadLevel());
+            Assert.True(World.Until(() => GOD.guiHolder != null && GOD.guiHolder.LoginMain.activeSelf && GOD.netController.IsLoggedIn, 10));
+            Assert.All(warpingGod.StartWarping.GetInvocationList(), d => Assert.True(d.Target is UnityEngine.Object o && o != null));
+        }
+
+        [Fact]
         public void C7_InteractNearTheNpcPutsItsNextLineInChatAndLoops()
         {
             World.EnterWorld("c7");

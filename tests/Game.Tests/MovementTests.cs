@@ -253,6 +253,9 @@ namespace Game.Tests
             Assert.True(cg.primaryHUDGameObject.activeSelf);
             Assert.False(cg.InventoryWindow.activeSelf || cg.statWindow.activeSelf);
             UICamera.selectedObject = null;
+
+            Commands.InFrame(() => cg.turnAllOff());                     // the quest window was closed: it stays so
+            Assert.False(cg.showQuest);
         }
 
         [Fact]

@@ -154,6 +154,15 @@ namespace Game.Tests
             player.transform.position = new Vector3(0f, -150f, 0f);
             World.Run("wait 0.1");
             Assert.InRange(Vector3.Distance(player.transform.position, Scenes.DungeonSpawn), 0f, 1f);
+
+            // The first floor updating after the entrance (the engine keeps no order) leaves the
+            // press that brought the player there alone.
+            var first = GameObject.Find("Floor0").GetComponent<dungeonFloor>();
+            Commands.InFrame(() => UnityEngine.Object.Destroy(first));
+            Commands.InFrame(() => { var f = first.gameObject.AddComponent<dungeonFloor>(); f.dungeonEntrance = first.dungeonEntrance; f.dungeonExit = first.dungeonExit; f.isActive = true; });
+            player.transform.position = Scenes.EntrancePoint;
+            World.Run("key E");
+            Assert.Equal(Scenes.FloorEntrances[0], player.transform.position);
         }
 
         [Fact]
@@ -380,6 +389,12 @@ namespace Game.Tests
             Assert.Equal(0.01f, look.material.GetFloat("_Outline"));
             World.Run("hover");
             Assert.Equal(0f, look.material.GetFloat("_Outline"));
+
+            // 1 plays the first camera sequence, the camera held square on the pose camera.
+            var cam = GameObject.Find("PoseSpot").GetComponent<activateSequence>().mainCamera.transform;
+            World.Run("key Alpha1");
+            Assert.Equal("PoseCamera", cam.parent.name);
+            Assert.True(Quaternion.Angle(Quaternion.identity, cam.localRotation) < 0.1f);
             Assert.Equal(errors, EngineLoop.Exceptions.Count);
         }
     }

@@ -344,6 +344,8 @@ namespace Game.Tests
             World.Run("click TradeRequestAcceptButton");
             Assert.NotNull(amy.WaitFor("acceptRequestTrade"));
             Assert.True(MyTrade.On && Gui.tradeWindow.activeSelf && !Gui.tradeRequestWindow.activeSelf);
+            World.Run("wait 0.1");                                       // the GP field is still empty
+            Assert.DoesNotContain(EngineLoop.Exceptions, e => e.ToString().Contains("centralGUI.Update"));
 
             // Ten GP through the GP editor.
             World.Run("click EditGpButton", "type GpInput 10", "wait 0.1", "click SetGpButton");
@@ -571,6 +573,8 @@ namespace Game.Tests
         {
             World.EnterWorld("ga13");
             var guild = GOD.guildHolder;
+            Assert.Equal(MemberRanks.NonMember, guild.GetPlayerRank());
+            guild.SetPlayerRank(MemberRanks.Leader);                     // not in the default empty slots: no rank
             Assert.Equal(MemberRanks.NonMember, guild.GetPlayerRank());
 
             var members = new MemberInformation[12];

@@ -238,6 +238,8 @@ namespace Game.Tests
             var cg = GOD.guiHolder;
             var tag = player.GetComponent<PlayerController>().TagHolder.GetComponent<TextMesh>();
             Assert.True(World.Until(() => tag.text.Length > 0));
+            var tagShown = tag.GetComponent<Renderer>();
+            bool hudOn = statHUD.sh_on;
 
             World.Run("key LeftAlt");
             Assert.True(World.Until(() => !cg.showHud, 1));
@@ -245,10 +247,18 @@ namespace Game.Tests
             Assert.False(cg.chatGameObject.activeSelf || cg.primaryHUDGameObject.activeSelf || cg.actionBarGameObject.activeSelf);
             Assert.False(cg.UsersOnlineLabel.enabled);
             Assert.Equal(string.Empty, tag.text);
+            Assert.False(tagShown.enabled);                    // statHUD's toggle runs on the same press
+            Assert.Equal(!hudOn, statHUD.sh_on);
 
             World.Run("key LeftAlt");
             Assert.True(World.Until(() => cg.showHud && tag.text == "\nw10 - Lv1", 1));
             Assert.True(cg.chatGameObject.activeSelf && cg.primaryHUDGameObject.activeSelf && cg.actionBarGameObject.activeSelf);
+
+            // Either Alt key works both toggles, so they stay in step.
+            World.Run("key RightAlt", "key LeftAlt");
+            Assert.True(World.Until(() => cg.showHud, 1));
+            Assert.True(tagShown.enabled && cg.chatGameObject.activeSelf);
+            Assert.Equal(hudOn, statHUD.sh_on);
         }
 
         [Fact]
