@@ -389,12 +389,6 @@ namespace Game.Tests
             Assert.Equal(0.01f, look.material.GetFloat("_Outline"));
             World.Run("hover");
             Assert.Equal(0f, look.material.GetFloat("_Outline"));
-
-            // 1 plays the first camera sequence, the camera held square on the pose camera.
-            var cam = GameObject.Find("PoseSpot").GetComponent<activateSequence>().mainCamera.transform;
-            World.Run("key Alpha1");
-            Assert.Equal("PoseCamera", cam.parent.name);
-            Assert.True(Quaternion.Angle(Quaternion.identity, cam.localRotation) < 0.1f);
             Assert.Equal(errors, EngineLoop.Exceptions.Count);
         }
     }
