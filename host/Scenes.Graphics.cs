@@ -69,12 +69,15 @@ namespace GameHost
             }
 
             // M9 the other cameras: the demo camera flies (WASD, Q/E), one follows the windmill, one looks
-            // round with the mouse while a move key is held (it reads a Player beside it and cInput's axes).
+            // round with the mouse while a move key is held, as MouseLook's setup notes put it: the Watcher
+            // turns (LookX) and its child camera tilts (LookY); both read the Player on the Watcher and cInput's axes.
             var fly = Put<FlyCam>("DemoCamera", new Vector3(0f, 2f, -10f), "MainCamera");
             fly.gameObject.AddComponent<Camera>();
             fly.defaultCam = fly.gameObject;
             Put<Setup>("KeySetup", Vector3.zero);
-            Put<RPGBox.Beings.Player>("Watcher", new Vector3(0f, 1f, -5f)).gameObject.AddComponent<MouseLook>();
+            var watcher = Put<RPGBox.Beings.Player>("Watcher", new Vector3(0f, 1f, -5f)).gameObject;
+            watcher.AddComponent<MouseLook>().axes = MouseLook.RotationAxes.MouseX;
+            AddCamera(Child("WatcherEye", watcher.transform), false).gameObject.AddComponent<MouseLook>().axes = MouseLook.RotationAxes.MouseY;
 
             // G2 blur plane, G13 expression picker, G14 the camera asset's tuning panel, G16 the bear demo's labels.
             var blur = Put<MeshRenderer>("BlurPlane", new Vector3(0f, 2f, 0f));

@@ -52,12 +52,12 @@ public class MouseLook : MonoBehaviour
     void Update()
     {
         // Lock state follows Player.IsDead each frame; a Player component is required on this
-        // object.
-        if (GetComponent<Player>().IsDead && IsUnlocked)
+        // object or a parent (the camera child of the setup notes above reads its capsule's).
+        if (GetComponentInParent<Player>().IsDead && IsUnlocked)
         {
             LockMouseLook();
         }
-        else if (!GetComponent<Player>().IsDead && !IsUnlocked)
+        else if (!GetComponentInParent<Player>().IsDead && !IsUnlocked)
         {
             UnlockMouseLook();
         }

@@ -341,6 +341,11 @@ namespace Game.Tests
             Near(20f, watcher.localEulerAngles.y, 1e-2f);                   // turned while a move key is held
             World.Run("mouse 2 0");
             Near(20f, watcher.localEulerAngles.y, 1e-2f);                   // not while standing
+            var eye = watcher.Find("WatcherEye");                           // its child camera tilts, reading the Watcher's Player
+            World.Run("hold W", "mouse 0 2", "release W");
+            Near(30f, eye.localEulerAngles.x, 1e-2f);
+            Near(20f, watcher.localEulerAngles.y, 1e-2f);
+            NoExceptions();
 
             Frames(60);
             var follow = GameObject.Find("FollowCamera").transform;
