@@ -54,8 +54,8 @@ public class SkinnedMeshCombiner : MonoBehaviour {
 			CombineInstance ci = new CombineInstance();
 			ci.mesh = smr.sharedMesh;
 			vertexOffsets[i]=ci.mesh.vertexCount;
-			// Vertices are baked into world space; the bind poses below are built to match that.
-			ci.transform = smr.transform.localToWorldMatrix;
+			// Vertices are baked into this object's local space; the bind poses below are built to match that.
+			ci.transform = transform.worldToLocalMatrix * smr.transform.localToWorldMatrix;
 			combineInstances.Add(ci);
 			// Don't need this mesh renderer any more.
 			Destroy(smr.gameObject);
@@ -64,10 +64,10 @@ public class SkinnedMeshCombiner : MonoBehaviour {
 		List<Matrix4x4> bindposes = new List<Matrix4x4>();
 		for(int i=0; i < bones.Count; i++)
 		{
-			// Each bind pose maps the baked world-space vertices into bone space, relative to this
-			// object's transform.
+			// Each bind pose maps the baked vertices from this object's local space into bone
+			// space.
 			bindposes.Add(
-				bones[i].worldToLocalMatrix*transform.worldToLocalMatrix);
+				bones[i].worldToLocalMatrix*transform.localToWorldMatrix);
 		}
 		// Create a new SkinnedMeshRenderer, which will be the combined one.
 		SkinnedMeshRenderer r = gameObject.AddComponent<SkinnedMeshRenderer>();

@@ -185,7 +185,7 @@ namespace Game.Tests
             Assert.Equal(3, smr.bones.Length);
             Assert.Equal(3, mesh.bindposes.Length);
 
-            // Head, torso, legs: four vertices each, in world space, their UVs in their texture's rect.
+            // Head, torso, legs: four vertices each, in the character's space (it stands at the origin), their UVs in their texture's rect.
             var verts = mesh.vertices;
             var uv = mesh.uv;
             var heights = new[] { 1.6f, 1f, 0.4f };
@@ -205,6 +205,37 @@ namespace Game.Tests
             for (int a = 0; a < 3; a++)
                 for (int b = a + 1; b < 3; b++)
                     Assert.False(rects[a].x0 < rects[b].x1 && rects[b].x0 < rects[a].x1 && rects[a].y0 < rects[b].y1 && rects[b].y0 < rects[a].y1, "atlas rects " + a + " and " + b + " overlap");
+
+            // A rig moved off the origin and turned, its bones beside its parts: skinned at rest, each
+            // combined vertex lies where its part had it.
+            var rig = new GameObject("Rig");
+            rig.transform.position = new Vector3(5f, 0f, 3f);
+            rig.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+            var expected = new List<Vector3>();
+            foreach (float y in new[] { 1.6f, 1f })
+            {
+                var bone = new GameObject("Bone").transform;
+                bone.SetParent(rig.transform, false);
+                bone.localPosition = new Vector3(0f, y, 0f);
+                var part = new GameObject("Part");
+                part.transform.SetParent(rig.transform, false);
+                part.transform.localPosition = new Vector3(0.2f, y, 0f);
+                var partMesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.right, Vector3.up }, uv = new Vector2[3], boneWeights = new BoneWeight[3] };
+                var skin = part.AddComponent<SkinnedMeshRenderer>();
+                skin.sharedMesh = partMesh;
+                skin.bones = new[] { bone };
+                skin.sharedMaterial = new Material(Shader.Find("Standard"));
+                expected.AddRange(partMesh.vertices.Select(part.transform.TransformPoint));
+            }
+            rig.AddComponent<SkinnedMeshCombiner>();
+            Frames(2);
+            var combined = rig.GetComponent<SkinnedMeshRenderer>();
+            var rest = combined.sharedMesh.vertices;
+            for (int i = 0; i < rest.Length; i++)
+            {
+                int b = combined.sharedMesh.boneWeights[i].boneIndex0;
+                Near(expected[i], (combined.bones[b].localToWorldMatrix * combined.sharedMesh.bindposes[b]).MultiplyPoint3x4(rest[i]));
+            }
             NoExceptions();
         }
 
