@@ -186,10 +186,6 @@ namespace GameHost
             creation.transform.localPosition = new Vector3(0f, 1.5f, 3f);
             creation.AddComponent<Camera>().enabled = false;
 
-            // 100 bag slots and 12 equipment slots of empty Items.
-            for (int i = 0; i < 100; i++) player.MyInventory.Items.Add(new Item());
-            var equipped = (Item[])typeof(Inventory).GetField("Equipped", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(player.MyInventory);
-            for (int i = 0; i < equipped.Length; i++) equipped[i] = new Item();
             Inspector.Fill(player, null);
             MoveParts(model, anim, rig);
             return root;

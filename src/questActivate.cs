@@ -42,6 +42,7 @@ public class questActivate : MonoBehaviour {
 					// The dialogue is allowed to continue whenever the item is held, even if the
 					// chat has not reached the turn-in message yet.
 					GetComponent<npcChat>().CanContinueTalking = true;
+					break;
 					}
 			}
 		}

@@ -122,10 +122,12 @@ public class warpingGod : Photon.MonoBehaviour
 
     /// <summary>
     /// Runs after Application.LoadLevel in InitializeWarp, so the spawn position and re-enabled
-    /// controllers apply to the newly loaded scene.
+    /// controllers apply to the newly loaded scene; the message queue SpriteOcarina paused
+    /// runs again.
     /// </summary>
     private void OnLevelWasLoaded(int level)
     {
+        PhotonNetwork.isMessageQueueRunning = true;
         SetupTerrainLooping();
         MovePlayer(IsCurrentlyInRootTown);
     }
@@ -439,11 +441,10 @@ public class warpingGod : Photon.MonoBehaviour
                 RootTowns[LastRootTown].KeyCombination[2];
 
         IsCurrentlyInRootTown = true;
-        // The message queue is paused around LoadLevel to hold incoming Photon messages during the
-        // scene switch.
+        // The message queue is paused to hold incoming Photon messages during the scene switch;
+        // LoadLevel takes effect at the end of the frame and OnLevelWasLoaded resumes it.
         PhotonNetwork.isMessageQueueRunning = false;
         Application.LoadLevel(RootTowns[LastRootTown].SceneNumber);
-        PhotonNetwork.isMessageQueueRunning = true;
         // Placed 1.5 above the town spawn point with no random offset; controllers are not
         // disabled on this path.
         GOD.mainPlayer.transform.position = RootTowns[LastRootTown].SpawnPoint + new Vector3(0.0f, 1.5f, 0.0f);

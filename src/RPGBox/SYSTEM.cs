@@ -52,12 +52,18 @@ namespace RPGBox
 		}
 		
 		/// <summary>
-		/// Ingredients are only checked and consumed when the crafter's level exactly equals the
-		/// requirement. The item is returned in every case.
+		/// A crafter of at least the required level gets the item once every ingredient is held
+		/// in full; only then are they consumed. Otherwise nothing is taken and null is returned.
 		/// </summary>
 		public static Item Craft( string itemName, int beingID)
-		{	if(ITEMLIST.GetItem(itemName).craftingLevelRequirement == AllBeings[beingID].Level)
+		{	if(ITEMLIST.GetItem(itemName).craftingLevelRequirement <= AllBeings[beingID].Level)
 			{	
+				for ( int i = 0; i < ITEMLIST.GetItem(itemName).craftingRequirements.Count; i++ )
+				{	Item held = AllBeings[beingID].MyInventory.Find(ITEMLIST.GetItem(itemName).craftingRequirements[i].name);
+					if( held.Empty() || held.amount < ITEMLIST.GetItem(itemName).craftingRequirements[i].amount)
+					{	return null;
+					}
+				}
 				for ( int i = 0; i < ITEMLIST.GetItem(itemName).craftingRequirements.Count; i++ )
 				{	
 					// Each ingredient is a copy from the item list, its amount set to the recipe
@@ -80,6 +86,9 @@ namespace RPGBox
 					{	has.amount -= needed.amount;
 					}
 				}
+			}
+			else
+			{	return null;
 			}
 			return ITEMLIST.GetItem(itemName);
 		}

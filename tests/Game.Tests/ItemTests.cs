@@ -173,6 +173,75 @@ namespace Game.Tests
             Assert.Equal(maxHp, stats[STATS.MAX_HP]);
         }
 
+        [Fact]
+        public void I2_APercentageItemStaysOneInTheBagAndUnequippingTakesBackOnlyWhatTheCapLetIn()
+        {
+            var me = Enter("i2p", 0);
+            var inv = me.MyInventory;
+            var stats = me.MyStats.statList;
+            var charm = new Item(ITEMLIST.GetItem("Cloth Shirt")) { percentageBasedStats = true };
+            charm.WeaponStats.statList[STATS.HP] = 50;                      // half the max HP
+            inv.Add(charm);
+            int maxHp = stats[STATS.MAX_HP], maxSp = stats[STATS.MAX_SP];
+            stats[STATS.HP] = maxHp - 10;
+            inv.Equip(Slot("Cloth Shirt"));
+            Assert.Equal(maxHp, stats[STATS.HP]);                           // capped: 10 let in
+            inv.Dequip((int)ATTACH_SLOT.BODY);
+            Assert.Equal((maxHp - 10, maxSp), (stats[STATS.HP], stats[STATS.MAX_SP]));
+        }
+
+        [Fact]
+        public void I2_I12_AFreshInventoryTakesItemsAFullBagKeepsTheEquippedOneAndCraftingTakesNothingUnlessItCrafts()
+        {
+            Item Make(string name, bool stacks) => new Item(name, "", ITEMTYPE.KEY, new Stats(), 1, 0, 0, 1, 1, 5) { stacks = stacks };
+            var key = Make("Key", false);
+            key.use[ITEMTYPE.KEY]();                                        // an item made whole has its use actions
+            Assert.True(key.isAttached);
+
+            var inv = new RPGBox.Storage.Inventory();
+            Assert.Equal((-1, (Item)null), (inv.FindPos("Key"), inv.GetEquippedWeapon()));
+            inv.AddEquip(key);
+            Assert.Equal("Key", inv.FindEquip(ATTACH_SLOT.HEAD).name);
+            while (inv.Add(Make("Stone", false))) { }
+            Assert.Equal(100, inv.Items.Count(i => i.name == "Stone"));
+            inv.Dequip((int)ATTACH_SLOT.HEAD);                              // no room: it stays on
+            Assert.Equal("Key", inv.FindEquip(ATTACH_SLOT.HEAD).name);
+            inv.Remove(0);
+            inv.Dequip((int)ATTACH_SLOT.HEAD);
+            Assert.Equal((0, true), (inv.FindPos("Key"), inv.FindEquip(ATTACH_SLOT.HEAD).Empty()));
+
+            var catalogue = ITEMLIST.AllItems;
+            var beings = SYSTEM.AllBeings;
+            var holder = new GameObject("Crafter");
+            holder.SetActive(false);
+            var crafter = holder.AddComponent<Player>();
+            try
+            {
+                var charm = Make("Charm", false);
+                charm.craftingLevelRequirement = 2;
+                charm.craftingRequirements.Add(new CraftingData { name = "Herb", amount = 2 });
+                charm.craftingRequirements.Add(new CraftingData { name = "Stone", amount = 1 });
+                ITEMLIST.AllItems = new[] { charm, Make("Herb", true), Make("Stone", false) };
+                SYSTEM.AllBeings = new List<Being> { crafter };
+                crafter.MyInventory.Add("Herb", 2);
+                crafter.MyInventory.Add("Stone", 1);
+                Assert.Null(SYSTEM.Craft("Charm", 0));                      // level 1 of 2
+                crafter.level = 3;
+                crafter.MyInventory.Remove("Stone");
+                Assert.Null(SYSTEM.Craft("Charm", 0));                      // no stone: the herbs stay
+                Assert.Equal(2, crafter.MyInventory.Find("Herb").amount);
+                crafter.MyInventory.Add("Stone", 1);
+                Assert.Same(charm, SYSTEM.Craft("Charm", 0));
+                Assert.Equal((-1, -1), (crafter.MyInventory.FindPos("Herb"), crafter.MyInventory.FindPos("Stone")));
+            }
+            finally
+            {
+                ITEMLIST.AllItems = catalogue;
+                SYSTEM.AllBeings = beings;
+                UnityEngine.Object.DestroyImmediate(holder);
+            }
+        }
+
         // ---- I3 ----
 
         [Fact]
@@ -481,27 +550,28 @@ namespace Game.Tests
             Assert.Equal(1, ITEMLIST.GetItem("Small Potion").amount);
 
             var store = new Store { selectedItem = 0 };
-            store.products.Items.Add(ITEMLIST.GetItem("Cloth Shirt"));
+            store.products.Add(ITEMLIST.GetItem("Cloth Shirt"));
             store.buy();
             Assert.Equal(70, inv.Gold);
             Assert.NotSame(store.products.Items[0], inv.Items[Slot("Cloth Shirt")]);
             store.products.Items[0].Price = 500;
             store.buy();
             Assert.Equal((70, 1), (inv.Gold, inv.Items.Count(i => i.name == "Cloth Shirt")));
-            store.products.Items[0].Price = 30;
-            store.sell();                                                   // pays 30, removes bag slot 0
+            store.sell();                                                   // the shirt in bag slot 0: its own 30
             Assert.Equal((100, -1), (inv.Gold, Slot("Cloth Shirt")));
 
             var other = new GameObject("Trader");
             other.SetActive(false);
             var them = other.AddComponent<Player>();
-            for (int i = 0; i < 100; i++) them.MyInventory.Items.Add(new Item());
             inv.Add("Small Potion", 5);
             them.MyInventory.Add("Rusty Sword", 1);
             Item mine = inv.Find("Small Potion"), theirs = them.MyInventory.Find("Rusty Sword");
             SYSTEM.Trade(me, ref mine, 2, them, ref theirs, 1);
             Assert.Equal((3, 1), (inv.Find("Small Potion").amount, inv.Find("Rusty Sword").amount));
             Assert.Equal((2, 0), (them.MyInventory.Find("Small Potion").amount, them.MyInventory.Find("Rusty Sword").amount));
+            store.selectedItem = Slot("Small Potion");
+            store.sell();                                                   // one of the three at 10
+            Assert.Equal((110, 2), (inv.Gold, inv.Find("Small Potion").amount));
         }
     }
 }

@@ -19,6 +19,13 @@ namespace Game.Tests
 
         static Player Me => GOD.mainPlayer.GetComponent<Player>();
 
+        /// <summary>Notes whether Photon's message queue runs when its scene is unloaded.</summary>
+        sealed class QueueProbe : MonoBehaviour
+        {
+            public bool RunningAtUnload = true;
+            void OnDestroy() => RunningAtUnload = PhotonNetwork.isMessageQueueRunning;
+        }
+
         /// <summary>Opens the gate menu at the town's chaos gate with F1.</summary>
         static void OpenGate()
         {
@@ -268,8 +275,11 @@ namespace Game.Tests
         {
             World.EnterWorld("o5");
             WarpThroughGate(Scenes.DungeonLevel, 0, 1, 0);
+            var probe = new GameObject("QueueProbe").AddComponent<QueueProbe>();
             World.Run("click SpriteOcarinaButton");
             Assert.True(World.Until(() => Application.loadedLevel == Scenes.TownLevel));
+            Assert.False(probe.RunningAtUnload);                            // held while the dungeon went
+            Assert.True(PhotonNetwork.isMessageQueueRunning);
             World.Run("wait 0.2");
             Assert.True(GOD.warpHolder.InRootTown());
             Assert.InRange(Vector3.Distance(GOD.mainPlayer.transform.position, Scenes.SpawnPoint), 0f, 1.2f);
@@ -298,6 +308,9 @@ namespace Game.Tests
             Assert.Equal(1, bag.Items.Single(i => i.name == "Small Potion").amount);
             step.isComplete();
             Assert.True(step.complete);
+            bag.Items[bag.Items.FindIndex(i => i.Empty())] = new RPGBox.Items.Item(RPGBox.Items.ITEMLIST.GetItem("Small Potion"));
+            World.Run("key E");                                             // two slots of one potion: one taken
+            Assert.Equal(1, bag.Items.Count(i => i.name == "Small Potion"));
 
             // O15: the game camera's listener comes back when its view is switched on again.
             var view = GameObject.FindWithTag("MainCamera");                    // the orbit camera takes it out of PlayerCamera

@@ -103,6 +103,10 @@ namespace Game.Tests
             Assert.Equal((60, 50, 100, 110), (s[STATS.MAX_HP], s[STATS.MAX_SP], s[STATS.PHYSICAL_ATTACK], s[STATS.PHYSICAL_DEFENSE]));
             Assert.Equal((60, fire + 1), (s[STATS.HP], s[STATS.FIRE_AFFINITY]));
             Assert.True(World.Until(() => account.GetStat(Account.Level) == 2), "the level was not saved");
+
+            World.Run("wait 0.3");
+            player.Exp += 1100;                                             // 100 past the 1000: kept
+            Assert.Equal((3, 100, 2250), (player.Level, player.Exp, player.ReqExp));
         }
     }
 

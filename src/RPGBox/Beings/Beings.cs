@@ -60,7 +60,9 @@ namespace RPGBox.Beings{
 			set
 			{
 				if(value >= ReqExp){// LEVEL UP HERE 
+					value -= ReqExp; // the surplus carries into the new level
 					LevelUp();
+					Exp = value;
 				}else{
 					exp = value;
 				}

@@ -93,7 +93,7 @@ namespace RPGBox.Items
         /// <summary>
         /// The copy has its own use actions and WeaponStats; craftingRequirements, spells and the
         /// data objects are shared references, so changing them on the copy also changes the
-        /// source. percentageBasedStats and the per-item percentage record are not copied.
+        /// source. The per-item percentage record is not copied (the copy starts unattached).
         /// </summary>
         public Item(Item copy) : this()
         {
@@ -115,6 +115,7 @@ namespace RPGBox.Items
             // The use actions (from this()) act on the copy, which starts unattached.
             stacks = copy.stacks;
             isAttached = false;
+            percentageBasedStats = copy.percentageBasedStats;
 
             isUnknown = copy.isUnknown;
 
@@ -151,11 +152,11 @@ namespace RPGBox.Items
         }
 
         /// <summary>
-        /// Also leaves use empty, and does not calculate armor or weapon stats; WeaponStats is
-        /// taken by reference.
+        /// Has its use actions (from this()), but does not calculate armor or weapon stats;
+        /// WeaponStats is taken by reference.
         /// </summary>
         public Item(string _name, string _description, ITEMTYPE _type, Stats _iStats, int _amount, int _weight,
-            int _blessing, int _level, int _size, int tPrice)
+            int _blessing, int _level, int _size, int tPrice) : this()
         {
             this.name = _name;
             this.description = _description;
@@ -335,6 +336,7 @@ namespace RPGBox.Items
 
                         if ((effectedStats.statList[(STATS)i] + value) > effectedStats.statList[STATS.MAX_HP])
                         {
+                            value = effectedStats.statList[STATS.MAX_HP] - effectedStats.statList[(STATS)i];
                             effectedStats.statList[(STATS)i] = effectedStats.statList[STATS.MAX_HP];
                         }
                         else
@@ -347,6 +349,7 @@ namespace RPGBox.Items
                         value = (int)(((WeaponStats.statList[(STATS)i] / 100.0f) * effectedStats.statList[STATS.MAX_SP]));
                         if ((effectedStats.statList[(STATS)i] + value) > effectedStats.statList[STATS.MAX_SP])
                         {
+                            value = effectedStats.statList[STATS.MAX_SP] - effectedStats.statList[(STATS)i];
                             effectedStats.statList[(STATS)i] = effectedStats.statList[STATS.MAX_SP];
                         }
                         else
@@ -360,6 +363,7 @@ namespace RPGBox.Items
 
                         if ((effectedStats.statList[(STATS)i] + value) > effectedStats.statList[STATS.MAX_STAMINA])
                         {
+                            value = effectedStats.statList[STATS.MAX_STAMINA] - effectedStats.statList[(STATS)i];
                             effectedStats.statList[(STATS)i] = effectedStats.statList[STATS.MAX_STAMINA];
                         }
                         else
@@ -372,7 +376,7 @@ namespace RPGBox.Items
                         effectedStats.statList[(STATS)i] += value;
                     }
 
-                    // Records the full computed amount even when the cap cut it short, and
+                    // Records the amount actually added (the cap may cut it short), and
                     // detachPercentage takes back this recorded amount.
                     this.percentageIncreaseValue.statList[(STATS)i] = value;
                 }
@@ -714,10 +718,9 @@ namespace RPGBox.Items
 
         public void sell()
         {
-            // Pays the store price of products.Items[selectedItem] but removes the player's item
-            // at that same index, so the two lists have to line up.
-            GOD.mainPlayer.GetComponent<Player>().MyInventory.Gold += products.Items[selectedItem].Price;
-            GOD.mainPlayer.GetComponent<Player>().MyInventory.Remove(selectedItem);
+            // selectedItem is the player's bag slot: one of that item is taken and its price paid.
+            GOD.mainPlayer.GetComponent<Player>().MyInventory.Gold += GOD.mainPlayer.GetComponent<Player>().MyInventory.Items[selectedItem].Price;
+            GOD.mainPlayer.GetComponent<Player>().MyInventory.Remove(selectedItem, 1);
         }
     }
 }

@@ -22,8 +22,17 @@ namespace RPGBox.Storage
 		[SerializeField]
 		private Item[] Equipped = new Item[12];
 		
+		/// <summary>
+		/// Every bag and equipment slot starts as an empty Item, so Add finds room and the
+		/// slot lookups never meet null.
+		/// </summary>
 		public Inventory()
-		{
+		{	for(int i = 0; i < DefaultSize; i++)
+			{	Items.Add(new Item());
+			}
+			for(int i = 0; i < Equipped.Length; i++)
+			{	Equipped[i] = new Item();
+			}
 		}
 		
 		
@@ -65,10 +74,13 @@ namespace RPGBox.Storage
 		
 		/// <summary>
 		/// pos is an equipment slot index. Weapons and armour are despawned before their use action
-		/// toggles them off, and the item then returns to the bag.
+		/// toggles them off, and the item then returns to the bag. With no room in the bag it
+		/// stays equipped.
 		/// </summary>
 		public void Dequip(int pos)
-		{	
+		{	if(IsFull(Equipped[pos].name))
+			{	return;
+			}
 			if(!Equipped[pos].Empty())
 			{	if(Equipped[pos].type == RPGBox.Items.ITEMTYPE.WEAPON || Equipped[pos].type == RPGBox.Items.ITEMTYPE.ARMOR)
 				{	GOD.systemHolder.DespawnWeapon(Equipped[pos]);	
@@ -83,12 +95,15 @@ namespace RPGBox.Storage
 		
 		/// <summary>
 		/// Does for every slot what Dequip does for one, including adding empty slots back to the
-		/// bag.
+		/// bag; an item with no room in the bag stays equipped.
 		/// </summary>
 		public void DequipAll()
 		{
 			for(int i = 0; i < Equipped.Length; i++)
-			{	if(!Equipped[i].Empty())
+			{	if(IsFull(Equipped[i].name))
+				{	continue;
+				}
+				if(!Equipped[i].Empty())
 				{	if( Equipped[i].type == RPGBox.Items.ITEMTYPE.WEAPON || Equipped[i].type == RPGBox.Items.ITEMTYPE.ARMOR)
 					{	GOD.systemHolder.DespawnWeapon(Equipped[i]);	
 					}
