@@ -208,7 +208,7 @@ namespace Game.Tests
                 Assert.True(World.Until(() => enemy.MonsterInformation.IsDead, 3), "the monster never died");
                 Assert.True(enemy.GetComponent<Animator>().GetBool("Dead"));
                 Assert.Equal(3, Me.Level);   // 900 + 236 passes 1000
-                Assert.Equal(0, Me.Exp);
+                Assert.Equal(136, Me.Exp);   // the surplus past 1000 carries over
                 Assert.Equal(Me.MyStats.statList[STATS.MAX_HP], Me.MyStats.statList[STATS.HP]);
                 Assert.InRange(Me.MyInventory.Gold - gold, 10 + 50, 49 + 50);   // a grunt's roll and the goblin's own 50
                 Assert.Equal(killed + 1, Being.BeingsKilled["Goblin"]);        // by the monster's name, not "Goblin0"
@@ -216,7 +216,7 @@ namespace Game.Tests
                 Assert.Contains(chest.itemName, ITEMLIST.AllItems.Select(i => i.name));
                 Assert.Contains(chest.gameObject, GameObject.FindGameObjectsWithTag("treasure"));   // what Reset Chests clears
                 Assert.True(World.Until(() => account.GetStat(Account.Level) == 3), "the level was not saved");
-                Assert.True(World.Until(() => GOD.guiHolder.xpCounter.text == "0/2250 XP" && GOD.guiHolder.primaryHUD.values[0] == Me.MyInventory.Gold + " GP"));
+                Assert.True(World.Until(() => GOD.guiHolder.xpCounter.text == "136/2250 XP" && GOD.guiHolder.primaryHUD.values[0] == Me.MyInventory.Gold + " GP"));
 
                 // 7 s after its death the monster is gone here and for the other client; the gate spawns anew.
                 Assert.True(World.Until(() => { bob.Sfs.ProcessEvents(); return enemy == null && ((MMORoom)bob.Sfs.LastJoinedRoom).GetMMOItem(id) == null; }, 9));
