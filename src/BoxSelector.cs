@@ -35,9 +35,10 @@ public class BoxSelector : MonoBehaviour {
 		
 		
 		
-		if(GameObject.Find("GizmoAdvancedCS"))
+		GameObject gizmo = GameObject.Find("GizmoAdvancedCS");
+		if(gizmo)
 		{
-			GC = GameObject.Find("GizmoAdvancedCS").GetComponent<GizmoControllerCS>();
+			GC = gizmo.GetComponent<GizmoControllerCS>();
 			GC.Hide();
 		}
 		
