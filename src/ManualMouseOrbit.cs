@@ -341,13 +341,13 @@ private void collisionTest () {
     if (collisionPoints.Count > 0) {
         closestPoint = new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity);
         foreach (Vector3 point in collisionPoints) {
-            if ((double) Vector3.Distance(point, this.player.transform.position) < (double) Vector3.Distance(closestPoint, this.player.transform.position)) {
+            if (Vector3.Distance(point, this.player.transform.position) < Vector3.Distance(closestPoint, this.player.transform.position)) {
                 closestPoint = point;
             }
         }
         // A hit is used only within maxDistance + 0.3 (1.8) of the player root, and only if it is
         // nearer than the last accepted hit. So while hits continue the distance can only shrink.
-        if ((double) Vector3.Distance(closestPoint, this.player.transform.position) < (double) this.maxDistance + 0.3 && (double) Vector3.Distance(closestPoint, this.player.transform.position) < (double) this.collisionDistance) {
+        if (Vector3.Distance(closestPoint, this.player.transform.position) < this.maxDistance + 0.3 && Vector3.Distance(closestPoint, this.player.transform.position) < this.collisionDistance) {
             // Adds 0.05 so the camera stays slightly away from the surface.
             this.distance = Vector3.Distance(closestPoint, this.player.transform.position) + 0.05f;
             this.isColliding = true;
@@ -377,11 +377,11 @@ private void doZoom () {
 private void zoom () {
     // Positive scroll zooms in. For example, from 0.585 one step gives 0.485, which the snap below
     // turns into 0.5 plus head view.
-    if ((double) Input.GetAxis("Mouse ScrollWheel") > 0 && (double) this.preferredDistance >= (double) this.minDistance) {
+    if (Input.GetAxis("Mouse ScrollWheel") > 0 && this.preferredDistance >= this.minDistance) {
         this.preferredDistance = this.preferredDistance - this.zoomSpeed;
     }
     else {
-        if ((double) Input.GetAxis("Mouse ScrollWheel") < 0 && (double) this.preferredDistance < (double) this.maxDistance) {
+        if (Input.GetAxis("Mouse ScrollWheel") < 0 && this.preferredDistance < this.maxDistance) {
             // Leaving head view calls Update at once so the camera is unparented and re-aimed this
             // frame. It also puts the Player layer back into the culling mask and restores the
             // third-person depth of field.
@@ -402,7 +402,7 @@ private void zoom () {
         }
     }
     // The 0.001 margin absorbs float error from repeated 0.1 steps.
-    if ((double) Input.GetAxis("Mouse ScrollWheel") > 0 && (double) this.preferredDistance <= (double) this.minDistance + 0.001) {
+    if (Input.GetAxis("Mouse ScrollWheel") > 0 && this.preferredDistance <= this.minDistance + 0.001) {
         this.preferredDistance = this.minDistance;
         this.enterFirstPerson();
     }
