@@ -317,7 +317,7 @@ private void collisionTest () {
     this.playerDistance = Vector3.Distance(this.transform.position, this.target.transform.position);
     // Frustum height at the player's distance is 2·d·tan(fov/2). With d = 0.585 and fov 60 that is
     // about 0.675, and about 1.2 wide at 16:9.
-    this.fHeight = 2f * this.playerDistance * Mathf.Tan(this.me.fieldOfView * 0.5f * 0.017453292f);
+    this.fHeight = 2f * this.playerDistance * Mathf.Tan(this.me.fieldOfView * 0.5f * Mathf.Deg2Rad);
     this.fWidth = this.fHeight * this.me.aspect;
     this.fCenter = this.target.transform.position;
     // The corners are offset along world X and Y around the target, not along the camera's axes.
