@@ -389,8 +389,7 @@ private void zoom () {
                 this.firstPersonLock = false;
                 this.Update();
                 int playerLayer = LayerMask.NameToLayer("Player");
-                int cullingMask = this.GetComponent<Camera>().cullingMask;
-                this.GetComponent<Camera>().cullingMask = cullingMask | 1 << (playerLayer & 31);
+                this.GetComponent<Camera>().cullingMask |= 1 << playerLayer;
                 this.GetComponent<DepthOfFieldScatter>().focalSize = 0.2f;
                 this.GetComponent<DepthOfFieldScatter>().maxBlurSize = 1.7f;
                 if (this.activateOculus) {
@@ -412,10 +411,8 @@ public void enterFirstPerson () {
     if (!this.firstPersonLock) {
         this.firstPersonLock = true;
         int playerLayer = LayerMask.NameToLayer("Player");
-        int cullingMask = this.GetComponent<Camera>().cullingMask;
-        // Hides the Player layer so the body does not block the head view. The &31 keeps the shift
-        // within 0..31.
-        this.GetComponent<Camera>().cullingMask = cullingMask & ~(1 << (playerLayer & 31));
+        // Hides the Player layer so the body does not block the head view.
+        this.GetComponent<Camera>().cullingMask &= ~(1 << playerLayer);
         this.preLockPosition = this.transform.localPosition;
         this.preLockRotation = this.transform.localEulerAngles;
         this.transform.position = this.player.transform.TransformPoint(new Vector3(-0.002374045f, 0.118679397f, -0.00701242499f));
