@@ -56,8 +56,8 @@ public class Clip2Tri {
             // Clipper works on an integer grid, so detail finer than 1/1000 of an input unit does
             // not survive.
             outputPolygon.Add(new IntPoint(
-                   (double)inputPolygon[i].X * CLIPPER_SCALE_FACT,
-                   (double)inputPolygon[i].Y * CLIPPER_SCALE_FACT));
+                   inputPolygon[i].X * CLIPPER_SCALE_FACT,
+                   inputPolygon[i].Y * CLIPPER_SCALE_FACT));
         }
         return outputPolygon;
     }
@@ -76,8 +76,8 @@ public class Clip2Tri {
             upscaledPolygons.Add(new List<IntPoint>(inputPolygons[i].Count));
             for(int j=0; j < inputPolygons[i].Count; ++j) {
                 upscaledPolygons[i].Add(new IntPoint(
-                        (double)inputPolygons[i][j].X * CLIPPER_SCALE_FACT,
-                        (double)inputPolygons[i][j].Y * CLIPPER_SCALE_FACT));
+                        inputPolygons[i][j].X * CLIPPER_SCALE_FACT,
+                        inputPolygons[i][j].Y * CLIPPER_SCALE_FACT));
             }
         }
         return upscaledPolygons;
