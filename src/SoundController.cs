@@ -187,7 +187,7 @@ public class SoundController : MonoBehaviour
     {
         // Picks one of the enum values 16, 17 or 18, since Range with integers excludes its upper
         // bound.
-        Play((PlayerSoundEffects)(16 + UnityEngine.Random.Range(0, 3)),0.4f,true);
+        Play(PlayerSoundEffects.Woosh1 + UnityEngine.Random.Range(0, 3),0.4f,true);
     }
     public void PlayAttackSound(int lastAttackAnimation)
     {
