@@ -89,8 +89,6 @@ public class guildGod : MonoBehaviour
     /// </summary>
     void Awake()
     {
-        guildGod god = this;
-
         GuildTierDictionary tempDictionary = new GuildTierDictionary();
         // Each entry is members, bank gold and guild rank, in that order; the gold needed grows
         // about 1.5 times per tier from Tier6 up.
@@ -108,7 +106,7 @@ public class guildGod : MonoBehaviour
         tempDictionary.Add(Tiers.Tier1, new TierRequirements(100, 6834375, 11));
         tempDictionary.Add(Tiers.Tier0, new TierRequirements(150, 13668750, 12));
 
-        god.GuildTierChecks = tempDictionary;
+        GuildTierChecks = tempDictionary;
     }
 
     public void SetRankName(MemberRanks guildRank, string rankName)
