@@ -93,19 +93,17 @@ public class WC_GM : MonoBehaviour {
 	}
 
 	public int ClampHour (long serverTime) {
-		long time = serverTime;
-		long s = (time / 1000);
-		int speed = HourDurationInSeconds * NumberOfHours;
+		long s = (serverTime / 1000);
+		int secondsPerDay = HourDurationInSeconds * NumberOfHours;
 		// Removes whole days, leaving seconds into the current day, which then become an hour
 		// index.
-		s -= (long)(Mathf.Floor(s / speed) * speed);
+		s -= (long)(Mathf.Floor(s / secondsPerDay) * secondsPerDay);
 		s = s / HourDurationInSeconds;
 		return (int)s;
 	}
 	
 	public int ClampSeconds (long serverTime) {
-		long time = serverTime ;
-		long s = (time / 1000);
+		long s = (serverTime / 1000);
 		s -= (long)(Mathf.Floor(s / HourDurationInSeconds) * HourDurationInSeconds);
 		return (int)s;
 	}
