@@ -83,7 +83,7 @@ public class CustomInfo
         public Color32 HilightColor;
 
         private int _hashCode;
-        private ICustomItem _cashItem;
+        private ICustomItem _cachedItem;
 
 
         public DataItem(int hashCode)
@@ -106,14 +106,14 @@ public class CustomInfo
         public ICustomItem FindItem()
         {
             // A failed lookup is not cached, so a null result is retried on every call.
-            if (_cashItem == null)
+            if (_cachedItem == null)
             {
-                _cashItem = AssetsManager.FindItem(_hashCode);
+                _cachedItem = AssetsManager.FindItem(_hashCode);
             }
-            return _cashItem;
+            return _cachedItem;
         }
 
-        public int HachCode
+        public int HashCode
         {
             get { return _hashCode; }
             // Changing the hash drops the cached item so the next lookup uses the new id.
@@ -126,7 +126,7 @@ public class CustomInfo
 
         private void ResetCache()
         {
-            _cashItem = null;
+            _cachedItem = null;
         }
     }
 }
