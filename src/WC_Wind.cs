@@ -7,7 +7,7 @@ public class WC_Wind : MonoBehaviour {
 	public AudioSource sourceA;
 	public AudioSource sourceB;
 
-	public Vector3 Wind = new Vector4 (0.85f,0.075f,0.4f);
+	public Vector3 Wind = new Vector3 (0.85f,0.075f,0.4f);
 	public float WindIntensity = 0.5f;
 	public float GrassWindIntensity = 0.2f;
 	public float WindFrequency = 0.75f;
