@@ -553,23 +553,23 @@ public class EnemyController : MonoBehaviour
     {
         int dropRate = UnityEngine.Random.Range(0, 4);
         int dropType = UnityEngine.Random.Range(0, 3);
-		float playerLevel = (float)NearestPlayer.GetComponent<RPGBox.Beings.Player>().Level;
-		float monsterLevel = (float)MonsterInformation.Level;
+		float playerLevel = NearestPlayer.GetComponent<RPGBox.Beings.Player>().Level;
+		float monsterLevel = MonsterInformation.Level;
 		if (MonsterInformation.Rank == MONSTER_RANK.GRUNT)
 		{
-			GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Gold += (int)UnityEngine.Random.Range (10,50);
+			GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Gold += UnityEngine.Random.Range (10,50);
 		}
 		else if	(MonsterInformation.Rank == MONSTER_RANK.ELITE)
 		{
-			GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Gold += (int)UnityEngine.Random.Range (100,500);
+			GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Gold += UnityEngine.Random.Range (100,500);
 		}
 		else if (MonsterInformation.Rank == MONSTER_RANK.BOSS)
 		{
-            GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Gold += (int)UnityEngine.Random.Range(1000, 5000);
+            GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Gold += UnityEngine.Random.Range(1000, 5000);
 		}
 		else
 		{
-			GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Gold += (int)UnityEngine.Random.Range (10000,50000);
+			GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Gold += UnityEngine.Random.Range (10000,50000);
 		}        
 
      

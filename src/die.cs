@@ -289,13 +289,13 @@ public class die : Photon.MonoBehaviour
 		// Closed once this physics step is over, so every collider inside it this step is hit.
 		yield return new WaitForFixedUpdate();
 		canCheckAoe = false;
-		yield return new WaitForSeconds((float)aoeDamageRate);
+		yield return new WaitForSeconds(aoeDamageRate);
 		canCheckAoe = true;
 	}
 
 	private IEnumerator startDeath() 
     {
-		yield return new WaitForSeconds((float)waitTime);
+		yield return new WaitForSeconds(waitTime);
         Destroy(gameObject);
 	}
 
