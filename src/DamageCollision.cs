@@ -160,7 +160,6 @@ public class DamageCollision : MonoBehaviour
         // Uses whichever collider the most recent trigger stored, so if several targets are
         // touched within the 0.1 s delay, the last one takes the hit.
         Collider _target = lastHitTarget.GetComponent<Collider>();
-        int handUsed = lastHitWeaponNum;
         
         if (_target.transform.root.tag == "Enemy") {
 
@@ -181,11 +180,7 @@ public class DamageCollision : MonoBehaviour
 
 
             // DAMAGE EFFECTS
-            GameObject go = GameObject.FindWithTag("MainCamera");
-
             Quaternion damageEffectRotation = _target.transform.rotation;
-            Vector3 _rot = damageEffectRotation.eulerAngles;
-            _rot.Set(_target.transform.rotation.eulerAngles.x, -180, _target.transform.rotation.eulerAngles.z);
 
             Instantiate(GOD.mainPlayer.GetComponent<CombatController>().SlashParticleEffect, _target.transform.position, damageEffectRotation);
 
@@ -208,11 +203,7 @@ public class DamageCollision : MonoBehaviour
                 GOD.netController.PlayerTakeDamage(_target.gameObject, Mathf.Clamp(GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyStats.statList[STATS.PHYSICAL_ATTACK], 0, int.MaxValue), GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyStats.statList[STATS.PHYSICAL_ACCURACY], false);
 
                 //// DAMAGE EFFECTS
-                GameObject go = GameObject.FindWithTag("MainCamera");
-
                 Quaternion damageEffectRotation = _target.transform.rotation;
-                Vector3 _rot = damageEffectRotation.eulerAngles;
-                _rot.Set(_target.transform.rotation.eulerAngles.x, -180, _target.transform.rotation.eulerAngles.z);
 
                 Instantiate(GOD.mainPlayer.GetComponent<CombatController>().SlashParticleEffect, _target.transform.position, damageEffectRotation);
 

@@ -25,7 +25,6 @@ public class monsterSpawn : Photon.MonoBehaviour {
 		}
 		else if (GOD.mainPlayer != null)
 		{
-			GameObject[] enemies = GameObject.FindGameObjectsWithTag ("Enemy");
 			if (Vector3.Distance(GOD.mainPlayer.transform.position, transform.position) <= SpawnLocation || Spawned == true)
 			{
 				GetComponent<Renderer>().material.SetFloat("_InvFade", GetComponent<Renderer>().material.GetFloat("_InvFade") - 0.003f);
