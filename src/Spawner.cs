@@ -58,12 +58,12 @@ public class Spawner : Photon.MonoBehaviour
         // GetComponentsInChildren includes the root. The first "Mortality" transform becomes the
         // focus; with none, the focus stays as it was.
         Transform[] transforms = GOD.mainPlayer.GetComponentsInChildren<Transform>();
-        foreach (Transform tag in transforms)
+        foreach (Transform child in transforms)
         {
-            if (tag.tag == "Mortality")
+            if (child.tag == "Mortality")
             {
 
-                GameObject.FindWithTag("MainCamera").GetComponent<DepthOfFieldScatter>().focalTransform = tag;
+                GameObject.FindWithTag("MainCamera").GetComponent<DepthOfFieldScatter>().focalTransform = child;
                 break;
             }
         }
@@ -75,7 +75,6 @@ public class Spawner : Photon.MonoBehaviour
         // The remote object is not stored in GOD and gets no sync subscription; the caller owns
         // it.
         GameObject target = (GameObject)Instantiate(GenderModels[Gender], pos, rot);
-        PlayerController control = target.GetComponent<PlayerController>();
 
         if (Gender == 0)
         {
@@ -97,9 +96,9 @@ public class Spawner : Photon.MonoBehaviour
         // Equipment is removed while the old object is still intact.
         GOD.mainPlayer.GetComponent<Player>().MyInventory.DequipAll();
 
-        RPGBox.Beings.Player tempRef = GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>();
+        RPGBox.Beings.Player oldPlayer = GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>();
 
-        // Destroy is deferred to the end of the frame, so tempRef's fields can still be read
+        // Destroy is deferred to the end of the frame, so oldPlayer's fields can still be read
         // below.
         Destroy(GOD.mainPlayer);
         // isFemale indexes GenderModels and must be 0 or 1.
@@ -116,13 +115,13 @@ public class Spawner : Photon.MonoBehaviour
         pControl.ApplyPlayer(true);
 
         // GetFields() returns only public fields. Private state is not carried over.
-        FieldInfo[] fields2 = GOD.mainPlayer.GetComponent<Player>().GetType().GetFields();
+        FieldInfo[] fields = GOD.mainPlayer.GetComponent<Player>().GetType().GetFields();
 
-        for (int i = 0; i < fields2.Length; i++)
+        for (int i = 0; i < fields.Length; i++)
         {
             // Runs after ApplyPlayer(true), so the copied values overwrite any public fields it
             // set.
-            fields2[i].SetValue(GOD.mainPlayer.GetComponent<Player>(), fields2[i].GetValue(tempRef));
+            fields[i].SetValue(GOD.mainPlayer.GetComponent<Player>(), fields[i].GetValue(oldPlayer));
         }
       
         if (isFemale == 0)
@@ -141,12 +140,12 @@ public class Spawner : Photon.MonoBehaviour
         }
 
         Transform[] transforms = GOD.mainPlayer.GetComponentsInChildren<Transform>();
-        foreach (Transform tag in transforms)
+        foreach (Transform child in transforms)
         {
-            if (tag.tag == "Mortality")
+            if (child.tag == "Mortality")
             {
 
-                GameObject.FindWithTag("MainCamera").GetComponent<DepthOfFieldScatter>().focalTransform = tag;
+                GameObject.FindWithTag("MainCamera").GetComponent<DepthOfFieldScatter>().focalTransform = child;
                 break;
             }
         }
