@@ -102,7 +102,7 @@ public class EnemyController : MonoBehaviour
 	 *	able to reset it to its default value. This variable stores the "Default" or "Base" speed.
 	 */
 
-    Vector3 NewTransform;
+    Vector3 DirectionToPlayer;
     Quaternion NewRotation = Quaternion.identity;
     /*
 	 *	This is how we actually rotate the Monster.
@@ -317,9 +317,9 @@ public class EnemyController : MonoBehaviour
         if (MyAnimator.GetBool("Dead") || NearestPlayer == null)
             return;
         MyAnimator.SetBool("Rotate", true);
-        NewTransform = NearestPlayer.transform.position - transform.position;
-        NewTransform.y = transform.forward.y;
-        NewRotation = Quaternion.LookRotation(Vector3.RotateTowards(transform.forward, NewTransform, Agent.angularSpeed * Time.deltaTime, 0f));
+        DirectionToPlayer = NearestPlayer.transform.position - transform.position;
+        DirectionToPlayer.y = transform.forward.y;
+        NewRotation = Quaternion.LookRotation(Vector3.RotateTowards(transform.forward, DirectionToPlayer, Agent.angularSpeed * Time.deltaTime, 0f));
     }
 
     void SetupMovement()
@@ -885,14 +885,14 @@ public class EnemyController : MonoBehaviour
         }
         if (stream.isReading)
         {
-            int dcount = (int)stream.ReceiveNext();
-            for (int i = 0; i < dcount; ++i)
+            int dealerCount = (int)stream.ReceiveNext();
+            for (int i = 0; i < dealerCount; ++i)
             {
-                string dmager = (string)stream.ReceiveNext();
+                string dealerName = (string)stream.ReceiveNext();
                 
-                if (!DamageDealers.Contains(dmager))
+                if (!DamageDealers.Contains(dealerName))
                 {
-                    DamageDealers.Add(dmager);
+                    DamageDealers.Add(dealerName);
                 }
             }
 
