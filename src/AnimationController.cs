@@ -61,10 +61,9 @@ public class AnimationController : MonoBehaviour
 			{
 				if (Animator.GetBool("Falling"))
 				{
-					AnimatorStateInfo Jump = GetBaseState();
 					// Falling is left set while the jump state still plays, so landing does not
 					// cut the jump animation short.
-					if (!Jump.IsName("Base Layer.jump"))
+					if (!GetBaseState().IsName("Base Layer.jump"))
 						NetworkSyncAnimation.SetBool("Falling", false);
 				}
 				if(!Animator.GetBool("Grounded"))
@@ -72,10 +71,9 @@ public class AnimationController : MonoBehaviour
 			}
 			else                        // Is airborne?
 			{														
-				Vector3 TempPos = transform.position;
 				// The ray starts 0.2 below the pivot and reaches 0.5 further, so ground within
 				// about 0.7 below keeps Falling off for short drops and steps.
-				bool OnGround = Physics.Raycast(new Vector3(TempPos.x, transform.position.y - 0.2f, transform.position.z), -Vector3.up, 0.5f);
+				bool OnGround = Physics.Raycast(new Vector3(transform.position.x, transform.position.y - 0.2f, transform.position.z), -Vector3.up, 0.5f);
 
 				// A jump already in progress is never reclassified as a fall.
 				if (!Animator.GetBool("Falling") && !GetComponent<LocomotionController>().IsJumping())
