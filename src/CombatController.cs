@@ -269,10 +269,10 @@ public partial class CombatController : MonoBehaviour {
 				if (GOD.guiHolder.enemyHealthBar == null)
 				{
 					UISprite[] sprites = GOD.guiHolder.enemyHealth.GetComponentsInChildren<UISprite>();
-					foreach (UISprite i in sprites)
+					foreach (UISprite sprite in sprites)
 					{
-						if (i.name == "Health")
-							GOD.guiHolder.enemyHealthBar = i;
+						if (sprite.name == "Health")
+							GOD.guiHolder.enemyHealthBar = sprite;
 					}
 				}
 				
@@ -304,10 +304,10 @@ public partial class CombatController : MonoBehaviour {
 			if (GOD.guiHolder.enemyHealthBar == null) 
 			{
 				UISprite[] sprites = GOD.guiHolder.enemyHealth.GetComponentsInChildren<UISprite>();
-				foreach (UISprite i in sprites)
+				foreach (UISprite sprite in sprites)
 				{
-					if (i.name == "Health")
-						GOD.guiHolder.enemyHealthBar = i;
+					if (sprite.name == "Health")
+						GOD.guiHolder.enemyHealthBar = sprite;
 				}
 			}
 			

@@ -27,14 +27,14 @@ public class DamageSpawn : Photon.MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        Color mHolderAlpha = holder.GetComponent<Renderer>().material.color;
-        Color mHolderAlpha2 = holder2.GetComponent<Renderer>().material.color;
+        Color holderColor = holder.GetComponent<Renderer>().material.color;
+        Color holder2Color = holder2.GetComponent<Renderer>().material.color;
         // Alpha drops 0.7 per second, so it reaches zero after about 1.4 seconds from full
         // opacity.
-        mHolderAlpha.a = mHolderAlpha.a - 0.7f * Time.smoothDeltaTime;
-        mHolderAlpha2.a = mHolderAlpha2.a - 0.7f * Time.smoothDeltaTime;
-        holder.GetComponent<Renderer>().material.color = mHolderAlpha;
-        holder2.GetComponent<Renderer>().material.color = mHolderAlpha2;
+        holderColor.a = holderColor.a - 0.7f * Time.smoothDeltaTime;
+        holder2Color.a = holder2Color.a - 0.7f * Time.smoothDeltaTime;
+        holder.GetComponent<Renderer>().material.color = holderColor;
+        holder2.GetComponent<Renderer>().material.color = holder2Color;
         holder.GetComponent<TextMesh>().text = GetComponent<TextMesh>().text;
         holder2.GetComponent<TextMesh>().text = GetComponent<TextMesh>().text;
 

@@ -7,9 +7,9 @@ public class DestroyCopies : MonoBehaviour {
 	
         // The result includes this object, so more than one means another object already has the
         // tag.
-        GameObject[] fux = GameObject.FindGameObjectsWithTag(gameObject.tag);
+        GameObject[] sameTagged = GameObject.FindGameObjectsWithTag(gameObject.tag);
 
-        if (fux.Length > 1 )
+        if (sameTagged.Length > 1 )
         {
             Destroy(gameObject);
         }

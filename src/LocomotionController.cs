@@ -446,17 +446,17 @@ public class LocomotionController : MonoBehaviour
 			}
 		}
 		
-		float tempSmooth = SpeedSmoothing * Time.deltaTime;
-        float tempSmooth2 = Mathf.Min(TargetDirection.magnitude, 1.0f);
+		float smoothingStep = SpeedSmoothing * Time.deltaTime;
+        float targetSpeed = Mathf.Min(TargetDirection.magnitude, 1.0f);
 
         // The target speed is the animator's MoveSpeed while there is input, else 0.
         if (v != 0f || h != 0f)
-            tempSmooth2 = MyAnimator.GetFloat("MoveSpeed");
+            targetSpeed = MyAnimator.GetFloat("MoveSpeed");
         else
-            tempSmooth2 = 0f;
+            targetSpeed = 0f;
      
 		// At a 0.02 s step the factor is 0.2, so moveSpeed closes 20% of the gap each step.
-		moveSpeed = Mathf.Lerp(moveSpeed, tempSmooth2, tempSmooth);
+		moveSpeed = Mathf.Lerp(moveSpeed, targetSpeed, smoothingStep);
 		
 		// Reset walk time start when we slow down
 		if (moveSpeed < WalkSpeed * 0.3f) 

@@ -19,10 +19,10 @@ public class respawn : MonoBehaviour {
 	void Update () {
 		Vector3 saveRespawn;
 		if (player != null) {
-			Vector3 location = player.transform.position;
+			Vector3 playerPosition = player.transform.position;
 			// A player below this object's height and within maxRespawnDistance is moved; the
 			// gizmo draws that range.
-			if(location.y < transform.position.y && Vector3.Distance(transform.position, player.transform.position) < maxRespawnDistance){
+			if(playerPosition.y < transform.position.y && Vector3.Distance(transform.position, player.transform.position) < maxRespawnDistance){
 				saveRespawn = respawnPoint +  new Vector3(Random.Range(-0.7f,0.7f),0, Random.Range(-0.7f,0.7f));
 				player.transform.position = saveRespawn;
 			}
