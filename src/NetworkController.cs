@@ -1512,7 +1512,7 @@ public class NetworkController : MonoBehaviour
         if (!isJoined)
             return;
 
-        GOD.guiHolder.PartyRequesetAccepted(partyObject.GetUtfString ("m1n"));
+        GOD.guiHolder.PartyRequestAccepted(partyObject.GetUtfString ("m1n"));
     }
 
     private void ReceivedPartyStats(ISFSObject partyObject)

@@ -2894,7 +2894,7 @@ public class centralGUI : VRGUI
 								tradeRequestWindow.SetActive(false);
 				}
 
-				public void PartyRequesetAccepted(string name)
+				public void PartyRequestAccepted(string name)
 				{
 								member1.text = name;
 								partyUI.SetActive(true);
