@@ -2875,16 +2875,16 @@ public class centralGUI : VRGUI
 								else
 								{
 												//alterate the party and add in the other member and make the sender leader
-												PlayerController oNetController = (GOD.FindPlayer(JoiningSenderName)).GetComponent<PlayerController>();
-												PlayerController tNetController = (GOD.FindPlayer(JoiningOtherName)).GetComponent<PlayerController>();
+												PlayerController senderController = (GOD.FindPlayer(JoiningSenderName)).GetComponent<PlayerController>();
+												PlayerController otherController = (GOD.FindPlayer(JoiningOtherName)).GetComponent<PlayerController>();
 
 												PartyController myParty = GOD.mainPlayer.GetComponent<PartyController>();
-												myParty.FormParty(oNetController.GetName(), oNetController.netId.Id, new Stats());
-												myParty.SetLeader(oNetController.GetName());
+												myParty.FormParty(senderController.GetName(), senderController.netId.Id, new Stats());
+												myParty.SetLeader(senderController.GetName());
 												// Sent once in the party (JoinParty needs InParty): the
 												// party's id is its leader's.
 												GOD.netController.JoinParty(myParty.GetPartyId());
-												myParty.Add(tNetController.GetName(), tNetController.netId.Id, new Stats());
+												myParty.Add(otherController.GetName(), otherController.netId.Id, new Stats());
 												member1.text = JoiningSenderName;
 												partyUI.SetActive(true);
 												member2.text = JoiningOtherName;
