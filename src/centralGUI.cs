@@ -2386,9 +2386,9 @@ public class centralGUI : VRGUI
 
 				public void anistropicFilteringToggle()
 				{
-								primaryOption.antiOn = !primaryOption.antiOn;
-								PlayerPrefsX.SetBool("antiOn", primaryOption.antiOn);
-								primaryOption.AnistropicFilteringLabel.text = (primaryOption.antiOn ? "<< " : string.Empty) + "Anisotropic Filtering Toggle";
+								primaryOption.anisotropicOn = !primaryOption.anisotropicOn;
+								PlayerPrefsX.SetBool("antiOn", primaryOption.anisotropicOn);
+								primaryOption.AnistropicFilteringLabel.text = (primaryOption.anisotropicOn ? "<< " : string.Empty) + "Anisotropic Filtering Toggle";
 				}
 				public void oculusToggle()
 				{

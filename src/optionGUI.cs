@@ -6,7 +6,7 @@ using AdvancedInspector;
 public class optionGUI
 {
     public bool audioState = true;
-    public bool antiOn = true;
+    public bool anisotropicOn = true;
 
     public GameObject OptionsHolder;
     public GameObject mCamera;
@@ -76,7 +76,7 @@ public class optionGUI
             }
         }
 
-        if (antiOn)
+        if (anisotropicOn)
         {
             if (QualitySettings.anisotropicFiltering != AnisotropicFiltering.ForceEnable)
             {
@@ -116,7 +116,7 @@ public class optionGUI
 		ContrastEnhanceLabel.text = (mCamera.GetComponent<ContrastEnhance>().enabled ? "<< " : string.Empty) + "Contrast Enhance Toggle";
 		BloomLabel.text = (mCamera.GetComponent<Bloom>().enabled ? "<< " : string.Empty) + "Bloom Toggle";
 		AdvancedShadersLabel.text = (mCamera.GetComponent<Vignetting>().enabled ? "<< " : string.Empty) + "Advanced Shaders Toggle";
-		AnistropicFilteringLabel.text = (antiOn ? "<< " : string.Empty) + "Anisotropic Filtering Toggle";
+		AnistropicFilteringLabel.text = (anisotropicOn ? "<< " : string.Empty) + "Anisotropic Filtering Toggle";
 		// The Oculus and Grass labels add "<<" without the trailing space that the other labels
 		// use.
 		OculusRiftLabel.text = (RPGCamera.activateOculus ? "<<" : string.Empty) + "Oculus Toggle";
@@ -138,7 +138,7 @@ public class optionGUI
 
         GOD.guiHolder.bloomAndFlareToggle(PlayerPrefsX.GetBool("Bloom", true));
 
-        antiOn = PlayerPrefsX.GetBool("antiOn", true);
+        anisotropicOn = PlayerPrefsX.GetBool("antiOn", true);
 
         mCamera.GetComponent<ManualMouseOrbit>().yInverted = PlayerPrefsX.GetBool("YInvert");
 
