@@ -1720,12 +1720,12 @@ public class centralGUI : VRGUI
 												}
 								}
 
-								int thisSwitch = custController.myCustomizationOptions[jColorIndex].SelectedCustomization;
+								int objectIndex = custController.myCustomizationOptions[jColorIndex].SelectedCustomization;
 								if (custController.myCustomizationOptions[jColorIndex].DisplayOptions)
 								{
-												if (thisSwitch != -1)
+												if (objectIndex != -1)
 												{
-																if (custController.myCustomizationOptions[jColorIndex].CustomizationObjects[thisSwitch].TextureOptions.Length > 1)
+																if (custController.myCustomizationOptions[jColorIndex].CustomizationObjects[objectIndex].TextureOptions.Length > 1)
 																{
 
 																				bool isWearing = true;
@@ -1741,19 +1741,19 @@ public class centralGUI : VRGUI
 																				if (isWearing)
 																				{
 																								custController.myCustomizationOptions[jColorIndex].SelectedTexture += 1;
-																								if (custController.myCustomizationOptions[jColorIndex].SelectedTexture < custController.myCustomizationOptions[jColorIndex].CustomizationObjects[thisSwitch].TextureOptions.Length)
+																								if (custController.myCustomizationOptions[jColorIndex].SelectedTexture < custController.myCustomizationOptions[jColorIndex].CustomizationObjects[objectIndex].TextureOptions.Length)
 																								{
 																												int colorIndex = custController.myCustomizationOptions[jColorIndex].SelectedTexture;
-																												Renderer[] thisRender = custController.myCustomizationOptions[jColorIndex].CustomizationObjects[thisSwitch].CustomizationObject.GetComponentsInChildren<Renderer>();
+																												Renderer[] thisRender = custController.myCustomizationOptions[jColorIndex].CustomizationObjects[objectIndex].CustomizationObject.GetComponentsInChildren<Renderer>();
 																												for (int i = 0; i < thisRender.Length; i++)
 																												{
 																																if (!custController.myCustomizationOptions[jColorIndex].OnlyAffectSecondary)
 																																{
-																																				thisRender[i].material.mainTexture = custController.myCustomizationOptions[jColorIndex].CustomizationObjects[thisSwitch].TextureOptions[colorIndex];
+																																				thisRender[i].material.mainTexture = custController.myCustomizationOptions[jColorIndex].CustomizationObjects[objectIndex].TextureOptions[colorIndex];
 																																}
 																																else
 																																{
-																																				thisRender[i].materials[1].mainTexture = custController.myCustomizationOptions[jColorIndex].CustomizationObjects[thisSwitch].TextureOptions[colorIndex];
+																																				thisRender[i].materials[1].mainTexture = custController.myCustomizationOptions[jColorIndex].CustomizationObjects[objectIndex].TextureOptions[colorIndex];
 																																}
 																												}
 																								}
@@ -1787,12 +1787,12 @@ public class centralGUI : VRGUI
 												}
 								}
 
-								int thisSwitch = custController.myCustomizationOptions[jColorIndex].SelectedCustomization;
+								int objectIndex = custController.myCustomizationOptions[jColorIndex].SelectedCustomization;
 								if (custController.myCustomizationOptions[jColorIndex].DisplayOptions)
 								{
-												if (thisSwitch != -1)
+												if (objectIndex != -1)
 												{
-																if (custController.myCustomizationOptions[jColorIndex].CustomizationObjects[thisSwitch].TextureOptions.Length > 1)
+																if (custController.myCustomizationOptions[jColorIndex].CustomizationObjects[objectIndex].TextureOptions.Length > 1)
 																{
 																				bool isWearing = true;
 																				custObject = custController.myCustomizationOptions[jColorIndex].CustomizationObjects[custController.myCustomizationOptions[jColorIndex].SelectedCustomization];
@@ -1810,16 +1810,16 @@ public class centralGUI : VRGUI
 																								if (custController.myCustomizationOptions[jColorIndex].SelectedTexture >= 0)
 																								{
 																												int colorIndex = custController.myCustomizationOptions[jColorIndex].SelectedTexture;
-																												Renderer[] thisRender = custController.myCustomizationOptions[jColorIndex].CustomizationObjects[thisSwitch].CustomizationObject.GetComponentsInChildren<Renderer>();
+																												Renderer[] thisRender = custController.myCustomizationOptions[jColorIndex].CustomizationObjects[objectIndex].CustomizationObject.GetComponentsInChildren<Renderer>();
 																												for (int i = 0; i < thisRender.Length; i++)
 																												{
 																																if (!custController.myCustomizationOptions[jColorIndex].OnlyAffectSecondary)
 																																{
-																																				thisRender[i].material.mainTexture = custController.myCustomizationOptions[jColorIndex].CustomizationObjects[thisSwitch].TextureOptions[colorIndex];
+																																				thisRender[i].material.mainTexture = custController.myCustomizationOptions[jColorIndex].CustomizationObjects[objectIndex].TextureOptions[colorIndex];
 																																}
 																																else
 																																{
-																																				thisRender[i].materials[1].mainTexture = custController.myCustomizationOptions[jColorIndex].CustomizationObjects[thisSwitch].TextureOptions[colorIndex];
+																																				thisRender[i].materials[1].mainTexture = custController.myCustomizationOptions[jColorIndex].CustomizationObjects[objectIndex].TextureOptions[colorIndex];
 																																}
 																												}
 																								}
