@@ -122,7 +122,7 @@ public class statAllocation : Photon.MonoBehaviour
 		// after the first player appears.
 		if (GameObject.FindWithTag("Player") && (!statHUDToggled))
 		{
-			statHUD.sh_on = true;
+			statHUD.hudOn = true;
 			statHUDToggled = true;
 			player = GameObject.FindWithTag("Player");
 		}

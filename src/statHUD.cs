@@ -22,7 +22,7 @@ public class statHUD
     /// <summary>
     /// Static, so every instance shares one visibility flag.
     /// </summary>
-    public static bool sh_on = false;
+    public static bool hudOn = false;
 
     [NonSerialized]
     public Rect[] loc = new Rect[(int)CHUD.max];
@@ -85,9 +85,9 @@ public class statHUD
 	{
 		if (cInput.GetKeyUp("Toggle HUD"))
 		{
-			if (player != null || (bool)GameObject.FindWithTag("Player"))
+			if (player != null || GameObject.FindWithTag("Player"))
 			{
-				sh_on = !sh_on;
+				hudOn = !hudOn;
 
 				if (player == null)
 				{

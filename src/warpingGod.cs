@@ -305,7 +305,7 @@ public class warpingGod : Photon.MonoBehaviour
         StartWarping();
 
         IsFinishedWarping = false;
-		if(statHUD.sh_on){GOD.guiHolder.showChat = false;}
+		if(statHUD.hudOn){GOD.guiHolder.showChat = false;}
 
         if (!root)
         {
@@ -358,7 +358,7 @@ public class warpingGod : Photon.MonoBehaviour
             GOD.mainPlayer.GetComponent<CombatController>().PvPEnabled = false;
         }
         GOD.guiHolder.ShowWarp = false;
-		if(statHUD.sh_on){GOD.guiHolder.showChat = true;}
+		if(statHUD.hudOn){GOD.guiHolder.showChat = true;}
 
         // Party members are offered the same warp (warpGroup).
         photonView.RPC("warpGroup", PhotonTargets.All, GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().Name, root, CurrentLocation);

@@ -239,7 +239,7 @@ namespace Game.Tests
             var tag = player.GetComponent<PlayerController>().TagHolder.GetComponent<TextMesh>();
             Assert.True(World.Until(() => tag.text.Length > 0));
             var tagShown = tag.GetComponent<Renderer>();
-            bool hudOn = statHUD.sh_on;
+            bool hudOn = statHUD.hudOn;
 
             World.Run("key LeftAlt");
             Assert.True(World.Until(() => !cg.showHud, 1));
@@ -248,7 +248,7 @@ namespace Game.Tests
             Assert.False(cg.UsersOnlineLabel.enabled);
             Assert.Equal(string.Empty, tag.text);
             Assert.False(tagShown.enabled);                    // statHUD's toggle runs on the same press
-            Assert.Equal(!hudOn, statHUD.sh_on);
+            Assert.Equal(!hudOn, statHUD.hudOn);
 
             World.Run("key LeftAlt");
             Assert.True(World.Until(() => cg.showHud && tag.text == "\nw10 - Lv1", 1));
@@ -258,7 +258,7 @@ namespace Game.Tests
             World.Run("key RightAlt", "key LeftAlt");
             Assert.True(World.Until(() => cg.showHud, 1));
             Assert.True(tagShown.enabled && cg.chatGameObject.activeSelf);
-            Assert.Equal(hudOn, statHUD.sh_on);
+            Assert.Equal(hudOn, statHUD.hudOn);
         }
 
         [Fact]
