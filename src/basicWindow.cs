@@ -12,7 +12,7 @@ public class basicWindow : MonoBehaviour
 	public GUIStyle style;
 	public GUIStyle backStyle;
 	public GameObject player;
-	public GameObject GOD;
+	public GameObject guiController;
 	public int num;
 	public string nameI;
 	public string rarity;
@@ -46,7 +46,7 @@ public class basicWindow : MonoBehaviour
 	// Use this for initialization
 	void Awake () {
 		// Stays null if no object carries the GUIController tag.
-		GOD = GameObject.FindWithTag("GUIController");
+		guiController = GameObject.FindWithTag("GUIController");
 		backTextLoc[0] = new Rect(313.170300f, 279.639300f, 0f, 0f);
 		backTextLoc[1] = new Rect(648.176100f, 280.796800f, 0f, 0f);
 		backgroundLoc[0] = new Rect(246.878500f,183.828400f ,579.591599f,396.527800f);
