@@ -1720,12 +1720,12 @@ public class centralGUI : VRGUI
 												}
 								}
 
-								int thisSwitch = custController.myCustomizationOptions[jColorIndex].SelectedCustomization;
+								int objectIndex = custController.myCustomizationOptions[jColorIndex].SelectedCustomization;
 								if (custController.myCustomizationOptions[jColorIndex].DisplayOptions)
 								{
-												if (thisSwitch != -1)
+												if (objectIndex != -1)
 												{
-																if (custController.myCustomizationOptions[jColorIndex].CustomizationObjects[thisSwitch].TextureOptions.Length > 1)
+																if (custController.myCustomizationOptions[jColorIndex].CustomizationObjects[objectIndex].TextureOptions.Length > 1)
 																{
 
 																				bool isWearing = true;
@@ -1741,19 +1741,19 @@ public class centralGUI : VRGUI
 																				if (isWearing)
 																				{
 																								custController.myCustomizationOptions[jColorIndex].SelectedTexture += 1;
-																								if (custController.myCustomizationOptions[jColorIndex].SelectedTexture < custController.myCustomizationOptions[jColorIndex].CustomizationObjects[thisSwitch].TextureOptions.Length)
+																								if (custController.myCustomizationOptions[jColorIndex].SelectedTexture < custController.myCustomizationOptions[jColorIndex].CustomizationObjects[objectIndex].TextureOptions.Length)
 																								{
 																												int colorIndex = custController.myCustomizationOptions[jColorIndex].SelectedTexture;
-																												Renderer[] thisRender = custController.myCustomizationOptions[jColorIndex].CustomizationObjects[thisSwitch].CustomizationObject.GetComponentsInChildren<Renderer>();
+																												Renderer[] thisRender = custController.myCustomizationOptions[jColorIndex].CustomizationObjects[objectIndex].CustomizationObject.GetComponentsInChildren<Renderer>();
 																												for (int i = 0; i < thisRender.Length; i++)
 																												{
 																																if (!custController.myCustomizationOptions[jColorIndex].OnlyAffectSecondary)
 																																{
-																																				thisRender[i].material.mainTexture = custController.myCustomizationOptions[jColorIndex].CustomizationObjects[thisSwitch].TextureOptions[colorIndex];
+																																				thisRender[i].material.mainTexture = custController.myCustomizationOptions[jColorIndex].CustomizationObjects[objectIndex].TextureOptions[colorIndex];
 																																}
 																																else
 																																{
-																																				thisRender[i].materials[1].mainTexture = custController.myCustomizationOptions[jColorIndex].CustomizationObjects[thisSwitch].TextureOptions[colorIndex];
+																																				thisRender[i].materials[1].mainTexture = custController.myCustomizationOptions[jColorIndex].CustomizationObjects[objectIndex].TextureOptions[colorIndex];
 																																}
 																												}
 																								}
@@ -1787,12 +1787,12 @@ public class centralGUI : VRGUI
 												}
 								}
 
-								int thisSwitch = custController.myCustomizationOptions[jColorIndex].SelectedCustomization;
+								int objectIndex = custController.myCustomizationOptions[jColorIndex].SelectedCustomization;
 								if (custController.myCustomizationOptions[jColorIndex].DisplayOptions)
 								{
-												if (thisSwitch != -1)
+												if (objectIndex != -1)
 												{
-																if (custController.myCustomizationOptions[jColorIndex].CustomizationObjects[thisSwitch].TextureOptions.Length > 1)
+																if (custController.myCustomizationOptions[jColorIndex].CustomizationObjects[objectIndex].TextureOptions.Length > 1)
 																{
 																				bool isWearing = true;
 																				custObject = custController.myCustomizationOptions[jColorIndex].CustomizationObjects[custController.myCustomizationOptions[jColorIndex].SelectedCustomization];
@@ -1810,16 +1810,16 @@ public class centralGUI : VRGUI
 																								if (custController.myCustomizationOptions[jColorIndex].SelectedTexture >= 0)
 																								{
 																												int colorIndex = custController.myCustomizationOptions[jColorIndex].SelectedTexture;
-																												Renderer[] thisRender = custController.myCustomizationOptions[jColorIndex].CustomizationObjects[thisSwitch].CustomizationObject.GetComponentsInChildren<Renderer>();
+																												Renderer[] thisRender = custController.myCustomizationOptions[jColorIndex].CustomizationObjects[objectIndex].CustomizationObject.GetComponentsInChildren<Renderer>();
 																												for (int i = 0; i < thisRender.Length; i++)
 																												{
 																																if (!custController.myCustomizationOptions[jColorIndex].OnlyAffectSecondary)
 																																{
-																																				thisRender[i].material.mainTexture = custController.myCustomizationOptions[jColorIndex].CustomizationObjects[thisSwitch].TextureOptions[colorIndex];
+																																				thisRender[i].material.mainTexture = custController.myCustomizationOptions[jColorIndex].CustomizationObjects[objectIndex].TextureOptions[colorIndex];
 																																}
 																																else
 																																{
-																																				thisRender[i].materials[1].mainTexture = custController.myCustomizationOptions[jColorIndex].CustomizationObjects[thisSwitch].TextureOptions[colorIndex];
+																																				thisRender[i].materials[1].mainTexture = custController.myCustomizationOptions[jColorIndex].CustomizationObjects[objectIndex].TextureOptions[colorIndex];
 																																}
 																												}
 																								}
@@ -2386,9 +2386,9 @@ public class centralGUI : VRGUI
 
 				public void anistropicFilteringToggle()
 				{
-								primaryOption.antiOn = !primaryOption.antiOn;
-								PlayerPrefsX.SetBool("antiOn", primaryOption.antiOn);
-								primaryOption.AnistropicFilteringLabel.text = (primaryOption.antiOn ? "<< " : string.Empty) + "Anisotropic Filtering Toggle";
+								primaryOption.anisotropicOn = !primaryOption.anisotropicOn;
+								PlayerPrefsX.SetBool("antiOn", primaryOption.anisotropicOn);
+								primaryOption.AnistropicFilteringLabel.text = (primaryOption.anisotropicOn ? "<< " : string.Empty) + "Anisotropic Filtering Toggle";
 				}
 				public void oculusToggle()
 				{
@@ -2875,16 +2875,16 @@ public class centralGUI : VRGUI
 								else
 								{
 												//alterate the party and add in the other member and make the sender leader
-												PlayerController oNetController = (GOD.FindPlayer(JoiningSenderName)).GetComponent<PlayerController>();
-												PlayerController tNetController = (GOD.FindPlayer(JoiningOtherName)).GetComponent<PlayerController>();
+												PlayerController senderController = (GOD.FindPlayer(JoiningSenderName)).GetComponent<PlayerController>();
+												PlayerController otherController = (GOD.FindPlayer(JoiningOtherName)).GetComponent<PlayerController>();
 
 												PartyController myParty = GOD.mainPlayer.GetComponent<PartyController>();
-												myParty.FormParty(oNetController.GetName(), oNetController.netId.Id, new Stats());
-												myParty.SetLeader(oNetController.GetName());
+												myParty.FormParty(senderController.GetName(), senderController.netId.Id, new Stats());
+												myParty.SetLeader(senderController.GetName());
 												// Sent once in the party (JoinParty needs InParty): the
 												// party's id is its leader's.
 												GOD.netController.JoinParty(myParty.GetPartyId());
-												myParty.Add(tNetController.GetName(), tNetController.netId.Id, new Stats());
+												myParty.Add(otherController.GetName(), otherController.netId.Id, new Stats());
 												member1.text = JoiningSenderName;
 												partyUI.SetActive(true);
 												member2.text = JoiningOtherName;
@@ -2894,7 +2894,7 @@ public class centralGUI : VRGUI
 								tradeRequestWindow.SetActive(false);
 				}
 
-				public void PartyRequesetAccepted(string name)
+				public void PartyRequestAccepted(string name)
 				{
 								member1.text = name;
 								partyUI.SetActive(true);
