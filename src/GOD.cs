@@ -190,10 +190,10 @@ public class GOD : Photon.MonoBehaviour
 		
 		netGod.updateStat(username, password, 3, (int)mainPlayer.GetComponent<RPGBox.Beings.Player>().Job);
 		
-		if( (int)(mainPlayer.GetComponent<RPGBox.Beings.Player>().Gender) == (int)0 ){
-			netGod.updateStat(username, password, 35, Convert.ToInt32(0));
+		if( (int)(mainPlayer.GetComponent<RPGBox.Beings.Player>().Gender) == 0 ){
+			netGod.updateStat(username, password, 35, 0);
 		}else{
-			netGod.updateStat(username, password, 35, Convert.ToInt32(1));
+			netGod.updateStat(username, password, 35, 1);
 		}
 		
 		netGod.updateStat(username, password, 21, custControl.myCustomizationOptions[0].SelectedCustomization);
@@ -308,10 +308,10 @@ public class GOD : Photon.MonoBehaviour
 			int slotType = 0;
 			int attached = 0;
 			if( CurrentItem.isAttached ){
-				slotType = (int)1;
+				slotType = 1;
 			}
 			if( CurrentItem.type == RPGBox.Items.ITEMTYPE.WEAPON || CurrentItem.type == RPGBox.Items.ITEMTYPE.ARMOR ){
-				attached = (int)1;
+				attached = 1;
 			}
 			
 			netGod.addInventoryItem(username, password, RPGBox.Items.ITEMLIST.GetItemId(CurrentItem.name), CurrentItem.amount, slotType, i, attached,
@@ -332,10 +332,10 @@ public class GOD : Photon.MonoBehaviour
 			int slotType = 0;
 			int attached = 0;
 			if( CurrentItem.isAttached ){
-				slotType = (int)1;
+				slotType = 1;
 			}
-			if( (int)CurrentItem.type == (int)RPGBox.Items.ITEMTYPE.WEAPON || CurrentItem.type == RPGBox.Items.ITEMTYPE.ARMOR ){
-				attached = (int)1;
+			if( CurrentItem.type == RPGBox.Items.ITEMTYPE.WEAPON || CurrentItem.type == RPGBox.Items.ITEMTYPE.ARMOR ){
+				attached = 1;
 			}
 			
 			netGod.addInventoryItem(username, password, RPGBox.Items.ITEMLIST.GetItemId(CurrentItem.name), CurrentItem.amount, slotType, i, attached,
@@ -375,10 +375,10 @@ public class GOD : Photon.MonoBehaviour
 			int slotType = 0;
 			int attached = 0;
 			if( CurrentItem.isAttached ){
-				slotType = (int)1;
+				slotType = 1;
 			}
 			if( CurrentItem.type == RPGBox.Items.ITEMTYPE.WEAPON || CurrentItem.type == RPGBox.Items.ITEMTYPE.ARMOR ){
-				attached = (int)1;
+				attached = 1;
 			}
 			netGod.addInventoryItem(username, password, RPGBox.Items.ITEMLIST.GetItemId(CurrentItem.name), CurrentItem.amount, slotType,
 				itemPos, attached, CurrentItem.blessing, (int)CurrentItem.rarity);
