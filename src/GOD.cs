@@ -124,10 +124,8 @@ public class GOD : Photon.MonoBehaviour
 	}
 	
 	public static void getStats(){
-		string tUser = username;
-		string tPass = password;
 		//access the database and set "myStats" to all the URL response data.
-		netGod.getAllStats (tUser, tPass, (int[] myData) =>{
+		netGod.getAllStats (username, password, (int[] myData) =>{
 			int level=0;
 			player.MyInventory.Gold = myData[0];
 			level = myData[1];
@@ -233,9 +231,7 @@ public class GOD : Photon.MonoBehaviour
 	}
 	
 	public static void getInventory(){
-		string tUser = username;
-		string tPass = password;
-		netGod.getInventoryItemAll(tUser, tPass,(Vector6[] allInventoryItems) =>{
+		netGod.getInventoryItemAll(username, password,(Vector6[] allInventoryItems) =>{
 			RPGBox.Items.Item tempItem;
 			int itemIndex;
 			int amount;
@@ -250,7 +246,6 @@ public class GOD : Photon.MonoBehaviour
 				if( itemIndex != -1 ){
 					attached = (int)allInventoryItems[i].w;
 					if( attached == 0 ){
-						tempItem = new RPGBox.Items.Item();
 						tempItem = new RPGBox.Items.Item(RPGBox.Items.ITEMLIST.AllItems[ itemIndex ]);
 						tempItem.blessing = blessing;
 						tempItem.rarity = (RPGBox.Items.RARITY)blessed;
@@ -261,7 +256,6 @@ public class GOD : Photon.MonoBehaviour
 						}
 						player.MyInventory.Add( tempItem );
 					}else{
-						tempItem = new RPGBox.Items.Item();
 						tempItem = new RPGBox.Items.Item(RPGBox.Items.ITEMLIST.AllItems[ itemIndex ]);
 						tempItem.blessing = blessing;
 						tempItem.rarity = (RPGBox.Items.RARITY)blessed;
@@ -423,15 +417,10 @@ public class GOD : Photon.MonoBehaviour
 		if (!netGod.online){
 			return;
 		}
-		string tUser = username;
-		string tPass = password;
-		netGod.getFriendNum(tUser, tPass, (int amount) =>{
+		netGod.getFriendNum(username, password, (int amount) =>{
 			for (long i = 0; i < amount; ++i)
 			{
-				var tempUser = username;
-				var tempPass = password;
-				var tempI = (int)i;
-				netGod.getFriend(tempUser, tempPass, tempI, (string tempFriend) =>{
+				netGod.getFriend(username, password, (int)i, (string tempFriend) =>{
 					if (!string.IsNullOrEmpty(tempFriend)) {
 						FriendsHolder.AddFriendToList (tempFriend);
 					} else {
