@@ -64,10 +64,10 @@ public class GOD : Photon.MonoBehaviour
 	}
 	
 	public static RPGBox.Beings.Stats GetPlayerStats(string name){
-		GameObject[] mainPlayers = GameObject.FindGameObjectsWithTag("People");
-		foreach( GameObject Name in mainPlayers ){
-			if( Name.GetComponent<RPGBox.Beings.Player>().Name == name ){
-				return Name.GetComponent<RPGBox.Beings.Player>().MyStats;
+		GameObject[] people = GameObject.FindGameObjectsWithTag("People");
+		foreach( GameObject person in people ){
+			if( person.GetComponent<RPGBox.Beings.Player>().Name == name ){
+				return person.GetComponent<RPGBox.Beings.Player>().MyStats;
 			}
 		}
 		return null;
@@ -77,10 +77,10 @@ public class GOD : Photon.MonoBehaviour
 		if( name == mainPlayer.GetComponent<RPGBox.Beings.Player>().Name ){
 			return mainPlayer;
 		}
-		GameObject[] mainPlayers = GameObject.FindGameObjectsWithTag("People");
-		for( int i = 0; i < mainPlayers.Length; ++i ){
-			if( mainPlayers[i].GetComponent<RPGBox.Beings.Player>().Name.ToLower() == name.ToLower() ){
-				return mainPlayers[i];
+		GameObject[] people = GameObject.FindGameObjectsWithTag("People");
+		for( int i = 0; i < people.Length; ++i ){
+			if( people[i].GetComponent<RPGBox.Beings.Player>().Name.ToLower() == name.ToLower() ){
+				return people[i];
 			}
 		}
 		return null;
