@@ -335,7 +335,7 @@ public class GOD : Photon.MonoBehaviour
 			netGod.addInventoryItem(username, password, RPGBox.Items.ITEMLIST.GetItemId(CurrentItem.name), CurrentItem.amount, slotType, i, attached,
 				CurrentItem.blessing, (int)CurrentItem.rarity);
 		}
-		for( int i = 0; i < 12; ++i ){
+		for( int i = 0; i < RPGBox.Storage.Inventory.DefaultEquipmentSlots; ++i ){
 			RPGBox.Storage.Inventory CurrentInventory2;
 			RPGBox.Items.Item CurrentItem2;
 			CurrentInventory2 = mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory;

@@ -20,7 +20,7 @@ namespace RPGBox.Storage
 		public  int Weight = DefaultWeight;
 		
 		[SerializeField]
-		private Item[] Equipped = new Item[12];
+		private Item[] Equipped = new Item[DefaultEquipmentSlots];
 		
 		/// <summary>
 		/// Every bag and equipment slot starts as an empty Item, so Add finds room and the
