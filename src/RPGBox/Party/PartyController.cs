@@ -138,13 +138,11 @@ namespace RPGBox.Party
 
         public Stats Get(string _name)
         {
-            PartyController _pc = this;
-
-            for (int i = 0; i < _pc.Members.Count; i++)
+            for (int i = 0; i < Members.Count; i++)
             {
-                if (_pc.Members[i].Name == _name)
+                if (Members[i].Name == _name)
                 {
-                    return _pc.Members[i].Stats;
+                    return Members[i].Stats;
                 }
             }
 
@@ -153,13 +151,11 @@ namespace RPGBox.Party
 
         public int GetCount()
         {
-            PartyController _pc = this;
-
             int count = 0;
 
-            for (int i = 0; i < _pc.Members.Count; i++)
+            for (int i = 0; i < Members.Count; i++)
             { 
-                if (_pc.Members[i].Name != string.Empty)
+                if (Members[i].Name != string.Empty)
                 {
                     count++;
                 }
@@ -186,11 +182,9 @@ namespace RPGBox.Party
 
         public bool Contains(string _name)
         {
-            PartyController _pc = this;
-
-            for (int i = 0; i < _pc.Members.Count; i++)
+            for (int i = 0; i < Members.Count; i++)
             {
-                if (_pc.Members[i].Name == _name)
+                if (Members[i].Name == _name)
                 {
                     return true;
                 }
