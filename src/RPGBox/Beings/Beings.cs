@@ -579,9 +579,9 @@ namespace RPGBox.Beings{
 				int finalDamage = MyStats.calculateDamageAfterDefense(amount);
 				if(MyStats.statList[STATS.HP] - finalDamage <= 0){
 					if(!IsDead){
-						GameObject guess = GOD.FindPlayer(senderName);
-						if(guess != null){
-							guess.GetComponent<Player>().SendStats(senderName, Level);
+						GameObject killer = GOD.FindPlayer(senderName);
+						if(killer != null){
+							killer.GetComponent<Player>().SendStats(senderName, Level);
 						}
 						MyStats.statList[STATS.HP] = 0;
 					}
