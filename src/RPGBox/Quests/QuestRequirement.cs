@@ -23,6 +23,6 @@ namespace RPGBox.Quests
     [Serializable]
     public abstract class QuestReward : UnityEngine.MonoBehaviour
     {
-        public abstract void give(int num);
+        public abstract void give(int owner);
     }
 }

@@ -12,10 +12,10 @@ namespace RPGBox.Quests
 		}
 		
 		/// <summary>
-		/// b is the quest owner's index; the quest is in the main player's log, so the main player
+		/// owner is the quest owner's index; the quest is in the main player's log, so the main player
 		/// is paid (SYSTEM.AllBeings is never filled).
 		/// </summary>
-		public override void give(int b)
+		public override void give(int owner)
 		{	GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().Exp += exp;
 		}
 	}

@@ -14,7 +14,7 @@ namespace RPGBox.Quests
 		/// <summary>
 		/// Adds to the owner's gold; the Gold setter also calls GOD.saveGP on each change.
 		/// </summary>
-		public override void give(int b)
+		public override void give(int owner)
 		{	GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory.Gold +=gold;
 		}
 	}

@@ -15,7 +15,7 @@ namespace RPGBox.Quests
 		/// <summary>
 		/// The argument is the quest owner's index; one of the item goes to the main player.
 		/// </summary>
-		public override void give(int amount)
+		public override void give(int owner)
 		{	GOD.mainPlayer.GetComponent<Player>().MyInventory.Add( item, 1);
 		}
 	}

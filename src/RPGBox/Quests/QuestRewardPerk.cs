@@ -15,10 +15,10 @@ namespace RPGBox.Quests
 		}
 		
 		/// <summary>
-		/// b is the quest owner's index; the main player, whose log holds the quest, gets the perk,
+		/// owner is the quest owner's index; the main player, whose log holds the quest, gets the perk,
 		/// activated by name within the given tree.
 		/// </summary>
-		public override void give(int b)
+		public override void give(int owner)
 		{
 			GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().Perks.forceActivatePerk(perk, tree);
 		}
