@@ -12,7 +12,7 @@ public class statAllocation : Photon.MonoBehaviour
 
 	public GameObject player;
 	public int subTractAmount;
-	public GameObject GOD;
+	public GameObject guiController;
 	private GameObject gGod;
 	public GameObject guiValues;
 	[NonSerialized]
@@ -75,7 +75,7 @@ public class statAllocation : Photon.MonoBehaviour
 		// Survives scene changes, so the tag lookups below run only once; objects tagged later are
 		// not found.
 		DontDestroyOnLoad(this.gameObject);
-		GOD = GameObject.FindWithTag("GUIController");
+		guiController = GameObject.FindWithTag("GUIController");
 		gGod = GameObject.FindWithTag("GuiGod");
 		guiValues = GameObject.FindWithTag("mainHUD");
 
