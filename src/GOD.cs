@@ -64,10 +64,10 @@ public class GOD : Photon.MonoBehaviour
 	}
 	
 	public static RPGBox.Beings.Stats GetPlayerStats(string name){
-		GameObject[] mainPlayers = GameObject.FindGameObjectsWithTag("People");
-		foreach( GameObject Name in mainPlayers ){
-			if( Name.GetComponent<RPGBox.Beings.Player>().Name == name ){
-				return Name.GetComponent<RPGBox.Beings.Player>().MyStats;
+		GameObject[] people = GameObject.FindGameObjectsWithTag("People");
+		foreach( GameObject person in people ){
+			if( person.GetComponent<RPGBox.Beings.Player>().Name == name ){
+				return person.GetComponent<RPGBox.Beings.Player>().MyStats;
 			}
 		}
 		return null;
@@ -77,10 +77,10 @@ public class GOD : Photon.MonoBehaviour
 		if( name == mainPlayer.GetComponent<RPGBox.Beings.Player>().Name ){
 			return mainPlayer;
 		}
-		GameObject[] mainPlayers = GameObject.FindGameObjectsWithTag("People");
-		for( int i = 0; i < mainPlayers.Length; ++i ){
-			if( mainPlayers[i].GetComponent<RPGBox.Beings.Player>().Name.ToLower() == name.ToLower() ){
-				return mainPlayers[i];
+		GameObject[] people = GameObject.FindGameObjectsWithTag("People");
+		for( int i = 0; i < people.Length; ++i ){
+			if( people[i].GetComponent<RPGBox.Beings.Player>().Name.ToLower() == name.ToLower() ){
+				return people[i];
 			}
 		}
 		return null;
@@ -124,10 +124,8 @@ public class GOD : Photon.MonoBehaviour
 	}
 	
 	public static void getStats(){
-		string tUser = username;
-		string tPass = password;
 		//access the database and set "myStats" to all the URL response data.
-		netGod.getAllStats (tUser, tPass, (int[] myData) =>{
+		netGod.getAllStats (username, password, (int[] myData) =>{
 			int level=0;
 			player.MyInventory.Gold = myData[0];
 			level = myData[1];
@@ -190,10 +188,10 @@ public class GOD : Photon.MonoBehaviour
 		
 		netGod.updateStat(username, password, 3, (int)mainPlayer.GetComponent<RPGBox.Beings.Player>().Job);
 		
-		if( (int)(mainPlayer.GetComponent<RPGBox.Beings.Player>().Gender) == (int)0 ){
-			netGod.updateStat(username, password, 35, Convert.ToInt32(0));
+		if( (int)(mainPlayer.GetComponent<RPGBox.Beings.Player>().Gender) == 0 ){
+			netGod.updateStat(username, password, 35, 0);
 		}else{
-			netGod.updateStat(username, password, 35, Convert.ToInt32(1));
+			netGod.updateStat(username, password, 35, 1);
 		}
 		
 		netGod.updateStat(username, password, 21, custControl.myCustomizationOptions[0].SelectedCustomization);
@@ -233,9 +231,7 @@ public class GOD : Photon.MonoBehaviour
 	}
 	
 	public static void getInventory(){
-		string tUser = username;
-		string tPass = password;
-		netGod.getInventoryItemAll(tUser, tPass,(Vector6[] allInventoryItems) =>{
+		netGod.getInventoryItemAll(username, password,(Vector6[] allInventoryItems) =>{
 			RPGBox.Items.Item tempItem;
 			int itemIndex;
 			int amount;
@@ -250,7 +246,6 @@ public class GOD : Photon.MonoBehaviour
 				if( itemIndex != -1 ){
 					attached = (int)allInventoryItems[i].w;
 					if( attached == 0 ){
-						tempItem = new RPGBox.Items.Item();
 						tempItem = new RPGBox.Items.Item(RPGBox.Items.ITEMLIST.AllItems[ itemIndex ]);
 						tempItem.blessing = blessing;
 						tempItem.rarity = (RPGBox.Items.RARITY)blessed;
@@ -261,7 +256,6 @@ public class GOD : Photon.MonoBehaviour
 						}
 						player.MyInventory.Add( tempItem );
 					}else{
-						tempItem = new RPGBox.Items.Item();
 						tempItem = new RPGBox.Items.Item(RPGBox.Items.ITEMLIST.AllItems[ itemIndex ]);
 						tempItem.blessing = blessing;
 						tempItem.rarity = (RPGBox.Items.RARITY)blessed;
@@ -308,10 +302,10 @@ public class GOD : Photon.MonoBehaviour
 			int slotType = 0;
 			int attached = 0;
 			if( CurrentItem.isAttached ){
-				slotType = (int)1;
+				slotType = 1;
 			}
 			if( CurrentItem.type == RPGBox.Items.ITEMTYPE.WEAPON || CurrentItem.type == RPGBox.Items.ITEMTYPE.ARMOR ){
-				attached = (int)1;
+				attached = 1;
 			}
 			
 			netGod.addInventoryItem(username, password, RPGBox.Items.ITEMLIST.GetItemId(CurrentItem.name), CurrentItem.amount, slotType, i, attached,
@@ -332,16 +326,16 @@ public class GOD : Photon.MonoBehaviour
 			int slotType = 0;
 			int attached = 0;
 			if( CurrentItem.isAttached ){
-				slotType = (int)1;
+				slotType = 1;
 			}
-			if( (int)CurrentItem.type == (int)RPGBox.Items.ITEMTYPE.WEAPON || CurrentItem.type == RPGBox.Items.ITEMTYPE.ARMOR ){
-				attached = (int)1;
+			if( CurrentItem.type == RPGBox.Items.ITEMTYPE.WEAPON || CurrentItem.type == RPGBox.Items.ITEMTYPE.ARMOR ){
+				attached = 1;
 			}
 			
 			netGod.addInventoryItem(username, password, RPGBox.Items.ITEMLIST.GetItemId(CurrentItem.name), CurrentItem.amount, slotType, i, attached,
 				CurrentItem.blessing, (int)CurrentItem.rarity);
 		}
-		for( int i = 0; i < 12; ++i ){
+		for( int i = 0; i < RPGBox.Storage.Inventory.DefaultEquipmentSlots; ++i ){
 			RPGBox.Storage.Inventory CurrentInventory2;
 			RPGBox.Items.Item CurrentItem2;
 			CurrentInventory2 = mainPlayer.GetComponent<RPGBox.Beings.Player>().MyInventory;
@@ -375,10 +369,10 @@ public class GOD : Photon.MonoBehaviour
 			int slotType = 0;
 			int attached = 0;
 			if( CurrentItem.isAttached ){
-				slotType = (int)1;
+				slotType = 1;
 			}
 			if( CurrentItem.type == RPGBox.Items.ITEMTYPE.WEAPON || CurrentItem.type == RPGBox.Items.ITEMTYPE.ARMOR ){
-				attached = (int)1;
+				attached = 1;
 			}
 			netGod.addInventoryItem(username, password, RPGBox.Items.ITEMLIST.GetItemId(CurrentItem.name), CurrentItem.amount, slotType,
 				itemPos, attached, CurrentItem.blessing, (int)CurrentItem.rarity);
@@ -423,15 +417,10 @@ public class GOD : Photon.MonoBehaviour
 		if (!netGod.online){
 			return;
 		}
-		string tUser = username;
-		string tPass = password;
-		netGod.getFriendNum(tUser, tPass, (int amount) =>{
+		netGod.getFriendNum(username, password, (int amount) =>{
 			for (long i = 0; i < amount; ++i)
 			{
-				var tempUser = username;
-				var tempPass = password;
-				var tempI = (int)i;
-				netGod.getFriend(tempUser, tempPass, tempI, (string tempFriend) =>{
+				netGod.getFriend(username, password, (int)i, (string tempFriend) =>{
 					if (!string.IsNullOrEmpty(tempFriend)) {
 						FriendsHolder.AddFriendToList (tempFriend);
 					} else {
