@@ -43,7 +43,7 @@ namespace GameHost
         }
     }
 
-    /// <summary>The player's commands (see DESIGN.md): wait, key, hold, release, type, click, mouse, scroll,
+    /// <summary>The player's commands (see README.md): wait, key, hold, release, type, click, mouse, scroll,
     /// hover, gui, touch, screen, quit. Tests can run them after building the scenes.</summary>
     public static class Commands
     {

@@ -1,4 +1,4 @@
-// The graphics and utility components (jobs G1–G18) where their code implies them: the colour
+// The graphics and utility components where their code implies them: the colour
 // effects on the town's main camera and the grass in the town; the rest in the graphics demo
 // level, a scene of its own with a main camera, as the assets' demo scenes are.
 using UnityEngine;
@@ -68,7 +68,7 @@ namespace GameHost
                 return g.AddComponent<T>();
             }
 
-            // M9 the other cameras: the demo camera flies (WASD, Q/E), one follows the windmill, one looks
+            // The other cameras: the demo camera flies (WASD, Q/E), one follows the windmill, one looks
             // round with the mouse while a move key is held, as MouseLook's setup notes put it: the Watcher
             // turns (LookX) and its child camera tilts (LookY); both read the Player on the Watcher and cInput's axes.
             var fly = Put<FlyCam>("DemoCamera", new Vector3(0f, 2f, -10f), "MainCamera");
@@ -79,7 +79,7 @@ namespace GameHost
             watcher.AddComponent<MouseLook>().axes = MouseLook.RotationAxes.MouseX;
             AddCamera(Child("WatcherEye", watcher.transform), false).gameObject.AddComponent<MouseLook>().axes = MouseLook.RotationAxes.MouseY;
 
-            // G2 blur plane, G13 expression picker, G14 the camera asset's tuning panel, G16 the bear demo's labels.
+            // The blur plane, the expression picker, the camera asset's tuning panel, the bear demo's labels.
             var blur = Put<MeshRenderer>("BlurPlane", new Vector3(0f, 2f, 0f));
             blur.sharedMaterial = Mat("BlurMaterial");
             blur.gameObject.AddComponent<BlurControl>();
@@ -94,7 +94,7 @@ namespace GameHost
             rpg.AddComponent<DemoGUI>();
             Put<Follow_UI>("BearDemo", Vector3.zero);
 
-            // G16 click effect: the knight attacks, the effect appears behind it and removes itself (G17).
+            // The click effect: the knight attacks, the effect appears behind it and removes itself.
             var knight = Put<Animation>("Knight", new Vector3(5f, 0f, 0f));
             Clip(knight, "attack", 0.8f);
             Clip(knight, "idle", 1f, WrapMode.Loop);
@@ -107,12 +107,12 @@ namespace GameHost
             button.objectToAnimate = knight.transform;
             button.effectToPlay = HitEffect.transform;
 
-            // G15 forward ray to a wall, with its marker.
+            // A forward ray to a wall, with its marker.
             var caster = Put<RaycastTest>("RayCaster", new Vector3(20f, 1f, 0f));
             caster.testSphere = Put<Transform>("TestSphere", new Vector3(20f, 1f, 0f));
             Put<BoxCollider>("RayTarget", new Vector3(20f, 1f, 10f)).transform.localScale = new Vector3(4f, 4f, 1f);
 
-            // G7 tiled texture, G9 rotators, G10 billboard.
+            // A tiled texture, rotators, a billboard.
             var water = Put<MeshRenderer>("TiledWater", new Vector3(-20f, 0f, 0f));
             water.sharedMaterial = Mat("WaterSheet", Tex("WaterSheet", 4, 4, Color.cyan));
             water.gameObject.AddComponent(typeof(Clip2Tri).Assembly.GetType("AnimateTiledTexture"));   // an internal class
@@ -121,7 +121,7 @@ namespace GameHost
             Put<BoxCollider>("Turntable", new Vector3(-20f, 0f, 20f)).gameObject.AddComponent<RotateObject>();
             Put<cameraFacingBillboard>("Signpost", new Vector3(3f, 1f, 5f));
 
-            // G11 the shrine: the statue bobs while the chest is there.
+            // The shrine: the statue bobs while the chest is there.
             var statue = Put<CapsuleCollider>("GottStatue", new Vector3(30f, 1f, 0f));
             statue.enabled = false;
             statue.gameObject.AddComponent<Rigidbody>().useGravity = false;
@@ -134,7 +134,7 @@ namespace GameHost
             shrine.gottChest = Thing("GottChest", new Vector3(30f, 0f, 2f));
             shrine.gottChest.transform.SetParent(h, true);
 
-            // G8 a model fading in: its own mesh and a skinned child, both transparent at first.
+            // A model fading in: its own mesh and a skinned child, both transparent at first.
             var ghost = Put<MeshRenderer>("Ghost", new Vector3(0f, 0f, 20f));
             ghost.sharedMaterial = Mat("GhostMesh");
             ghost.sharedMaterial.color = new Color(1f, 1f, 1f, 0f);
@@ -143,7 +143,7 @@ namespace GameHost
             ghostBody.sharedMaterial.color = new Color(1f, 1f, 1f, 0f);
             ghost.gameObject.AddComponent<FadeOut>();
 
-            // G4 a character of three skinned parts (the legs untextured) combined into one.
+            // A character of three skinned parts (the legs untextured) combined into one.
             var character = Thing("Character", Vector3.zero);
             character.transform.SetParent(h, true);
             Part(character.transform, "Head", new Vector3(0f, 1.6f, 0f), Tex("HeadSkin", 8, 8, Color.red));
@@ -151,7 +151,7 @@ namespace GameHost
             Part(character.transform, "Legs", new Vector3(0f, 0.4f, 0f), null);
             character.AddComponent<SkinnedMeshCombiner>();
 
-            // G18 an NPC's animation settings and a grid-placed prop.
+            // An NPC's animation settings and a grid-placed prop.
             var villager = Put<AnimationSetter>("Villager", new Vector3(10f, 0f, 10f)).gameObject;
             villager.AddComponent<FightAnimationSetter>();
             var model = Child("VillagerModel", villager.transform);
@@ -163,7 +163,7 @@ namespace GameHost
             talk.parameterState = true;
             Put<gridPlacement>("GridTile", new Vector3(10f, 0f, 0f)).currentID = 3;
 
-            // G16 NGUI helpers.
+            // NGUI helpers.
             var ui = Put<UIRootAdjustment>("DemoUI", Vector3.zero).transform;
             var outlined = Label(ui, "OutlinedLabel", "Selected");
             outlined.gameObject.AddComponent<SetUILabelOutline>().activationColor = Color.yellow;
@@ -171,7 +171,7 @@ namespace GameHost
             input.gameObject.AddComponent<BoxCollider>();
             input.label = Label(input.transform, "DemoInputLabel");
 
-            // G17 a jukebox kept across loads (one copy only) and an explosion gone when its animation ends.
+            // A jukebox kept across loads (one copy only) and an explosion gone when its animation ends.
             var jukebox = Root("Jukebox", "jukebox");
             jukebox.AddComponent<dontDelete>();
             jukebox.AddComponent<DestroyCopies>();

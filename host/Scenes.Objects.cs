@@ -1,4 +1,4 @@
-// The town's part in the warp, dungeon, quest and world-object jobs (O1–O20): the town's system
+// The town's part in the warp, dungeon, quest and world-object scripts: the town's system
 // objects kept across loads as their dontDelete does it, the chaos gate, warpingGod's fields and
 // keywords, and the gate, warp and request windows of the GUI.
 using System.Collections.Generic;

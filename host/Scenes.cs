@@ -1,6 +1,6 @@
 // The scenes as the engine would load them, built in code: level 0 the intro movie, level 2 the login
 // screen over the root town (the login joins the world in the same scene), with the objects, tags
-// and components the code looks up and the inspector fields its jobs dereference.
+// and components the code looks up and the inspector fields its scripts dereference.
 using System;
 using System.Collections.Generic;
 using RPGBox.Items;
@@ -362,7 +362,7 @@ namespace GameHost
             BuildDeathWindow(t, cg);
 
             // Everything else the inspector would have set: blank widgets of their own.
-            // (kept under an inactive holder: nothing shows them until a job wires them for real).
+            // (kept under an inactive holder: nothing shows them until the host wires them for real).
             var widgets = Child("Widgets", t);
             widgets.SetActive(false);
             var lengths = new Dictionary<string, int>

@@ -45,7 +45,7 @@ namespace Game.Tests
             Assert.True(Until(() => Application.loadedLevel == Scenes.TownLevel && GOD.netController != null && GOD.netController.IsLoggedIn));
         }
 
-        /// <summary>Behind the closed-alpha gate: does what a good login does (DESIGN.md) for a new account.</summary>
+        /// <summary>Behind the closed-alpha gate: does what a good login does (README.md) for a new account.</summary>
         public static GameObject EnterWorld(string name, string password = "secret1")
         {
             LoginScreen();
