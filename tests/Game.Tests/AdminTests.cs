@@ -1,4 +1,4 @@
-// Jobs A1–A10: the admin tools behind the gate, as the account the server's moderator setting names
+// The admin tools behind the gate, as the account the server's moderator setting names
 // ("moddy"): event and spawn windows, chests, timed spawns, info boards, the spirit camera, props a
 // second client sees, moves and loses, the kick; none of it for a player who is not an admin.
 using System;
@@ -28,7 +28,7 @@ namespace Game.Tests
         static void Say(string text) => World.Run("click ChatInput", "type ChatInput " + text, "key Return", "click LocalTab");
 
         [Fact]
-        public void A1_BackquoteOpensTheAdminWindowsAndF7TheStatWindow()
+        public void BackquoteOpensTheAdminWindowsAndF7TheStatWindow()
         {
             ChatTests.EnterAsModerator();
             World.Run("key BackQuote", "wait 0.1");
@@ -44,7 +44,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void A1_to_A9_APlayerWhoIsNotAnAdminGetsNoneOfIt()
+        public void APlayerWhoIsNotAnAdminGetsNoneOfIt()
         {
             World.EnterWorld("a0");
             var shown = new List<IMMOItem>();
@@ -82,7 +82,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void A2_A4_AGoldChestAndInfoBoardsSpawnAndResetChestsRemovesEveryChest()
+        public void AGoldChestAndInfoBoardsSpawnAndResetChestsRemovesEveryChest()
         {
             ChatTests.EnterAsModerator();
             World.Run("key BackQuote", "click ItemList", "click Gold", "type ItemNumberInput 250", "click SpawnItemButton",
@@ -105,7 +105,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void A3_ATimedSpawnCountsDownThenSpawnsItsMonsters()
+        public void ATimedSpawnCountsDownThenSpawnsItsMonsters()
         {
             ChatTests.EnterAsModerator();
             World.Run("key BackQuote", "click MonsterList", "click Goblin", "type MonsterNumberInput 3", "type MonsterTimeInput 2",
@@ -118,7 +118,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void A3_TheCountdownSplitsSecondsAndBorrowsOnlyWhenARankRunsOut()
+        public void TheCountdownSplitsSecondsAndBorrowsOnlyWhenARankRunsOut()
         {
             ChatTests.EnterAsModerator();
             var a = Admin;
@@ -145,7 +145,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void A5_TheSpawnMenuInstantiatesTheListedPrefabs()
+        public void TheSpawnMenuInstantiatesTheListedPrefabs()
         {
             ChatTests.EnterAsModerator();
             World.Run("key BackQuote", "gui Goblin", "gui Info Board", "wait 0.1");
@@ -154,7 +154,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void A6_SpiritFreesTheCameraToFlyWhileFireIsHeld()
+        public void SpiritFreesTheCameraToFlyWhileFireIsHeld()
         {
             ChatTests.EnterAsModerator();
             var cam = Camera.main;
@@ -189,7 +189,7 @@ namespace Game.Tests
         static bool PeerUntil(Peer peer, Func<bool> condition) => World.Until(() => { peer.Sfs.ProcessEvents(); return condition(); }, 5);
 
         [Fact]
-        public void A7_A8_A9_APropSpawnedByCommandIsSeenMovedAndDeletedOnTheOtherClient()
+        public void APropSpawnedByCommandIsSeenMovedAndDeletedOnTheOtherClient()
         {
             ChatTests.EnterAsModerator();
             var shown = new List<IMMOItem>();
@@ -242,7 +242,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void A7_APropSpawnedInAFieldWithoutTheGizmoWakesAndLightsUp()
+        public void APropSpawnedInAFieldWithoutTheGizmoWakesAndLightsUp()
         {
             ChatTests.EnterAsModerator();
             ObjectTests.WarpThroughGate(Scenes.FieldLevel, 1, 1, 1);          // the gizmo is the town's
@@ -261,7 +261,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void A10_KillMeForThisPlayerDisconnectsToTheIntro()
+        public void KillMeForThisPlayerDisconnectsToTheIntro()
         {
             ChatTests.EnterAsModerator();
             var pc = GOD.mainPlayer.GetComponent<PlayerController>();

@@ -1,4 +1,4 @@
-// Jobs C1–C8: chat typed and received with a second client, tabs, system lines, admin and unstuck
+// Chat typed and received with a second client, tabs, system lines, admin and unstuck
 // commands, NPC talk and the chat log; and the routing rules of systemGod.ApplyGlobalChatText.
 using System;
 using System.IO;
@@ -52,7 +52,7 @@ namespace Game.Tests
         static bool ShownSoon(string text) => World.Until(() => Shown.Contains(text), 3);
 
         [Fact]
-        public void C1_ATypedLineShowsAndReachesTheOtherClientPrefixedByTab()
+        public void ATypedLineShowsAndReachesTheOtherClientPrefixedByTab()
         {
             World.EnterWorld("c1");
             using var peer = new Peer("c1b");
@@ -75,7 +75,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void C2_C3_LinesFromTheOtherClientShowInTheirTabsByRangeZoneAndParty()
+        public void LinesFromTheOtherClientShowInTheirTabsByRangeZoneAndParty()
         {
             World.EnterWorld("c2");
             using var peer = new Peer("c2b");
@@ -105,7 +105,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void C2_C3_RoutingPartyOnceShortCommandsWhispersAndGuild()
+        public void RoutingPartyOnceShortCommandsWhispersAndGuild()
         {
             World.EnterWorld("c2r");
             var sg = GOD.systemHolder;
@@ -143,7 +143,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void C4_ThePositionLineAndASystemMessageShowOnceAndRunNoCommand()
+        public void ThePositionLineAndASystemMessageShowOnceAndRunNoCommand()
         {
             EnterAsModerator();
             World.Run("key F8");
@@ -181,7 +181,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void C5_AnAdminsCommandsRunForTheAdminOnly()
+        public void AnAdminsCommandsRunForTheAdminOnly()
         {
             EnterAsModerator();
             // With no target, /kill does nothing.
@@ -212,7 +212,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void C5_ANonAdminsKillDoesNothing()
+        public void ANonAdminsKillDoesNothing()
         {
             World.EnterWorld("c5n");
             using var peer = TargetedPeer("c5w");
@@ -225,7 +225,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void C6_UnstuckWarpsOnlyTheOneWhoTypedIt()
+        public void UnstuckWarpsOnlyTheOneWhoTypedIt()
         {
             World.EnterWorld("c6");
             using var peer = new Peer("c6b");
@@ -247,7 +247,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void C6_AfterTheSceneReloadsAWarpReachesOnlyTheLiveChat()
+        public void AfterTheSceneReloadsAWarpReachesOnlyTheLiveChat()
         {
             World.EnterWorld("c6r");
             Commands.InFrame(() => GOD.systemHolder.ReloadLevel());
@@ -256,7 +256,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void C7_InteractNearTheNpcPutsItsNextLineInChatAndLoops()
+        public void InteractNearTheNpcPutsItsNextLineInChatAndLoops()
         {
             World.EnterWorld("c7");
             var npc = GameObject.FindWithTag("Infonaut").GetComponent<npcChat>();
@@ -274,7 +274,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void C8_TheChatLogSavesToItsFileAndLoadsInTheNextRun()
+        public void TheChatLogSavesToItsFileAndLoadsInTheNextRun()
         {
             var file = Path.Combine(Application.dataPath, "ChatLog.xml");
             File.Delete(file);

@@ -1,4 +1,4 @@
-// Jobs F1–F20: fighting behind the gate — the field's monster gate, targeting, melee and spells,
+// Fighting behind the gate — the field's monster gate, targeting, melee and spells,
 // the monster's damage, death and rewards, the player's death and revival, and the rules they rest on.
 using System;
 using System.Linq;
@@ -77,7 +77,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void F6_F7_WalkingToTheGateSpawnsOneMonsterForEveryoneThatChasesThePlayer()
+        public void WalkingToTheGateSpawnsOneMonsterForEveryoneThatChasesThePlayer()
         {
             EnterField("f6");
             using (var bob = new Peer("f6bob"))
@@ -112,7 +112,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void F1_F2_TheTargetKeyPicksTheNearestLiveMonsterShowsItsHealthAndTheStance()
+        public void TheTargetKeyPicksTheNearestLiveMonsterShowsItsHealthAndTheStance()
         {
             EnterField("f1");
             var enemy = MeetMonster();
@@ -139,7 +139,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void F3_F4_F5_F9_F19_ASwingThatTouchesTheMonsterHurtsItAndShowsAFadingNumber()
+        public void ASwingThatTouchesTheMonsterHurtsItAndShowsAFadingNumber()
         {
             EnterField("f3");
             var enemy = MeetMonster();
@@ -177,7 +177,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void F3_NoSwingInTheRootTown()
+        public void NoSwingInTheRootTown()
         {
             EnterField("f3town", field: false);
             var stamina = Me.MyStats.statList[STATS.STAMINA];
@@ -187,7 +187,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void F9_AnElementOneOrFourAheadDoublesTheDamageShownAndSent()
+        public void AnElementOneOrFourAheadDoublesTheDamageShownAndSent()
         {
             EnterField("f9");
             var enemy = MeetMonster();   // a fire monster
@@ -218,7 +218,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void F10_F14_AKillPaysExpAndGoldDropsAChestLevelsUpAndTheMonsterGoesForEveryoneAndComesBack()
+        public void AKillPaysExpAndGoldDropsAChestLevelsUpAndTheMonsterGoesForEveryoneAndComesBack()
         {
             EnterField("f10", 2, 900);
             var account = World.Server.Store.Find("f10");
@@ -252,7 +252,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void F10_TheDropRollsTheMonstersLevelAndPicksAnItemOfThatLevel()
+        public void TheDropRollsTheMonstersLevelAndPicksAnItemOfThatLevel()
         {
             EnterField("f10drop");
             var enemy = MeetMonster();
@@ -283,7 +283,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void F10_KillingASpawnedGoblinCompletesTheEldersHunt()
+        public void KillingASpawnedGoblinCompletesTheEldersHunt()
         {
             EnterField("f10quest", field: false);
             World.Run("wait 1");   // the saved quests have loaded
@@ -302,7 +302,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void F11_AMonsterTenMinutesOutOfCombatGoesForEveryone()
+        public void AMonsterTenMinutesOutOfCombatGoesForEveryone()
         {
             EnterField("f11");
             using (var bob = new Peer("f11bob"))
@@ -322,7 +322,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void F1_WithPvPOnCyclingStepsOutwardAndBackAmongMonstersAndPlayers()
+        public void WithPvPOnCyclingStepsOutwardAndBackAmongMonstersAndPlayers()
         {
             EnterField("f1pvp");
             var enemy = MeetMonster();
@@ -359,7 +359,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void F8_AMonsterAfterAnotherPlayerHurtsOnlyTheLocalPlayerItTouches()
+        public void AMonsterAfterAnotherPlayerHurtsOnlyTheLocalPlayerItTouches()
         {
             EnterField("f8b");
             var enemy = MeetMonster();
@@ -385,7 +385,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void F8_F12_F20_TheMonstersBlowLandsOnlyWhenItTouchesThePlayerMidAttack()
+        public void TheMonstersBlowLandsOnlyWhenItTouchesThePlayerMidAttack()
         {
             EnterField("f8");
             var enemy = MeetMonster();
@@ -413,7 +413,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void F13_DeathOpensTheWindowAndReviveGoesHomeHealed()
+        public void DeathOpensTheWindowAndReviveGoesHomeHealed()
         {
             EnterField("f13");
             var cg = GOD.guiHolder;
@@ -434,7 +434,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void F13_RegenerationAddsHealRatesAndStaminaUpToTheMaximum()
+        public void RegenerationAddsHealRatesAndStaminaUpToTheMaximum()
         {
             EnterField("f13r");
             var combat = GOD.mainPlayer.GetComponent<CombatController>();
@@ -451,7 +451,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void F16_F17_ADigitCastsTheWeaponsSpellOnceACooldownAndItsProjectileHurtsTheMonster()
+        public void ADigitCastsTheWeaponsSpellOnceACooldownAndItsProjectileHurtsTheMonster()
         {
             EnterField("f16");
             var enemy = MeetMonster();
@@ -497,7 +497,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void F12_F18_AnotherPlayersDamageReachesOnlyTheOneNamed()
+        public void AnotherPlayersDamageReachesOnlyTheOneNamed()
         {
             EnterField("f18");
             using (var bob = new Peer("f18bob"))
@@ -520,7 +520,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void F14_ARemotePlayersLevelUpChangesOnlyItsOwnStats()
+        public void ARemotePlayersLevelUpChangesOnlyItsOwnStats()
         {
             EnterField("f14");
             using (var bob = new Peer("f14bob"))
@@ -570,7 +570,7 @@ namespace Game.Tests
             Me.TakeDamage(20, 1, true);                // a dodge (accuracy 1 never beats the roll): 20 - 5
             Assert.Equal(150, s[STATS.HP]);
 
-            // An affliction (F15): its response runs each frame, as does no affliction's (value 0).
+            // An affliction: its response runs each frame, as does no affliction's (value 0).
             GOD.mainPlayer.GetComponent<CombatController>().causeStatusEffect(STATUS_EFFECTS.BURN, 1);
             World.Run("wait 0.1");
             Assert.Equal(STATUS_EFFECTS.BURN, Me.AfflictedWith);

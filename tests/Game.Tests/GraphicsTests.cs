@@ -1,4 +1,4 @@
-// Jobs G1–G18: the colour effects on the town's main camera, the texture combiner on the player body,
+// The colour effects on the town's main camera, the texture combiner on the player body,
 // the grass in the town, and the demo level's components, each through the real classes as the scene
 // joins them; plus Clip2Tri's union and triangulation called as a library.
 using System;
@@ -44,13 +44,13 @@ namespace Game.Tests
 
         static void NoExceptions() => Assert.Empty(EngineLoop.Exceptions);
 
-        // ---- G1 colour effects ----
+        // ---- colour effects ----
 
         static Material Of(CC_Base effect) =>
             (Material)typeof(CC_Base).GetField("_material", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(effect);
 
         [Fact]
-        public void G1_ColourEffectsOnTheMainCameraSetTheirShaderValuesEachFrame()
+        public void ColourEffectsOnTheMainCameraSetTheirShaderValuesEachFrame()
         {
             World.EnterWorld("g1");
             var cam = Camera.main.gameObject;
@@ -96,10 +96,10 @@ namespace Game.Tests
             Near(0.9f, Of(bleach).GetFloat("_amount"));
         }
 
-        // ---- G2 blur plane ----
+        // ---- blur plane ----
 
         [Fact]
-        public void G2_UpAndDownChangeTheBlurWithinZeroToTen()
+        public void UpAndDownChangeTheBlurWithinZeroToTen()
         {
             var plane = Demo("BlurPlane").GetComponent<Renderer>();
             World.Run("hold UpArrow", "wait 0.3", "release UpArrow");
@@ -112,10 +112,10 @@ namespace Game.Tests
             NoExceptions();
         }
 
-        // ---- G3 texture combiner, G5 read-back ----
+        // ---- texture combiner, read-back ----
 
         [Fact]
-        public void G3_ApplyPropertiesReplacesTheBodyTexturesWithCombinedOnes()
+        public void ApplyPropertiesReplacesTheBodyTexturesWithCombinedOnes()
         {
             World.EnterWorld("g3");
             // As CustomizationController does: a copy of the head material to combine into, the layers, the message.
@@ -151,7 +151,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G5_RenderTexturePixelsAreReadBackAndTheActiveTargetRestored()
+        public void RenderTexturePixelsAreReadBackAndTheActiveTargetRestored()
         {
             EngineLoop.Reset();
             var source = new Texture2D(8, 4);
@@ -170,10 +170,10 @@ namespace Game.Tests
             RenderTexture.active = null;
         }
 
-        // ---- G4 skinned mesh combiner ----
+        // ---- skinned mesh combiner ----
 
         [Fact]
-        public void G4_ChildMeshesBecomeOneSkinnedMeshOnAnAtlas()
+        public void ChildMeshesBecomeOneSkinnedMeshOnAnAtlas()
         {
             var character = Demo("Character");
             Frames(1);
@@ -239,7 +239,7 @@ namespace Game.Tests
             NoExceptions();
         }
 
-        // ---- G6 Clip2Tri ----
+        // ---- Clip2Tri ----
 
         static List<PolygonPoint> Box(double x0, double y0, double x1, double y1) =>
             new List<PolygonPoint> { new PolygonPoint(x0, y0), new PolygonPoint(x1, y0), new PolygonPoint(x1, y1), new PolygonPoint(x0, y1) };
@@ -268,7 +268,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G6_TwoOverlappingSquaresGiveTrianglesCoveringTheirUnion()
+        public void TwoOverlappingSquaresGiveTrianglesCoveringTheirUnion()
         {
             var triangles = UnionTriangles(new List<List<PolygonPoint>> { Box(0, 0, 2, 2), Box(1, 1, 3, 3) });
             Assert.Equal(7, Area(triangles), 4);
@@ -276,7 +276,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G6_HolesAreLeftOutUnlessAskedForAndTheOutlineFillsAroundTheShapes()
+        public void HolesAreLeftOutUnlessAskedForAndTheOutlineFillsAroundTheShapes()
         {
             // Four bars make a 3x3 frame around a 1x1 hole.
             var frame = new List<List<PolygonPoint>> { Box(0, 0, 3, 1), Box(0, 2, 3, 3), Box(0, 0, 1, 3), Box(2, 0, 3, 3) };
@@ -291,7 +291,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G6_NoInputTriangulatesTheOutlineAloneAndNothingGivesNothing()
+        public void NoInputTriangulatesTheOutlineAloneAndNothingGivesNothing()
         {
             var clip = new Clip2Tri();
             List<PolygonPoint> triangles;
@@ -304,10 +304,10 @@ namespace Game.Tests
             Assert.Empty(triangles);
         }
 
-        // ---- G7 tiled texture ----
+        // ---- tiled texture ----
 
         [Fact]
-        public void G7_TheTileOffsetStepsThroughTheSheetAtItsFrameRate()
+        public void TheTileOffsetStepsThroughTheSheetAtItsFrameRate()
         {
             var material = Demo("TiledWater").GetComponent<Renderer>().sharedMaterial;
             Assert.Equal(new Vector2(0.5f, 0.5f), material.GetTextureScale("_MainTex"));
@@ -321,10 +321,10 @@ namespace Game.Tests
             Assert.Equal(new[] { new Vector2(0.5f, 0f), new Vector2(0f, 0.5f), new Vector2(0.5f, 0.5f), new Vector2(0f, 0f), new Vector2(0.5f, 0f) }, seen);
         }
 
-        // ---- G8 fade ----
+        // ---- fade ----
 
         [Fact]
-        public void G8_TheModelFadesInAndStopsAtFullAlpha()
+        public void TheModelFadesInAndStopsAtFullAlpha()
         {
             var ghost = Demo("Ghost");
             var own = ghost.GetComponent<MeshRenderer>().materials[0];
@@ -343,10 +343,10 @@ namespace Game.Tests
             Assert.InRange(skinned.color.a, 1f, 1.01f);
         }
 
-        // ---- G9 rotators ----
+        // ---- rotators ----
 
         [Fact]
-        public void G9_TheWindmillTurnsOnceAPeriodAndADragTurnsTheTurntable()
+        public void TheWindmillTurnsOnceAPeriodAndADragTurnsTheTurntable()
         {
             var windmill = Demo("Windmill");
             float start = windmill.transform.eulerAngles.y;
@@ -359,10 +359,10 @@ namespace Game.Tests
             Assert.Equal(10f, table.GetComponent<RotateObject>().ClampAngle(370f, -360f, 360f));
         }
 
-        // ---- M9 the other cameras ----
+        // ---- the other cameras ----
 
         [Fact]
-        public void M9_TheDemoCameraFliesOneCameraFollowsTheWindmillAndOneLooksRoundWhileMoving()
+        public void TheDemoCameraFliesOneCameraFollowsTheWindmillAndOneLooksRoundWhileMoving()
         {
             var cam = Demo("DemoCamera").transform;
             var watcher = GameObject.Find("Watcher").transform;
@@ -385,10 +385,10 @@ namespace Game.Tests
             Near(10f, flat.magnitude, 1e-2f);                                 // its distance behind the turning target
         }
 
-        // ---- G10 billboard ----
+        // ---- billboard ----
 
         [Fact]
-        public void G10_TheSignFacesTheMainCamera()
+        public void TheSignFacesTheMainCamera()
         {
             var sign = Demo("Signpost");
             var cam = GameObject.FindWithTag("MainCamera").transform;
@@ -398,10 +398,10 @@ namespace Game.Tests
             Near(cam.rotation * Vector3.up, sign.transform.rotation * Vector3.up);
         }
 
-        // ---- G11 statue ----
+        // ---- statue ----
 
         [Fact]
-        public void G11_TheStatueBobsUntilTheChestIsGoneThenFalls()
+        public void TheStatueBobsUntilTheChestIsGoneThenFalls()
         {
             var statue = Demo("GottStatue");
             float y = statue.transform.localPosition.y;
@@ -419,10 +419,10 @@ namespace Game.Tests
             Assert.True(ring.GetComponent<Rigidbody>().useGravity);
         }
 
-        // ---- G12 grass ----
+        // ---- grass ----
 
         [Fact]
-        public void G12_TheTownGrassFollowsTheGrassOption()
+        public void TheTownGrassFollowsTheGrassOption()
         {
             World.LoginScreen();
             var patches = GameObject.Find("Grass").GetComponentsInChildren<MeshRenderer>();
@@ -439,10 +439,10 @@ namespace Game.Tests
             finally { optionGUI.grassOn = true; }
         }
 
-        // ---- G13 expression picker ----
+        // ---- expression picker ----
 
         [Fact]
-        public void G13_TheButtonsCycleTheFrogsMaterialBothWays()
+        public void TheButtonsCycleTheFrogsMaterialBothWays()
         {
             var frog = Demo("Frog").GetComponent<Renderer>();
             var mats = GameObject.Find("ExpressionPicker").GetComponent<MaterialChange>().mats;
@@ -459,10 +459,10 @@ namespace Game.Tests
             Assert.Same(mats[0], frog.sharedMaterial);
         }
 
-        // ---- G14 tuning panel ----
+        // ---- tuning panel ----
 
         [Fact]
-        public void G14_ThePanelEditsNumberFieldsAndLeavesOthers()
+        public void ThePanelEditsNumberFieldsAndLeavesOthers()
         {
             var demo = Demo("RPGDemo");
             var motor = demo.GetComponent<RPGMotor>();
@@ -477,10 +477,10 @@ namespace Game.Tests
             NoExceptions();
         }
 
-        // ---- G15 raycast ----
+        // ---- raycast ----
 
         [Fact]
-        public void G15_TheMarkerSitsWhereTheForwardRayHits()
+        public void TheMarkerSitsWhereTheForwardRayHits()
         {
             var caster = Demo("RayCaster").GetComponent<RaycastTest>();
             var sphere = GameObject.Find("TestSphere").transform;
@@ -499,10 +499,10 @@ namespace Game.Tests
             Near(new Vector3(20f, 1f, 5.5f), caster.hitPoint);
         }
 
-        // ---- G16 UI helpers, G17 the effect removing itself ----
+        // ---- UI helpers, the effect removing itself ----
 
         [Fact]
-        public void G16_TheClickEffectAppearsBehindTheKnightAndRemovesItself()
+        public void TheClickEffectAppearsBehindTheKnightAndRemovesItself()
         {
             var knight = Demo("Knight").transform;
             knight.rotation = Quaternion.Euler(0f, 90f, 0f);
@@ -517,7 +517,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G16_LabelOutlineRootHeightTypingFlagAndDemoLabels()
+        public void LabelOutlineRootHeightTypingFlagAndDemoLabels()
         {
             var label = Demo("OutlinedLabel").GetComponent<UILabel>();
             label.color = Color.yellow;
@@ -553,7 +553,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void G16_AGuiPieceButtonRunsItsDelegateWhenClicked()
+        public void AGuiPieceButtonRunsItsDelegateWhenClicked()
         {
             Demo();
             int clicks = 0;
@@ -568,10 +568,10 @@ namespace Game.Tests
             Assert.Equal(4, GUIPiece.activeButton);
         }
 
-        // ---- G17 clean-up helpers ----
+        // ---- clean-up helpers ----
 
         [Fact]
-        public void G17_TheExplosionGoesWhenItsAnimationEndsAndTheJukeboxStaysOne()
+        public void TheExplosionGoesWhenItsAnimationEndsAndTheJukeboxStaysOne()
         {
             Demo();
             var jukebox = GameObject.FindWithTag("jukebox");
@@ -587,10 +587,10 @@ namespace Game.Tests
             Assert.Same(jukebox, boxes[0]);
         }
 
-        // ---- G18 NPC animation ----
+        // ---- NPC animation ----
 
         [Fact]
-        public void G18_NpcSettingsReachTheAnimatorAndTheTileKeepsItsRow()
+        public void NpcSettingsReachTheAnimatorAndTheTileKeepsItsRow()
         {
             var villager = Demo("Villager");
             var animator = villager.GetComponentInChildren<Animator>();

@@ -1,4 +1,4 @@
-// Jobs I1–I12: the inventory, stats and shop windows through the town scene's own widgets and the
+// The inventory, stats and shop windows through the town scene's own widgets and the
 // player's commands, the saves they make and load on the next login, and the item rules they rest on
 // (equipping and using copies, stat generation, the catalogue, crafting and the store).
 using System;
@@ -65,10 +65,10 @@ namespace Game.Tests
 
         static int Slot(string item) => Me.MyInventory.FindPos(item);
 
-        // ---- I1 ----
+        // ---- inventory window ----
 
         [Fact]
-        public void I1_InventoryWindowShowsTheBagALeftClickEquipsAndARightClickRemovesOne()
+        public void InventoryWindowShowsTheBagALeftClickEquipsAndARightClickRemovesOne()
         {
             var me = Enter("i1", 120);
             var inv = me.MyInventory;
@@ -104,7 +104,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void I1_EquipNeedsTheJobAndLevelAndAFreeSlot()
+        public void EquipNeedsTheJobAndLevelAndAFreeSlot()
         {
             var me = Enter("i1b", 0, JOB.KNIGHT);
             var inv = me.MyInventory;
@@ -131,10 +131,10 @@ namespace Game.Tests
             Assert.Equal(-1, Slot("Small Potion"));
         }
 
-        // ---- I2 ----
+        // ---- equip, unequip, use ----
 
         [Fact]
-        public void I2_EachCopyAttachesItsOwnStatsAndRarityAndAPotionHealsUpToTheMax()
+        public void EachCopyAttachesItsOwnStatsAndRarityAndAPotionHealsUpToTheMax()
         {
             var me = Enter("i2", 0);
             var inv = me.MyInventory;
@@ -174,7 +174,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void I2_APercentageItemStaysOneInTheBagAndUnequippingTakesBackOnlyWhatTheCapLetIn()
+        public void APercentageItemStaysOneInTheBagAndUnequippingTakesBackOnlyWhatTheCapLetIn()
         {
             var me = Enter("i2p", 0);
             var inv = me.MyInventory;
@@ -191,7 +191,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void I2_I12_AFreshInventoryTakesItemsAFullBagKeepsTheEquippedOneAndCraftingTakesNothingUnlessItCrafts()
+        public void AFreshInventoryTakesItemsAFullBagKeepsTheEquippedOneAndCraftingTakesNothingUnlessItCrafts()
         {
             Item Make(string name, bool stacks) => new Item(name, "", ITEMTYPE.KEY, new Stats(), 1, 0, 0, 1, 1, 5) { stacks = stacks };
             var key = Make("Key", false);
@@ -242,10 +242,10 @@ namespace Game.Tests
             }
         }
 
-        // ---- I3 ----
+        // ---- stats window ----
 
         [Fact]
-        public void I3_StatsWindowShowsStatsAndEquipmentAndAClickUnequipsAndSaves()
+        public void StatsWindowShowsStatsAndEquipmentAndAClickUnequipsAndSaves()
         {
             var me = Enter("i3", 0);
             var inv = me.MyInventory;
@@ -280,10 +280,10 @@ namespace Game.Tests
             Assert.True(Gui.statWindow.activeSelf);
         }
 
-        // ---- I4, I5, I6 ----
+        // ---- legacy windows, deletion overlay, item panels ----
 
         [Fact]
-        public void I4_LegacyStatsAndNineSlotWindowsOpen()
+        public void LegacyStatsAndNineSlotWindowsOpen()
         {
             Enter("i4", 0);
             World.Run("gui CharacterStats", "wait 0.1");
@@ -298,7 +298,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void I5_RightClicksSelectSlotsAndTheOverlayOpensAfterClearing()
+        public void RightClicksSelectSlotsAndTheOverlayOpensAfterClearing()
         {
             Enter("i5", 0);
             World.Run("key I", "wait 0.1");
@@ -329,7 +329,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void I6_ItemPanelsShowTheSelectedItemAndTheDialogAnswers()
+        public void ItemPanelsShowTheSelectedItemAndTheDialogAnswers()
         {
             Enter("i6", 0);
             var box = UnityEngine.Object.FindObjectOfType<requestBox>();
@@ -358,10 +358,10 @@ namespace Game.Tests
             PanelDriver.Draw = null;
         }
 
-        // ---- I7, I8 ----
+        // ---- item stats, catalogue ----
 
         [Fact]
-        public void I7_StatsComeFromJobLevelBlessingAndRarityByArmourTypeAndSlot()
+        public void StatsComeFromJobLevelBlessingAndRarityByArmourTypeAndSlot()
         {
             int Weapon(JOB job, int level, int blessing, RARITY rarity)
             {
@@ -394,7 +394,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void I8_CatalogueSpellsAndIconsAreTheScenes()
+        public void CatalogueSpellsAndIconsAreTheScenes()
         {
             World.LoginScreen();
             Assert.Equal(1, ITEMLIST.GetItemId("Cloth Shirt"));
@@ -410,10 +410,10 @@ namespace Game.Tests
             Assert.Equal("KEYIcon", GOD.systemHolder.GetIcon(ITEMLIST.GetItem("Cloth Shirt")).name);
         }
 
-        // ---- I9, I10, I11 ----
+        // ---- saves, shop ----
 
         [Fact]
-        public void I9_BoughtAndEquippedItemsAndGoldLoadAgainAndSoldOnesStayGone()
+        public void BoughtAndEquippedItemsAndGoldLoadAgainAndSoldOnesStayGone()
         {
             var me = Enter("i9", 100);
             WalkToShop();
@@ -444,7 +444,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void I10_EOpensTheShopNearTheShopkeeperAndItClosesOutOfRange()
+        public void EOpensTheShopNearTheShopkeeperAndItClosesOutOfRange()
         {
             Enter("i10", 0);
             World.Run("key E");
@@ -478,7 +478,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void I11_BuyingTakesThePriceSellingPays85PercentAndShortGoldChangesNothing()
+        public void BuyingTakesThePriceSellingPays85PercentAndShortGoldChangesNothing()
         {
             var me = Enter("i11", 60);
             var inv = me.MyInventory;
@@ -506,7 +506,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void I11_CustomCurrencyIsCountedAndAFullBagRefuses()
+        public void CustomCurrencyIsCountedAndAFullBagRefuses()
         {
             var me = Enter("i11c", 0);
             var inv = me.MyInventory;
@@ -531,10 +531,10 @@ namespace Game.Tests
             Assert.True(Said("Sorry, your inventory is full..."));
         }
 
-        // ---- I12 ----
+        // ---- crafting, store ----
 
         [Fact]
-        public void I12_CraftingConsumesIngredientsAndTheStoreAndTradeMoveItems()
+        public void CraftingConsumesIngredientsAndTheStoreAndTradeMoveItems()
         {
             var me = Enter("i12", 100);
             var inv = me.MyInventory;

@@ -1,4 +1,4 @@
-// Jobs S1–S10: the start and the login screen, through the scene host/ builds and the stand-in server.
+// The start and the login screen, through the scene host/ builds and the stand-in server.
 using System;
 using System.IO;
 using System.Linq;
@@ -32,7 +32,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void S1_BootstrapFillsTheGodHolders()
+        public void BootstrapFillsTheGodHolders()
         {
             World.LoginScreen();
             Assert.NotNull(GOD.systemHolder);
@@ -45,7 +45,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void S2_IntroPlaysThenLoadsTheLoginScreen()
+        public void IntroPlaysThenLoadsTheLoginScreen()
         {
             var server = World.Server;
             EngineLoop.Reset();
@@ -59,7 +59,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void S3_LoginScreenShowsItsControlsAndEnterLogsInUnlessConnecting()
+        public void LoginScreenShowsItsControlsAndEnterLogsInUnlessConnecting()
         {
             World.LoginScreen();
             string screen = Commands.Screen();
@@ -80,7 +80,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void S4_TheLastUsernameIsInTheFieldAtTheNextStart()
+        public void TheLastUsernameIsInTheFieldAtTheNextStart()
         {
             World.LoginScreen();
             Submit("rememberme", "whatever", "LoginButton");
@@ -91,7 +91,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void S5_RegisterRefusesTheDefaultPasswordAndCreatesTheAccount()
+        public void RegisterRefusesTheDefaultPasswordAndCreatesTheAccount()
         {
             World.LoginScreen();
             Submit("s5user", "password", "RegisterButton");
@@ -112,7 +112,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void S6_AWrongPasswordSaysBadCredentials()
+        public void AWrongPasswordSaysBadCredentials()
         {
             World.LoginScreen();
             World.Server.Store.Create("s6user", "s6secret");
@@ -136,7 +136,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void S6_TheLoginAnswerRunsOnTheMainLoopWhereItsErrorsAreSeen()
+        public void TheLoginAnswerRunsOnTheMainLoopWhereItsErrorsAreSeen()
         {
             World.LoginScreen();
             int loop = Environment.CurrentManagedThreadId, ran = 0;
@@ -147,7 +147,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void S5_S6_AnUnreachableWebServerEndsTheWaitAndTheReads()
+        public void AnUnreachableWebServerEndsTheWaitAndTheReads()
         {
             World.LoginScreen();
             string shared = World.Server.WebUrl;
@@ -165,7 +165,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void S7_EveryKeyIsInvalidAndTheScreenStaysInKeyMode()
+        public void EveryKeyIsInvalidAndTheScreenStaysInKeyMode()
         {
             World.LoginScreen();
             World.Server.Store.Create("s7user", "s7secret");
@@ -183,7 +183,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void S8_UsersOnlineCountsTheConnectedPrograms()
+        public void UsersOnlineCountsTheConnectedPrograms()
         {
             World.LoginScreen();
             Assert.True(World.Until(() => Gui.UsersOnlineLabel.text.EndsWith(" Online"), 5));
@@ -193,7 +193,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void S9_ExitEndsTheProgramAndDisconnects()
+        public void ExitEndsTheProgramAndDisconnects()
         {
             World.LoginScreen();
             string guest = SmartFoxConnection.Connection.MySelf.Name;
@@ -204,7 +204,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void S10_StoppingTheServerShowsTheDisconnectWindow()
+        public void StoppingTheServerShowsTheDisconnectWindow()
         {
             var shared = World.Server;
             var own = GameServer.Start(0, 0);
@@ -230,7 +230,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void S10_ALoginErrorBeforeJoiningClosesTheConnectingWindow()
+        public void ALoginErrorBeforeJoiningClosesTheConnectingWindow()
         {
             World.LoginScreen();
             using (var other = new TcpClient("127.0.0.1", World.Server.SfsPort))

@@ -1,4 +1,4 @@
-// Jobs M1–M15: the key map and key dispatch, locomotion (jump, roll, sit, walk, falls, the terrain
+// The key map and key dispatch, locomotion (jump, roll, sit, walk, falls, the terrain
 // wrap), the orbit camera, window hotkeys, the options menu and its toggles, links, screenshot and
 // the position line, behind the gate (World.EnterWorld does what a good login does).
 using System;
@@ -31,7 +31,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void M1_M2_KeyStatesFireOnHoldPressAndRelease_NotWhileTyping()
+        public void KeyStatesFireOnHoldPressAndRelease_NotWhileTyping()
         {
             World.LoginScreen();
             var input = GOD.InputHolder;
@@ -64,7 +64,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void M3_M15_HoldingWMovesForwardAndF8ShowsThePosition()
+        public void HoldingWMovesForwardAndF8ShowsThePosition()
         {
             var player = Enter("m3");
             var camera = GameObject.FindWithTag("MainCamera").transform;
@@ -72,7 +72,7 @@ namespace Game.Tests
             var forward = camera.forward; forward.y = 0; forward = forward.normalized;
 
             World.Run("hold W", "wait 1");
-            Assert.Equal(1f, Anim.GetFloat("Vertical"));                   // M7: AnimationController drives the Animator
+            Assert.Equal(1f, Anim.GetFloat("Vertical"));                   // AnimationController drives the Animator
             Assert.Equal(1f, Anim.GetFloat("MoveType"));
             World.Run("release W", "wait 0.3");
             var moved = player.transform.position - start;
@@ -88,7 +88,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void M3_AfterAWarpTheMainCameraComesAlongAndWStillMoves()
+        public void AfterAWarpTheMainCameraComesAlongAndWStillMoves()
         {
             var player = Enter("m3w");
             GOD.warpHolder.CurrentLocation = 0;                               // the field, as its gate's warp button does
@@ -101,7 +101,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void M4_JumpRollSitAndWalk()
+        public void JumpRollSitAndWalk()
         {
             var player = Enter("m4");
             float ground = player.transform.position.y;
@@ -132,7 +132,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void M5_AFallCostsAFifthOfMaxHpAMetre()
+        public void AFallCostsAFifthOfMaxHpAMetre()
         {
             var player = Enter("m5");
             var stats = player.GetComponent<Player>().MyStats.statList;
@@ -155,7 +155,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void M6_TheFieldsTerrainWrapsToTheFarSide()
+        public void TheFieldsTerrainWrapsToTheFarSide()
         {
             var player = Enter("m6");
             ObjectTests.WarpThroughGate(Scenes.FieldLevel, 1, 1, 1);
@@ -173,7 +173,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void M8_TheOrbitCameraFollowsTheBodyAndTurnsWithTheMouse()
+        public void TheOrbitCameraFollowsTheBodyAndTurnsWithTheMouse()
         {
             var player = Enter("m8");
             var camera = GameObject.FindWithTag("MainCamera").transform;
@@ -197,7 +197,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void M9_TheRpgCameraPansWithTheRightButtonOnlyWhileNoWindowIsOpen()
+        public void TheRpgCameraPansWithTheRightButtonOnlyWhileNoWindowIsOpen()
         {
             Enter("m9");
             var rpg = GOD.mainPlayer.GetComponentInChildren<RPGCamera>();
@@ -216,7 +216,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void M10_WindowHotkeysOpenAndCloseButNotWhileTyping()
+        public void WindowHotkeysOpenAndCloseButNotWhileTyping()
         {
             World.LoginScreen();                                          // off at the login screen
             var cg = GOD.guiHolder;
@@ -259,7 +259,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void M11_M12_AnOptionTurnedOffStaysOffInTheNextRun()
+        public void AnOptionTurnedOffStaysOffInTheNextRun()
         {
             Enter("m11");
             var o = GOD.guiHolder.primaryOption;
@@ -292,7 +292,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void M13_M14_LinksOpenAndF5WritesOneScreenshotAPress()
+        public void LinksOpenAndF5WritesOneScreenshotAPress()
         {
             Enter("m14");
             foreach (var f in Directory.GetFiles(Application.dataPath, "Screenshot*.png")) File.Delete(f);

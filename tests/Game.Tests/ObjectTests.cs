@@ -1,4 +1,4 @@
-// Jobs O1–O20: warp gates and fields, dungeons, doors, flags, quests and the world's objects,
+// Warp gates and fields, dungeons, doors, flags, quests and the world's objects,
 // behind the gate (World.EnterWorld does what a good login does).
 using System;
 using System.Linq;
@@ -35,7 +35,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void O2_O3_GateWarpsToTheFieldAndF1ReturnsToTheTown()
+        public void GateWarpsToTheFieldAndF1ReturnsToTheTown()
         {
             var player = World.EnterWorld("o2");
             var nc = GOD.netController;
@@ -98,7 +98,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void O1_GateMenuPicksKeywordsAndClosesAwayFromTheGate()
+        public void GateMenuPicksKeywordsAndClosesAwayFromTheGate()
         {
             World.EnterWorld("o1");
             GOD.warpHolder.AddKeyword(wKeyword.x, "Hollow");                 // a keyword learnt is saved
@@ -129,7 +129,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void O6_O13_O14_DungeonFloorsTrapAndFallOut()
+        public void DungeonFloorsTrapAndFallOut()
         {
             World.EnterWorld("o6");
             WarpThroughGate(Scenes.DungeonLevel, 0, 1, 0);
@@ -173,7 +173,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void O8_StandingAtTheFlagWinsIt()
+        public void StandingAtTheFlagWinsIt()
         {
             World.EnterWorld("o8");
             WarpThroughGate(Scenes.FieldLevel, 1, 1, 1);
@@ -186,7 +186,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void O9_O10_O11_KillQuestFromTheElderPaysOnce()
+        public void KillQuestFromTheElderPaysOnce()
         {
             World.EnterWorld("o9");
             World.Run("wait 2.5"); // the saved stats and bag have loaded
@@ -218,7 +218,7 @@ namespace Game.Tests
     
 
         [Fact]
-        public void O7_O15_TheDoorTakesThePlayerDownWithPvPOnAndTheAudioZoneSwitchesTheMix()
+        public void TheDoorTakesThePlayerDownWithPvPOnAndTheAudioZoneSwitchesTheMix()
         {
             World.EnterWorld("o7");
             WarpThroughGate(Scenes.DungeonLevel, 0, 1, 0);
@@ -235,7 +235,7 @@ namespace Game.Tests
             Assert.True(player.GetComponent<CombatController>().PvPEnabled);
             Assert.DoesNotContain(GUI.LastFrameControls, c => c.Text == "[e] to enter.");
 
-            // O15: the first floor's audio zone switches the mixer to its snapshot, leaving it back.
+            // The first floor's audio zone switches the mixer to its snapshot, leaving it back.
             var zone = GameObject.Find("FloorAudioZone").GetComponent<AudioTransition>();
             World.Run("touch " + player.name + " FloorAudioZone");
             Assert.Equal("Depths", zone.SnapshotB.audioMixer.activeSnapshot.name);
@@ -244,7 +244,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void O4_AGroupWarpReachesAPartyMemberAtTheGateAndAcceptBringsThemAlong()
+        public void AGroupWarpReachesAPartyMemberAtTheGateAndAcceptBringsThemAlong()
         {
             World.EnterWorld("o4");
             GOD.mainPlayer.GetComponent<RPGBox.Party.PartyController>().FormParty("o4b", new Stats());
@@ -280,7 +280,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void O5_TheSpriteOcarinaTakesThePlayerBackToTheTown()
+        public void TheSpriteOcarinaTakesThePlayerBackToTheTown()
         {
             World.EnterWorld("o5");
             WarpThroughGate(Scenes.DungeonLevel, 0, 1, 0);
@@ -297,7 +297,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void O12_O15_O18_TheAltarTakesOnePotionTheCameraHearsAndThePetGrows()
+        public void TheAltarTakesOnePotionTheCameraHearsAndThePetGrows()
         {
             World.EnterWorld("o12");
             World.Run("wait 2.5"); // the saved bag has loaded
@@ -321,14 +321,14 @@ namespace Game.Tests
             World.Run("key E");                                             // two slots of one potion: one taken
             Assert.Equal(1, bag.Items.Count(i => i.name == "Small Potion"));
 
-            // O15: the game camera's listener comes back when its view is switched on again.
+            // The game camera's listener comes back when its view is switched on again.
             var view = GameObject.FindWithTag("MainCamera");                    // the orbit camera takes it out of PlayerCamera
             Commands.InFrame(() => view.SetActive(false));
             Commands.InFrame(() => view.SetActive(true));
             World.Run("wait 0.1");
             Assert.NotNull(view.GetComponent<AudioListener>());
 
-            // O18: fed past each threshold the pet grows a stage; grown, feeding changes its colour.
+            // Fed past each threshold the pet grows a stage; grown, feeding changes its colour.
             gruntyGrow Pet() => UnityEngine.Object.FindObjectsOfType<gruntyGrow>().Single();
             Assert.Equal(0, Pet().gruntyNum);
             Commands.InFrame(() => Pet().feed(10));
@@ -345,7 +345,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void O16_O17_O20_TheFieldsClockSkyWindRainAndEdge()
+        public void TheFieldsClockSkyWindRainAndEdge()
         {
             World.EnterWorld("o16");
             WarpThroughGate(Scenes.FieldLevel, 1, 1, 1);
@@ -361,7 +361,7 @@ namespace Game.Tests
             var sun = sky.transform.Find("Sun").GetComponent<WC_secondDirLight>();
             Assert.Equal(sun.GetComponent<Light>().intensity * 0.7f, sun.down.intensity, 3);
 
-            // O17: a gust plays its sound; the rain keeps above the player.
+            // A gust plays its sound; the rain keeps above the player.
             var wind = GameObject.Find("Wind").GetComponent<WC_Wind>();
             Assert.True(wind.sourceA.isPlaying);
             // A cycle that always gusts.
@@ -372,14 +372,14 @@ namespace Game.Tests
             var rain = GameObject.Find("Rain").transform.position;
             Assert.Equal(new Vector3(player.transform.position.x, 30f, player.transform.position.z), rain);
 
-            // O20: walking into the east edge comes out at the west.
+            // Walking into the east edge comes out at the west.
             player.transform.position = Scenes.FieldSpawn + new Vector3(89f, 0f, 0f);
             World.Run("touch " + player.name + " EastBarrier");
             Assert.Equal(Scenes.FieldSpawn.x - 81f, player.transform.position.x, 3);
         }
 
         [Fact]
-        public void O19_O20_ThePoseSpotHoldsThePlayerAndPicksPosesAndTheAltarOutlinesUnderTheMouse()
+        public void ThePoseSpotHoldsThePlayerAndPicksPosesAndTheAltarOutlinesUnderTheMouse()
         {
             World.EnterWorld("o19");
             int errors = EngineLoop.Exceptions.Count;

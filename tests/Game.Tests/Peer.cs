@@ -1,4 +1,4 @@
-// A second client for two-client jobs: a test's own SmartFox connection to the in-process server,
+// A second client for two-client tests: a test's own SmartFox connection to the in-process server,
 // logged in under a name and joined to the room the game uses, keeping every extension command it gets.
 using System;
 using System.Collections.Generic;

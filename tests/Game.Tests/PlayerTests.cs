@@ -1,4 +1,4 @@
-// Jobs P1–P10, P21–P24: other players and appearance. The second client is a Peer (the test's own
+// Other players and appearance. The second client is a Peer (the test's own
 // SmartFox connection speaking what NetworkController speaks); the program's copy of it is the
 // "People" object named after it.
 using System;
@@ -74,7 +74,7 @@ namespace Game.Tests
         static bool Near(Vector3 a, Vector3 b, float d = 0.2f) => Vector3.Distance(a, b) < d;
 
         [Fact]
-        public void P1_TheOwnPositionAndAnimatorParametersGoToTheOthers()
+        public void TheOwnPositionAndAnimatorParametersGoToTheOthers()
         {
             var player = World.EnterWorld("p1");
             using var peer = new Peer("p1peer");
@@ -92,7 +92,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P2_AnotherPlayerAppearsAtItsPlaceWithItsNameTagAndGenderAndLeaves()
+        public void AnotherPlayerAppearsAtItsPlaceWithItsNameTagAndGenderAndLeaves()
         {
             World.LoginScreen();
             var peer = new Peer("p2peer");
@@ -124,7 +124,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P3_P4_AnotherPlayerWalksAndAnimatesAsItsStatesArrive()
+        public void AnotherPlayerWalksAndAnimatesAsItsStatesArrive()
         {
             World.EnterWorld("p3");
             using var peer = new Peer("p3peer");
@@ -150,7 +150,7 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void P5_P6_TheCustomizationWindowChangesTheLookAndSubmitSavesItForTheNextLogin()
+        public void TheCustomizationWindowChangesTheLookAndSubmitSavesItForTheNextLogin()
         {
             var account = EnterAndCustomize("p5");
             var player = GOD.mainPlayer;
@@ -162,7 +162,7 @@ namespace Game.Tests
             Assert.Same(hair.CustomizationObjects[1].TextureOptions[1], Hair(player, 1).material.mainTexture);
             Assert.Equal(JOB.WAVEMASTER, Me.Job);
 
-            // P6: each of the body's two materials gets the mask of its own pass.
+            // Each of the body's two materials gets the mask of its own pass.
             var body = player.GetComponent<CustomizationController>().BodyMesh.materials;
             Assert.NotNull(body[1].GetTexture("_Mask"));
             Assert.NotSame(body[0].GetTexture("_Mask"), body[1].GetTexture("_Mask"));
@@ -182,7 +182,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P5_PartAndColourStepsStopAtTheEndsAndAPartCanBeTakenOff()
+        public void PartAndColourStepsStopAtTheEndsAndAPartCanBeTakenOff()
         {
             EnterAndCustomize("p5b");
             var player = GOD.mainPlayer;
@@ -208,7 +208,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P7_SwitchingGenderRespawnsThePlayerWithItsStatsKept()
+        public void SwitchingGenderRespawnsThePlayerWithItsStatsKept()
         {
             EnterAndCustomize("p7", a => { a.Stats[0] = 42; a.Stats[1] = 3; });
             Assert.True(World.Until(() => Me.Level == 3 && Me.MyInventory.Gold == 42));
@@ -234,7 +234,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P8_AChangedHairColourShowsOnTheOtherClient()
+        public void AChangedHairColourShowsOnTheOtherClient()
         {
             EnterAndCustomize("p8");
             using var peer = new Peer("p8peer");
@@ -282,7 +282,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P21_AnEquippedWeaponShowsOnThePlayerHereAndOnTheOtherClient()
+        public void AnEquippedWeaponShowsOnThePlayerHereAndOnTheOtherClient()
         {
             // Row: the sword (a Berserker's), equipped in slot -2, a weapon.
             Account("p21", a => { a.Stats[3] = (int)JOB.BERSERKER; a.Inventory[-2] = new[] { 0, 1, 1, -2, 1, 0, 0 }; });
@@ -308,7 +308,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P21_AnItemForASlotThePlayerLacksLeavesNoModelBehind()
+        public void AnItemForASlotThePlayerLacksLeavesNoModelBehind()
         {
             World.EnterWorld("p21b");
             var item = new RPGBox.Items.Item(RPGBox.Items.ITEMLIST.AllItems[0]) { equipmentSlot = RPGBox.Items.ATTACH_SLOT.NONE };
@@ -319,7 +319,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P22_P23_AnAdminTeleportsTheNamedPlayerWhoIsListedOnline()
+        public void AnAdminTeleportsTheNamedPlayerWhoIsListedOnline()
         {
             // A moderator's good login: is_mod.php has said so (LoginController.IsGm) before the world is joined.
             World.LoginScreen();
@@ -334,7 +334,7 @@ namespace Game.Tests
             using var peer = new Peer("p22peer");
             WaitRemote(peer, "p22peer");
 
-            // P23: the debug list (an inspector switch) names the players online.
+            // The debug list (an inspector switch) names the players online.
             GOD.guiHolder.showOnlineUsers = true;
             Assert.True(World.Until(() => GOD.guiHolder.userList.text.Contains("p22peer")));
             Assert.True(GOD.guiHolder.onlineUserHolder.activeSelf);
@@ -349,7 +349,7 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void P22_TheNamedPlayerIsWarpedToWhereTheTeleportSays()
+        public void TheNamedPlayerIsWarpedToWhereTheTeleportSays()
         {
             // This program is the player named; the peer is the admin's client, whose "/tp" sends this.
             World.EnterWorld("p22me");
@@ -370,7 +370,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P9_P24_TheTownspersonWearsARandomOutfitAndTurnsWhenDraggedAndThePhotonPeerIsSetUp()
+        public void TheTownspersonWearsARandomOutfitAndTurnsWhenDraggedAndThePhotonPeerIsSetUp()
         {
             World.LoginScreen();
             var npc = GameObject.Find("Townsperson");
@@ -394,7 +394,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P10_AnOutfitKeepsOneItemPerTypeAndTakesOnTheStyleItNeeds()
+        public void AnOutfitKeepsOneItemPerTypeAndTakesOnTheStyleItNeeds()
         {
             var type = (CommonBaseItem.CustomizationItemTypes)0;
             var mask = new BaseItem { Id = 4242, CustomType = type, ItemSubType = BaseItem.ItemSubTypes.HeadMask };

@@ -1,4 +1,4 @@
-// Jobs P11–P20: the right-click popup, the IMGUI player menu, parties, trade, flash mail, friends
+// The right-click popup, the IMGUI player menu, parties, trade, flash mail, friends
 // and the guild, behind the gate (World.EnterWorld), with a Peer as the other player's client.
 using System;
 using System.Collections.Generic;
@@ -91,7 +91,7 @@ namespace Game.Tests
         // ---- parties ----
 
         [Fact]
-        public void P11_P13_P14_InviteFormsAPartyWithBarsAndDisbandLetsANewOneForm()
+        public void InviteFormsAPartyWithBarsAndDisbandLetsANewOneForm()
         {
             World.EnterWorld("pa1");
             var bob = Join("pb1", out var bobCopy);
@@ -138,7 +138,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P13_AcceptingAnInviteSendsOwnIdAndJoiningAThreePartyReachesBothMembers()
+        public void AcceptingAnInviteSendsOwnIdAndJoiningAThreePartyReachesBothMembers()
         {
             World.EnterWorld("pc2");
             var amy = Join("pa2", out _);
@@ -171,7 +171,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P13_AcceptingANewPartyTellsTheLeaderThisPlayersIdAndLaterMembersJoinTheRoster()
+        public void AcceptingANewPartyTellsTheLeaderThisPlayersIdAndLaterMembersJoinTheRoster()
         {
             World.EnterWorld("pc3");
             var amy = Join("pa3", out _);
@@ -203,7 +203,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P13_DecliningAPartyInviteClosesTheWindowAndATradeRequestIsDeclinedOnce()
+        public void DecliningAPartyInviteClosesTheWindowAndATradeRequestIsDeclinedOnce()
         {
             World.EnterWorld("pc5");
             var amy = Join("pa5", out _);
@@ -224,7 +224,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P14_PartySlotsJoinLeaveAndDisband()
+        public void PartySlotsJoinLeaveAndDisband()
         {
             World.EnterWorld("pd4");
             var party = MyParty;
@@ -295,7 +295,7 @@ namespace Game.Tests
         static int SavedPotions(Account a) { lock (World.Server.Store) return a.Inventory.Values.Where(r => r[0] == 2).Sum(r => r[1]); }
 
         [Fact]
-        public void P15_P16_APotionForTenGpFromThePopupChangesEachSideOnceAndIsSaved()
+        public void APotionForTenGpFromThePopupChangesEachSideOnceAndIsSaved()
         {
             var account = EnterWithPotions("an5");
             var bob = Join("bo5", out var bobCopy);
@@ -333,7 +333,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P15_P16_TenGpForAPotionFromARequestWaitsForThePartnersExecute()
+        public void TenGpForAPotionFromARequestWaitsForThePartnersExecute()
         {
             var account = EnterWithPotions("zo6");
             var amy = Join("am6", out var amyCopy);
@@ -372,7 +372,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P15_P16_DeclineAndCancelChangeNothingAndAnOfferCanBeTakenBack()
+        public void DeclineAndCancelChangeNothingAndAnOfferCanBeTakenBack()
         {
             var account = EnterWithPotions("ca7");
             var bob = Join("bo7", out var bobCopy);
@@ -418,7 +418,7 @@ namespace Game.Tests
         static string[] Rows => Gui.FlashMailData.NewMessageLabels.Select(l => l.text).ToArray();
 
         [Fact]
-        public void P17_P18_MailFromAnotherPlayerIsKeptReadAfterTheNextLoginAndDeleted()
+        public void MailFromAnotherPlayerIsKeptReadAfterTheNextLoginAndDeleted()
         {
             var account = Account("ma8", a => { });
             World.EnterWorld("ma8");
@@ -448,7 +448,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P17_P18_MailSentToANamedPlayerReachesOnlyThatPlayer()
+        public void MailSentToANamedPlayerReachesOnlyThatPlayer()
         {
             World.EnterWorld("mc9");
             var bob = Join("mb9", out _);
@@ -463,7 +463,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P17_P18_TheListScrollsSelectionFollowsTheOffsetAndDeletedSlotsAreReused()
+        public void TheListScrollsSelectionFollowsTheOffsetAndDeletedSlotsAreReused()
         {
             Account("md10", a =>
             {
@@ -504,7 +504,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void P11_P19_AFriendInviteKeepsThePlayerSavedShownOnlineAndLoadedAgain()
+        public void AFriendInviteKeepsThePlayerSavedShownOnlineAndLoadedAgain()
         {
             var account = EnterWithAFriend("fa11");
             var bob = Join("fb11", out var bobCopy);
@@ -534,7 +534,7 @@ namespace Game.Tests
         // ---- the IMGUI player menu ----
 
         [Fact]
-        public void P12_ThePlayerMenuActsOnceOnTheClickedPlayerAndCloses()
+        public void ThePlayerMenuActsOnceOnTheClickedPlayerAndCloses()
         {
             EnterWithAFriend("pm12");
             var bob = Join("pn12", out var bobCopy);
@@ -569,7 +569,7 @@ namespace Game.Tests
         // ---- guild ----
 
         [Fact]
-        public void P20_GuildRankAndTierRiseWithPointsGoldAndFilledSlotsAndAnInviteJoins()
+        public void GuildRankAndTierRiseWithPointsGoldAndFilledSlotsAndAnInviteJoins()
         {
             World.EnterWorld("ga13");
             var guild = GOD.guildHolder;

@@ -1,4 +1,4 @@
-// Jobs W1–W12: entering the world behind the gate (World.EnterWorld does what a good login does),
+// Entering the world behind the gate (World.EnterWorld does what a good login does),
 // loading what the last login saved, the HUD and tags, user-variable sync and the clock.
 using System;
 using System.Collections.Generic;
@@ -52,7 +52,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void W1_LoginJoinsTheRoomAndSpawnsTheSavedGender()
+        public void LoginJoinsTheRoomAndSpawnsTheSavedGender()
         {
             Account("w1", a => a.Stats[StandInServer.Account.Gender] = 1);
             var player = World.EnterWorld("w1");
@@ -64,7 +64,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void W2_TheGameViewReplacesTheLoginScreen()
+        public void TheGameViewReplacesTheLoginScreen()
         {
             World.EnterWorld("w2");
             var cg = GOD.guiHolder;
@@ -80,7 +80,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void W3_SpawnedPlayerIsTheLocalPlayerWithTradeButtonsWired()
+        public void SpawnedPlayerIsTheLocalPlayerWithTradeButtonsWired()
         {
             var player = World.EnterWorld("w3");
             var trade = player.GetComponent<TradeController>();
@@ -93,7 +93,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void W3_AGuildMemberInTheSecondSlotSpawnsWithGuildAndRank()
+        public void AGuildMemberInTheSecondSlotSpawnsWithGuildAndRank()
         {
             World.LoginScreen();
             World.Server.Store.Create("w3g", "secret1");
@@ -109,7 +109,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void W4_PlayerStartsWithItsSlotsRequiredExpAndFullHealth()
+        public void PlayerStartsWithItsSlotsRequiredExpAndFullHealth()
         {
             World.EnterWorld("w4");
 
@@ -119,7 +119,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void W5_W6_GoldLevelJobLooksAndAnItemSavedInOneLoginLoadInTheNext()
+        public void GoldLevelJobLooksAndAnItemSavedInOneLoginLoadInTheNext()
         {
             // Seeds that show when each load has landed: 7 gold, a potion in the bag.
             var account = Account("w5", a => { a.Stats[0] = 7; a.Inventory[0] = new[] { 2, 3, 0, 0, 0, 0, 0 }; });
@@ -152,7 +152,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void W6_AnEquippedWeaponRowIsEquippedAndShownWithoutChangingTheCatalogue()
+        public void AnEquippedWeaponRowIsEquippedAndShownWithoutChangingTheCatalogue()
         {
             // Job 5 (Berserker) is the sword's job; row: sword, 1, equipped, slot -2, weapon, blessing 3, rarity 2.
             Account("w6", a => { a.Stats[3] = (int)JOB.BERSERKER; a.Inventory[-2] = new[] { 0, 1, 1, -2, 1, 3, 2 }; });
@@ -167,7 +167,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void W7_FriendsAndKeywordsLoad()
+        public void FriendsAndKeywordsLoad()
         {
             Account("w7", a =>
             {
@@ -185,7 +185,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void W8_NameTagReadsNameAndLevelAndTheShadowMirrorsIt()
+        public void NameTagReadsNameAndLevelAndTheShadowMirrorsIt()
         {
             var player = World.EnterWorld("w8");
             var pc = player.GetComponent<PlayerController>();
@@ -197,7 +197,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void W9_HudShowsBarsGoldExpAndPartyMembers()
+        public void HudShowsBarsGoldExpAndPartyMembers()
         {
             EnterLoaded("w9");
             var cg = GOD.guiHolder;
@@ -218,7 +218,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void W9_HotkeysShowTheWeaponsSpellsAndBlankTheRest()
+        public void HotkeysShowTheWeaponsSpellsAndBlankTheRest()
         {
             World.EnterWorld("w9h");
             var cg = GOD.guiHolder;
@@ -232,7 +232,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void W10_AltHidesAndShowsHudChatAndTags()
+        public void AltHidesAndShowsHudChatAndTags()
         {
             var player = World.EnterWorld("w10");
             var cg = GOD.guiHolder;
@@ -262,7 +262,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void W11_UserVariablesReachTheOtherClientAndBack()
+        public void UserVariablesReachTheOtherClientAndBack()
         {
             EnterLoaded("w11");
             Me.Job = JOB.LANCER;
@@ -311,7 +311,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void W12_ClockSyncsFromTheServersTime()
+        public void ClockSyncsFromTheServersTime()
         {
             World.EnterWorld("w12");
             var clock = TimeManager.Instance;
