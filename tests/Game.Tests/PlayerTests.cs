@@ -56,7 +56,7 @@ namespace Game.Tests
         /// <summary>Enters the world as a knight (so the saved stats are seen to have loaded) and opens the customization window.</summary>
         static StandInServer.Account EnterAndCustomize(string name, Action<StandInServer.Account> seed = null)
         {
-            var account = Account(name, a => { a.Stats[3] = (int)JOB.KNIGHT; seed?.Invoke(a); });
+            var account = Account(name, a => { a.Stats[StandInServer.Account.Job] = (int)JOB.KNIGHT; seed?.Invoke(a); });
             World.EnterWorld(name);
             Assert.True(World.Until(() => Me.Job == JOB.KNIGHT));
             World.Run("key F2");
@@ -169,7 +169,7 @@ namespace Game.Tests
 
             World.Run("click SubmitCustomizationButton");
             Assert.False(GOD.guiHolder.customizationWindow.activeSelf);
-            Assert.True(World.Until(() => account.GetStat(21) == 1 && account.GetStat(22) == 1 && account.GetStat(3) == (int)JOB.WAVEMASTER));
+            Assert.True(World.Until(() => account.GetStat(21) == 1 && account.GetStat(22) == 1 && account.GetStat(StandInServer.Account.Job) == (int)JOB.WAVEMASTER));
 
             GOD.netController.Disconnect();
             World.Until(() => !World.Server.Sfs.Users.Contains("p5"));
@@ -210,7 +210,7 @@ namespace Game.Tests
         [Fact]
         public void SwitchingGenderRespawnsThePlayerWithItsStatsKept()
         {
-            EnterAndCustomize("p7", a => { a.Stats[0] = 42; a.Stats[1] = 3; });
+            EnterAndCustomize("p7", a => { a.Stats[StandInServer.Account.Gold] = 42; a.Stats[StandInServer.Account.Level] = 3; });
             Assert.True(World.Until(() => Me.Level == 3 && Me.MyInventory.Gold == 42));
             var old = GOD.mainPlayer;
             int maxHp = Me.MyStats.statList[STATS.MAX_HP];
@@ -285,7 +285,7 @@ namespace Game.Tests
         public void AnEquippedWeaponShowsOnThePlayerHereAndOnTheOtherClient()
         {
             // Row: the sword (a Berserker's), equipped in slot -2, a weapon.
-            Account("p21", a => { a.Stats[3] = (int)JOB.BERSERKER; a.Inventory[-2] = new[] { 0, 1, 1, -2, 1, 0, 0 }; });
+            Account("p21", a => { a.Stats[StandInServer.Account.Job] = (int)JOB.BERSERKER; a.Inventory[-2] = new[] { 0, 1, 1, -2, 1, 0, 0 }; });
             World.LoginScreen();
             var peer = new Peer("p21peer");
             World.EnterWorld("p21");

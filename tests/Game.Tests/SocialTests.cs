@@ -286,7 +286,7 @@ namespace Game.Tests
         /// <summary>Enters with three potions and 50 GP, loaded.</summary>
         static Account EnterWithPotions(string name)
         {
-            var account = Account(name, a => { a.Stats[0] = 50; a.Inventory[0] = new[] { 2, 3, 0, 0, 0, 0, 0 }; });
+            var account = Account(name, a => { a.Stats[StandInServer.Account.Gold] = 50; a.Inventory[0] = new[] { 2, 3, 0, 0, 0, 0, 0 }; });
             World.EnterWorld(name);
             Assert.True(World.Until(() => Potions == 3 && Me.MyInventory.Gold == 50));
             return account;
@@ -322,7 +322,7 @@ namespace Game.Tests
             Assert.True(World.Until(() => !MyTrade.On && !Gui.tradeWindow.activeSelf));
             Assert.Equal(2, Potions);
             Assert.Equal(60, Me.MyInventory.Gold);
-            Assert.True(World.Until(() => SavedPotions(account) == 2 && account.GetStat(0) == 60));
+            Assert.True(World.Until(() => SavedPotions(account) == 2 && account.GetStat(StandInServer.Account.Gold) == 60));
 
             World.Run("wait 1.5");
             Assert.Equal((2, 60), (Potions, Me.MyInventory.Gold));
@@ -365,7 +365,7 @@ namespace Game.Tests
             Assert.True(World.Until(() => !MyTrade.On));
             Assert.Equal(4, Potions);
             Assert.Equal(40, Me.MyInventory.Gold);
-            Assert.True(World.Until(() => SavedPotions(account) == 4 && account.GetStat(0) == 40));
+            Assert.True(World.Until(() => SavedPotions(account) == 4 && account.GetStat(StandInServer.Account.Gold) == 40));
 
             LoginAgain("zo6");
             Assert.True(World.Until(() => Potions == 4 && Me.MyInventory.Gold == 40));

@@ -122,7 +122,7 @@ namespace Game.Tests
         public void GoldLevelJobLooksAndAnItemSavedInOneLoginLoadInTheNext()
         {
             // Seeds that show when each load has landed: 7 gold, a potion in the bag.
-            var account = Account("w5", a => { a.Stats[0] = 7; a.Inventory[0] = new[] { 2, 3, 0, 0, 0, 0, 0 }; });
+            var account = Account("w5", a => { a.Stats[StandInServer.Account.Gold] = 7; a.Inventory[0] = new[] { 2, 3, 0, 0, 0, 0, 0 }; });
             World.EnterWorld("w5");
             Assert.True(World.Until(() => Me.MyInventory.Gold == 7));
             Assert.True(World.Until(() => Me.MyInventory.Items[0].name == "Small Potion"));
@@ -137,7 +137,7 @@ namespace Game.Tests
             GOD.saveCustomizations();
             Me.MyInventory.Add("Rusty Sword", 1);
             GOD.saveSpecificItem(1);
-            Assert.True(World.Until(() => account.GetStat(0) == 500 && account.GetStat(1) == 2 && account.GetStat(43) == 0
+            Assert.True(World.Until(() => account.GetStat(StandInServer.Account.Gold) == 500 && account.GetStat(StandInServer.Account.Level) == 2 && account.GetStat(43) == 0
                 && account.GetStat(42) == 1 && account.Inventory.ContainsKey(1)));
 
             LoginAgain("w5");
@@ -155,7 +155,7 @@ namespace Game.Tests
         public void AnEquippedWeaponRowIsEquippedAndShownWithoutChangingTheCatalogue()
         {
             // Job 5 (Berserker) is the sword's job; row: sword, 1, equipped, slot -2, weapon, blessing 3, rarity 2.
-            Account("w6", a => { a.Stats[3] = (int)JOB.BERSERKER; a.Inventory[-2] = new[] { 0, 1, 1, -2, 1, 3, 2 }; });
+            Account("w6", a => { a.Stats[StandInServer.Account.Job] = (int)JOB.BERSERKER; a.Inventory[-2] = new[] { 0, 1, 1, -2, 1, 3, 2 }; });
             var player = World.EnterWorld("w6");
             var hand = player.GetComponent<PlayerController>().AttachmentPoints.RightHand.transform;
 
