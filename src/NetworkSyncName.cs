@@ -9,7 +9,7 @@ public class networkSyncName : Photon.MonoBehaviour
 
     void Awake()
     {
-        DontDestroyOnLoad((GameObject)this.gameObject);
+        DontDestroyOnLoad(this.gameObject);
     }
     public void beginSendWeaponInfo()
     {
