@@ -52,7 +52,7 @@ public class NetworkController : MonoBehaviour
     private SFSObject spawnObject = new SFSObject ();
     private ISFSObject customizationObject = new SFSObject ();
 
-    private float t;
+    private float networkTime;
 
     public bool IsLoggedIn;
 
@@ -125,12 +125,12 @@ public class NetworkController : MonoBehaviour
         {
             smartFox.ProcessEvents();
 			if(smartFox.IsConnected && isJoined && GOD.mainPlayer != null)
-            	t = (float)TimeManager.Instance.NetworkTime;
+            	networkTime = (float)TimeManager.Instance.NetworkTime;
         }
     }
 
     public float GetTime(){
-        return t;
+        return networkTime;
     }
 
     private void UpdateUsersOnline()
@@ -151,7 +151,7 @@ public class NetworkController : MonoBehaviour
         Trans.PutFloat ("x", pos.x);
         Trans.PutFloat ("y", pos.y);
         Trans.PutFloat ("z", pos.z);
-        Trans.PutDouble ("t", this.t);
+        Trans.PutDouble ("t", this.networkTime);
 
         vel.x = GOD.mainPlayer.GetComponent<CharacterController>().velocity.x;
         vel.y = GOD.mainPlayer.GetComponent<CharacterController>().velocity.y;
@@ -171,7 +171,7 @@ public class NetworkController : MonoBehaviour
         Trans.PutFloat ("headZ", GOD.mainPlayer.GetComponentInChildren<headlook>().GetLookPos().z);
         Trans.PutInt(STATS.HP.ToString(), GOD.mainPlayer.GetComponent<Player>().MyStats.statList[STATS.HP]);
         Trans.PutInt(STATS.SP.ToString(), GOD.mainPlayer.GetComponent<Player>().MyStats.statList[STATS.SP]);
-        lastSentState.Timestamp = this.t;
+        lastSentState.Timestamp = this.networkTime;
         lastSentState.Pos = pos;
         lastSentState.Rot = Quaternion.Euler(bodyEulerAngles);
         lastSentState.Velocity = vel;
@@ -1442,7 +1442,7 @@ public class NetworkController : MonoBehaviour
                 
                 monsterTrans.PutInt("id", kp.Key.Id);
                 monsterTrans.PutInt("pId", smartFox.MySelf.PlayerId);
-                this.t = (float)TimeManager.Instance.NetworkTime;
+                this.networkTime = (float)TimeManager.Instance.NetworkTime;
 
                 Vector3 pos = kp.Value.transform.position;
 
@@ -1450,7 +1450,7 @@ public class NetworkController : MonoBehaviour
                 monsterTrans.PutFloat("x", pos.x);
                 monsterTrans.PutFloat("y", pos.y);
                 monsterTrans.PutFloat("z", pos.z);
-                monsterTrans.PutDouble("t", t);
+                monsterTrans.PutDouble("t", networkTime);
 
                 // Velocity
                 Vector3 vel = kp.Value.GetComponent<Rigidbody> ().velocity;
@@ -1768,18 +1768,18 @@ public class NetworkController : MonoBehaviour
                     remoteProps.Remove(IT);
                 }
                 
-                GameObject[] test = Resources.LoadAll<GameObject>("Spawn");
+                GameObject[] propPrefabs = Resources.LoadAll<GameObject>("Spawn");
 
-                if(IT.GetVariable("PropNum").GetIntValue() < test.Length)
+                if(IT.GetVariable("PropNum").GetIntValue() < propPrefabs.Length)
                 {
-                    GameObject newMonster = (GameObject)Instantiate(test[(IT.GetVariable("PropNum").GetIntValue())], new Vector3(IT.AOIEntryPoint.FloatX, IT.AOIEntryPoint.FloatY, IT.AOIEntryPoint.FloatZ), Quaternion.Euler(new Vector3(IT.GetVariable("SpawnRotation").GetSFSArrayValue().GetFloat(0),IT.GetVariable("SpawnRotation").GetSFSArrayValue().GetFloat(1),IT.GetVariable("SpawnRotation").GetSFSArrayValue().GetFloat(2))));
+                    GameObject newProp = (GameObject)Instantiate(propPrefabs[(IT.GetVariable("PropNum").GetIntValue())], new Vector3(IT.AOIEntryPoint.FloatX, IT.AOIEntryPoint.FloatY, IT.AOIEntryPoint.FloatZ), Quaternion.Euler(new Vector3(IT.GetVariable("SpawnRotation").GetSFSArrayValue().GetFloat(0),IT.GetVariable("SpawnRotation").GetSFSArrayValue().GetFloat(1),IT.GetVariable("SpawnRotation").GetSFSArrayValue().GetFloat(2))));
                 
-                    newMonster.transform.localScale = new Vector3(IT.GetVariable("SpawnScale").GetSFSArrayValue().GetFloat(0),IT.GetVariable("SpawnScale").GetSFSArrayValue().GetFloat(1),IT.GetVariable("SpawnScale").GetSFSArrayValue().GetFloat(2));
+                    newProp.transform.localScale = new Vector3(IT.GetVariable("SpawnScale").GetSFSArrayValue().GetFloat(0),IT.GetVariable("SpawnScale").GetSFSArrayValue().GetFloat(1),IT.GetVariable("SpawnScale").GetSFSArrayValue().GetFloat(2));
 
-                    newMonster.GetComponent<PropSync>().ID = IT.Id;
-                    newMonster.GetComponent<PropSync>().PropType = IT.GetVariable("PropNum").GetIntValue();
+                    newProp.GetComponent<PropSync>().ID = IT.Id;
+                    newProp.GetComponent<PropSync>().PropType = IT.GetVariable("PropNum").GetIntValue();
                 
-                    remoteProps.Add(IT, newMonster);
+                    remoteProps.Add(IT, newProp);
                 }
 
             }
