@@ -368,14 +368,14 @@ public class netGod : MonoBehaviour {
 		ObservableWWW.PostWWW (serverURL, queryString)
 			.Subscribe(x => 
 		           {
-			setGetQuest(x.text, finishAction);
+			setGetFriendNum(x.text, finishAction);
 		}, ex => Debug.LogError(ex));
 	}
 
-	static void setGetFriendNum(string mailInfo, System.Action<int> finishAction)
+	static void setGetFriendNum(string friendNumInfo, System.Action<int> finishAction)
 	{
-		mailInfo = mailInfo.Trim (' ');
-		finishAction (System.Convert.ToInt32 (mailInfo));
+		friendNumInfo = friendNumInfo.Trim (' ');
+		finishAction (System.Convert.ToInt32 (friendNumInfo));
 	}
 
 	public static void getQuest (string uName, string pWord, int infoID, int questID, System.Action<int> finishAction)
@@ -395,10 +395,10 @@ public class netGod : MonoBehaviour {
 		}, ex => Debug.LogError(ex));
 	}
 
-	static void setGetQuest(string mailInfo, System.Action<int> finishAction)
+	static void setGetQuest(string questInfo, System.Action<int> finishAction)
 	{
-		mailInfo = mailInfo.Trim (' ');
-		finishAction (System.Convert.ToInt32 (mailInfo));
+		questInfo = questInfo.Trim (' ');
+		finishAction (System.Convert.ToInt32 (questInfo));
 	}
 
 	public static void addQuest (string uName, string pWord, int questID, bool hasStarted, bool hasCompleted, int questStage)
@@ -553,16 +553,16 @@ public class netGod : MonoBehaviour {
 
 	}
 
-	public static void setGetAllStats(string tempInt, System.Action<int[]> finishAction)
+	public static void setGetAllStats(string statsText, System.Action<int[]> finishAction)
 	{
-		System.Collections.Generic.List<int> tempInventory = new System.Collections.Generic.List<int>();
-		string[] temp = tempInt.Split (',');
+		System.Collections.Generic.List<int> tempStats = new System.Collections.Generic.List<int>();
+		string[] temp = statsText.Split (',');
 		for(int iii = 0 ; iii < temp.Length; iii ++)
 		{
 			temp[iii] = temp[iii].Trim(' ');
-			tempInventory.Add(System.Convert.ToInt32(temp[iii]));
+			tempStats.Add(System.Convert.ToInt32(temp[iii]));
 		}
-		finishAction (tempInventory.ToArray ());
+		finishAction (tempStats.ToArray ());
 	}
 
 	public static int getInventoryItem(string uName, string pWord, int inventoryPosition, int infoID)
@@ -664,10 +664,10 @@ public class netGod : MonoBehaviour {
 		}, ex => Debug.LogError(ex));
 	}
 
-	static void setGetInventoryItemAll(string tempInt, System.Action<Vector6[]> finishAction)
+	static void setGetInventoryItemAll(string inventoryText, System.Action<Vector6[]> finishAction)
 	{
 		System.Collections.ArrayList tempInventory = new System.Collections.ArrayList();
-		string[] temp = tempInt.Split (',');
+		string[] temp = inventoryText.Split (',');
 		for(int iii = 0 ; iii < temp.Length; iii ++)
 		{
 			temp[iii] = temp[iii].Trim(' ');
