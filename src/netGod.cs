@@ -166,7 +166,6 @@ public class netGod : MonoBehaviour {
 
 	public static void isInGuild(string uName, System.Action<int> finishAction) 
 	{
-		string tempInfo = string.Empty;
 		string serverURL = "https://www.game-server.example/[TheWorld]/inGuild.php";
 		WWWForm queryString = new WWWForm ();
 		queryString.AddField ("myform_hash", webHash);
@@ -343,7 +342,6 @@ public class netGod : MonoBehaviour {
 
 	public static void getFriend(string uName, string pWord, int friendNum, System.Action<string> finishAction)
 	{
-		string tempInfo = string.Empty;
 		string serverURL = "https://www.game-server.example/[TheWorld]/Get_Friend.php";
 		WWWForm queryString = new WWWForm ();
 		queryString.AddField ("myform_hash", webHash);
@@ -359,7 +357,6 @@ public class netGod : MonoBehaviour {
 
 	public static void getFriendNum (string uName, string pWord, System.Action<int> finishAction)
 	{
-		string tempInfo = string.Empty;
 		string serverURL = "https://www.game-server.example/[TheWorld]/Get_Friend_Num.php";
 		WWWForm queryString = new WWWForm ();
 		queryString.AddField ("myform_hash", webHash);
@@ -380,7 +377,6 @@ public class netGod : MonoBehaviour {
 
 	public static void getQuest (string uName, string pWord, int infoID, int questID, System.Action<int> finishAction)
 	{
-		string tempInfo = string.Empty;
 		string serverURL = "https://www.game-server.example/[TheWorld]/Get_Quest.php";
 		WWWForm queryString = new WWWForm ();
 		queryString.AddField ("myform_hash", webHash);
@@ -537,7 +533,6 @@ public class netGod : MonoBehaviour {
 
 	public static void getAllStats(string uName, string pWord, System.Action<int[]> finishAction)
 	{
-		int[] stats = new int[0];
 		string serverURL = "https://www.game-server.example/[TheWorld]/Get_All_Stats.php";
 		WWWForm queryString = new WWWForm ();
 		queryString.AddField ("myform_hash", webHash);
@@ -651,7 +646,6 @@ public class netGod : MonoBehaviour {
 
 	public static void getInventoryItemAll (string uName, string pWord, System.Action<Vector6[]> finishAction)
 	{
-		Vector6[] logInventory = new Vector6[0];
 		string serverURL = "https://www.game-server.example/[TheWorld]/Get_All_Inventory.php";
 		WWWForm queryString = new WWWForm ();
 		queryString.AddField ("myform_hash", webHash);
