@@ -384,11 +384,11 @@ public class systemGod : MonoBehaviour
       if (weapon[i] != null)
       {
         weapon[i].name = weap.name;
-        MeshRenderer[] MR = weapon[i].GetComponentsInChildren<MeshRenderer>(); //searches for mesh renderer
+        MeshRenderer[] renderers = weapon[i].GetComponentsInChildren<MeshRenderer>(); //searches for mesh renderer
 
-        foreach (MeshRenderer MRs in MR)
+        foreach (MeshRenderer meshRenderer in renderers)
         {
-          MRs.material.mainTexture = wTexture[i]; //sets material as weapon texture
+          meshRenderer.material.mainTexture = wTexture[i]; //sets material as weapon texture
         }
 
         weapon[i].transform.parent = location[i]; //assigns parent as the location on the body
@@ -425,12 +425,12 @@ public class systemGod : MonoBehaviour
   public void DespawnWeapon(Item weap)
   {
     //get a list of children (the weapon is a child gameObject)
-    List<Transform> t = new List<Transform>(GOD.mainPlayer.GetComponentsInChildren<Transform>());
-    for (int i = 0; i < t.Count; i++)
+    List<Transform> children = new List<Transform>(GOD.mainPlayer.GetComponentsInChildren<Transform>());
+    for (int i = 0; i < children.Count; i++)
     {
-      if (t[i].name.Replace(" " + GOD.username, string.Empty) == weap.name && t[i].tag == "weapon")
+      if (children[i].name.Replace(" " + GOD.username, string.Empty) == weap.name && children[i].tag == "weapon")
       {
-        Destroy(t[i].gameObject);
+        Destroy(children[i].gameObject);
       }
     }
 
@@ -447,12 +447,12 @@ public class systemGod : MonoBehaviour
   public void DespawnWeapon(string weap, GameObject player)
   {
     //get a list of children (the weapon is a child gameObject)
-    List<Transform> t = new List<Transform>(player.GetComponentsInChildren<Transform>());
-    for (int i = 0; i < t.Count; i++)
+    List<Transform> children = new List<Transform>(player.GetComponentsInChildren<Transform>());
+    for (int i = 0; i < children.Count; i++)
     {
-      if (t[i].name == weap && t[i].tag == "weapon")
+      if (children[i].name == weap && children[i].tag == "weapon")
       {
-        Destroy(t[i].gameObject);
+        Destroy(children[i].gameObject);
       }
     }
   }
@@ -529,11 +529,11 @@ public class systemGod : MonoBehaviour
   public Texture2D GetIcon(Item item)
   {
     //placeholder icons to return if we don't find anything in the list
-    Texture2D plchld = null;
+    Texture2D placeholder = null;
 
     if (item.Empty())
     {
-      return plchld;
+      return placeholder;
     }
 
     //walk Through the entire list's entires
@@ -551,22 +551,22 @@ public class systemGod : MonoBehaviour
       //if there is an IconType Match
       if (this.IconList[i].IconItemType == item.type)
       {
-        plchld = this.IconList[i].Icon;
+        placeholder = this.IconList[i].Icon;
       }
 
       //if there is an rarity Match
       if (this.IconList[i].IconItemType == item.type && this.IconList[i].IconRarity == item.rarity)
       {
-        plchld = this.IconList[i].Icon;
+        placeholder = this.IconList[i].Icon;
       }
 
       //if there is a job match
       if (this.IconList[i].IconItemType == item.type && this.IconList[i].IconJob == item.job)
       {
-        plchld = this.IconList[i].Icon;
+        placeholder = this.IconList[i].Icon;
       }
     }
-    return plchld;
+    return placeholder;
   }
 
 
@@ -799,10 +799,10 @@ public class systemGod : MonoBehaviour
       }
       if (cutoff > 0)
       {
-        string nameOfReciever = str.Substring(1, cutoff - 1);
+        string nameOfReceiver = str.Substring(1, cutoff - 1);
 
         //if the current player is the one the text is addressed too, we want to record it as not mine.
-        if (nameOfReciever == GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().Name)
+        if (nameOfReceiver == GOD.mainPlayer.GetComponent<RPGBox.Beings.Player>().Name)
         {
           StringBuilder textCutter = new StringBuilder(str);
           textCutter.Remove(0, cutoff);
@@ -995,10 +995,10 @@ public class systemGod : MonoBehaviour
         string xyzUnParsed = words[2];
         string[] xyz = xyzUnParsed.Split(',');
         Vector3 Pos = new Vector3(float.Parse(xyz[0]), float.Parse(xyz[1]), float.Parse(xyz[2]));
-        string EnableStr = words[3];
-        bool enabled = bool.Parse(EnableStr);
+        string IsRootStr = words[3];
+        bool isRoot = bool.Parse(IsRootStr);
         if (target.ToLower() == GOD.username.ToLower()) {
-          GOD.netController.SendPlayerTeleport(GOD.netController.GetPlayerId(), int.Parse(LevelTo), Pos, enabled);
+          GOD.netController.SendPlayerTeleport(GOD.netController.GetPlayerId(), int.Parse(LevelTo), Pos, isRoot);
         } else 
         {
           // Here we need to find PeopleTarget
@@ -1008,7 +1008,7 @@ public class systemGod : MonoBehaviour
             if ( players[i].GetComponent<RPGBox.Beings.Player>().Name.ToLower() == target.ToLower() )
             {
               GOD.netController.SendPlayerTeleport(players[i].GetComponent<PlayerController>().netId.Id, 
-                int.Parse(LevelTo), Pos, enabled);
+                int.Parse(LevelTo), Pos, isRoot);
             }
           }
         }
