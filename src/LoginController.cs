@@ -44,8 +44,8 @@ public class LoginController : Photon.MonoBehaviour
         // Runs at most one queued action per frame, so several quick Login clicks are handled one
         // per frame rather than all at once.
         if (LoginActions.Count > 0) {
-            var temp = LoginActions.Dequeue();
-            temp();
+            var loginAction = LoginActions.Dequeue();
+            loginAction();
         }
 	}
 

@@ -317,8 +317,8 @@ public partial class PlayerController : Photon.MonoBehaviour
     #region Remote Procedures
     //this function kills one specific client.
     [RPC]
-    public void killMe(int tempID) {
-        if (photonView.viewID == tempID && tag == "Player") {
+    public void killMe(int viewID) {
+        if (photonView.viewID == viewID && tag == "Player") {
             PhotonNetwork.Disconnect();
             Application.LoadLevel(0);
         }
