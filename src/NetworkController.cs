@@ -667,9 +667,7 @@ public class NetworkController : MonoBehaviour
         if (user == smartFox.MySelf || !isJoined)
             return;
         
-        Inventory playerInventory = GOD.mainPlayer.GetComponent<Player>().MyInventory;
         TradeController TradeComp = GOD.mainPlayer.GetComponent<TradeController>() ;
-        TradeController.TradeInfo[] TradeItems = TradeComp.tradeItems;
         TradeComp.TradeExecute();
         TradeComp.On = false;
     }

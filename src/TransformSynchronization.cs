@@ -52,7 +52,6 @@ public class TransformSynchronization : MonoBehaviour
         // Rendering runs InterpolationBackTime behind network time, so a newest state stamped
         // later than this means fresh data is still arriving.
         double currentTime = TimeManager.Instance.NetworkTime - InterpolationBackTime;
-        Rigidbody itemsRigidBodyComponent = GetComponent<Rigidbody>();
         bool shouldMove = false;
         if (BufferedState[0].Timestamp > currentTime)
         {
