@@ -166,7 +166,6 @@ public class netGod : MonoBehaviour {
 
 	public static void isInGuild(string uName, System.Action<int> finishAction) 
 	{
-		string tempInfo = string.Empty;
 		string serverURL = "https://www.game-server.example/[TheWorld]/inGuild.php";
 		WWWForm queryString = new WWWForm ();
 		queryString.AddField ("myform_hash", webHash);
@@ -343,7 +342,6 @@ public class netGod : MonoBehaviour {
 
 	public static void getFriend(string uName, string pWord, int friendNum, System.Action<string> finishAction)
 	{
-		string tempInfo = string.Empty;
 		string serverURL = "https://www.game-server.example/[TheWorld]/Get_Friend.php";
 		WWWForm queryString = new WWWForm ();
 		queryString.AddField ("myform_hash", webHash);
@@ -359,7 +357,6 @@ public class netGod : MonoBehaviour {
 
 	public static void getFriendNum (string uName, string pWord, System.Action<int> finishAction)
 	{
-		string tempInfo = string.Empty;
 		string serverURL = "https://www.game-server.example/[TheWorld]/Get_Friend_Num.php";
 		WWWForm queryString = new WWWForm ();
 		queryString.AddField ("myform_hash", webHash);
@@ -368,19 +365,18 @@ public class netGod : MonoBehaviour {
 		ObservableWWW.PostWWW (serverURL, queryString)
 			.Subscribe(x => 
 		           {
-			setGetQuest(x.text, finishAction);
+			setGetFriendNum(x.text, finishAction);
 		}, ex => Debug.LogError(ex));
 	}
 
-	static void setGetFriendNum(string mailInfo, System.Action<int> finishAction)
+	static void setGetFriendNum(string friendNumInfo, System.Action<int> finishAction)
 	{
-		mailInfo = mailInfo.Trim (' ');
-		finishAction (System.Convert.ToInt32 (mailInfo));
+		friendNumInfo = friendNumInfo.Trim (' ');
+		finishAction (System.Convert.ToInt32 (friendNumInfo));
 	}
 
 	public static void getQuest (string uName, string pWord, int infoID, int questID, System.Action<int> finishAction)
 	{
-		string tempInfo = string.Empty;
 		string serverURL = "https://www.game-server.example/[TheWorld]/Get_Quest.php";
 		WWWForm queryString = new WWWForm ();
 		queryString.AddField ("myform_hash", webHash);
@@ -395,10 +391,10 @@ public class netGod : MonoBehaviour {
 		}, ex => Debug.LogError(ex));
 	}
 
-	static void setGetQuest(string mailInfo, System.Action<int> finishAction)
+	static void setGetQuest(string questInfo, System.Action<int> finishAction)
 	{
-		mailInfo = mailInfo.Trim (' ');
-		finishAction (System.Convert.ToInt32 (mailInfo));
+		questInfo = questInfo.Trim (' ');
+		finishAction (System.Convert.ToInt32 (questInfo));
 	}
 
 	public static void addQuest (string uName, string pWord, int questID, bool hasStarted, bool hasCompleted, int questStage)
@@ -537,7 +533,6 @@ public class netGod : MonoBehaviour {
 
 	public static void getAllStats(string uName, string pWord, System.Action<int[]> finishAction)
 	{
-		int[] stats = new int[0];
 		string serverURL = "https://www.game-server.example/[TheWorld]/Get_All_Stats.php";
 		WWWForm queryString = new WWWForm ();
 		queryString.AddField ("myform_hash", webHash);
@@ -553,16 +548,16 @@ public class netGod : MonoBehaviour {
 
 	}
 
-	public static void setGetAllStats(string tempInt, System.Action<int[]> finishAction)
+	public static void setGetAllStats(string statsText, System.Action<int[]> finishAction)
 	{
-		System.Collections.Generic.List<int> tempInventory = new System.Collections.Generic.List<int>();
-		string[] temp = tempInt.Split (',');
+		System.Collections.Generic.List<int> tempStats = new System.Collections.Generic.List<int>();
+		string[] temp = statsText.Split (',');
 		for(int iii = 0 ; iii < temp.Length; iii ++)
 		{
 			temp[iii] = temp[iii].Trim(' ');
-			tempInventory.Add(System.Convert.ToInt32(temp[iii]));
+			tempStats.Add(System.Convert.ToInt32(temp[iii]));
 		}
-		finishAction (tempInventory.ToArray ());
+		finishAction (tempStats.ToArray ());
 	}
 
 	public static int getInventoryItem(string uName, string pWord, int inventoryPosition, int infoID)
@@ -651,7 +646,6 @@ public class netGod : MonoBehaviour {
 
 	public static void getInventoryItemAll (string uName, string pWord, System.Action<Vector6[]> finishAction)
 	{
-		Vector6[] logInventory = new Vector6[0];
 		string serverURL = "https://www.game-server.example/[TheWorld]/Get_All_Inventory.php";
 		WWWForm queryString = new WWWForm ();
 		queryString.AddField ("myform_hash", webHash);
@@ -664,10 +658,10 @@ public class netGod : MonoBehaviour {
 		}, ex => Debug.LogError(ex));
 	}
 
-	static void setGetInventoryItemAll(string tempInt, System.Action<Vector6[]> finishAction)
+	static void setGetInventoryItemAll(string inventoryText, System.Action<Vector6[]> finishAction)
 	{
 		System.Collections.ArrayList tempInventory = new System.Collections.ArrayList();
-		string[] temp = tempInt.Split (',');
+		string[] temp = inventoryText.Split (',');
 		for(int iii = 0 ; iii < temp.Length; iii ++)
 		{
 			temp[iii] = temp[iii].Trim(' ');
