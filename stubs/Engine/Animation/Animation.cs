@@ -42,7 +42,7 @@ namespace UnityEngine
         /// <summary>Clip states, copied on first use by a clone (Instantiate copies fields).</summary>
         sealed class Store { public Animation owner; public readonly List<AnimationState> states = new List<AnimationState>(); public readonly Queue<string> queued = new Queue<string>(); }
         Store store;
-        Store S
+        Store OwnStore
         {
             get
             {
@@ -61,12 +61,12 @@ namespace UnityEngine
         public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
 
-        public AnimationState this[string name] => S.states.Find(s => s.name == name);
+        public AnimationState this[string name] => OwnStore.states.Find(s => s.name == name);
 
         public void AddClip(AnimationClip clip, string newName)
         {
             var st = this[newName];
-            if (st == null) S.states.Add(st = new AnimationState { name = newName });
+            if (st == null) OwnStore.states.Add(st = new AnimationState { name = newName });
             st.clip = clip;
             if (this.clip == null) this.clip = clip;
         }
@@ -76,7 +76,7 @@ namespace UnityEngine
             get
             {
                 Advance();
-                foreach (var s in S.states) if (s.Running(wrapMode)) return true;
+                foreach (var s in OwnStore.states) if (s.Running(wrapMode)) return true;
                 return false;
             }
         }
@@ -95,8 +95,8 @@ namespace UnityEngine
         {
             var st = StateFor(animation);
             if (st == null) return false;
-            foreach (var s in S.states) s.startedAt = -1f;
-            S.queued.Clear();
+            foreach (var s in OwnStore.states) s.startedAt = -1f;
+            OwnStore.queued.Clear();
             st.startedAt = Time.time;
             return true;
         }
@@ -107,14 +107,14 @@ namespace UnityEngine
             var st = this[animation];
             if (st == null) return null;
             if (queue == QueueMode.PlayNow || !isPlaying) Play(animation);
-            else S.queued.Enqueue(animation);
+            else OwnStore.queued.Enqueue(animation);
             return st;
         }
 
         /// <summary>Starts the next queued clip once nothing plays any more.</summary>
         void Advance()
         {
-            var s = S;
+            var s = OwnStore;
             while (s.queued.Count > 0)
             {
                 foreach (var st in s.states) if (st.Running(wrapMode)) return;

@@ -69,7 +69,7 @@ namespace UnityEngine
         }
 
         Store store;
-        Store S
+        Store OwnStore
         {
             get
             {
@@ -90,26 +90,26 @@ namespace UnityEngine
         /// <summary>Declares a parameter, as the prefab's animator controller would.</summary>
         public void AddParameter(string name, AnimatorControllerParameterType type)
         {
-            var s = S;
+            var s = OwnStore;
             if (!s.parameters.ContainsKey(name)) s.order.Add(name);
             s.parameters[name] = new Param { type = type };
         }
         /// <summary>Adds a layer after the existing ones (the first is "Base Layer").</summary>
-        public int AddLayer(string name) { S.layers.Add(new Layer { name = name, weight = 0f }); return S.layers.Count - 1; }
+        public int AddLayer(string name) { OwnStore.layers.Add(new Layer { name = name, weight = 0f }); return OwnStore.layers.Count - 1; }
         /// <summary>A curve of the clips that sets the float <paramref name="parameter"/> every frame, from
         /// the animator's parameters and state.</summary>
-        public void AddCurve(string parameter, Func<Animator, float> value) => S.curves.Add((parameter, value));
+        public void AddCurve(string parameter, Func<Animator, float> value) => OwnStore.curves.Add((parameter, value));
         /// <summary>An animation event: <paramref name="function"/> is sent to this object when the base-layer
         /// state <paramref name="state"/> has played <paramref name="time"/> seconds.</summary>
-        public void AddEvent(string state, float time, string function) => S.events.Add((state, time, function));
+        public void AddEvent(string state, float time, string function) => OwnStore.events.Add((state, time, function));
 
         // ---- parameters ----
         public AnimatorControllerParameter[] parameters =>
-            S.order.Select(n => { var p = S.parameters[n]; return new AnimatorControllerParameter { name = n, type = p.type }; }).ToArray();
+            OwnStore.order.Select(n => { var p = OwnStore.parameters[n]; return new AnimatorControllerParameter { name = n, type = p.type }; }).ToArray();
 
         Param Find(string name, bool warn = true)
         {
-            if (name != null && S.parameters.TryGetValue(name, out var p)) return p;
+            if (name != null && OwnStore.parameters.TryGetValue(name, out var p)) return p;
             if (warn) lock (warned) if (warned.Add(name ?? "")) Debug.LogWarning("Parameter '" + name + "' does not exist.");
             return null;
         }
@@ -123,7 +123,7 @@ namespace UnityEngine
         public void SetTrigger(string name) { var p = Find(name); if (p != null) p.b = true; }
 
         // ---- layers and states ----
-        public void SetLayerWeight(int layerIndex, float weight) { if (layerIndex > 0 && layerIndex < S.layers.Count) S.layers[layerIndex].weight = weight; }
+        public void SetLayerWeight(int layerIndex, float weight) { if (layerIndex > 0 && layerIndex < OwnStore.layers.Count) OwnStore.layers[layerIndex].weight = weight; }
 
         StateDef DefOf(Layer l, string name)
         {
@@ -143,8 +143,8 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            if (layerIndex < 0 || layerIndex >= S.layers.Count) { Debug.LogWarning("Invalid Layer Index '" + layerIndex + "'"); return default; }
-            var l = S.layers[layerIndex];
+            if (layerIndex < 0 || layerIndex >= OwnStore.layers.Count) { Debug.LogWarning("Invalid Layer Index '" + layerIndex + "'"); return default; }
+            var l = OwnStore.layers[layerIndex];
             var d = Current(l);
             return new AnimatorStateInfo { shortName = d.name, fullName = l.name + "." + d.name, len = d.length };
         }
@@ -163,7 +163,7 @@ namespace UnityEngine
 
         void Step()
         {
-            var s = S;
+            var s = OwnStore;
             var fired = s.firedTriggers;
             fired.Clear();
             foreach (var n in s.order) { var p = s.parameters[n]; if (p.type == AnimatorControllerParameterType.Trigger && p.b) { p.b = false; fired.Add(n); } }
