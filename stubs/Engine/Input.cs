@@ -65,7 +65,7 @@ namespace UnityEngine
             if (k >= KeyCode.Keypad0 && k <= KeyCode.Keypad9) return (char)('0' + (k - KeyCode.Keypad0));
             if (k == KeyCode.Return || k == KeyCode.KeypadEnter) return '\n';
             if (k == KeyCode.Backspace) return '\b';
-            if ((int)k >= 32 && (int)k < 127) return (char)(int)k;
+            if (k >= KeyCode.Space && k < KeyCode.Delete) return (char)(int)k;
             return '\0';
         }
 
