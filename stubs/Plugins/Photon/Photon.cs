@@ -159,7 +159,7 @@ public static class PhotonNetwork
     }
 }
 
-public static class PhotonViewExtensions
+public static class Extensions
 {
     public static PhotonView GetPhotonView(this GameObject go) => go.GetComponent<PhotonView>();
 }
