@@ -29,10 +29,7 @@ public class netGod : MonoBehaviour {
 
 	public static void setResult(string t, System.Action<int> finishAction)
 	{
-		MainThreadDispatcher.Post(()=>
-		{	
-			finishAction(completeLogin(t));
-		});
+		finishAction(completeLogin(t));
 	}
 
 	public static int completeLogin(string loginResult)
