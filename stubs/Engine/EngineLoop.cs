@@ -33,6 +33,8 @@ namespace UnityEngine
         internal static string LevelName(int index) => levels.TryGetValue(index, out var l) ? l.name : "";
 
         public static void Post(Action action) { if (action != null) posted.Enqueue(action); }
+        /// <summary>How many times Reset has run, so work begun before a Reset can drop what it posts after it.</summary>
+        public static int Resets { get; private set; }
 
         public static GameObject NewPrefab(string name) => new GameObject(name, false);
 
@@ -375,6 +377,7 @@ namespace UnityEngine
             Resources.Clear();
             PlayerPrefs.Reset();
             lock (Exceptions) Exceptions.Clear();
+            Resets++;
             ResetHook?.Invoke();
         }
 

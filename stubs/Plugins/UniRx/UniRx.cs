@@ -1,7 +1,7 @@
 // Stand-in for UniRx (Reactive Extensions for Unity): its own IObservable and Unit, Observable.Start
 // (runs the action at once on the thread pool), Subscribe with value and error callbacks,
-// ObservableWWW.PostWWW over the engine's WWW (results delivered on the main loop), and
-// MainThreadDispatcher.Post (runs an action on the main loop).
+// ObservableWWW.PostWWW over the engine's WWW (results delivered on the main loop, none after an
+// EngineLoop.Reset), and MainThreadDispatcher.Post (runs an action on the main loop).
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -54,11 +54,13 @@ namespace UniRx
             public void Subscribe(Action<WWW> onNext, Action<Exception> onError)
             {
                 var www = new WWW(url, form);
+                int resets = EngineLoop.Resets;
                 ThreadPool.QueueUserWorkItem(_ =>
                 {
                     while (!www.isDone) Thread.Sleep(5);
                     MainThreadDispatcher.Post(() =>
                     {
+                        if (resets != EngineLoop.Resets) return;   // asked for in a world a test has since reset
                         if (!string.IsNullOrEmpty(www.error)) onError(new WWWErrorException(www));
                         else onNext(www);
                     });
